@@ -1,0 +1,7 @@
+public class DebugDepositGoldSendParam
+{
+	/// <summary>
+	/// Starts as an empty string rather than null.
+	/// </summary>
+	public string itemId = string.Empty;
+}

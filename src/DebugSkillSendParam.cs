@@ -1,0 +1,7 @@
+public class DebugSkillSendParam
+{
+	/// <summary>
+	/// All ids go together in one string.
+	/// </summary>
+	public string ids;
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class PoisonEffect : MonoBehaviour
+{
+	public float m_Scale;
+	
+	private MeshFilter			m_MeshFilter;
+	private Vector3[]			m_Vertices;
+	private Vector3[]			m_OriVertices;
+	private int					m_VerticesCount;
+	
+	
+	
+	void Awake ()
+	{
+		m_MeshFilter = GetComponent<MeshFilter> ();
+		
+		// mesh gives this object its own copy of the mesh, so scaling here does not change the
+		// shared asset.
+		m_OriVertices = m_MeshFilter.mesh.vertices;
+		m_Vertices = new Vector3[m_OriVertices.Length];
+		
+		m_Scale = 1.0f;
+	}
+	
+	void Update ()
+	{
+		for (int i = 0, max = m_Vertices.Length; i < max; ++i)
+		{
+			ref Vector3 currVertice = ref m_Vertices [i];
+			
+			// Always scales from the stored originals, so m_Scale does not build up from frame to
+			// frame; a scale of 0 flattens the mesh to its pivot.
+			currVertice = m_OriVertices [i] * m_Scale;
+		}
+		
+		// Writes every frame even when m_Scale has not changed.
+		m_MeshFilter.mesh.vertices = m_Vertices;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Request body for the comment update call.
+/// </summary>
+public class UserUpadateCommentSendParam
+{
+	public string comment = string.Empty;
+}
