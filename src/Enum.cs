@@ -1,6 +1,4 @@
 using UnityEngine;
-using Constants.Character;
-using Constants.Item;
 
 /// <summary>
 /// PACKET_TYPE

@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Comparers;
-using Constant;
-using DataTable;
-using Extension;
-using MultiBattle.InGame;
 using Network;
 using Network.URLProvider;
-using TacticsPvpAPI;
-using TacticsPvpUtil;
 using UnityEngine;
 
 public partial class InGameManager : Singleton<InGameManager> {

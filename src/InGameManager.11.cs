@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityTools;
 
 public partial class InGameManager : Singleton<InGameManager>
 {

@@ -3,14 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using MH4U;
-using MH4UADVENT.Data.Table;
-using UnitModel = MH4UADVENT.Data.Model.UnitModel;
-using UserStatusModel = MH4UADVENT.Data.Model.UserStatusModel;
-using QuestGenerateModel = MH4UADVENT.Data.Model.QuestGenerateModel;
-using WeaponModel = MH4UADVENT.Data.Model.WeaponModel;
-using ItemModel = MH4UADVENT.Data.Model.ItemModel;
-using BoxModel = MH4UADVENT.Data.Model.BoxModel;
 
 public partial class InGameManager : Singleton<InGameManager>
 {
@@ -813,7 +805,7 @@ public partial class InGameManager : Singleton<InGameManager>
 
 		isDescriptionDialogOpened = true;
 
-		string message = Singleton<MessageManager>.I.GetMessage(MH4U.Message.Common_msg.STAGE_CLEAR_CONDITION_TITLE);
+		string message = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.STAGE_CLEAR_CONDITION_TITLE);
 		
 		// A lotObjective, when present, replaces the quest's clearRequirement.
 		if (string.IsNullOrEmpty(Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.lotObjective))
@@ -829,11 +821,11 @@ public partial class InGameManager : Singleton<InGameManager>
 		// text that apply.
 		if (!isEnableContinue || !string.IsNullOrEmpty(timeLimitMessage))
 		{
-			message += Singleton<MessageManager>.I.GetMessage(MH4U.Message.Common_msg.STAGE_CLEAR_CONDITION_WARNING);
+			message += Singleton<MessageManager>.I.GetMessage(Message.Common_msg.STAGE_CLEAR_CONDITION_WARNING);
 			
 			if (!isEnableContinue)
 			{
-				message += Singleton<MessageManager>.I.GetMessage(MH4U.Message.Common_msg.STAGE_CLEAR_CONDITION_NOCONTINUE);
+				message += Singleton<MessageManager>.I.GetMessage(Message.Common_msg.STAGE_CLEAR_CONDITION_NOCONTINUE);
 			}
 
 			if (!string.IsNullOrEmpty(timeLimitMessage)) 

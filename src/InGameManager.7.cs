@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Torvorio.App;
-using Torvorio.App.GameMain;
 using Pathfinding;
-using HudParts;
 
 public partial class InGameManager : Singleton<InGameManager>
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Jig;
-using Quest;
 
 public partial class UI_Area : UIController
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameKit;
 using UnityEngine;
-using Cute;
 using App;
 
 public partial class UI_Area : UIController

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Deploy;
 
 /// <summary>
 /// Sell-list screen; inherits the unit list behaviour, adds a total-price label.

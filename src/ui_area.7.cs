@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using RUNE;
 
 public partial class UI_Area : UIController 
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
-public class EventDelegate
+public partial class EventDelegate
 {
 	public delegate void Callback();
 

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIButtonColor : MonoBehaviour
+public partial class UIButtonColor : MonoBehaviour
 {
 	public enum State { Normal, Hover, Pressed, Disabled }
 
@@ -59,7 +59,7 @@ public class UIButtonColor : MonoBehaviour
 	}
 }
 
-public class UIButton : UIButtonColor
+public partial class UIButton : UIButtonColor
 {
 	public static UIButton current;
 
@@ -97,7 +97,7 @@ public class UIButton : UIButtonColor
 	}
 }
 
-public class UIButtonMessage : MonoBehaviour
+public partial class UIButtonMessage : MonoBehaviour
 {
 	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
 
@@ -126,7 +126,7 @@ public class UIButtonMessage : MonoBehaviour
 	}
 }
 
-public class UIButtonScale : MonoBehaviour
+public partial class UIButtonScale : MonoBehaviour
 {
 	public Transform tweenTarget;
 	public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
@@ -151,7 +151,7 @@ public class UIButtonScale : MonoBehaviour
 }
 
 /// <summary>The kit's event camera: it delivers touches as messages (OnClick, OnPress, ...) to the touched object.</summary>
-public class UICamera : MonoBehaviour
+public partial class UICamera : MonoBehaviour
 {
 	public static UICamera current;
 	public static Camera currentCamera;
@@ -189,7 +189,7 @@ public class UICamera : MonoBehaviour
 	}
 }
 
-public static class NGUITools
+public static partial class NGUITools
 {
 	public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
 	public static void SetActive(GameObject go, bool state, bool compatibilityMode) { if (go != null) go.SetActive(state); }
@@ -212,7 +212,7 @@ public static class NGUITools
 	}
 }
 
-public static class NGUIText
+public static partial class NGUIText
 {
 	/// <summary>Parses a colour written as six hex digits (RRGGBB) at the given offset.</summary>
 	public static Color ParseColor(string text, int offset)

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+public partial class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
 	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
@@ -50,7 +50,7 @@ public class UIGrid : MonoBehaviour
 	}
 }
 
-public class UIInput : MonoBehaviour
+public partial class UIInput : MonoBehaviour
 {
 	public static UIInput current;
 
@@ -93,7 +93,7 @@ public class UIInput : MonoBehaviour
 	public void RemoveFocus() { isSelected = false; }
 }
 
-public class UIPopupList : MonoBehaviour
+public partial class UIPopupList : MonoBehaviour
 {
 	public static UIPopupList current;
 
@@ -117,7 +117,7 @@ public class UIPopupList : MonoBehaviour
 	public bool isOpen { get; private set; }
 }
 
-public class UIProgressBar : MonoBehaviour
+public partial class UIProgressBar : MonoBehaviour
 {
 	public static UIProgressBar current;
 
@@ -147,12 +147,12 @@ public class UIProgressBar : MonoBehaviour
 	public float alpha { get { return foregroundWidget != null ? foregroundWidget.alpha : 1f; } set { if (foregroundWidget != null) foregroundWidget.alpha = value; } }
 }
 
-public class UISlider : UIProgressBar
+public partial class UISlider : UIProgressBar
 {
 	public float sliderValue { get { return value; } set { this.value = value; } }
 }
 
-public class UIScrollView : MonoBehaviour
+public partial class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
 
@@ -195,13 +195,13 @@ public class UIScrollView : MonoBehaviour
 	public void UpdatePosition() { }
 }
 
-public class UIDragScrollView : MonoBehaviour
+public partial class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
 }
 
 /// <summary>Moves a panel toward a target position over frames.</summary>
-public class SpringPanel : MonoBehaviour
+public partial class SpringPanel : MonoBehaviour
 {
 	public static SpringPanel current;
 	public Vector3 target = Vector3.zero;
@@ -233,7 +233,7 @@ public class SpringPanel : MonoBehaviour
 	}
 }
 
-public class UICenterOnChild : MonoBehaviour
+public partial class UICenterOnChild : MonoBehaviour
 {
 	public float springStrength = 8f;
 	public System.Action onFinished;
@@ -267,7 +267,7 @@ public class UICenterOnChild : MonoBehaviour
 	}
 }
 
-public class UIRoot : MonoBehaviour
+public partial class UIRoot : MonoBehaviour
 {
 	public enum Scaling { PixelPerfect, FixedSize, FixedSizeOnMobiles }
 
@@ -280,7 +280,7 @@ public class UIRoot : MonoBehaviour
 	public float pixelSizeAdjustment { get { return (float)activeHeight / Screen.height; } }
 }
 
-public class UIAnchor : MonoBehaviour
+public partial class UIAnchor : MonoBehaviour
 {
 	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
 
@@ -292,7 +292,7 @@ public class UIAnchor : MonoBehaviour
 	public Vector2 pixelOffset = Vector2.zero;
 }
 
-public class UIStretch : MonoBehaviour
+public partial class UIStretch : MonoBehaviour
 {
 	public enum Style { None, Horizontal, Vertical, Both, BasedOnHeight, FillKeepingRatio, FitInternalKeepingRatio }
 
@@ -306,7 +306,7 @@ public class UIStretch : MonoBehaviour
 }
 
 /// <summary>Steps a sprite through the atlas sprites that start with namePrefix.</summary>
-public class UISpriteAnimation : MonoBehaviour
+public partial class UISpriteAnimation : MonoBehaviour
 {
 	[SerializeField] protected int mFPS = 30;
 	[SerializeField] protected string mPrefix = "";

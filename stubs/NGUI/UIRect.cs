@@ -3,9 +3,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public abstract class UIRect : MonoBehaviour
+public abstract partial class UIRect : MonoBehaviour
 {
-	public class AnchorPoint
+	public partial class AnchorPoint
 	{
 		public Transform target;
 		public float relative;
@@ -39,7 +39,7 @@ public abstract class UIRect : MonoBehaviour
 	public void UpdateAnchors() { }
 }
 
-public class UIDrawCall
+public partial class UIDrawCall
 {
 	public UIPanel panel;
 	public bool mReset;
@@ -47,7 +47,7 @@ public class UIDrawCall
 	public int renderQueue;
 }
 
-public class UIWidget : UIRect
+public partial class UIWidget : UIRect
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
@@ -114,7 +114,7 @@ public class UIWidget : UIRect
 	public void Update() { }
 }
 
-public class UILabel : UIWidget
+public partial class UILabel : UIWidget
 {
 	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
 	public enum Effect { None, Shadow, Outline }
@@ -161,7 +161,7 @@ public class UILabel : UIWidget
 	public override void MakePixelPerfect() { base.MakePixelPerfect(); CalculateBounds(); }
 }
 
-public class UISprite : UIWidget
+public partial class UISprite : UIWidget
 {
 	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
 
@@ -185,7 +185,7 @@ public class UISprite : UIWidget
 	}
 }
 
-public class UITexture : UIWidget
+public partial class UITexture : UIWidget
 {
 	[SerializeField] protected Texture mTexture;
 	[SerializeField] protected Material mMat;
@@ -203,7 +203,7 @@ public class UITexture : UIWidget
 	}
 }
 
-public class UIPanel : UIRect
+public partial class UIPanel : UIRect
 {
 	public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
 
@@ -241,14 +241,14 @@ public class UIPanel : UIRect
 	}
 }
 
-public class UISpriteData
+public partial class UISpriteData
 {
 	public string name = "Sprite";
 	public int x, y, width, height;
 	public int borderLeft, borderRight, borderTop, borderBottom;
 }
 
-public class UIAtlas : MonoBehaviour
+public partial class UIAtlas : MonoBehaviour
 {
 	[SerializeField] Material material;
 	[SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
@@ -265,7 +265,7 @@ public class UIAtlas : MonoBehaviour
 	}
 }
 
-public class UIFont : MonoBehaviour
+public partial class UIFont : MonoBehaviour
 {
 	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] UIFont mReplacement;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using AnimationOrTween;
 using UnityEngine;
 
-public abstract class UITweener : MonoBehaviour
+public abstract partial class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
 	public enum Style { Once, Loop, PingPong }
@@ -140,7 +140,7 @@ public abstract class UITweener : MonoBehaviour
 	}
 }
 
-public class TweenColor : UITweener
+public partial class TweenColor : UITweener
 {
 	public Color from = Color.white;
 	public Color to = Color.white;
@@ -165,6 +165,8 @@ public class TweenColor : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
 
+	public void SetStartToCurrentValue() { from = value; }
+
 	public static TweenColor Begin(GameObject go, float duration, Color color)
 	{
 		var comp = Begin<TweenColor>(go, duration);
@@ -175,7 +177,7 @@ public class TweenColor : UITweener
 	}
 }
 
-public class TweenAlpha : UITweener
+public partial class TweenAlpha : UITweener
 {
 	[Range(0f, 1f)] public float from = 1f;
 	[Range(0f, 1f)] public float to = 1f;

@@ -2,7 +2,7 @@
 using UnityEngine;
 
 /// <summary>Where a drag is.</summary>
-public class DragInfo
+public partial class DragInfo
 {
 	/// <summary>Screen position of the finger.</summary>
 	public Vector2 pos;
@@ -11,7 +11,7 @@ public class DragInfo
 }
 
 /// <summary>A swipe, from where it started to where it ended.</summary>
-public class SwipeInfo
+public partial class SwipeInfo
 {
 	/// <summary>Direction of the swipe in degrees, counter-clockwise from screen right (0 right, 90 up, 180 left, 270 down).</summary>
 	public float angle;
@@ -27,7 +27,7 @@ public class SwipeInfo
 /// Gesture events. The game subscribes; the host program reports the player's input through the
 /// raising methods (TouchDown, Touch, TouchUp, ShortTap, DragStart, Drag, DragEnd, Swipe, Pinch).
 /// </summary>
-public static class Gesture
+public static partial class Gesture
 {
 	public delegate void TouchDownHandler(Vector2 pos);
 	public delegate void TouchHandler(Vector2 pos);

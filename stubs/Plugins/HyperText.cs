@@ -4,5 +4,5 @@ using UnityEngine;
 namespace Candlelight.UI
 {
 	/// <summary>A text component whose text can carry links; nothing in the game calls its members.</summary>
-	public class HyperText : MonoBehaviour { }
+	public partial class HyperText : MonoBehaviour { }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 /// A web view. It records the URLs loaded, cookies, visibility, margins and JavaScript evaluated;
 /// the host program plays the page's side through CallFromJS.
 /// </summary>
-public class WebViewObject : MonoBehaviour
+public partial class WebViewObject : MonoBehaviour
 {
 	/// <summary>Called when the component is destroyed.</summary>
 	public Action m_OnDestroy;

@@ -3,10 +3,10 @@ using System;
 using UnityEngine;
 
 /// <summary>An atlas: the named elements (sprites) packed into one texture.</summary>
-public class exAtlas : ScriptableObject
+public partial class exAtlas : ScriptableObject
 {
 	[Serializable]
-	public class Element
+	public partial class Element
 	{
 		public string name;
 	}
@@ -23,7 +23,7 @@ public class exAtlas : ScriptableObject
 }
 
 /// <summary>A rectangle drawn in the scene: its size and which point of it sits at the object's position.</summary>
-public class exPlane : MonoBehaviour
+public partial class exPlane : MonoBehaviour
 {
 	public enum Anchor { TopLeft, TopCenter, TopRight, MidLeft, MidCenter, MidRight, BotLeft, BotCenter, BotRight }
 
@@ -37,7 +37,7 @@ public class exPlane : MonoBehaviour
 }
 
 /// <summary>What every ex2D sprite has: a scale of its own (mirroring by negative values) and a tint.</summary>
-public class exSpriteBase : exPlane
+public partial class exSpriteBase : exPlane
 {
 	[SerializeField] Vector2 m_Scale = Vector2.one;
 	[SerializeField] Color m_Color = Color.white;
@@ -47,7 +47,7 @@ public class exSpriteBase : exPlane
 }
 
 /// <summary>A sprite showing one element of an atlas.</summary>
-public class exSprite : exSpriteBase
+public partial class exSprite : exSpriteBase
 {
 	[SerializeField] exAtlas m_Atlas;
 	[SerializeField] int m_Index = -1;
@@ -67,4 +67,4 @@ public class exSprite : exSpriteBase
 }
 
 /// <summary>A sprite stretched as a nine-slice border.</summary>
-public class exSpriteBorder : exSpriteBase { }
+public partial class exSpriteBorder : exSpriteBase { }

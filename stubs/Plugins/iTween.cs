@@ -13,7 +13,7 @@ using UnityEngine;
 /// method name sent with SendMessage to the ...target object (default the tweened object) with the
 /// ...params argument, or a delegate, called with the ...params argument or else the tween's current value.
 /// </summary>
-public class iTween : MonoBehaviour
+public partial class iTween : MonoBehaviour
 {
 	public enum EaseType
 	{

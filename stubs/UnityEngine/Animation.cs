@@ -12,7 +12,7 @@ namespace UnityEngine
 	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
 	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
 
-	public class AnimationClip : Object
+	public partial class AnimationClip : Object
 	{
 		[SerializeField] internal float m_Length;
 		public float length { get { return m_Length; } set { m_Length = value; } }
@@ -21,7 +21,7 @@ namespace UnityEngine
 		public bool legacy { get; set; } = true;
 	}
 
-	public class AnimationState
+	public partial class AnimationState
 	{
 		internal float m_StartTime;
 		internal float m_TimeAtStart;
@@ -63,7 +63,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed partial class Animation : Behaviour, IEnumerable
 	{
 		[SerializeField] AnimationClip m_Clip;
 		[SerializeField] List<AnimationClip> m_Clips = new List<AnimationClip>();
@@ -166,18 +166,18 @@ namespace UnityEngine
 		public void Blend(string animation, float targetWeight, float fadeLength) { Play(animation); }
 	}
 
-	public class RuntimeAnimatorController : Object
+	public partial class RuntimeAnimatorController : Object
 	{
 		public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
 	}
 
-	public sealed class AnimationClipPair
+	public sealed partial class AnimationClipPair
 	{
 		public AnimationClip originalClip;
 		public AnimationClip overrideClip;
 	}
 
-	public sealed class AnimatorOverrideController : RuntimeAnimatorController
+	public sealed partial class AnimatorOverrideController : RuntimeAnimatorController
 	{
 		readonly Dictionary<string, AnimationClip> m_Overrides = new Dictionary<string, AnimationClip>();
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -203,7 +203,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct AnimatorStateInfo
+	public partial struct AnimatorStateInfo
 	{
 		internal string m_Name;
 		internal float m_NormalizedTime;
@@ -217,7 +217,7 @@ namespace UnityEngine
 		public bool loop { get { return false; } }
 	}
 
-	public class Animator : Behaviour
+	public partial class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
 		readonly Dictionary<int, string> m_State = new Dictionary<int, string>();
@@ -262,7 +262,7 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public struct Keyframe
+	public partial struct Keyframe
 	{
 		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
@@ -273,7 +273,7 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public class AnimationCurve
+	public partial class AnimationCurve
 	{
 		[SerializeField] Keyframe[] m_Keys;
 

@@ -1,7 +1,7 @@
 // Stand-ins for the Unity engine's audio: clips and sources keep their state and play nothing.
 namespace UnityEngine
 {
-	public class AudioClip : Object
+	public partial class AudioClip : Object
 	{
 		[SerializeField] internal float m_Length;
 		public float length { get { return m_Length; } }
@@ -10,7 +10,7 @@ namespace UnityEngine
 		public int frequency { get { return 44100; } }
 	}
 
-	public class AudioSource : Behaviour
+	public partial class AudioSource : Behaviour
 	{
 		float m_StartTime;
 		bool m_Playing;
@@ -33,7 +33,7 @@ namespace UnityEngine
 		public void Pause() { m_Playing = false; }
 	}
 
-	public class AudioListener : Behaviour
+	public partial class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
 		public static bool pause { get; set; }

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	internal static class Cloner
+	internal static partial class Cloner
 	{
 		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 

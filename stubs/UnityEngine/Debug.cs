@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public static class Debug
+	public static partial class Debug
 	{
 		/// <summary>Set to false to silence Debug.Log (warnings and errors still print).</summary>
 		public static bool LogEnabled = true;

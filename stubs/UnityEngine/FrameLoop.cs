@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public static class FrameLoop
+	public static partial class FrameLoop
 	{
 		/// <summary>Seconds of game time per frame (before Time.timeScale).</summary>
 		public static float FrameStep = 1f / 30f;
@@ -403,7 +403,7 @@ namespace UnityEngine
 		}
 	}
 
-	public static class Time
+	public static partial class Time
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
-	public sealed class GameObject : Object
+	public sealed partial class GameObject : Object
 	{
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal Transform m_Transform;
@@ -277,7 +277,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>SendMessage: calls the named method on every MonoBehaviour of an object.</summary>
-	internal static class Messages
+	internal static partial class Messages
 	{
 		static readonly Dictionary<(Type, string), MethodInfo[]> s_Cache = new Dictionary<(Type, string), MethodInfo[]>();
 

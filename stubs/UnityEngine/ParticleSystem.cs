@@ -7,9 +7,9 @@ namespace UnityEngine
 {
 	public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
 
-	public class ParticleSystem : Component
+	public partial class ParticleSystem : Component
 	{
-		public struct Particle
+		public partial struct Particle
 		{
 			public Vector3 position { get; set; }
 			public Vector3 velocity { get; set; }
@@ -157,7 +157,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class ParticleSystemRenderer : Renderer
+	public partial class ParticleSystemRenderer : Renderer
 	{
 		public float maxParticleSize { get; set; } = 0.5f;
 	}

@@ -8,7 +8,7 @@ namespace UnityEngine
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
-	public struct LayerMask
+	public partial struct LayerMask
 	{
 		int m_Mask;
 		public int value { get { return m_Mask; } set { m_Mask = value; } }
@@ -48,7 +48,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct RaycastHit
+	public partial struct RaycastHit
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
@@ -58,7 +58,7 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponent<Rigidbody>(); } }
 	}
 
-	public class Collider : Component
+	public partial class Collider : Component
 	{
 		[SerializeField] internal bool m_Enabled = true;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
@@ -87,7 +87,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class BoxCollider : Collider
+	public partial class BoxCollider : Collider
 	{
 		[SerializeField] Vector3 m_Center = Vector3.zero;
 		[SerializeField] Vector3 m_Size = Vector3.one;
@@ -100,7 +100,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
+	public partial class SphereCollider : Collider
 	{
 		[SerializeField] Vector3 m_Center = Vector3.zero;
 		[SerializeField] float m_Radius = 0.5f;
@@ -113,7 +113,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider : Collider
+	public partial class CapsuleCollider : Collider
 	{
 		[SerializeField] Vector3 m_Center = Vector3.zero;
 		[SerializeField] float m_Radius = 0.5f;
@@ -124,7 +124,7 @@ namespace UnityEngine
 		internal override Bounds WorldBounds() { return new Bounds(transform.TransformPoint(m_Center), new Vector3(m_Radius * 2f, m_Height, m_Radius * 2f)); }
 	}
 
-	public class CharacterController : Collider
+	public partial class CharacterController : Collider
 	{
 		[SerializeField] Vector3 m_Center = Vector3.zero;
 		[SerializeField] float m_Radius = 0.5f;
@@ -156,7 +156,7 @@ namespace UnityEngine
 		internal override Bounds WorldBounds() { return new Bounds(transform.TransformPoint(m_Center), new Vector3(m_Radius * 2f, m_Height, m_Radius * 2f)); }
 	}
 
-	public class ControllerColliderHit
+	public partial class ControllerColliderHit
 	{
 		public CharacterController controller { get; internal set; }
 		public Collider collider { get; internal set; }
@@ -168,7 +168,7 @@ namespace UnityEngine
 		public float moveLength { get; internal set; }
 	}
 
-	public class Rigidbody : Component
+	public partial class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
@@ -181,7 +181,7 @@ namespace UnityEngine
 		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 	}
 
-	public static class Physics
+	public static partial class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
 		public const int IgnoreRaycastLayer = 4;

@@ -14,13 +14,13 @@ namespace UnityEngine
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 
-	public class UnityException : Exception
+	public partial class UnityException : Exception
 	{
 		public UnityException() { }
 		public UnityException(string message) : base(message) { }
 	}
 
-	public static class Application
+	public static partial class Application
 	{
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
@@ -43,7 +43,7 @@ namespace UnityEngine
 		public static bool HasUserAuthorization(UserAuthorization mode) { return true; }
 	}
 
-	public static class Screen
+	public static partial class Screen
 	{
 		public static int width { get; set; } = 1136;
 		public static int height { get; set; } = 640;
@@ -54,7 +54,7 @@ namespace UnityEngine
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
-	public static class SleepTimeout
+	public static partial class SleepTimeout
 	{
 		public const int NeverSleep = -1;
 		public const int SystemSetting = -2;
@@ -62,7 +62,7 @@ namespace UnityEngine
 
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
-	public struct Touch
+	public partial struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
@@ -71,7 +71,7 @@ namespace UnityEngine
 		public int tapCount { get; set; }
 	}
 
-	public struct LocationInfo
+	public partial struct LocationInfo
 	{
 		public float latitude { get; internal set; }
 		public float longitude { get; internal set; }
@@ -79,7 +79,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>The device has no position sensor: starting the service fails.</summary>
-	public class LocationService
+	public partial class LocationService
 	{
 		public bool isEnabledByUser { get { return false; } }
 		public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
@@ -90,7 +90,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Input as the host program feeds it: touches and the mouse are set from outside.</summary>
-	public static class Input
+	public static partial class Input
 	{
 		static readonly LocationService s_Location = new LocationService();
 		public static readonly List<Touch> Touches = new List<Touch>();
@@ -114,7 +114,7 @@ namespace UnityEngine
 
 	public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
 
-	public static class SystemInfo
+	public static partial class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get; set; } = "local-device-0001";
 		public static string deviceModel { get { return "Desktop"; } }
@@ -128,20 +128,20 @@ namespace UnityEngine
 		public static bool supportsRenderTextures { get { return true; } }
 	}
 
-	public static class RenderSettings
+	public static partial class RenderSettings
 	{
 		public static bool fog { get; set; }
 		public static Color fogColor { get; set; }
 		public static Color ambientLight { get; set; }
 	}
 
-	public static class LightmapSettings
+	public static partial class LightmapSettings
 	{
 		public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
 	}
 
 	/// <summary>The Android bridge: there is no Java side here, so calls answer nothing and objects are blank.</summary>
-	public class AndroidJavaObject : IDisposable
+	public partial class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
 		public string ClassName { get; private set; }
@@ -154,19 +154,19 @@ namespace UnityEngine
 		public void Dispose() { }
 	}
 
-	public class AndroidJavaClass : AndroidJavaObject
+	public partial class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass(string className) : base(className) { }
 	}
 
-	public struct WebCamDevice
+	public partial struct WebCamDevice
 	{
 		public string name { get; internal set; }
 		public bool isFrontFacing { get; internal set; }
 	}
 
 	/// <summary>The device stand-in's camera: one back camera whose frames are blank.</summary>
-	public class WebCamTexture : Texture
+	public partial class WebCamTexture : Texture
 	{
 		bool m_Playing;
 		int m_PlayFrame;
@@ -189,7 +189,7 @@ namespace UnityEngine
 		public Color[] GetPixels() { return new Color[m_Width * m_Height]; }
 	}
 
-	public sealed class AssetBundle : Object
+	public sealed partial class AssetBundle : Object
 	{
 		public Object mainAsset { get { return null; } }
 		public Object LoadAsset(string name) { return Resources.Load(name); }

@@ -6,7 +6,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public static class PlayerPrefs
+	public static partial class PlayerPrefs
 	{
 		/// <summary>The file that holds the keys (playerprefs.json beside the program; the env variable PLAYERPREFS_FILE moves it).</summary>
 		public static string FilePath = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? Path.Combine(AppContext.BaseDirectory, "playerprefs.json");

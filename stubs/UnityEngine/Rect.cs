@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
 	[Serializable]
-	public struct Rect
+	public partial struct Rect
 	{
 		float m_XMin, m_YMin, m_Width, m_Height;
 
@@ -44,7 +44,7 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public struct Bounds
+	public partial struct Bounds
 	{
 		public Vector3 center;
 		public Vector3 extents;
@@ -98,7 +98,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Ray
+	public partial struct Ray
 	{
 		Vector3 m_Origin;
 		Vector3 m_Direction;
@@ -110,7 +110,7 @@ namespace UnityEngine
 		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 	}
 
-	public struct Plane
+	public partial struct Plane
 	{
 		public Vector3 normal;
 		public float distance;
@@ -128,7 +128,7 @@ namespace UnityEngine
 		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(normal, p) + distance; }
 	}
 
-	public struct Matrix4x4
+	public partial struct Matrix4x4
 	{
 		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 

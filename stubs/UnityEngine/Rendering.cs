@@ -12,7 +12,7 @@ namespace UnityEngine
 	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
-	public class Renderer : Component
+	public partial class Renderer : Component
 	{
 		[SerializeField] internal bool m_Enabled = true;
 		[SerializeField] internal Material[] m_Materials = new Material[0];
@@ -52,9 +52,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
+	public partial class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer
+	public partial class SkinnedMeshRenderer : Renderer
 	{
 		[SerializeField] Mesh m_Mesh;
 		[SerializeField] Transform[] m_Bones = new Transform[0];
@@ -67,7 +67,7 @@ namespace UnityEngine
 		public bool updateWhenOffscreen { get; set; }
 	}
 
-	public class LineRenderer : Renderer
+	public partial class LineRenderer : Renderer
 	{
 		[SerializeField] Vector3[] m_Positions = new Vector3[2];
 		public Color startColor { get; set; } = Color.white;
@@ -88,7 +88,7 @@ namespace UnityEngine
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
 
-	public class MeshFilter : Component
+	public partial class MeshFilter : Component
 	{
 		[SerializeField] Mesh m_Mesh;
 		bool m_Instanced;
@@ -107,14 +107,14 @@ namespace UnityEngine
 		}
 	}
 
-	public struct CombineInstance
+	public partial struct CombineInstance
 	{
 		public Mesh mesh { get; set; }
 		public int subMeshIndex { get; set; }
 		public Matrix4x4 transform { get; set; }
 	}
 
-	public sealed class Mesh : Object
+	public sealed partial class Mesh : Object
 	{
 		Vector3[] m_Vertices = new Vector3[0];
 		Vector3[] m_Normals = new Vector3[0];
@@ -134,6 +134,7 @@ namespace UnityEngine
 		public BoneWeight[] boneWeights { get { return (BoneWeight[])m_BoneWeights.Clone(); } set { m_BoneWeights = (BoneWeight[])value.Clone(); } }
 		public Matrix4x4[] bindposes { get { return (Matrix4x4[])m_BindPoses.Clone(); } set { m_BindPoses = (Matrix4x4[])value.Clone(); } }
 		public int vertexCount { get { return m_Vertices.Length; } }
+		public bool isReadable { get { return true; } }
 		public Bounds bounds { get; set; }
 
 		public void Clear()
@@ -179,13 +180,13 @@ namespace UnityEngine
 		public void MarkDynamic() { }
 	}
 
-	public struct BoneWeight
+	public partial struct BoneWeight
 	{
 		public int boneIndex0 { get; set; }
 		public float weight0 { get; set; }
 	}
 
-	public class Shader : Object
+	public partial class Shader : Object
 	{
 		static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
 		public static Shader Find(string name) { return new Shader { name = name }; }
@@ -204,7 +205,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Material : Object
+	public partial class Material : Object
 	{
 		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
@@ -241,6 +242,9 @@ namespace UnityEngine
 		public void SetInt(string name, int value) { m_Props[name] = (float)value; }
 		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
+		public void SetMatrix(string name, Matrix4x4 value) { m_Props[name] = value; }
+		public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
+		public void CopyPropertiesFromMaterial(Material mat) { foreach (var p in mat.m_Props) m_Props[p.Key] = p.Value; }
 		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
 		public void SetTexture(int id, Texture value) { SetTexture(Shader.NameOf(id), value); }
@@ -253,7 +257,7 @@ namespace UnityEngine
 		internal override Object CloneAsset() { return new Material(this); }
 	}
 
-	public class Texture : Object
+	public partial class Texture : Object
 	{
 		[SerializeField] internal int m_Width = 2;
 		[SerializeField] internal int m_Height = 2;
@@ -264,7 +268,7 @@ namespace UnityEngine
 		public TextureWrapMode wrapMode { get; set; }
 	}
 
-	public class Texture2D : Texture
+	public partial class Texture2D : Texture
 	{
 		Color[] m_Pixels;
 
@@ -329,7 +333,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class RenderTexture : Texture
+	public partial class RenderTexture : Texture
 	{
 		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
@@ -341,9 +345,9 @@ namespace UnityEngine
 		public bool IsCreated() { return true; }
 	}
 
-	public sealed class LightmapData { }
+	public sealed partial class LightmapData { }
 
-	public class Camera : Behaviour
+	public partial class Camera : Behaviour
 	{
 		public static Camera main
 		{

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
 	[Serializable]
-	public struct Vector2
+	public partial struct Vector2
 	{
 		public float x;
 		public float y;
@@ -72,7 +72,7 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public struct Vector3
+	public partial struct Vector3
 	{
 		public float x;
 		public float y;
@@ -188,7 +188,7 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public struct Vector4
+	public partial struct Vector4
 	{
 		public float x;
 		public float y;
