@@ -972,7 +972,7 @@ public partial class Character : StageObject
     // 演出光のステータスの削除.
     public void RemovePlaceEffectStatus()
     {
-        Refer.Status[] status = CharacterStatusPlaceEffect.DerivationType;
+        Refer.Status[] status = CharacterStatusPlaceEffect.DerivationType.ToArray();
         for (int i = 0, iMax = status.Length; i < iMax; ++i)
         {
             Refer.Status state = status[i];

@@ -63,7 +63,7 @@ public class CharacterStatusSpPoison : CharacterStatusSpaceTimeEffectBase {
 		IState currentState = owner.StateContext.CurrentState;
 		// Re-enters idle only when already idle, so the character refreshes without the poison's
 		// state.
-		if (currentState != null && currentState.GetID () == CharacterState.STATE_INDEX.INDEX_IDLE) {
+		if (currentState != null && currentState.GetID () == (int)Character.StateType.Idle) {
 			owner.Idle(false);
 		}
 	}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Network;
 using App;
 using Coop_Model;
 
@@ -188,6 +187,7 @@ public partial class CoopManager : Singleton<CoopManager>
 		Coop4,				// ４人協力
 		Coop2p,				// club_sp2Pクエスト　2p協力
 		Single2p,			// club_sp2Pクエストの片割れ１ｐ　厳密には1p協力プレイ
+		VS,
 	};
 
 	public delegate void OnConfirmEventHandler();

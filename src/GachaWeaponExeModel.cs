@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Old;
 
 /// <summary>
 /// ガチャを実行した結果を表す.

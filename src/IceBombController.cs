@@ -1,4 +1,3 @@
-using JWLibCS;
 using UnityEngine;
 
 /// <summary>

@@ -1,106 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Network;
-using Network.URLProvider;
 using UnityEngine;
 
 public partial class InGameManager : Singleton<InGameManager> {
 
-    #region ActionSkillInfo class
-
-    private partial class ActionSkillInfo {
-
-        #region Methods
-
-        private int CalcHeal(Player player) {
-
-            ActionSkillTable.Data actionSkillData = ActionSkillTable.Datas[player.GetSlotActionSkillId(this.slotId)];
-            int skillHealValue = player.GetCachedSkillAttackValueForAI(actionSkillData);
-            // A friend only counts as hurt once it is missing at least this much HP, so the heal
-            // is not used for chip damage. The cast truncates toward zero.
-            var minDamageHp = (int)(skillHealValue * 0.2f);
-
-            List<Character> friends = Singleton<CharacterManager>.I.GetFriends();
-            var activeFriends = new List<Character>();
-            // Null entries and dead friends are dropped so that they affect neither the "all
-            // unhurt" check nor the score.
-            friends.ForEach(delegate(Character friend) {
-                if (friend == null) {
-                    return;
-                }
-
-                if (friend.IsDead()) {
-                    return;
-                }
-
-                activeFriends.Add(friend);
-            });
-
-            // Returns 0 when every living friend is missing less HP than 20% of the skill's heal
-            // value. For example, a heal of 500 gives a threshold of 100, so a friend at 910/1000
-            // counts as unhurt but one at 900/1000 does not. With no living friends, both counts
-            // are 0, so this also returns 0.
-            if (activeFriends.Where(chara => chara.MaxHp - chara.Hp < minDamageHp).Count() == activeFriends.Count()) {
-                return 0;
-            }
-
-            // Any living friend below 30% HP makes healing maximally urgent, whoever it is. The
-            // float cast keeps Hp / MaxHp from being integer division, which would give 0 for
-            // every friend that is not at full HP.
-            if (activeFriends.Where(chara => chara.Hp / (float) chara.MaxHp < 0.3f).Any()) {
-                return 100;
-            }
-
-            int result = 0;
-            foreach (Character friend in activeFriends) {
-                float hpRate = friend.Hp / (float) friend.MaxHp;
-                // The player's own character and the helper weigh far more than other friends. For
-                // example, my chara at 60% adds 50 and another friend at 40% adds 7, for a total
-                // of 57.
-                if (friend == Singleton<CharacterManager>.I.myChara || friend == Singleton<CharacterManager>.I.helper) {
-                    if (hpRate >= 0.7f) {}
-                    // not hurt
-                    else if (hpRate >= 0.5f) {
-                        result += 50;
-                    }
-                    else if (hpRate >= 0.3f) {
-                        result += 80;
-                    }
-                    else {
-                        // hpRate < 0.3
-                        return 100;
-                    }
-
-                    continue;
-                }
-                // not my chara and helper
-
-
-                if (hpRate >= 0.7f) {
-                    continue;
-                }
-
-
-                if (hpRate >= 0.5f) {
-                    result += 5;
-                }
-                else if (hpRate >= 0.3f) {
-                    result += 7;
-                }
-                else // need to heal
-                {
-                    result += SAVE_SKILL_SLOTID_COUNT;
-                }
-            }
-            return result;
-        }
-
-        #endregion
-
-    }
-
-    #endregion
 
     #region Data class
 

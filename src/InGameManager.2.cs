@@ -322,7 +322,7 @@ public partial class InGameManager : Singleton<InGameManager>
         {
             Stage stage = pair.Value;
 
-            foreach (PlacementObject.SaveData data in stage.map.Objects)
+            foreach (global::PlacementObject.SaveData data in stage.map.Objects)
             {
                 int typeId = data.GetTypeId();
                 // The type id packs a class in the upper digits and a subtype in the lower four,

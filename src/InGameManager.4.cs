@@ -100,7 +100,7 @@ public partial class InGameManager : Singleton<InGameManager>
 		int frontRotationOffset = 0;
 		Vector3 summonPopPositionOnTemporary = readerPlayer.myTransform.position + readerPlayer.myTransform.rotation * Quaternion.Euler(0f, frontDirectionOffset, 0f) * (Vector3.forward * frontDist);
 		Quaternion summonRotationOnTemporary = readerPlayer.myTransform.rotation * Quaternion.Euler(0f, frontRotationOffset, 0f);
-		this.SetupSummonCharaTransform(readerPlayer, slotPlayer, summonPopPositionOnTemporary, summonRotationOnTemporary, true);
+		SetupSummonCharaTransform(readerPlayer, slotPlayer, summonPopPositionOnTemporary, summonRotationOnTemporary, true);
 	}
 
 	/// <summary>

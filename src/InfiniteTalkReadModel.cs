@@ -1,4 +1,3 @@
-using Old;
 
 public class InfiniteTalkReadModel : BaseModel
 {

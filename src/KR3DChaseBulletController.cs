@@ -1,4 +1,3 @@
-using JWLibCS;
 using System.Collections.Generic;
 using UnityEngine;
 

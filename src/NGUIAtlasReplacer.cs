@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ModuleI2A;
 
 /// <summary>
 /// Swaps every child sprite and popup list to the atlas the manager returns for the same name, and

@@ -385,7 +385,7 @@ public class NotificationManager : Singleton<NotificationManager>
 				    Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.JetTravel);
 					break;
 				case "present":
-					Singleton<OutGameManager>.I.Menu.OnButtonPresent();
+					Singleton<OutGameManager>.I.Menu.OnButtonPresent(null);
 					break;
 			}
 

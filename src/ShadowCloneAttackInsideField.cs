@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using TableAttackData;
 
 /// <summary>
 /// Area attack centred on the effect: every intervalTime seconds it hurts characters whose weak

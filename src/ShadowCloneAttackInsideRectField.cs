@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TableAttackData;
 
 /// <summary>
 /// Breath variant of the rect attack: the damage box and particles shrink over

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TableAttackData;
 
 /// <summary>
 /// Box attack anchored on an owner bone, with an interval, box length and width read from the

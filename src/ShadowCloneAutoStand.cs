@@ -1,5 +1,4 @@
 using UnityEngine;
-using TableAttackData;
 
 /// <summary>
 /// Stand that fires automatically at the owner's target while it is valid, aiming the stand and

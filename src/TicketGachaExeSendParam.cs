@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CardData;
-using Old;
 
 /// <summary>
 /// ガチャ実行リクエストのために Unity 側から POST する対象のクラス

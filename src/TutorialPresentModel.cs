@@ -131,6 +131,11 @@ public class TutorialPresentModel : BaseModel {
 
 
 
+	/// <summary>Step states kept by Param.Set: 2 means the reward was received.</summary>
+	public static class RECEIVE_STATUS {
+		public const int RECEIVED = 2;
+	}
+
 	public enum TutorialType {
 		/// <summary>
 		/// 名前をつける(ロリショタ作成)

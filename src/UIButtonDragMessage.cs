@@ -1,6 +1,4 @@
 using UnityEngine;
-using ModuleI2A;
-using ModuleHARU;
 [AddComponentMenu("NGUI/Interaction Ex/Button Drag Message")]
 public class UIButtonDragMessage : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ModuleI2A;
 
 [AddComponentMenu("NGUI/Interaction Ex/Button Short Tap Message")]
 public class UIButtonShortTapMessage : MonoBehaviour 

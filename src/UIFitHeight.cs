@@ -1,5 +1,4 @@
 using UnityEngine;
-using ModuleI2A;
 
 /// <summary>
 /// Sets the widget height to the UI root's manual height, optionally keeping the aspect ratio.

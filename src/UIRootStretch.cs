@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ModuleI2A;
 
 /// <summary>
 /// Keeps the UI root's manual height at m_ManualWidth scaled by the screen aspect, also in the

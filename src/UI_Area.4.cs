@@ -715,7 +715,7 @@ public partial class UI_Area : UIController
             string message = string.Format(
                     Singleton<MessageManager>.I.GetMessage(Message.Common_msg.AREA_LOCATION_LOCK),
                     item.lockBpName);
-            Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YESNO, message, delegate ( Dialog.Result r )
+            Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YesNo, message, delegate ( Dialog.Result r )
             {
                 if ( r == Dialog.Result.Yes )
                 {

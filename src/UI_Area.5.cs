@@ -443,7 +443,7 @@ public partial class UI_Area : UIController
 			Singleton<OutGameManager>.I.Menu.ScreenOutTopMenu(0f);
 			Singleton<OutGameManager>.I.Menu.ScreenOutBottomMenu(0f);
 		}
-		if (CurrentPlace == UI_Area.Place.Top)
+		if (CurrentPlace == UI_Area.Place.Map)
 		{
 			if (null != m_MapInfo.m_EventBanner)
 			{
@@ -487,7 +487,7 @@ public partial class UI_Area : UIController
 			Singleton<OutGameManager>.I.Menu.ScreenInTopMenu(1f);
 			Singleton<OutGameManager>.I.Menu.ScreenInBottomMenu(1f);
 		}
-		if (CurrentPlace == UI_Area.Place.Top)
+		if (CurrentPlace == UI_Area.Place.Map)
 		{
 			if (null != m_MapInfo.m_EventBanner)
 			{

@@ -428,7 +428,7 @@ public partial class UI_Area : UIController
 	{
 		// The recursion walks every type from the given one up to TYPE_MAX, showing only the gifts
 		// that can be taken, and calls onCompleteAll exactly once at the end.
-		if (tutorialPresentType >= TutorialPresentModel.TutorialType.TYPE_MAX)
+		if (tutorialPresentType >= TutorialPresentModel.TutorialType.MAX)
 		{
 			onCompleteAll();
 			return;
@@ -468,11 +468,11 @@ public partial class UI_Area : UIController
 
 		var mainTex = mainList.First().texture;
 		
-		var subTexList = new List<Texture2D>((int)TutorialPresentModel.TutorialType.TYPE_MAX);
+		var subTexList = new List<Texture2D>((int)TutorialPresentModel.TutorialType.MAX);
 		
 		// One sub texture is added per type in enum order, taken from the "on" list once the gift
 		// is held and from the "off" list otherwise; First throws if a type has no entry.
-		for( TutorialPresentModel.TutorialType type = TutorialPresentModel.TutorialType.UPDATE_USERNAME_AFTER; type < TutorialPresentModel.TutorialType.TYPE_MAX; ++type )
+		for( TutorialPresentModel.TutorialType type = TutorialPresentModel.TutorialType.UPDATE_USERNAME_AFTER; type < TutorialPresentModel.TutorialType.MAX; ++type )
 		{
 			Texture2D t;
 			if( Singleton<GlobalDataManager>.I.m_Player.tutorialPresent.HasGetPresent( type ) )

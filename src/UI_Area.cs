@@ -606,6 +606,7 @@ public partial class UI_Area : UIController
         /// </summary>
         public GameObject[] statusIconArray = new GameObject[2];
         public GameObject memoryIcon = null;
+        public GameObject m_EventIcon = null;
     }
 
     #region 3Dモデル
@@ -657,21 +658,5 @@ public partial class UI_Area : UIController
 
     Action<Action> onChangeScene;
 
-    /// <summary>
-    /// Panels the screen can be showing; the values run from 0 upward in declaration order.
-    /// </summary>
-    enum Place
-    {
-        Overall = 0,
-        Map,
-        EventSelct,
-        Location,
-        Friend,
-        Deck,
-        Coop,
-        Searchnum,
-        SHIRATAMA,
-        FOURSTAR
-    }
     Place m_CurrentPlace;
 }

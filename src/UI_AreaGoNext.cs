@@ -333,7 +333,7 @@ public class UI_AreaGoNext : MonoBehaviour
 		param.questType = (Int32)Singleton<GlobalDataManager>.I.m_CurrentLocation.questType;
 		param.deckNumber = Singleton<GlobalDataManager>.I.m_Player.status.deckNo;
 		param.questCodeDesc = 1;
-		yield return StartCoroutine(Singleton<NetworkManager>.I.Request(QuestListModel.URL, param, (r) => { questListModel = r; }));
+		yield return StartCoroutine(Singleton<NetworkManager>.I.Request<QuestListSendParam, QuestListModel>(QuestListModel.URL, param, (r) => { questListModel = r; }));
 
 		List<HelperInfo> infos = new List<HelperInfo>();
 		// A negative resultCode is treated as failure. Yes restarts this request, while the

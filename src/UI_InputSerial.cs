@@ -142,7 +142,7 @@ public class UI_InputSerial : MonoBehaviour
 	/// </summary>
 	private void OnSendSerial(int id, string serial, UI_SerialCodeListItem.SerialType type)
 	{
-		if (type == UI_SerialCodeListItem.SerialType.InviteCode)
+		if (type == UI_SerialCodeListItem.SerialType.Invite)
 			RequestInviteCode(serial);
 		else
 			RequestSerialCode(id, serial);

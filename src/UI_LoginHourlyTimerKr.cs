@@ -1,5 +1,4 @@
 using UnityEngine;
-using ModuleHARU;
 using System;
 
 public class UI_LoginHourlyTimerKr : MonoBehaviour

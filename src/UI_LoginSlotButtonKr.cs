@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ModuleHARU;
 using System;
 
 public class UI_LoginSlotButtonKr : MonoBehaviour

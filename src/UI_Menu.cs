@@ -2703,7 +2703,7 @@ public class UI_Menu : UIController {
 	public void OpenLoginStampKr() {
 		if ( Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName ) {
 			if ( m_LoginStampKr != null ) {
-				m_LoginStampKr.Open( null, UI_LoginStamp.Type.COMMON, ()=>{} );
+				m_LoginStampKr.Open( null, UI_LoginStamp.Type.Menu, ()=>{} );
 			}
 		}
 		else {

@@ -27,9 +27,9 @@ public class UI_MonsterBookStepController : MonoBehaviour {
 			if (Util.Within(m_StepInfoList, step)){
 				StepInfo stepInfo = m_StepInfoList[step];
 				MonsterBook.MonsterInfo.InfoState infoState = monsterInfo.infoStateList[step];
-				bool showInfo = (infoState.state != (int)MonsterBook.MonsterInfo.InfoState.State.NOT_YET);
-				bool showIcon = (infoState.state == (int)MonsterBook.MonsterInfo.InfoState.State.NEW);
-				bool showQuestion = (infoState.state == (int)MonsterBook.MonsterInfo.InfoState.State.NOT_YET);
+				bool showInfo = (infoState.state != (int)MonsterBook.MonsterInfo.InfoState.State.Lock);
+				bool showIcon = (infoState.state == (int)MonsterBook.MonsterInfo.InfoState.State.Unread);
+				bool showQuestion = (infoState.state == (int)MonsterBook.MonsterInfo.InfoState.State.Lock);
 
 				SetupInfo(stepInfo, showInfo, showIcon, showQuestion);
 			}

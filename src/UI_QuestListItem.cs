@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Network;
-using Player;
 using System.Linq;
 using System;
 
@@ -1168,6 +1166,7 @@ public class UI_QuestListItem : MonoBehaviour
 		AfterTalk,	// クリア後会話(クリア後、リザルト前会話)
 		ProgressTalk,	// 進行度会話(敵配置無しボス戦会話)
 		DungeonTalk,	// ダンジョンクリア会話(ダンジョンクリア会話)
+		None = -1,
 	}
 
 	/// <summary>

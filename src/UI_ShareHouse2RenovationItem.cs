@@ -57,7 +57,7 @@ public class UI_ShareHouse2RenovationItem : MonoBehaviour
 				return;
 			}
 
-			if (asset.Error != AssetModel.ErrorType.None)
+			if (asset.Error != App.Network.Error.None)
 			{
 				return;
 			}

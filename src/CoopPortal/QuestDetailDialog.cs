@@ -258,7 +258,7 @@ namespace CoopPortal
                     if (this == null)
                         return;
 
-                    if (asset == null || asset.Error != ErrorType.NONE)
+                    if (asset == null || asset.Error != App.Network.Error.NONE)
                         return;
 
                     if (asset.results.ContainsKey(location.BannerImagePath))
@@ -294,7 +294,7 @@ namespace CoopPortal
                     {
                         return;
                     }
-                    if (asset == null || asset.Error != ErrorType.NONE)
+                    if (asset == null || asset.Error != App.Network.Error.NONE)
                     {
                         return;
                     }
@@ -347,7 +347,7 @@ namespace CoopPortal
                     {
                         return;
                     }
-                    if (asset == null || asset.Error != ErrorType.NONE)
+                    if (asset == null || asset.Error != App.Network.Error.NONE)
                     {
                         return;
                     }
@@ -382,11 +382,11 @@ namespace CoopPortal
             {
                 m_MonsterInfoCache.monsterData.Clear();
 
-                var show = (quest != null && quest.Param.monsterData != null && quest.Param.monsterData.Count > 0);
+                var show = (quest != null && quest.result.monsterData != null && quest.result.monsterData.Count > 0);
                 if (show)
                 {
                     m_MonsterInfoRoot.SetActive(true);
-                    m_MonsterInfoCache.monsterData.AddRange(quest.Param.monsterData);
+                    m_MonsterInfoCache.monsterData.AddRange(quest.result.monsterData);
                 }
                 else
                 {
@@ -395,7 +395,7 @@ namespace CoopPortal
 
                 // This line reads quest.Param even when quest is null, so a null quest throws here
                 // despite the null check above it.
-                m_MonsterInfoCache.restrict = quest.Param.restrict;
+                m_MonsterInfoCache.restrict = quest.result.restrict;
             }
         }
 
@@ -406,15 +406,15 @@ namespace CoopPortal
             m_DifficultInfo.SetDifficulty(quest.Difficulty);
 
             // name
-            m_QuestName.text = quest.Param.name;
+            m_QuestName.text = quest.result.name;
 
             // restrict condition
-            if (quest.Param.restrict != null)
+            if (quest.result.restrict != null)
             {
                 // The restrict text is appended in red using NGUI colour markup, where "[-]" ends
                 // the colour.
                 var msgRestrict = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.COOP_QUEST_DETAIL_RESTRICT) + "[ff0000]{0}[-]";
-                m_RestrictText.text = string.Format(msgRestrict, quest.Param.restrict.text);
+                m_RestrictText.text = string.Format(msgRestrict, quest.result.restrict.text);
             }
             else
             {
@@ -422,10 +422,10 @@ namespace CoopPortal
             }
 
             // clear : message & required quest
-            m_ClearText.text = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.COOP_QUEST_DETAIL_CLEAR_REQ) + quest.Param.clearRequirement;
+            m_ClearText.text = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.COOP_QUEST_DETAIL_CLEAR_REQ) + quest.result.clearRequirement;
 
             // bp
-            m_BPText.text = string.Format(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.COOP_QUEST_DETAIL_BP), quest.Param.teamBp);
+            m_BPText.text = string.Format(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.COOP_QUEST_DETAIL_BP), quest.result.teamBp);
             // Re-lays out the detail grid after the labels change, because a hidden restrict label
             // changes the layout.
             m_DetailGrid.Reposition();

@@ -44,11 +44,11 @@ namespace CoopPortal
 
             m_LocationName.text = quest.GetLocationName();
 
-            m_BPLabel.text = string.Format(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.QUEST_BATTLE_POINT), quest.Param.teamBp.ToString());
-            m_Title.text = quest.Param.name;
+            m_BPLabel.text = string.Format(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.QUEST_BATTLE_POINT), quest.result.teamBp.ToString());
+            m_Title.text = quest.result.name;
 
-            m_ClearCondition.text = quest.Param.clearRequirement;
-            m_RestrictData = quest.Param.restrict;
+            m_ClearCondition.text = quest.result.clearRequirement;
+            m_RestrictData = quest.result.restrict;
 
             this.SetupMonsterInfo(quest);
 
@@ -67,18 +67,18 @@ namespace CoopPortal
             {
                 m_MonsterInfoCache.monsterData.Clear();
 
-                var show = (quest != null && quest.Param.monsterData != null && quest.Param.monsterData.Count > 0);
+                var show = (quest != null && quest.result.monsterData != null && quest.result.monsterData.Count > 0);
                 if (show)
                 {
                     m_MonsterInfoButton.SetActive(true);
-                    m_MonsterInfoCache.monsterData.AddRange(quest.Param.monsterData);
+                    m_MonsterInfoCache.monsterData.AddRange(quest.result.monsterData);
                 }
                 else
                 {
                     m_MonsterInfoButton.SetActive(false);
                 }
 
-                m_MonsterInfoCache.restrict = quest.Param.restrict;
+                m_MonsterInfoCache.restrict = quest.result.restrict;
             }
         }
 

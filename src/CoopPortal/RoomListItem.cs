@@ -81,7 +81,7 @@ namespace CoopPortal
 					return;
 				}
 
-				if (asset.Error != AssetModel.errorCode.Success)
+				if (asset.Error != App.Network.Error.Success)
 				{
 					return;
 				}
@@ -104,7 +104,7 @@ namespace CoopPortal
 					return;
 				}
 
-				if (asset.Error != AssetModel.errorCode.Success)
+				if (asset.Error != App.Network.Error.Success)
 				{
 					return;
 				}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 
 // ACKで使用するモデルここから
 namespace Coop_Model

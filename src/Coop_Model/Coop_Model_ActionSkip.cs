@@ -1,6 +1,5 @@
 using UnityEngine;
 using App;
-using Network;
 
 namespace Coop_Model
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System;
-using Network;
 
 namespace Coop_Model
 {

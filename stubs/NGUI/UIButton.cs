@@ -50,6 +50,8 @@ public partial class UIButtonColor : MonoBehaviour
 	}
 
 	public void UpdateColor(bool instant) { SetState(mState, instant); }
+	/// <summary>The older form: the first argument enables or disables the button.</summary>
+	public void UpdateColor(bool shouldBeEnabled, bool immediate) { SetState(shouldBeEnabled ? State.Normal : State.Disabled, immediate); }
 
 	void ApplyColor(Color c)
 	{
@@ -214,6 +216,7 @@ public static partial class NGUITools
 
 public static partial class NGUIText
 {
+	public static Color ParseColor(string text) { return ParseColor(text, 0); }
 	/// <summary>Parses a colour written as six hex digits (RRGGBB) at the given offset.</summary>
 	public static Color ParseColor(string text, int offset)
 	{
@@ -229,4 +232,10 @@ public static partial class NGUIText
 		if (c >= 'A' && c <= 'F') return c - 'A' + 10;
 		return 0xF;
 	}
+}
+
+/// <summary>Binds a key (the device back key, for example) to a click on this object.</summary>
+public partial class UIKeyBinding : MonoBehaviour
+{
+	public KeyCode keyCode = KeyCode.None;
 }

@@ -237,6 +237,8 @@ public partial class UICenterOnChild : MonoBehaviour
 {
 	public float springStrength = 8f;
 	public System.Action onFinished;
+	/// <summary>Raised with the child that is being centred.</summary>
+	public System.Action<GameObject> onStart;
 	public GameObject centeredObject { get; private set; }
 
 	/// <summary>Scrolls the parent panel so that the given child sits at its centre.</summary>
@@ -244,6 +246,7 @@ public partial class UICenterOnChild : MonoBehaviour
 	{
 		if (target == null) return;
 		centeredObject = target.gameObject;
+		if (onStart != null) onStart(centeredObject);
 		var scroll = GetComponentInParent<UIScrollView>();
 		if (scroll == null) return;
 		Vector3 offset = scroll.transform.InverseTransformPoint(target.position);
@@ -290,6 +293,9 @@ public partial class UIAnchor : MonoBehaviour
 	public bool runOnlyOnce = true;
 	public Vector2 relativeOffset = Vector2.zero;
 	public Vector2 pixelOffset = Vector2.zero;
+	/// <summary>When set, the anchor ignores the device's safe area on that axis.</summary>
+	public bool ignoreSafeAreaX;
+	public bool ignoreSafeAreaY;
 }
 
 public partial class UIStretch : MonoBehaviour

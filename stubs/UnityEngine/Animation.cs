@@ -240,6 +240,16 @@ namespace UnityEngine
 			m_State[l] = stateName;
 			m_StateStart[l] = Time.time;
 		}
+		/// <summary>Plays the state with that hash: a state played before on any layer, else one named by the hash.</summary>
+		public void Play(int stateNameHash, int layer, float normalizedTime)
+		{
+			string name = null;
+			foreach (var st in m_State.Values)
+			{
+				if (st != null && StringToHash(st) == stateNameHash) { name = st; break; }
+			}
+			Play(name ?? stateNameHash.ToString(), layer, normalizedTime);
+		}
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
 		/// <summary>The recorded state; with no clip data the state counts as ended once a frame has passed.</summary>

@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		internal GameObject m_GameObject;
 
-		internal override bool IsAlive { get { return !m_Destroyed && (m_GameObject == null || !m_GameObject.m_Destroyed); } }
+		internal override bool IsLiveObject { get { return !m_Destroyed && (m_GameObject == null || !m_GameObject.m_Destroyed); } }
 
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject == null ? null : m_GameObject.m_Transform; } }

@@ -20,21 +20,21 @@ namespace UnityEngine
 
 		public int GetInstanceID() { return m_InstanceID; }
 
-		internal virtual bool IsAlive { get { return !m_Destroyed; } }
+		internal virtual bool IsLiveObject { get { return !m_Destroyed; } }
 
-		public static implicit operator bool(Object exists) { return !ReferenceEquals(exists, null) && exists.IsAlive; }
+		public static implicit operator bool(Object exists) { return !ReferenceEquals(exists, null) && exists.IsLiveObject; }
 
 		public static bool operator ==(Object x, Object y)
 		{
-			bool xNull = ReferenceEquals(x, null) || !x.IsAlive;
-			bool yNull = ReferenceEquals(y, null) || !y.IsAlive;
+			bool xNull = ReferenceEquals(x, null) || !x.IsLiveObject;
+			bool yNull = ReferenceEquals(y, null) || !y.IsLiveObject;
 			if (xNull || yNull) return xNull && yNull;
 			return ReferenceEquals(x, y);
 		}
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
 		public override bool Equals(object other)
 		{
-			if (other == null) return !IsAlive;
+			if (other == null) return !IsLiveObject;
 			return other is Object o && this == o;
 		}
 		public override int GetHashCode() { return m_InstanceID; }
@@ -46,6 +46,8 @@ namespace UnityEngine
 			if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
 			FrameLoop.ScheduleDestroy(obj, t);
 		}
+		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
 		{

@@ -205,4 +205,13 @@ namespace UnityEngine
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? string.Empty).Replace("%20", "+"); }
 		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? string.Empty).Replace("+", " ")); }
 	}
+
+	/// <summary>The engine's legacy networking record of one game session, as the master server lists it.</summary>
+	public sealed partial class HostData
+	{
+		public string gameName;
+		public int connectedPlayers;
+		public int playerLimit;
+		public string comment;
+	}
 }

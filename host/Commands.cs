@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The host's part of the engine: it creates the game's start object, runs frames, and turns typed lines
+	/// into touches and a text picture of the screen.
+	/// </summary>
+	public class Commands
+	{
+		/// <summary>Frames run after the start, so that the first scene is up before the first command.</summary>
+		public static int StartFrames = 90;
+		readonly TextWriter m_Out;
+
+		public Commands(TextWriter output) { m_Out = output; }
+
+		public void Start()
+		{
+			new GameObject("Splash").AddComponent<Splash>();
+			FrameLoop.Run(StartFrames);
+		}
+
+		/// <summary>Runs one command; false on quit.</summary>
+		public bool Execute(string line)
+		{
+			string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return true;
+			switch (parts[0])
+			{
+				case "quit":
+					return false;
+				case "wait":
+					FrameLoop.Run(parts.Length > 1 && int.TryParse(parts[1], out int n) ? n : 1);
+					break;
+				case "click":
+				{
+					var go = parts.Length > 1 ? Find(line.Trim().Substring(6).Trim()) : null;
+					if (go == null) { m_Out.WriteLine("no active object " + (parts.Length > 1 ? line.Trim().Substring(6).Trim() : "")); break; }
+					UICamera.Click(go);
+					FrameLoop.Run(1);
+					break;
+				}
+				case "type":
+				{
+					var go = parts.Length > 1 ? Find(parts[1]) : null;
+					var input = go == null ? null : go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>();
+					if (input == null) { m_Out.WriteLine("no input " + (parts.Length > 1 ? parts[1] : "")); break; }
+					input.value = parts.Length > 2 ? parts[2] : string.Empty;
+					input.Submit();
+					FrameLoop.Run(1);
+					break;
+				}
+				case "screen":
+					m_Out.Write(Screen());
+					break;
+				default:
+					m_Out.WriteLine("commands: click NAME, type NAME TEXT, wait N, screen, quit");
+					break;
+			}
+			return true;
+		}
+
+		/// <summary>The active object of that name (the most recently made one when several share it).</summary>
+		public static GameObject Find(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<Transform>()
+				.Where(t => t.gameObject.activeInHierarchy && t.name == name)
+				.Select(t => t.gameObject)
+				.OrderByDescending(g => g.GetInstanceID())
+				.FirstOrDefault();
+		}
+
+		/// <summary>The active objects as an indented tree, with their labels' text and sprites' names.</summary>
+		public static string Screen()
+		{
+			var sb = new StringBuilder();
+			var roots = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.GetInstanceID());
+			foreach (var root in roots) Write(sb, root, 0);
+			return sb.ToString();
+		}
+
+		static void Write(StringBuilder sb, Transform t, int depth)
+		{
+			if (!t.gameObject.activeInHierarchy) return;
+			sb.Append(new string(' ', depth * 2)).Append(t.name);
+			foreach (var label in t.GetComponents<UILabel>())
+				if (label.enabled && label.text.Length > 0) sb.Append(" [\"").Append(label.text.Replace("\n", "\\n")).Append("\"]");
+			foreach (var sprite in t.GetComponents<UISprite>())
+				if (sprite.enabled && sprite.spriteName.Length > 0) sb.Append(" <").Append(sprite.spriteName).Append('>');
+			sb.AppendLine();
+			foreach (Transform child in t) Write(sb, child, depth + 1);
+		}
+	}
+}

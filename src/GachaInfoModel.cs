@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>The character gachas on offer, and the once-only purchase offer when there is one.</summary>
+public class GachaInfoModel : BaseModel
+{
+	public static string URL = "ajax/gacha/info";
+
+	public Param result = new Param();
+
+	public static string GetBannerPath(string name)
+	{
+		return "TexturesDL/Gacha/Banner/" + name;
+	}
+
+	public static string GetPurchaseBannerPath(string name)
+	{
+		return "TexturesDL/Gacha/PurchaseBanner/" + name;
+	}
+
+	[Serializable]
+	public class Param
+	{
+		public List<GachaMaster> gachaList = new List<GachaMaster>();
+		public OncePurchaseInfoKr oncePurchaseInfoKr;
+	}
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// How many of a gacha's tickets the player holds.
+/// </summary>
+public class UI_GachaItemPossession : MonoBehaviour
+{
+	[SerializeField]
+	private UILabel m_LabelName;
+	[SerializeField]
+	private UILabel m_LabelNum;
+
+	public int HeldNum { get; private set; }
+
+	/// <summary>
+	/// Counts every item id the ticket accepts.
+	/// </summary>
+	public void Setup(GachaCostItem costItem)
+	{
+		int num = 0;
+		foreach (int iId in costItem.iIds)
+		{
+			var item = Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(i => i.iId == iId);
+			if (item != null)
+			{
+				num += item.num;
+			}
+		}
+		HeldNum = num;
+		m_LabelName.text = costItem.name;
+		m_LabelNum.text = num.ToString("#,0");
+	}
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Co-op rooms opened by players who follow each other with the player. The list is requested on
+/// open and refreshed every refreshTime seconds while the window is shown.
+/// </summary>
+public class UI_MutualFollow : MonoBehaviour
+{
+	private const float ITEM_OFFSET_Y = 140f;
+
+	[SerializeField]
+	private Transform m_ListRoot;
+	[SerializeField]
+	private UILabel m_LabelNotFound;
+
+	private Action m_OnClose;
+	private MutualFollowerRoomListModel.Param m_Param;
+	private List<GameObject> m_Rows = new List<GameObject>();
+	private float m_RefreshTimer;
+
+	public MutualFollowerRoomListModel.Param Param { get { return m_Param; } }
+	public string SelectedInviteCode { get; private set; }
+
+	public void Open(Action onClose)
+	{
+		m_OnClose = onClose;
+		RequestList();
+	}
+
+	private void RequestList()
+	{
+		Singleton<NetworkManager>.I.Request<MutualFollowerRoomListModel>(MutualFollowerRoomListModel.URL, (MutualFollowerRoomListModel ret) =>
+		{
+			if (this == null)
+			{
+				return;
+			}
+			if (ret.Error != App.Network.Error.None)
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, (Dialog.Result r) => Close());
+				return;
+			}
+			m_Param = ret.result;
+			m_RefreshTimer = m_Param.refreshTime;
+			UpdateView();
+		});
+	}
+
+	void Update()
+	{
+		if (m_Param == null)
+		{
+			return;
+		}
+		m_RefreshTimer -= Time.deltaTime;
+		if (m_RefreshTimer <= 0f)
+		{
+			m_Param = null;
+			RequestList();
+		}
+	}
+
+	private void UpdateView()
+	{
+		foreach (var row in m_Rows)
+		{
+			Destroy(row);
+		}
+		m_Rows.Clear();
+		m_LabelNotFound.gameObject.SetActive(m_Param.lobbies.Count == 0);
+		for (int i = 0; i < m_Param.lobbies.Count; i++)
+		{
+			var lobby = m_Param.lobbies[i];
+			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_MutualFollowRoomItem")) as GameObject;
+			obj.name = "Room" + i;
+			obj.transform.parent = m_ListRoot;
+			obj.transform.localScale = Vector3.one;
+			obj.transform.localPosition = Vector3.down * ITEM_OFFSET_Y * i;
+			var label = obj.GetComponentInChildren<UILabel>();
+			if (label != null)
+			{
+				string quest = lobby.questInfo != null ? lobby.questInfo.name : string.Empty;
+				string location = lobby.locationInfo != null ? lobby.locationInfo.name : string.Empty;
+				label.text = location + "\n" + quest;
+			}
+			var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
+			message.target = gameObject;
+			message.functionName = "OnSelectRoom";
+			m_Rows.Add(obj);
+		}
+	}
+
+	/// <summary>
+	/// Remembers the tapped room's invite code for the co-op portal and closes.
+	/// </summary>
+	void OnSelectRoom(GameObject rowObj)
+	{
+		int index = m_Rows.IndexOf(rowObj);
+		if (index < 0 || m_Param == null)
+		{
+			return;
+		}
+		SelectedInviteCode = m_Param.lobbies[index].inviteCode;
+		Close();
+	}
+
+	void OnButton(GameObject buttonObj)
+	{
+		Close();
+	}
+
+	public void Close()
+	{
+		Action onClose = m_OnClose;
+		m_OnClose = null;
+		if (onClose != null)
+		{
+			onClose();
+		}
+	}
+}

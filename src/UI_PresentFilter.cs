@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Filter dialog of the present box: which present types to hide, and the sort order. The
+/// choices are edited on a copy; OK keeps them and reports whether they changed, Cancel drops them.
+/// Filter toggle buttons carry the type's number at the end of their name ("Filter3").
+/// </summary>
+public class UI_PresentFilter : MonoBehaviour
+{
+	[SerializeField]
+	private UILabel m_LabelSortOrder;
+
+	private List<PresentModel.Param.TypeIndex> m_HideFilters = new List<PresentModel.Param.TypeIndex>();
+	private PresentModel.Param.SortOrder m_SortOrder = PresentModel.Param.SortOrder.Desc;
+	private List<PresentModel.Param.TypeIndex> m_EditFilters = new List<PresentModel.Param.TypeIndex>();
+	private PresentModel.Param.SortOrder m_EditSortOrder;
+	private Action<bool> m_OnClose;
+
+	public void SetHideFilterAndSortOrder(PresentModel.Param.TypeIndex[] hideFilters, PresentModel.Param.SortOrder sortOrder)
+	{
+		m_HideFilters = hideFilters != null ? hideFilters.Distinct().ToList() : new List<PresentModel.Param.TypeIndex>();
+		m_SortOrder = sortOrder;
+	}
+
+	public PresentModel.Param.TypeIndex[] CurrentHideFilters()
+	{
+		return m_HideFilters.ToArray();
+	}
+
+	public PresentModel.Param.SortOrder CurrentSortOrder()
+	{
+		return m_SortOrder;
+	}
+
+	public void Open(Action<bool> onClose)
+	{
+		m_OnClose = onClose;
+		m_EditFilters = new List<PresentModel.Param.TypeIndex>(m_HideFilters);
+		m_EditSortOrder = m_SortOrder;
+		gameObject.SetActive(true);
+		UpdateView();
+	}
+
+	public bool IsHidden(PresentModel.Param.TypeIndex type)
+	{
+		return m_EditFilters.Contains(type);
+	}
+
+	private void UpdateView()
+	{
+		if (m_LabelSortOrder != null)
+		{
+			m_LabelSortOrder.text = m_EditSortOrder.ToString();
+		}
+	}
+
+	/// <summary>
+	/// Toggles hiding of the type named by the button.
+	/// </summary>
+	void OnButtonFilter(GameObject buttonObj)
+	{
+		string name = buttonObj.name;
+		int end = name.Length;
+		while (end > 0 && char.IsDigit(name[end - 1]))
+		{
+			end--;
+		}
+		int value;
+		if (!int.TryParse(name.Substring(end), out value))
+		{
+			return;
+		}
+		var type = (PresentModel.Param.TypeIndex)value;
+		if (!m_EditFilters.Remove(type))
+		{
+			m_EditFilters.Add(type);
+		}
+		UpdateView();
+	}
+
+	void OnButtonSortOrder(GameObject buttonObj)
+	{
+		m_EditSortOrder = buttonObj.name.StartsWith("Asc") ? PresentModel.Param.SortOrder.Asc : PresentModel.Param.SortOrder.Desc;
+		UpdateView();
+	}
+
+	void OnButtonOK(GameObject buttonObj)
+	{
+		bool isChange = m_EditSortOrder != m_SortOrder
+			|| m_EditFilters.Count != m_HideFilters.Count
+			|| m_EditFilters.Except(m_HideFilters).Any();
+		m_HideFilters = m_EditFilters;
+		m_SortOrder = m_EditSortOrder;
+		Close(isChange);
+	}
+
+	void OnButtonCancel(GameObject buttonObj)
+	{
+		Close(false);
+	}
+
+	private void Close(bool isChange)
+	{
+		gameObject.SetActive(false);
+		Action<bool> onClose = m_OnClose;
+		m_OnClose = null;
+		if (onClose != null)
+		{
+			onClose(isChange);
+		}
+	}
+}

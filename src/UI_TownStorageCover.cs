@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Entrance of the town's weapon storage: one button per warehouse the player has. A warehouse
+/// opens the weapon list in storage mode, which moves weapons between it and the inventory.
+/// </summary>
+public class UI_TownStorageCover : MonoBehaviour
+{
+	/// <summary>The player's own inventory, the other side of every move.</summary>
+	public const int INVENTORY_ID = 0;
+
+	[SerializeField]
+	private Transform m_ButtonRoot;
+
+	private Action<bool> m_OnClose;
+	private bool m_IsMoved;
+	private UI_WeaponEditList m_WeaponList;
+
+	public int WarehouseNum { get { return Singleton<GlobalDataManager>.I.m_Player.status.maxWeaponWarehouse.Count; } }
+
+	public void Setup(Action<bool> onClose)
+	{
+		m_OnClose = onClose;
+		m_IsMoved = false;
+		// Buttons are named "Warehouse1".."WarehouseN"; their number is the warehouse id.
+		for (int i = 0; i < WarehouseNum; i++)
+		{
+			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_TownStorageButton")) as GameObject;
+			obj.name = "Warehouse" + (i + 1);
+			obj.transform.parent = m_ButtonRoot;
+			obj.transform.localScale = Vector3.one;
+			obj.transform.localPosition = Vector3.down * 120f * i;
+			var label = obj.GetComponentInChildren<UILabel>();
+			if (label != null)
+			{
+				label.text = string.Format("{0} ({1})", obj.name, Singleton<GlobalDataManager>.I.m_Player.status.maxWeaponWarehouse[i]);
+			}
+			var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
+			message.target = gameObject;
+			message.functionName = "OnButton";
+		}
+	}
+
+	void OnButton(GameObject buttonObj)
+	{
+		int warehouseId;
+		if (buttonObj.name.StartsWith("Warehouse") && int.TryParse(buttonObj.name.Substring("Warehouse".Length), out warehouseId))
+		{
+			OpenWarehouse(warehouseId);
+			return;
+		}
+		Close();
+	}
+
+	/// <summary>
+	/// Opens the weapon list on the given warehouse; this cover waits hidden until it closes.
+	/// </summary>
+	public void OpenWarehouse(int warehouseId)
+	{
+		var obj = Instantiate(Resources.Load("UI/Prefabs/UI_WeaponEditList")) as GameObject;
+		obj.transform.parent = transform.parent;
+		obj.transform.localPosition = Vector3.zero;
+		obj.transform.localScale = Vector3.one;
+		m_WeaponList = obj.GetComponent<UI_WeaponEditList>();
+		gameObject.SetActive(false);
+		m_WeaponList.OpenStorage(warehouseId, INVENTORY_ID, moved =>
+		{
+			m_IsMoved |= moved;
+			Destroy(m_WeaponList.gameObject);
+			m_WeaponList = null;
+			gameObject.SetActive(true);
+		});
+	}
+
+	public UI_WeaponEditList WeaponList { get { return m_WeaponList; } }
+
+	public void Close()
+	{
+		Action<bool> onClose = m_OnClose;
+		m_OnClose = null;
+		if (onClose != null)
+		{
+			onClose(m_IsMoved);
+		}
+	}
+}

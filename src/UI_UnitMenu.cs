@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The party menu: deck edit, sale of units, the soul board of the leader, the weapon list and the
+/// weapon storage. Each opens its screen over this menu, which waits hidden until it closes.
+/// </summary>
+public class UI_UnitMenu : MonoBehaviour
+{
+	/// <summary>The character shown on the soul board (set by the screen showing the party).</summary>
+	public Player m_Chara;
+
+	private Action m_OnClose;
+	private GameObject m_SubScreen;
+
+	public GameObject SubScreen { get { return m_SubScreen; } }
+
+	public void Open(Action onClose)
+	{
+		m_OnClose = onClose;
+		gameObject.SetActive(true);
+	}
+
+	void OnButton(GameObject buttonObj)
+	{
+		switch (buttonObj.name)
+		{
+		case "Button DeckEdit": OpenDeckEdit(); break;
+		case "Button Sell": OpenSell(); break;
+		case "Button Enhance": OpenEnhance(); break;
+		case "Button Weapon": OpenWeaponList(); break;
+		case "Button Storage": Singleton<OutGameManager>.I.Menu.OpenTownStorage(moved => { }); break;
+		default: Close(); break;
+		}
+	}
+
+	private T OpenSubScreen<T>(string path) where T : MonoBehaviour
+	{
+		var obj = Instantiate(Resources.Load(path)) as GameObject;
+		obj.transform.parent = transform.parent;
+		obj.transform.localPosition = Vector3.zero;
+		obj.transform.localScale = Vector3.one;
+		m_SubScreen = obj;
+		gameObject.SetActive(false);
+		return obj.GetComponent<T>();
+	}
+
+	private void CloseSubScreen()
+	{
+		if (m_SubScreen != null)
+		{
+			Destroy(m_SubScreen);
+			m_SubScreen = null;
+		}
+		gameObject.SetActive(true);
+	}
+
+	public UI_UnitEditList OpenDeckEdit()
+	{
+		var list = OpenSubScreen<UI_UnitEditList>("UI/Prefabs/UI_UnitEditList");
+		list.Open(changed => CloseSubScreen());
+		return list;
+	}
+
+	public UI_UnitSellList OpenSell()
+	{
+		var list = OpenSubScreen<UI_UnitSellList>("UI/Prefabs/UI_UnitSellList");
+		list.Open(Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.units, (decided, units) =>
+		{
+			if (!decided)
+			{
+				CloseSubScreen();
+				return;
+			}
+			ConfirmSell(units);
+		});
+		return list;
+	}
+
+	/// <summary>
+	/// Locked units and the current party's members are not sold; the rest are, after a yes.
+	/// </summary>
+	private void ConfirmSell(UnitModel.Param[] units)
+	{
+		var hand = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandUnits;
+		var sell = new List<UnitModel.Param>();
+		foreach (var unit in units)
+		{
+			if (unit == null)
+			{
+				continue;
+			}
+			if (unit.Card.favorite || hand.Contains(unit))
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, Singleton<MessageManager>.I.GetMessage(Message.Common_msg.WEAPON_SELL_WARN_FAVARITE), null);
+				return;
+			}
+			sell.Add(unit);
+		}
+		var names = new List<string>();
+		sell.ForEach(u => names.Add(u.Name));
+		Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YesNo, string.Join(", ", names.ToArray()), (Dialog.Result sel) =>
+		{
+			if (sel == Dialog.Result.Yes)
+			{
+				RequestSell(sell);
+			}
+		});
+	}
+
+	private void RequestSell(List<UnitModel.Param> units)
+	{
+		var param = new CardSellSendParam();
+		units.ForEach(u => param.ucIds.Add(u.ucId));
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
+		Singleton<NetworkManager>.I.Request<CardSellSendParam, CardSellModel>(CardSellModel.URL, param, (CardSellModel ret) =>
+		{
+			Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
+			if (ret.Error != App.Network.Error.None)
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+				return;
+			}
+			var player = Singleton<GlobalDataManager>.I.m_Player;
+			if (ret.result.userStatus != null)
+			{
+				player.status = ret.result.userStatus;
+			}
+			if (ret.result.cards != null)
+			{
+				player.stockCards = ret.result.cards;
+			}
+			else
+			{
+				player.stockCards.RemoveAll(c => param.ucIds.Contains(c.ucId));
+			}
+			if (ret.result.decks != null)
+			{
+				player.SetDecks(ret.result.decks);
+			}
+			else
+			{
+				foreach (var deck in player.decks)
+				{
+					deck.units.RemoveAll(u => param.ucIds.Contains(u.ucId));
+				}
+				player.RefreshDecks();
+			}
+			CloseSubScreen();
+		});
+	}
+
+	public UI_UnitEnhanceTree OpenEnhance()
+	{
+		var leader = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandLeaderUnit;
+		if (leader == null)
+		{
+			return null;
+		}
+		var tree = OpenSubScreen<UI_UnitEnhanceTree>("UI/Prefabs/SoulBoard/UI_UnitEnhanceTree");
+		tree.Open(leader, m_Chara, CloseSubScreen);
+		return tree;
+	}
+
+	public UI_WeaponEditList OpenWeaponList()
+	{
+		var list = OpenSubScreen<UI_WeaponEditList>("UI/Prefabs/UI_WeaponEditList");
+		var leader = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandLeaderUnit;
+		list.Open(UI_WeaponEditList.MODE.ENHANCE, leader, done => CloseSubScreen());
+		return list;
+	}
+
+	public void Close()
+	{
+		Action onClose = m_OnClose;
+		m_OnClose = null;
+		Util.SafeInvoke(onClose);
+	}
+}

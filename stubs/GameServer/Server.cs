@@ -1,0 +1,154 @@
+// Stand-in for the game's server: the HTTP side (one handler per model URL) and the co-op relay.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.WebSockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	/// <summary>A request as a handler sees it: the URL and the send-param the game posted.</summary>
+	public class Request
+	{
+		public string Url;
+		public JObject Body;
+		public T Param<T>() where T : new() { return Body == null ? new T() : Body.ToObject<T>(); }
+	}
+
+	public class Server
+	{
+		/// <summary>The error code of a reply to a URL that no model declares.</summary>
+		public const int UnknownUrlError = 404;
+
+		readonly HttpListener m_Listener = new HttpListener();
+		readonly PlayerState m_State;
+		readonly Dictionary<string, Func<Request, object>> m_Handlers = new Dictionary<string, Func<Request, object>>();
+		readonly Dictionary<string, Type> m_Models = new Dictionary<string, Type>();
+		readonly Relay m_Relay = new Relay();
+
+		public Server(int port, PlayerState state)
+		{
+			m_State = state;
+			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			foreach (var t in typeof(BaseModel).Assembly.GetTypes())
+			{
+				if (!typeof(BaseModel).IsAssignableFrom(t) || t.IsAbstract) continue;
+				var f = t.GetField("URL", BindingFlags.Public | BindingFlags.Static);
+				if (f != null && f.GetValue(null) is string url && !string.IsNullOrEmpty(url)) m_Models[url.Trim('/')] = t;
+			}
+			Handlers.Register(this, state);
+		}
+
+		public void Handle(string url, Func<Request, object> handler) { m_Handlers[url] = handler; }
+
+		public void Start()
+		{
+			m_Listener.Start();
+			Task.Run(Loop);
+		}
+
+		public void Stop() { m_Listener.Stop(); }
+
+		async Task Loop()
+		{
+			while (m_Listener.IsListening)
+			{
+				HttpListenerContext ctx;
+				try { ctx = await m_Listener.GetContextAsync(); }
+				catch (Exception) { return; }
+				_ = Task.Run(() => Serve(ctx));
+			}
+		}
+
+		async Task Serve(HttpListenerContext ctx)
+		{
+			string url = ctx.Request.Url.AbsolutePath.Trim('/');
+			if (url == "relay" && ctx.Request.IsWebSocketRequest)
+			{
+				await m_Relay.Serve(ctx);
+				return;
+			}
+			string body;
+			using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = await reader.ReadToEndAsync();
+			string reply;
+			try { reply = Answer(url, body); }
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("server: " + url + ": " + e);
+				reply = JsonConvert.SerializeObject(new { error = 500, errorMsg = e.Message });
+			}
+			var bytes = Encoding.UTF8.GetBytes(reply);
+			ctx.Response.ContentType = "application/json";
+			ctx.Response.ContentLength64 = bytes.Length;
+			await ctx.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+			ctx.Response.Close();
+		}
+
+		/// <summary>Answers a request: its handler's reply, else the model's own reply with error 0, else an error for an unknown URL.</summary>
+		public string Answer(string url, string body)
+		{
+			var request = new Request { Url = url, Body = string.IsNullOrWhiteSpace(body) ? null : JObject.Parse(body) };
+			object reply;
+			lock (m_State)
+			{
+				if (m_Handlers.TryGetValue(url, out var handler)) reply = handler(request);
+				else if (m_Models.TryGetValue(url, out var model)) reply = Activator.CreateInstance(model);
+				else reply = new { error = UnknownUrlError, errorMsg = "unknown URL " + url };
+			}
+			return JsonConvert.SerializeObject(reply);
+		}
+	}
+
+	/// <summary>The co-op relay: each text message a member sends goes to the other members of its room.</summary>
+	public class Relay
+	{
+		readonly Dictionary<string, List<WebSocket>> m_Rooms = new Dictionary<string, List<WebSocket>>();
+
+		public async Task Serve(HttpListenerContext ctx)
+		{
+			string room = ctx.Request.QueryString["room"] ?? "lobby";
+			var ws = (await ctx.AcceptWebSocketAsync(null)).WebSocket;
+			lock (m_Rooms)
+			{
+				if (!m_Rooms.TryGetValue(room, out var members)) m_Rooms[room] = members = new List<WebSocket>();
+				members.Add(ws);
+			}
+			var buffer = new byte[64 * 1024];
+			try
+			{
+				while (ws.State == WebSocketState.Open)
+				{
+					var ms = new MemoryStream();
+					WebSocketReceiveResult r;
+					do
+					{
+						r = await ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+						if (r.MessageType == WebSocketMessageType.Close) break;
+						ms.Write(buffer, 0, r.Count);
+					} while (!r.EndOfMessage);
+					if (r.MessageType == WebSocketMessageType.Close) break;
+					WebSocket[] others;
+					lock (m_Rooms) others = m_Rooms[room].Where(x => x != ws).ToArray();
+					foreach (var other in others)
+					{
+						try { await other.SendAsync(new ArraySegment<byte>(ms.ToArray()), r.MessageType, true, CancellationToken.None); }
+						catch (WebSocketException) { }
+					}
+				}
+			}
+			catch (WebSocketException) { }
+			finally
+			{
+				lock (m_Rooms) m_Rooms[room].Remove(ws);
+				try { await ws.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None); } catch (Exception) { }
+			}
+		}
+	}
+}
