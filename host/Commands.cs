@@ -46,10 +46,18 @@ namespace Host
 				}
 				case "type":
 				{
-					var go = parts.Length > 1 ? Find(parts[1]) : null;
-					var input = go == null ? null : go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>();
-					if (input == null) { m_Out.WriteLine("no input " + (parts.Length > 1 ? parts[1] : "")); break; }
-					input.value = parts.Length > 2 ? parts[2] : string.Empty;
+					// the name may hold spaces: the longest run of words that names an active input wins
+					string[] words = line.Trim().Split(' ');
+					UIInput input = null;
+					int nameWords = words.Length - 1;
+					for (; nameWords >= 1 && input == null; nameWords--)
+					{
+						var go = Find(string.Join(" ", words, 1, nameWords));
+						input = go == null ? null : go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>();
+						if (input != null) break;
+					}
+					if (input == null) { m_Out.WriteLine("no input in: " + line); break; }
+					input.value = string.Join(" ", words, 1 + nameWords, words.Length - 1 - nameWords);
 					input.Submit();
 					FrameLoop.Run(1);
 					break;
@@ -64,14 +72,25 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>The active object of that name (the most recently made one when several share it).</summary>
+		/// <summary>
+		/// The active object of that name, or whose path ends with that path ("Parent/Child"); the most
+		/// recently made one when several match.
+		/// </summary>
 		public static GameObject Find(string name)
 		{
 			return UnityEngine.Object.FindObjectsOfType<Transform>()
-				.Where(t => t.gameObject.activeInHierarchy && t.name == name)
+				.Where(t => t.gameObject.activeInHierarchy && Matches(t, name))
 				.Select(t => t.gameObject)
 				.OrderByDescending(g => g.GetInstanceID())
 				.FirstOrDefault();
+		}
+
+		static bool Matches(Transform t, string path)
+		{
+			string[] parts = path.Split('/');
+			for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+				if (t == null || t.name != parts[i]) return false;
+			return true;
 		}
 
 		/// <summary>The active objects as an indented tree, with their labels' text and sprites' names.</summary>

@@ -20,7 +20,7 @@ public static class Native
 	/// <summary>How purchases are made on this device: a desktop build sells nothing through a store.</summary>
 	public static int GetPurchaseType()
 	{
-		return (int)PurchaseType.INHOUSE;
+		return (int)PurchaseType.STORE;
 	}
 
 	/// <summary>Starts buying a product; the answer goes to ShopReceiver (empty: nothing bought).</summary>

@@ -8,19 +8,25 @@ using Newtonsoft.Json;
 [JsonConverter(typeof(XorIntJsonConverter))]
 public struct XorInt : IEquatable<XorInt>
 {
-	private static readonly int s_Key = new Random().Next() | 1;
+	private static readonly Random s_Random = new Random();
 
+	// Each value carries its own key; a default XorInt (both zero) reads as 0.
+	private int m_Key;
 	private int m_Masked;
 
 	public XorInt(int value)
 	{
-		m_Masked = value ^ s_Key;
+		lock (s_Random)
+		{
+			m_Key = s_Random.Next() | 1;
+		}
+		m_Masked = value ^ m_Key;
 	}
 
 	public int value
 	{
-		get { return m_Masked ^ s_Key; }
-		set { m_Masked = value ^ s_Key; }
+		get { return m_Masked ^ m_Key; }
+		set { this = new XorInt(value); }
 	}
 
 	public static implicit operator int(XorInt x)

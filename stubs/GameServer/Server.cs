@@ -19,6 +19,8 @@ namespace GameServer
 	{
 		public string Url;
 		public JObject Body;
+		/// <summary>Set by a handler to start a session: sent back in the X-Token header.</summary>
+		public string ReplyToken;
 		public T Param<T>() where T : new() { return Body == null ? new T() : Body.ToObject<T>(); }
 	}
 
@@ -78,7 +80,8 @@ namespace GameServer
 			string body;
 			using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = await reader.ReadToEndAsync();
 			string reply;
-			try { reply = Answer(url, body); }
+			string token = null;
+			try { reply = Answer(url, body, out token); }
 			catch (Exception e)
 			{
 				Console.Error.WriteLine("server: " + url + ": " + e);
@@ -86,13 +89,14 @@ namespace GameServer
 			}
 			var bytes = Encoding.UTF8.GetBytes(reply);
 			ctx.Response.ContentType = "application/json";
+			if (token != null) ctx.Response.Headers["X-Token"] = token;
 			ctx.Response.ContentLength64 = bytes.Length;
 			await ctx.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
 			ctx.Response.Close();
 		}
 
 		/// <summary>Answers a request: its handler's reply, else the model's own reply with error 0, else an error for an unknown URL.</summary>
-		public string Answer(string url, string body)
+		public string Answer(string url, string body, out string token)
 		{
 			var request = new Request { Url = url, Body = string.IsNullOrWhiteSpace(body) ? null : JObject.Parse(body) };
 			object reply;
@@ -102,7 +106,8 @@ namespace GameServer
 				else if (m_Models.TryGetValue(url, out var model)) reply = Activator.CreateInstance(model);
 				else reply = new { error = UnknownUrlError, errorMsg = "unknown URL " + url };
 			}
-			return JsonConvert.SerializeObject(reply);
+			token = request.ReplyToken;
+			return JsonConvert.SerializeObject(reply, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
 		}
 	}
 

@@ -139,7 +139,8 @@ namespace UnityEngine
 					try { types = asm.GetTypes(); }
 					catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
 					foreach (var t in types)
-						if (t.Name == name && !t.IsNested && typeof(Object).IsAssignableFrom(t) && (found == null || typeof(MonoBehaviour).IsAssignableFrom(t))) found = t;
+						// a top-level type wins over a nested one of the same name
+						if (t.Name == name && typeof(Object).IsAssignableFrom(t) && (found == null || (found.IsNested && !t.IsNested))) found = t;
 				}
 				s_TypesByName[name] = found;
 				return found;

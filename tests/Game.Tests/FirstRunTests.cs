@@ -1,0 +1,57 @@
+using Host;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class FirstRunTests : GameTest
+	{
+		public FirstRunTests(ServerFixture fixture) : base(fixture) { }
+
+		string DialogText()
+		{
+			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
+			return label == null ? null : label.text;
+		}
+
+		void EnterName(string name)
+		{
+			Do("type Input Name " + name, "click Sprite BG/Button OK", "wait 5");
+		}
+
+		[Fact]
+		public void ANewPlayerNamesThemselvesAndTheAreaOpens()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60");
+			Assert.NotNull(Commands.Find("Input Name"));
+
+			Do("click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)");
+			EnterName("");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SYS_NAME_WARNING_OVER), DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
+
+			EnterName("ElevenChars");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SYS_NAME_WARNING_OVER), DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
+
+			EnterName("Hero");
+			Do("wait 120");
+
+			Assert.Equal("Hero", Singleton<GlobalDataManager>.I.m_Player.info.name);
+			Assert.True(Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName);
+			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
+		}
+
+		[Fact]
+		public void WithoutTheTermsTickedTheNameIsNotSent()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60");
+
+			EnterName("Hero");
+
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SYS_NAME_WARNING_TERMS), DialogText());
+			Assert.False(Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName);
+		}
+	}
+}
