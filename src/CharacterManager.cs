@@ -30,6 +30,8 @@ public class CharacterManager : Singleton<CharacterManager>
 	private GameObject friendRoot;
 	private GameObject enemyRoot;
 	private readonly Dictionary<string, UnityEngine.Object> actionCache = new Dictionary<string, UnityEngine.Object>();
+	/// <summary>The ordering actions the events of every action table name (one table, shared).</summary>
+	private readonly OrderingActionTable orderingActions = new OrderingActionTable();
 
 	/// <summary>Parent of the friendly characters on the stage.</summary>
 	public GameObject FriendRoot
@@ -197,6 +199,7 @@ public class CharacterManager : Singleton<CharacterManager>
 			table = ScriptableObject.CreateInstance<ActionObjectTable>();
 			Newtonsoft.Json.JsonConvert.PopulateObject(text.text, table);
 			table.name = actionId;
+			table.orderingActionTable = orderingActions;
 		}
 		actionCache[actionId] = table;
 		return table;

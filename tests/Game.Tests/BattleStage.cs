@@ -1,0 +1,101 @@
+using System.Collections;
+using System.Reflection;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// A battle stage set up the way InGameManager.Start sets it up, less the HUD: the player's deck
+	/// and the generated quest as the server's replies give them, the in-game manager with its field,
+	/// managers, tables and stages, the first stage entered (its enemies popped) and the party popped
+	/// through CharacterManager, then the stage playing.
+	/// </summary>
+	public class BattleStage
+	{
+		/// <summary>One swordsman (card 1 with a sword) in the deck.</summary>
+		public const string Deck = @"{
+			""stockCards"": [{""ucId"": ""101"", ""cId"": 1, ""cardId"": 1, ""name"": ""Swordsman"", ""level"": 10, ""weaponType"": 1, ""elementType"": 1, ""hp"": 1200, ""sp"": 100, ""atk"": 300, ""def"": 150, ""hit"": 0, ""agi"": 100}],
+			""stockWeapons"": [{""uwId"": ""201"", ""weaponId"": 10001, ""wId"": 10001, ""name"": ""Bronze Sword"", ""level"": 5, ""atk"": 120, ""def"": 10, ""hit"": 0, ""agi"": 5}],
+			""decks"": [{""deckNo"": 0, ""units"": [{""ueId"": ""1"", ""ucId"": ""101"", ""uwId"": ""201""}]}]}";
+
+		/// <summary>The quest picked on the area map.</summary>
+		public const string AreaQuest = @"{""questId"": 1, ""name"": ""Slime hunt"", ""clearRequirement"": ""Defeat every enemy""}";
+
+		/// <summary>One stage with one slime (monster 1); the sword's normal attack.</summary>
+		public const string Quest = @"{""result"": {
+			""actionSkills"": [
+				{""skillId"": 1000100, ""name"": ""Sword attack 1"", ""atkId1"": 1000100},
+				{""skillId"": 3000001, ""name"": ""Flame slash"", ""atkId1"": 3000001}],
+			""stageDatas"": [{""stageId"": 1, ""mapId"": 1,
+				""stageEnemies"": [{""id"": 1, ""spawnId"": 1, ""smonId"": 1}],
+				""stageEnemyParams"": [{""smonId"": 1, ""monsterId"": 1, ""hp"": 3000, ""atk"": 100, ""def"": 50, ""hit"": 100, ""agi"": 100, ""level"": 1}]}]}}";
+
+		public InGameManager Manager;
+		public Player Player;
+		public Monster Monster;
+
+		public static BattleStage Open(string quest = Quest, string deck = Deck)
+		{
+			var data = Singleton<GlobalDataManager>.I;
+			data.m_Player = JsonConvert.DeserializeObject<PlayerModel.Param>(deck);
+			data.m_Player.RefreshDecks();
+			data.m_CurrentQuest = JsonConvert.DeserializeObject<QuestModel.Param>(AreaQuest);
+			data.m_CurrentGeneratedQuest = JsonConvert.DeserializeObject<QuestGenerateModel>(quest).result;
+
+			var stage = new BattleStage();
+			var go = new GameObject("InGameManager");
+			var igm = stage.Manager = go.AddComponent<InGameManager>();
+			igm.enabled = false;	// its Start builds the HUD too; the steps below are the rest of it
+			Call(igm, "CreateFieldObjects");
+			Call(igm, "CreateManagers");
+			Call(igm, "SetupTeamInfo");
+			// the map's points: the party's start and, 2 m ahead, the slime's
+			SpawnPoint(0, Vector3.zero);
+			SpawnPoint(1, new Vector3(0f, 0f, 2f));
+			FrameLoop.Run(1);
+			Run(igm, (IEnumerator)Call(igm, "SetupGlobalData"));
+			Call(igm, "SetupTables");
+			Run(igm, (IEnumerator)Call(igm, "SetupStages"));
+			igm.players = new Player[InGameManager.MaxPlayerNum];
+
+			StageManager stageManager = Singleton<StageManager>.I;
+			stageManager.ChangeStage(igm.currentStageId, -1, Vector3.forward);
+			bool adjust;
+			Run(igm, igm.PopAsyncPlayers(stageManager.GetStartTransform(out adjust), false));
+			stageManager.StateContext.SetState(new StageManagerStatePlaying(stageManager), true);
+			FrameLoop.Run(1);
+
+			stage.Player = Singleton<CharacterManager>.I.myChara as Player;
+			stage.Monster = Singleton<CharacterManager>.I.GetEnemies(false).Find(c => c is Monster) as Monster;
+			return stage;
+		}
+
+		static void SpawnPoint(int id, Vector3 position)
+		{
+			var point = new GameObject("EnemySpawnPoint" + id).AddComponent<EnemySpawnPoint>();
+			point.spawnPointId = id;
+			point.transform.position = position;
+			point.transform.rotation = Quaternion.LookRotation(id == 0 ? Vector3.forward : Vector3.back);
+		}
+
+		static object Call(object target, string method)
+		{
+			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, null);
+		}
+
+		/// <summary>Runs a coroutine of the manager to its end under the frame loop.</summary>
+		static void Run(MonoBehaviour owner, IEnumerator routine)
+		{
+			bool done = false;
+			owner.StartCoroutine(Then(routine, () => done = true));
+			for (int i = 0; i < 300 && !done; i++) FrameLoop.Run(1);
+		}
+
+		static IEnumerator Then(IEnumerator routine, System.Action onDone)
+		{
+			yield return routine;
+			onDone();
+		}
+	}
+}
