@@ -276,7 +276,8 @@ public class StageObject : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds HP up to MaxHp (a dead object is healed only when forced). Returns the HP gained.
+	/// Adds HP up to MaxHp (a dead object is healed only when forced), showing the heal's number
+	/// when asked to. Returns the HP gained.
 	/// </summary>
 	protected virtual int EvaluateHeal(int healValue, bool isDrawFont, bool isForceHeal = false, bool isOverFlowHeal = false, bool isTargetOfHpOverflow = false, AttackTable.HitData hit = null, StageObject healer = null, bool isStopRecoveryLimiter = false)
 	{
@@ -290,6 +291,10 @@ public class StageObject : MonoBehaviour
 		if (hpBar != null)
 		{
 			hpBar.Show(MaxHp > 0 ? (float)Hp / MaxHp : 0f, 3f);
+		}
+		if (isDrawFont)
+		{
+			UI_Life.Draw(healValue, GetWeakPointTransform().position);
 		}
 		return healed;
 	}

@@ -19,6 +19,10 @@ namespace Game.Tests
 			""stockWeapons"": [{""uwId"": ""201"", ""weaponId"": 10001, ""wId"": 10001, ""name"": ""Bronze Sword"", ""level"": 5, ""atk"": 120, ""def"": 10, ""hit"": 0, ""agi"": 5}],
 			""decks"": [{""deckNo"": 0, ""units"": [{""ueId"": ""1"", ""ucId"": ""101"", ""uwId"": ""201""}]}]}";
 
+		/// <summary>A friend's swordsman brought along as helper.</summary>
+		public const string Friend = @"{""Card"": {""ucId"": ""901"", ""cId"": 1, ""cardId"": 1, ""name"": ""Friend"", ""level"": 10, ""weaponType"": 1, ""hp"": 1000, ""sp"": 100, ""atk"": 200, ""def"": 100},
+			""Weapon"": {""uwId"": ""902"", ""weaponId"": 10001, ""wId"": 10001, ""name"": ""Bronze Sword"", ""atk"": 100}}";
+
 		/// <summary>The quest picked on the area map.</summary>
 		public const string AreaQuest = @"{""questId"": 1, ""name"": ""Slime hunt"", ""clearRequirement"": ""Defeat every enemy""}";
 
@@ -26,7 +30,11 @@ namespace Game.Tests
 		public const string Quest = @"{""result"": {
 			""actionSkills"": [
 				{""skillId"": 1000100, ""name"": ""Sword attack 1"", ""atkId1"": 1000100},
-				{""skillId"": 3000001, ""name"": ""Flame slash"", ""atkId1"": 3000001}],
+				{""skillId"": 3000001, ""name"": ""Flame slash"", ""atkId1"": 3000001},
+				{""skillId"": 3000003, ""name"": ""Draining cut"", ""atkId1"": 3000003},
+				{""skillId"": 3000004, ""name"": ""Life steal"", ""atkId1"": 3000004},
+				{""skillId"": 3000005, ""name"": ""Party drain"", ""atkId1"": 3000005},
+				{""skillId"": 3000006, ""name"": ""Dry steal"", ""atkId1"": 3000006}],
 			""stageDatas"": [{""stageId"": 1, ""mapId"": 1,
 				""stageEnemies"": [{""id"": 1, ""spawnId"": 1, ""smonId"": 1}],
 				""stageEnemyParams"": [{""smonId"": 1, ""monsterId"": 1, ""hp"": 3000, ""atk"": 100, ""def"": 50, ""hit"": 100, ""agi"": 100, ""level"": 1}]}]}}";
@@ -34,10 +42,12 @@ namespace Game.Tests
 		public InGameManager Manager;
 		public Player Player;
 		public Monster Monster;
+		public Player Helper;
 
-		public static BattleStage Open(string quest = Quest, string deck = Deck)
+		public static BattleStage Open(string quest = Quest, string deck = Deck, string helper = null)
 		{
 			var data = Singleton<GlobalDataManager>.I;
+			data.m_Helper = helper == null ? null : JsonConvert.DeserializeObject<UnitModel.Param>(helper);
 			data.m_Player = JsonConvert.DeserializeObject<PlayerModel.Param>(deck);
 			data.m_Player.RefreshDecks();
 			data.m_CurrentQuest = JsonConvert.DeserializeObject<QuestModel.Param>(AreaQuest);
@@ -67,6 +77,7 @@ namespace Game.Tests
 			FrameLoop.Run(1);
 
 			stage.Player = Singleton<CharacterManager>.I.myChara as Player;
+			stage.Helper = Singleton<CharacterManager>.I.helpers[0] as Player;
 			stage.Monster = Singleton<CharacterManager>.I.GetEnemies(false).Find(c => c is Monster) as Monster;
 			return stage;
 		}

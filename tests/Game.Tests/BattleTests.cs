@@ -68,5 +68,61 @@ namespace Game.Tests
 			// flame slash: 200% of 420 less 25, and fire 150 at 200% through the slime's fire block -50
 			Assert.Equal(3000 - (840 - 25) - 450, stage.Monster.Hp);
 		}
+
+		static void Skill(BattleStage stage, int skillId)
+		{
+			((UserController)stage.Player.controller).InvokeSkill(skillId, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
+			FrameLoop.Run(30);
+		}
+
+		static string[] HealNumbers()
+		{
+			return System.Array.ConvertAll(Object.FindObjectsOfType<UI_Life>(), l => l.label.text);
+		}
+
+		[Fact]
+		public void ADrainingHitHealsTheAttackerByItsShareOfTheDamage()
+		{
+			var stage = BattleStage.Open();
+			stage.Player.Hp = 500;
+
+			Skill(stage, 3000003);
+
+			// 120% of 420 less 25 is 479; effect 24 with num0 20 gives back 20.0% of it
+			Assert.Equal(3000 - 479, stage.Monster.Hp);
+			Assert.Equal(500 + 95, stage.Player.Hp);
+			Assert.Equal(new[] { "+95" }, HealNumbers());
+		}
+
+		[Fact]
+		public void ALifeStealIsCappedAndAZeroStealDrawsNoNumber()
+		{
+			var stage = BattleStage.Open();
+			stage.Player.Hp = 500;
+
+			// effect 267: a quarter of 395 is 98, capped at num2 50
+			Skill(stage, 3000004);
+			Assert.Equal(550, stage.Player.Hp);
+
+			// effect 268 with num0 0: nothing to heal, no number
+			FrameLoop.Run(30);
+			Skill(stage, 3000006);
+			Assert.Equal(550, stage.Player.Hp);
+			Assert.Empty(HealNumbers());
+		}
+
+		[Fact]
+		public void APartyDrainHealsTheFriendsOnTheStage()
+		{
+			var stage = BattleStage.Open(helper: BattleStage.Friend);
+			stage.Player.Hp = 500;
+			stage.Helper.Hp = 300;
+
+			// effect 25 with num0 10: 10% of 395 to the attacker and the helper, whatever the hit's target
+			Skill(stage, 3000005);
+
+			Assert.Equal(539, stage.Player.Hp);
+			Assert.Equal(339, stage.Helper.Hp);
+		}
 	}
 }

@@ -12,18 +12,19 @@ namespace Game.Tests
 		void Dump() {
 			foreach (var e in FrameLoop.Exceptions) o.WriteLine(e.ToString().Substring(0, Math.Min(1500, e.ToString().Length)));
 			FrameLoop.Exceptions.Clear();
-			foreach (var c in Singleton<CharacterManager>.I.characters) o.WriteLine(c.name + " " + c.GetType() + " " + c.transform.position + " fwd " + c.transform.forward + " hp " + c.Hp + "/" + c.MaxHp + " state " + c.StateContext?.CurrentState);
+			foreach (var c in Singleton<CharacterManager>.I.characters) o.WriteLine(c.name + " " + c.GetType() + " " + c.transform.position + " fwd " + c.transform.forward + " hp " + c.Hp + "/" + c.MaxHp + " state " + c.StateContext?.CurrentState + " active " + c.gameObject.activeInHierarchy);
+			foreach (var l in UnityEngine.Object.FindObjectsOfType<UI_Life>()) o.WriteLine("life " + l.label.text);
 		}
 
 		[Fact]
 		public void Open()
 		{
-			var s = BattleStage.Open();
-			s.Monster.StateContext.SetState(new CharacterStateGuard(s.Monster), true);
+			Singleton<GlobalDataManager>.I.m_Helper = null;
+			var s = BattleStage.Open(helper: BattleStage.Friend);
+			s.Player.Hp = 500;
+			((UserController)s.Player.controller).InvokeSkill(3000003, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
+			FrameLoop.Run(10);
 			Dump();
-			var uc = s.Player.controller as UserController;
-			uc.OnShortTap(Vector2.zero);
-			for (int i = 0; i < 10; i++) { FrameLoop.Run(1); Dump(); }
 		}
 	}
 }
