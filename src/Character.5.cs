@@ -220,7 +220,8 @@ public partial class Character : StageObject
 	protected List<EffectController> playingEffects = new List<EffectController>();
 	protected Dictionary<string, Transform> externalTransforms = new Dictionary<string, Transform>();
 	protected List<Renderer> toonRenderers = new List<Renderer>();
-	protected SortedList statusColorStack = new SortedList();
+	/// <summary>The colours statuses tint the character with, in the order set (the last one shows).</summary>
+	protected System.Collections.Specialized.OrderedDictionary statusColorStack = new System.Collections.Specialized.OrderedDictionary();
 	protected Color _statusColor = Color.white;
 	protected Color defaultOutlineColor = Color.black;
 	protected bool isUpdateOutline;
@@ -455,6 +456,7 @@ public partial class Character : StageObject
 	{
 		base.Start();
 		Singleton<CharacterManager>.I.AddCharacter(this);
+		SetupSensorArea();
 		if (StateContext.CurrentState == null)
 		{
 			Idle(false);
@@ -491,13 +493,30 @@ public partial class Character : StageObject
 		UpdatePosition();
 	}
 
-	/// <summary>Moves along MoveDirection at MoveSpeed and turns towards TargetRotate.</summary>
+	/// <summary>The speed the speed statuses leave (their rates are offsets from 1: speed up 0.3, speed down -0.5).</summary>
+	public float GetStatusSpeedRate()
+	{
+		float rate = 1f;
+		CharacterStatus up = GetStatus(Refer.Status.SpeedUp);
+		CharacterStatus down = GetStatus(Refer.Status.SpeedDown);
+		if (up != null)
+		{
+			rate += up.GetRate();
+		}
+		if (down != null)
+		{
+			rate += down.GetRate();
+		}
+		return Mathf.Max(0f, rate);
+	}
+
+	/// <summary>Moves along MoveDirection at MoveSpeed (as the speed statuses leave it) and turns towards TargetRotate.</summary>
 	public virtual void UpdatePosition()
 	{
 		float dt = DeltaTime3D;
 		if (MoveSpeed != 0f && MoveDirection != Vector3.zero && !IsDead())
 		{
-			Vector3 motion = MoveDirection.normalized * MoveSpeed * dt;
+			Vector3 motion = MoveDirection.normalized * MoveSpeed * GetStatusSpeedRate() * dt;
 			if (statusAilments != null && statusAilments.IsDuringKnockBackPushed)
 			{
 				motion += statusAilments.KnockBackPushedVelocity * dt;
@@ -778,7 +797,8 @@ public partial class Character : StageObject
 		}
 		for (int i = 0; i < statusList.Length; i++)
 		{
-			if (statusList[i] != null)
+			// the barriers have met the hit above
+			if (statusList[i] != null && !(statusList[i] is CharacterStatusDamageBarrierBase))
 			{
 				statusList[i].OnDamage(damage);
 			}
@@ -797,8 +817,18 @@ public partial class Character : StageObject
 		return dealt;
 	}
 
+	/// <summary>Takes the damage off HP; a hit an HP damage barrier met does the barrier's fixed damage.</summary>
 	protected override int EvaluateDamageData(DamageData damage)
 	{
+		CharacterStatusHpDamageBarrier barrier = damage.IsFixDamageBarrier ? GetStatus(Refer.Status.HpDamageBarrier) as CharacterStatusHpDamageBarrier : null;
+		if (barrier != null)
+		{
+			int damageValue = damage.DamageValue;
+			int elementDamageValue = damage.ElementDamageValue;
+			barrier.CalculateFinalDamage(ref damageValue, ref elementDamageValue);
+			damage.DamageValue = damageValue;
+			damage.ElementDamageValue = elementDamageValue;
+		}
 		return base.EvaluateDamageData(damage);
 	}
 
@@ -1114,7 +1144,7 @@ public partial class Character : StageObject
 		{
 			return;
 		}
-		AttackTable.HitData hit = new AttackTable.HitData();
+		AttackTable.HitData hit = status.Hit != null ? new AttackTable.HitData(status.Hit) : new AttackTable.HitData();
 		hit.effect = (int)statusId;
 		hit.attackId = status.AttackId;
 		hit.orderId = status.HitId;

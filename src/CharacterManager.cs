@@ -345,7 +345,7 @@ public class CharacterManager : Singleton<CharacterManager>
 		return monster;
 	}
 
-	/// <summary>Pops a stage enemy: the monster class its id names (Monster_&lt;id&gt;), or a plain Monster.</summary>
+	/// <summary>Pops a stage enemy: the monster class its id names (Monster_&lt;id&gt;), or a plain Monster, with the enemy AI.</summary>
 	public Monster PopEnemy(InGameManager.Enemy enemy, Vector3 pos, Quaternion rot)
 	{
 		int monsterId = (int)enemy.param.monsterId;
@@ -359,6 +359,7 @@ public class CharacterManager : Singleton<CharacterManager>
 			type = typeof(Monster);
 		}
 		Monster monster = go.AddComponent(type) as Monster;
+		monster.controller = go.AddComponent<EnemyAIController>();
 		monster.stageObjectType = StageObject.StageObjectType.Enemy;
 		monster.TeamID = InGameDefines.ENEMY_TEAM_ID;
 		monster.Setup(enemy);

@@ -5,6 +5,8 @@
 public class StatusData
 {
 	public StageObject Attacker;
+	/// <summary>The hit that builds up: an ailment it sets in takes its numbers (strength, time).</summary>
+	public AttackTable.HitData Hit;
 	public int AttackId;
 	public int HitId;
 	public int SkillId = -1;
@@ -48,6 +50,7 @@ public class StatusData
 	public StatusData(StageObject attacker, AttackTable.HitData hit, int skillId, bool isIgnoreDamage)
 	{
 		Attacker = attacker;
+		Hit = hit;
 		AttackId = hit.attackId;
 		HitId = hit.orderId;
 		SkillId = skillId;

@@ -124,5 +124,104 @@ namespace Game.Tests
 			Assert.Equal(539, stage.Player.Hp);
 			Assert.Equal(339, stage.Helper.Hp);
 		}
+
+		[Fact]
+		public void AnSpPoisonBiteDrainsSpEveryTwoSecondsUntilItWearsOff()
+		{
+			var stage = BattleStage.Open();
+
+			// mind leech: SP poison build-up 100, 10 SP a tick, for 6 s
+			stage.Monster.Skill(5000003);
+			FrameLoop.Run(30);
+			Assert.NotNull(stage.Player.GetStatus(Refer.Status.SpPoison));
+			Assert.Equal(90, (int)stage.Player.Sp);
+
+			FrameLoop.Run(60);
+			Assert.Equal(80, (int)stage.Player.Sp);
+
+			FrameLoop.Run(150);
+			Assert.Null(stage.Player.GetStatus(Refer.Status.SpPoison));
+			Assert.Equal(70, (int)stage.Player.Sp);
+		}
+
+		/// <summary>Metres the monster runs in one second.</summary>
+		static float RunOneSecond(Monster monster)
+		{
+			Vector3 from = monster.myTransform.position;
+			monster.MoveDirection = Vector3.forward;
+			monster.MoveSpeed = monster.GetRunSpeed();
+			FrameLoop.Run(30);
+			monster.MoveSpeed = 0f;
+			return Vector3.Distance(from, monster.myTransform.position);
+		}
+
+		[Fact]
+		public void AFrostCutSlowsTheMonsterToHalfSpeedForFiveSeconds()
+		{
+			var stage = BattleStage.Open();
+
+			Skill(stage, 3000007);
+
+			Assert.NotNull(stage.Monster.GetStatus(Refer.Status.SpeedDown));
+			Assert.Equal(1f, RunOneSecond(stage.Monster), 2);
+			FrameLoop.Run(150);
+			Assert.Null(stage.Monster.GetStatus(Refer.Status.SpeedDown));
+			Assert.Equal(2f, RunOneSecond(stage.Monster), 2);
+		}
+
+		static void Bite(BattleStage stage)
+		{
+			stage.Monster.Skill(5000001);
+			FrameLoop.Run(40);
+		}
+
+		[Fact]
+		public void AnHpDamageBarrierTurnsTwoHitsIntoFixedDamage()
+		{
+			var stage = BattleStage.Open();
+
+			// iron skin: each hit does 5, for two hits; a bite does 100 less half the defence 160
+			Skill(stage, 3000008);
+			Bite(stage);
+			Bite(stage);
+			Assert.Equal(1190, stage.Player.Hp);
+			Assert.Null(stage.Player.GetStatus(Refer.Status.HpDamageBarrier));
+
+			Bite(stage);
+			Assert.Equal(1170, stage.Player.Hp);
+		}
+
+		[Fact]
+		public void ImmortalKeepsOneHpUntilItWearsOff()
+		{
+			var stage = BattleStage.Open();
+			Skill(stage, 3000009);
+			stage.Player.Hp = 10;
+
+			Bite(stage);
+			Assert.Equal(1, stage.Player.Hp);
+			Assert.False(stage.Player.IsDead());
+
+			FrameLoop.Run(240);
+			Assert.Null(stage.Player.GetStatus(Refer.Status.Immortal));
+			Bite(stage);
+			Assert.True(stage.Player.IsDead());
+		}
+
+		[Fact]
+		public void StealthTakesThePlayerOffTheMonstersHate()
+		{
+			var stage = BattleStage.Open();
+			// the monster senses the player
+			Assert.True(stage.Monster.ContainsHateMap(stage.Player));
+
+			Skill(stage, 3000010);
+			Assert.False(stage.Monster.ContainsHateMap(stage.Player));
+			Assert.True(stage.Player.IsActiveStealthShader);
+
+			FrameLoop.Run(150);
+			Assert.Null(stage.Player.GetStatus(Refer.Status.Stealth));
+			Assert.False(stage.Player.IsActiveStealthShader);
+		}
 	}
 }
