@@ -442,6 +442,11 @@ public partial class Character : StageObject
 	protected override void Awake()
 	{
 		base.Awake();
+		// the body's motions play on the Animation its model carries
+		if (GetComponent<Animation>() == null)
+		{
+			gameObject.AddComponent<Animation>();
+		}
 		StateContext = new StateContext<Character>();
 		statusTransform = myTransform;
 		characterController = SetupCharacterController();

@@ -345,7 +345,7 @@ public class CharacterManager : Singleton<CharacterManager>
 		return monster;
 	}
 
-	/// <summary>Pops a stage enemy: the monster class its id names (Monster_&lt;id&gt;), or a plain Monster, with the enemy AI.</summary>
+	/// <summary>Pops a stage enemy: the monster class its id names (Monster_&lt;id&gt;), or a plain Monster, with the enemy AI of its data when it has one.</summary>
 	public Monster PopEnemy(InGameManager.Enemy enemy, Vector3 pos, Quaternion rot)
 	{
 		int monsterId = (int)enemy.param.monsterId;
@@ -359,10 +359,15 @@ public class CharacterManager : Singleton<CharacterManager>
 			type = typeof(Monster);
 		}
 		Monster monster = go.AddComponent(type) as Monster;
-		monster.controller = go.AddComponent<EnemyAIController>();
+		EnemyAIController ai = monster.HasAI() ? go.AddComponent<EnemyAIController>() : null;
+		monster.controller = ai;
 		monster.stageObjectType = StageObject.StageObjectType.Enemy;
 		monster.TeamID = InGameDefines.ENEMY_TEAM_ID;
 		monster.Setup(enemy);
+		if (ai != null)
+		{
+			ai.SetupAIController(ai.GetAIPath(monster.MonsterAi));
+		}
 		AddCharacter(monster);
 		return monster;
 	}

@@ -108,7 +108,11 @@ public partial class Monster : Character, ICatchable
 	public int AngryEffectId = -1;
 	public Transform AngryEffectParent;
 	public bool IsEnableCage;
-	public bool IsAngry { get; private set; }
+	/// <summary>Whether the monster is angry (its anger behaviour says so).</summary>
+	public bool IsAngry
+	{
+		get { return behaviourAngry != null && behaviourAngry.IsAngry; }
+	}
 
 	public event Action OnDead;
 	public event Action OnDestroyed;
@@ -144,7 +148,6 @@ public partial class Monster : Character, ICatchable
 	private readonly List<CatchParam> catchParams = new List<CatchParam>();
 	private readonly List<Renderer> partsToonRenderers = new List<Renderer>();
 	private System.Random random = new System.Random();
-	private float angryTimer;
 	private Monster parent;
 
 	public int MonsterId
@@ -206,15 +209,6 @@ public partial class Monster : Character, ICatchable
 	{
 		base.Update();
 		UpdateBehaviour();
-		if (IsAngry)
-		{
-			angryTimer -= DeltaTime3D;
-			if (angryTimer <= 0f)
-			{
-				IsAngry = false;
-				OnCoolDownAngry();
-			}
-		}
 	}
 
 	public override void Death()
@@ -445,28 +439,31 @@ public partial class Monster : Character, ICatchable
 	//-------------------------------------------------------------------------------------
 	// Anger and speed
 
-	/// <summary>Gets angry for time seconds (its behaviours speed it up while angry).</summary>
+	/// <summary>Gets angry for time seconds (for good when time is 0): the anger behaviour counts it down and tells the AI.</summary>
 	public void Angry(float time)
 	{
-		IsAngry = true;
-		angryTimer = time;
-		if (AngryEffectId > 0)
+		if (behaviourAngry != null)
 		{
-			PlayEffect(AngryEffectId, AngryEffectParent, Vector3.zero);
+			behaviourAngry.Angry(time);
 		}
 	}
 
+	/// <summary>Each frame of the anger behaviour: an angry monster shows its anger effect.</summary>
 	public void UpdateAngry()
 	{
-		if (behaviourAngry != null && !IsAngry && HpRate <= 0.5f)
+		if (IsAngry && behaviourAngry.AngryEffect == null && AngryEffectId > 0)
 		{
-			Angry(30f);
+			behaviourAngry.PlayEffect();
 		}
 	}
 
+	/// <summary>The anger is over.</summary>
 	public void OnCoolDownAngry()
 	{
-		IsAngry = false;
+		if (behaviourAngry != null && behaviourAngry.IsAngry)
+		{
+			behaviourAngry.OnCoolDownAngry();
+		}
 	}
 
 	public void SetupAttackSpeedRate(float rate)

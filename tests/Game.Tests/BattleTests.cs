@@ -223,5 +223,69 @@ namespace Game.Tests
 			Assert.Null(stage.Player.GetStatus(Refer.Status.Stealth));
 			Assert.False(stage.Player.IsActiveStealthShader);
 		}
+
+		[Fact]
+		public void AMonsterGetsAngryAtItsTrigger()
+		{
+			// boss 92023 gets angry at half its HP, and faster
+			var stage = BattleStage.Open(BattleStage.Quest.Replace(@"""monsterId"": 1, ""hp"": 3000", @"""monsterId"": 92023, ""hp"": 700"));
+			var boss = stage.Monster;
+			Assert.False(boss.IsAngry);
+
+			Tap(stage);
+
+			Assert.True(boss.IsAngry);
+			Assert.True(((EnemyAIController)boss.controller).aiRuntimeController.GetBool("isAngry"));
+			Assert.Equal(2.25f, boss.AttackSpeedRate);
+		}
+
+		[Fact]
+		public void AnAngryMonsterCoolsDownAfterItsTime()
+		{
+			var stage = BattleStage.Open();
+			stage.Monster.Angry(2f);
+			Assert.True(stage.Monster.IsAngry);
+
+			FrameLoop.Run(70);
+
+			Assert.False(stage.Monster.IsAngry);
+			Assert.False(((EnemyAIController)stage.Monster.controller).aiRuntimeController.GetBool("isAngry"));
+		}
+
+		[Fact]
+		public void AMonsterWhoseHpRunsOutDies()
+		{
+			// two slimes, so that the stage goes on
+			var stage = BattleStage.Open(BattleStage.Quest.Replace(@"{""id"": 1, ""spawnId"": 1, ""smonId"": 1}", @"{""id"": 1, ""spawnId"": 1, ""smonId"": 1}, {""id"": 2, ""spawnId"": 1, ""smonId"": 1}"));
+			stage.Monster.Hp = 300;
+
+			Tap(stage);
+
+			Assert.True(stage.Monster.IsDead());
+			Assert.IsType<CharacterStateDead>(stage.Monster.StateContext.CurrentState);
+			Assert.Single(Singleton<CharacterManager>.I.GetEnemies(false));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AFallenPlayerIsRevivedByAContinue()
+		{
+			var stage = BattleStage.Open();
+			stage.Player.Hp = 10;
+
+			Bite(stage);
+
+			Assert.True(stage.Player.IsDead());
+			Assert.IsType<CharacterStateDead>(stage.Player.StateContext.CurrentState);
+			// the party is down: the stage stops and offers a continue
+			Assert.Equal(0f, Time.timeScale);
+
+			Singleton<StageManager>.I.RevivePlayer(0, true, null);
+
+			Assert.False(stage.Player.IsDead());
+			Assert.Equal(stage.Player.MaxHp, stage.Player.Hp);
+			Assert.IsType<CharacterStateIdle>(stage.Player.StateContext.CurrentState);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
 	}
 }

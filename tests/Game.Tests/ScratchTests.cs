@@ -14,27 +14,34 @@ namespace Game.Tests
 			FrameLoop.Exceptions.Clear();
 			foreach (var c in Singleton<CharacterManager>.I.characters) {
 				string st = ""; foreach (var x in c.GetComponents<CharacterStatus>()) st += x.GetType().Name + "(" + x.timer.ToString("0.0") + ") ";
-				o.WriteLine(tag + " t=" + Time.time.ToString("0.00") + " " + c.name + " " + c.transform.position + " hp " + c.Hp + "/" + c.MaxHp + (c is Player p ? " sp " + p.Sp : "") + " state " + c.StateContext?.CurrentState + " " + st);
+				o.WriteLine(tag + " t=" + Time.time.ToString("0.00") + " " + c.name + " " + c.GetType() + " act " + c.gameObject.activeSelf + " " + c.transform.position + " hp " + c.Hp + "/" + c.MaxHp + " dead " + c.IsDead() + " state " + c.StateContext?.CurrentState + " " + st);
 			}
+			o.WriteLine("stage state " + Singleton<StageManager>.I.StateContext.CurrentState + " enemies " + Singleton<CharacterManager>.I.GetEnemies(false).Count);
 		}
 
 		[Fact]
 		public void Open()
 		{
 			var s = BattleStage.Open();
-			s.Monster.Skill(5000003);
-			for (int i = 0; i < 10; i++) { FrameLoop.Run(30); Dump("poison"); }
-			((UserController)s.Player.controller).InvokeSkill(3000007, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
-			FrameLoop.Run(30); Dump("slow");
-			((UserController)s.Player.controller).InvokeSkill(3000008, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
-			FrameLoop.Run(30); Dump("barrier");
-			s.Monster.Skill(5000001); FrameLoop.Run(40); Dump("bite");
-			s.Monster.Skill(5000001); FrameLoop.Run(40); Dump("bite");
-			s.Monster.Skill(5000001); FrameLoop.Run(40); Dump("bite");
-			((UserController)s.Player.controller).InvokeSkill(3000009, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
-			FrameLoop.Run(30); Dump("immortal");
-			((UserController)s.Player.controller).InvokeSkill(3000010, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
-			FrameLoop.Run(30); Dump("stealth");
+			s.Monster.Hp = 300;
+			((UserController)s.Player.controller).OnShortTap(Vector2.zero);
+			FrameLoop.Run(30);
+			Dump("killed");
+			FrameLoop.Run(90);
+			Dump("later");
+		}
+		[Fact]
+		public void Open2()
+		{
+			var s = BattleStage.Open();
+			s.Player.Hp = 10;
+			s.Monster.Skill(5000001); FrameLoop.Run(40);
+			Dump("bitten");
+			FrameLoop.Run(60);
+			Dump("later");
+			Singleton<StageManager>.I.RevivePlayer(0, false, null);
+			FrameLoop.Run(10);
+			Dump("revived");
 		}
 	}
 }
