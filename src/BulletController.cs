@@ -67,7 +67,6 @@ public class BulletController : MonoBehaviour
 	protected int hitCount;
 
 	bool isBursted;
-	readonly List<Character> touching = new List<Character>();
 	int skillId;
 
 	public Transform myTransform { get; private set; }
@@ -190,7 +189,7 @@ public class BulletController : MonoBehaviour
 		}
 		// A bullet without a life time keeps its attack for as long as it flies.
 		float collisionLife = lifeTime > 0f ? lifeTime : float.MaxValue;
-		// The box is empty: the bullet itself decides whom it touches (see DetectHits).
+		// The box is empty: the bullet's own trigger decides whom it touches (OnTriggerEnter).
 		attackCollision = AttackCollision.CreateAttackBoxCollision(shooter, gameObject, hit, Vector3.zero, Vector3.zero, string.Empty, collisionLife);
 		if (attackCollision == null)
 		{
@@ -218,53 +217,6 @@ public class BulletController : MonoBehaviour
 			SetVelocity(myTransform.forward * speed);
 		}
 		Move(deltaTime);
-		DetectHits();
-	}
-
-	/// <summary>
-	/// Finds the characters the bullet's trigger has come to touch since the last frame and hands
-	/// each to OnTriggerEnter once; a character must leave the trigger (or the trigger be turned
-	/// off) before it can be touched again.
-	/// </summary>
-	protected void DetectHits()
-	{
-		Collider own = collider;
-		if (isBursted || own == null || !own.enabled || !Singleton<CharacterManager>.IsValid())
-		{
-			touching.Clear();
-			return;
-		}
-		float radius = 0.3f;
-		SphereCollider sphere = own as SphereCollider;
-		if (sphere != null)
-		{
-			radius = sphere.radius * myTransform.lossyScale.x;
-		}
-		foreach (Character chara in Singleton<CharacterManager>.I.GetValidCharas())
-		{
-			if (chara == null || chara == shooter || chara.collider == null)
-			{
-				continue;
-			}
-			Vector3 diff = chara.GetWeakPointTransform(null).position - myTransform.position;
-			float r = radius + chara.GetWeakPointRadius();
-			bool inside = diff.sqrMagnitude <= r * r;
-			if (!inside)
-			{
-				touching.Remove(chara);
-				continue;
-			}
-			if (touching.Contains(chara))
-			{
-				continue;
-			}
-			touching.Add(chara);
-			OnTriggerEnter(chara.collider);
-			if (isBursted)
-			{
-				return;
-			}
-		}
 	}
 
 	/// <summary>
@@ -607,16 +559,6 @@ public class BulletController : MonoBehaviour
 			{
 				m.SetColor(propertyName, color);
 			}
-		}
-	}
-
-	protected virtual void LateUpdate()
-	{
-		// A trigger turned off for a frame lets go of what it touched, so it can touch it again.
-		Collider own = collider;
-		if (own != null && !own.enabled)
-		{
-			touching.Clear();
 		}
 	}
 

@@ -77,10 +77,6 @@ public class HookShotBulletControllerBase : BulletController
 			{
 				StartReturn();
 			}
-			else
-			{
-				DetectHits();
-			}
 			return;
 		}
 

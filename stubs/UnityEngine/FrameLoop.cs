@@ -52,6 +52,7 @@ namespace UnityEngine
 			s_Destroys.Clear();
 			lock (s_Work) s_Work.Clear();
 			Exceptions.Clear();
+			s_Touching.Clear();
 			Resources.ClearCache();
 			Time.Reset();
 		}
@@ -67,9 +68,11 @@ namespace UnityEngine
 				var result = CallLifecycle(mb, "Start");
 				if (result is IEnumerator routine && Ready(mb)) mb.StartCoroutine(routine);
 			}
-			foreach (var name in new[] { "FixedUpdate", "Update" })
-				foreach (var mb in s_Behaviours.ToArray())
-					if (mb.m_Started && Ready(mb)) CallLifecycle(mb, name);
+			foreach (var mb in s_Behaviours.ToArray())
+				if (mb.m_Started && Ready(mb)) CallLifecycle(mb, "FixedUpdate");
+			RunTriggers();
+			foreach (var mb in s_Behaviours.ToArray())
+				if (mb.m_Started && Ready(mb)) CallLifecycle(mb, "Update");
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (var mb in s_Behaviours.ToArray())
