@@ -156,6 +156,11 @@ public class ActionObject
 		{
 			return;
 		}
+		// the action's motion is loaded with it the first time it plays
+		if (anim[animeName] == null && Singleton<CharacterManager>.IsValid())
+		{
+			anim.AddClip(Singleton<CharacterManager>.I.LoadCharacterAnimation(animeName), animeName);
+		}
 		anim.CrossFade(animeName);
 		AnimationState state = anim[animeName];
 		if (state != null)

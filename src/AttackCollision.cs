@@ -86,6 +86,8 @@ public class AttackCollision : MonoBehaviour
 
 	public StageObject Attacker { get; private set; }
 
+	/// <summary>The collision has an object of its own (it goes with it); one set on another object (a bullet) goes alone.</summary>
+	private bool isOwnObject;
 	private BoxCollider box;
 	private CapsuleCollider capsule;
 	private readonly List<StageObject> hitObjects = new List<StageObject>();
@@ -107,11 +109,18 @@ public class AttackCollision : MonoBehaviour
 			go.transform.rotation = attacker.myTransform.rotation;
 		}
 		AttackCollision ac = go.AddComponent<AttackCollision>();
-		ac.Attacker = attacker;
-		ac.hit = hit;
-		ac.attack = Attack.Create(attacker);
-		ac.lifeTime = lifeTime;
+		ac.isOwnObject = true;
+		ac.Setup(attacker, hit, lifeTime);
 		return ac;
+	}
+
+	/// <summary>Carries the attacker's attack (as it stands now) with the hit, for lifeTime seconds.</summary>
+	public void Setup(StageObject attacker, AttackTable.HitData hit, float lifeTime)
+	{
+		Attacker = attacker;
+		this.hit = hit;
+		attack = Attack.Create(attacker);
+		this.lifeTime = lifeTime;
 	}
 
 	private static Transform FindParent(StageObject owner, GameObject parent, string boneName)
@@ -265,7 +274,7 @@ public class AttackCollision : MonoBehaviour
 	{
 		if (Attacker == null || hit == null)
 		{
-			Destroy(gameObject);
+			End();
 			return;
 		}
 		if (Singleton<CharacterManager>.IsValid())
@@ -292,7 +301,19 @@ public class AttackCollision : MonoBehaviour
 		lifeTime -= Time.deltaTime;
 		if (lifeTime <= 0f)
 		{
+			End();
+		}
+	}
+
+	private void End()
+	{
+		if (isOwnObject)
+		{
 			Destroy(gameObject);
+		}
+		else
+		{
+			Destroy(this);
 		}
 	}
 }

@@ -189,13 +189,22 @@ public class BulletController : MonoBehaviour
 		}
 		// A bullet without a life time keeps its attack for as long as it flies.
 		float collisionLife = lifeTime > 0f ? lifeTime : float.MaxValue;
-		// The box is empty: the bullet's own trigger decides whom it touches (OnTriggerEnter).
-		attackCollision = AttackCollision.CreateAttackBoxCollision(shooter, gameObject, hit, Vector3.zero, Vector3.zero, string.Empty, collisionLife);
+		// The box is empty: the bullet's own trigger decides whom it touches (OnTriggerEnter). A
+		// bullet that carries its attack collision already (a hook) has it set up.
+		if (attackCollision != null && shooter != null)
+		{
+			attackCollision.Setup(shooter, hit, collisionLife);
+		}
+		else
+		{
+			attackCollision = AttackCollision.CreateAttackBoxCollision(shooter, gameObject, hit, Vector3.zero, Vector3.zero, string.Empty, collisionLife);
+		}
 		if (attackCollision == null)
 		{
 			return;
 		}
 		attackCollision.hit = hit;
+		attackCollision.attack.IsProjectileWeapon = true;
 		attackCollision.skillId = SkillId;
 		attackCollision.attack.AttackValue = attackValue;
 		attackCollision.attack.Hit = hitValue;

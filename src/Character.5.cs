@@ -674,6 +674,10 @@ public partial class Character : StageObject
 			bool isBackAttack = player != null && BackAttack(player, hit);
 			DamageData damage = CreateDamageData(hitObj, ac, isBackAttack);
 			int dealt = Damage(damage);
+			if (attackerChara != null && attackerChara != this)
+			{
+				attackerChara.OnHitAttack(this, damage);
+			}
 			if (attackerChara != null && dealt > 0)
 			{
 				if (effect == 24 || effect == 25 || effect == 267 || effect == 268)
@@ -694,6 +698,18 @@ public partial class Character : StageObject
 		if (effect > 0 && effect < (int)Refer.Status.End && !IsHealAttackCollision(effect))
 		{
 			AddHitStatus(hit, attacker, ac.skillId);
+		}
+	}
+
+	/// <summary>A hit of this character landed on other: its statuses hear of it.</summary>
+	protected void OnHitAttack(StageObject other, DamageData damage)
+	{
+		for (int i = 0; i < statusList.Length; i++)
+		{
+			if (statusList[i] != null)
+			{
+				statusList[i].OnHitAttack(other, damage);
+			}
 		}
 	}
 

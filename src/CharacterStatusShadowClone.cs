@@ -73,11 +73,11 @@ public class CharacterStatusShadowClone : CharacterStatus
 	}
 
 	/// <summary>
-	/// Each clone shoots at what the owner's attack hit.
+	/// Each clone shoots at what the owner's own attack hit (not at what a shot hit).
 	/// </summary>
 	public override void OnHitAttack(StageObject other, DamageData damage)
 	{
-		if (other == null || hit == null || hit.num2 <= 0 || !(owner.IsOriginal || owner.IsStandalone))
+		if (other == null || hit == null || hit.num2 <= 0 || (damage != null && damage.IsProjectileWeapon) || !(owner.IsOriginal || owner.IsStandalone))
 		{
 			return;
 		}

@@ -19,7 +19,10 @@ public class ProjectileWeaponManager : Singleton<ProjectileWeaponManager>
 		return null;
 	}
 
-	/// <summary>A bullet of the weapon at the position, facing the rotation.</summary>
+	/// <summary>
+	/// A bullet of the weapon at the position, facing the rotation: a copy of the weapon's bullet
+	/// prefab, carrying the bullet class the data names when the prefab has none.
+	/// </summary>
 	public BulletController CreateBullet(GlobalDataManager.ProjectileWeapon weapon, Vector3 position, Quaternion rotation)
 	{
 		Type type = !string.IsNullOrEmpty(weapon.scriptName) ? Type.GetType(weapon.scriptName) : null;
@@ -27,10 +30,13 @@ public class ProjectileWeaponManager : Singleton<ProjectileWeaponManager>
 		{
 			type = typeof(BulletController);
 		}
-		GameObject go = new GameObject("Bullet_" + weapon.burretId);
+		GameObject prefab = Singleton<ResourceManager>.I.Load(AssetModel.WeaponBullet.GetAssetPath(weapon.burretId)) as GameObject;
+		GameObject go = prefab != null ? (GameObject)Instantiate(prefab, position, rotation) : new GameObject();
+		go.name = "Bullet_" + weapon.burretId;
 		go.transform.position = position;
 		go.transform.rotation = rotation;
-		return go.AddComponent(type) as BulletController;
+		BulletController bullet = go.GetComponent<BulletController>();
+		return bullet != null ? bullet : go.AddComponent(type) as BulletController;
 	}
 
 	/// <summary>Drops the bullets still flying when the battle is left.</summary>

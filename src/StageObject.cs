@@ -369,8 +369,9 @@ public class StageObject : MonoBehaviour
 		{
 			return null;
 		}
-		bullet.Setup(weapon, startTransform != null ? startTransform : myTransform);
+		// the shooter and the attack first: a bullet's setup may build on them (a hook's attack)
 		bullet.SetupBulletController(this, speed, attackValue, hit);
+		bullet.Setup(weapon, startTransform != null ? startTransform : myTransform);
 		bullets.Add(bullet.gameObject);
 		return bullet;
 	}

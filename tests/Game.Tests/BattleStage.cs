@@ -13,8 +13,9 @@ namespace Game.Tests
 	/// </summary>
 	public class BattleStage
 	{
-		/// <summary>One swordsman (card 1 with a sword) in the deck.</summary>
+		/// <summary>One swordsman (card 1 with a sword) in the deck; the player's settings of the cooking buff.</summary>
 		public const string Deck = @"{
+			""info"": {""cookingBuffMax"": 3, ""cookingBuffDisableTime"": 0.5, ""cookingBuffChangeIgnoreTime"": 1},
 			""stockCards"": [{""ucId"": ""101"", ""cId"": 1, ""cardId"": 1, ""name"": ""Swordsman"", ""level"": 10, ""weaponType"": 1, ""elementType"": 1, ""hp"": 1200, ""sp"": 100, ""atk"": 300, ""def"": 150, ""hit"": 0, ""agi"": 100}],
 			""stockWeapons"": [{""uwId"": ""201"", ""weaponId"": 10001, ""wId"": 10001, ""name"": ""Bronze Sword"", ""level"": 5, ""atk"": 120, ""def"": 10, ""hit"": 0, ""agi"": 5}],
 			""decks"": [{""deckNo"": 0, ""units"": [{""ueId"": ""1"", ""ucId"": ""101"", ""uwId"": ""201""}]}]}";
@@ -39,6 +40,10 @@ namespace Game.Tests
 				{""skillId"": 3000008, ""name"": ""Iron skin"", ""atkId1"": 3000008},
 				{""skillId"": 3000009, ""name"": ""Undying"", ""atkId1"": 3000009},
 				{""skillId"": 3000010, ""name"": ""Vanish"", ""atkId1"": 3000010},
+				{""skillId"": 3000011, ""name"": ""Homing shot"", ""atkId1"": 3000011},
+				{""skillId"": 3000012, ""name"": ""Hook"", ""atkId1"": 3000012},
+				{""skillId"": 3000013, ""name"": ""Cooking"", ""atkId1"": 3000013},
+				{""skillId"": 3000014, ""name"": ""Shadow clone"", ""atkId1"": 3000014},
 				{""skillId"": 5000001, ""name"": ""Bite"", ""atkId1"": 5000001},
 				{""skillId"": 5000003, ""name"": ""Mind leech"", ""atkId1"": 5000003}],
 			""stageDatas"": [{""stageId"": 1, ""mapId"": 1,

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SkillTests : FrameTest
+	{
+		/// <summary>The player fires bullet bulletId with the first hit of an attack, as its skills do.</summary>
+		static BulletController Shoot(BattleStage stage, int attackId, int bulletId, float speed)
+		{
+			Player player = stage.Player;
+			return player.Shoot(AttackTable.Get(attackId).hitDatas[0], bulletId, 0, speed, string.Empty, Vector3.zero, player.AttackValue, player.Hit, false, 0f, 10f, false, false);
+		}
+
+		static List<Character> Enemies()
+		{
+			return Singleton<CharacterManager>.I.GetEnemies(false);
+		}
+
+		[Fact]
+		public void AChaseBulletTurnsTowardTheMonsterHitsItAndEnds()
+		{
+			var stage = BattleStage.Open();
+			stage.Monster.myTransform.position = new Vector3(4f, 0f, 4f);
+
+			BulletController bullet = Shoot(stage, 3000011, 10, 8f);
+			Assert.IsType<KR3DChaseBulletController>(bullet);
+			FrameLoop.Run(2);
+			Vector3 toMonster = (stage.Monster.myTransform.position - bullet.transform.position).normalized;
+			Assert.True(Vector3.Dot(bullet.transform.forward, toMonster) > 0.99f);
+
+			FrameLoop.Run(30);
+
+			// homing shot (100%, magic): 420 less 25
+			Assert.Equal(3000 - 395, stage.Monster.Hp);
+			Assert.True(bullet == null);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void APenetratingBulletHitsEveryMonsterInItsWay()
+		{
+			var stage = BattleStage.Open(BattleStage.Quest.Replace(@"{""id"": 1, ""spawnId"": 1, ""smonId"": 1}", @"{""id"": 1, ""spawnId"": 1, ""smonId"": 1}, {""id"": 2, ""spawnId"": 1, ""smonId"": 1}"));
+			List<Character> monsters = Enemies();
+			monsters[1].myTransform.position = new Vector3(0f, 0f, 4f);
+
+			BulletController bullet = Shoot(stage, 3000011, 11, 10f);
+			FrameLoop.Run(20);
+
+			Assert.Equal(3000 - 395, monsters[0].Hp);
+			Assert.Equal(3000 - 395, monsters[1].Hp);
+			Assert.True(bullet != null);
+		}
+
+		[Fact]
+		public void AHookShotPullsTheMonsterItCaught()
+		{
+			var stage = BattleStage.Open();
+			stage.Player.Skill(3000012);
+			BulletController hook = Shoot(stage, 3000012, 12, 5f);
+			hook.SkillId = 3000012;
+
+			FrameLoop.Run(10);
+			// hook (50%): 210 less 25
+			Assert.Equal(3000 - 185, stage.Monster.Hp);
+
+			FrameLoop.Run(40);
+			Assert.True(stage.Monster.myTransform.position.z < 1.5f);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+	}
+}
