@@ -77,7 +77,7 @@ public class CharacterStatusShadowClone : CharacterStatus
 	/// </summary>
 	public override void OnHitAttack(StageObject other, DamageData damage)
 	{
-		if (other == null || hit == null || hit.num2 <= 0 || (damage != null && damage.IsProjectileWeapon) || !(owner.IsOriginal || owner.IsStandalone))
+		if (other == null || hit == null || hit.num2 <= 0 || (damage != null && damage.IsProjectileWeapon) || owner.IsPuppet || owner.IsMirror)
 		{
 			return;
 		}

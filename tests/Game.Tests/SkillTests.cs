@@ -69,5 +69,29 @@ namespace Game.Tests
 			Assert.True(stage.Monster.myTransform.position.z < 1.5f);
 			Assert.Empty(FrameLoop.Exceptions);
 		}
+
+		[Fact]
+		public void ShadowClonesAppearShootWithThePlayerAndAreCrushedByABite()
+		{
+			var stage = BattleStage.Open();
+			var user = (UserController)stage.Player.controller;
+
+			user.InvokeSkill(3000014, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
+			FrameLoop.Run(30);
+			Assert.NotNull(stage.Player.GetStatus(Refer.Status.ShadowClone));
+			Assert.Equal(2, stage.Player.GetComponentsInChildren<ShadowClone>().Length);
+
+			// the player's cut lands; each clone shoots at the slime (50%: 210 less 25)
+			user.OnShortTap(Vector2.zero);
+			FrameLoop.Run(30);
+			Assert.Equal(3000 - 395 - 2 * 185, stage.Monster.Hp);
+
+			// a bite reaches both clones
+			stage.Monster.Skill(5000001);
+			FrameLoop.Run(40);
+			Assert.Empty(stage.Player.GetComponentsInChildren<ShadowClone>());
+			Assert.Null(stage.Player.GetStatus(Refer.Status.ShadowClone));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
 	}
 }
