@@ -93,5 +93,26 @@ namespace Game.Tests
 			Assert.Null(stage.Player.GetStatus(Refer.Status.ShadowClone));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
+
+		[Fact]
+		public void TheCookingBuffsLunchGivesItsBuffToTheFriendWhoTakesIt()
+		{
+			var stage = BattleStage.Open();
+			((UserController)stage.Player.controller).InvokeSkill(3000013, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
+			FrameLoop.Run(30);
+			var cooking = (CharacterStatusKRCookingBuff)stage.Player.GetStatus(Refer.Status.KRCookingBuff);
+
+			// a lunch for the slime, set down at the cook's feet
+			cooking.CreateLunch(stage.Monster);
+			var lunch = Object.FindObjectOfType<KRCookingBuffBulletController>();
+			Assert.NotNull(lunch);
+			Assert.Null(stage.Player.GetStatus(Refer.Status.AtkUp));
+
+			// once it may be taken (0.5 s), the cook standing on it takes it: attack up
+			FrameLoop.Run(30);
+			Assert.NotNull(stage.Player.GetStatus(Refer.Status.AtkUp));
+			Assert.True(lunch == null);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
 	}
 }
