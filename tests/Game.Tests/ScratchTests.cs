@@ -12,16 +12,18 @@ namespace Game.Tests
 		[Fact]
 		public void Open()
 		{
-			var s = BattleStage.Open();
-			var user = (UserController)s.Player.controller;
-			user.InvokeSkill(3000014, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
-			FrameLoop.Run(30);
-			o.WriteLine("orig " + s.Player.IsOriginal + " sa " + s.Player.IsStandalone + " mode " + s.Player.CoopMode);
-			user.OnShortTap(Vector2.zero);
-			for (int i = 0; i < 10; i++) { FrameLoop.Run(3);
-				foreach (var b in UnityEngine.Object.FindObjectsOfType<BulletController>()) o.WriteLine(i + " bullet " + b.transform.position + " fwd " + b.transform.forward);
-				o.WriteLine("hp " + s.Monster.Hp);
-			}
+			var stage = BattleStage.Open();
+			stage.Player.Skill(3000015);
+			var line = stage.Player.gameObject.AddComponent<DrawLineAttack>();
+			line.Setup(new object[] { 0, 15, 50, -1, 0.2f, 0, 0.8f }, stage.Player, new SkillCameraAnimePlayer(), null, null);
+			o.WriteLine("cur " + stage.Player.currentAttack?.attackId + " pause " + InGameManager.I.IsDuringPause);
+			var b = stage.Player.Shoot(0, 15, 0f, 0f);
+			o.WriteLine("bullet " + b);
+			Gesture.TouchDown(new Vector2(0f, 0f));
+			Gesture.Touch(new Vector2(0f, 3f));
+			Gesture.TouchUp(new Vector2(0f, 5f));
+			FrameLoop.Run(10);
+			o.WriteLine("hp " + stage.Monster.Hp);
 			foreach (var e in FrameLoop.Exceptions) o.WriteLine(e.ToString());
 		}
 	}

@@ -114,5 +114,60 @@ namespace Game.Tests
 			Assert.True(lunch == null);
 			Assert.Empty(FrameLoop.Exceptions);
 		}
+
+		[Fact]
+		public void ALineDrawnOnTheStageBurstsAlongItsLength()
+		{
+			var stage = BattleStage.Open();
+			stage.Player.Skill(3000015);
+			var line = stage.Player.gameObject.AddComponent<DrawLineAttack>();
+			bool completed = false;
+			// the skill's arguments: bullet 15, width 50% of the length, no tutorial effect, 0.2 s between lines, hit 0
+			line.Setup(new object[] { 0, 15, 50, -1, 0.2f, 0, 0.8f }, stage.Player, new SkillCameraAnimePlayer(), null, () => completed = true);
+
+			// the skill's camera looks down on the stage; the finger draws over the ground
+			Camera camera = Singleton<CameraManager>.I.root3D;
+			camera.transform.position = new Vector3(0f, 10f, 2.5f);
+			camera.transform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.forward);
+			System.Func<float, Vector2> over = z => camera.WorldToScreenPoint(new Vector3(0f, 0f, z));
+
+			// a stroke of 2 m is too short
+			Gesture.TouchDown(over(0f));
+			Gesture.TouchUp(over(2f));
+			FrameLoop.Run(10);
+			Assert.Equal(3000, stage.Monster.Hp);
+
+			// a stroke of 5 m through the slime: line slash (150%) 630 less 25
+			Gesture.TouchDown(over(0f));
+			Gesture.Touch(over(3f));
+			Gesture.TouchUp(over(5f));
+			FrameLoop.Run(10);
+			Assert.Equal(3000 - 605, stage.Monster.Hp);
+
+			line.Finish();
+			Assert.True(completed);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AJustDodgeColliderTellsOfTheAttackThatComesIntoIt()
+		{
+			var stage = BattleStage.Open();
+			var dodge = new GameObject("JustDodgeCollider");
+			dodge.transform.SetParent(stage.Player.myTransform, false);
+			dodge.AddComponent<SphereCollider>().isTrigger = true;
+			dodge.AddComponent<Rigidbody>().isKinematic = true;
+			var attackers = new List<StageObject>();
+			dodge.AddComponent<JustDodgeCollider>().onTriggerEnter = c =>
+			{
+				AttackCollision attack = c.GetComponent<AttackCollision>();
+				if (attack != null) attackers.Add(attack.Attacker);
+			};
+
+			stage.Monster.Skill(5000001);
+			FrameLoop.Run(40);
+
+			Assert.Equal(new StageObject[] { stage.Monster }, attackers);
+		}
 	}
 }
