@@ -168,7 +168,8 @@ namespace UnityEngine
 
 	public partial class RuntimeAnimatorController : Object
 	{
-		public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
+		[SerializeField] AnimationClip[] m_Clips = new AnimationClip[0];
+		public AnimationClip[] animationClips { get { return (AnimationClip[])m_Clips.Clone(); } }
 	}
 
 	public sealed partial class AnimationClipPair
@@ -195,8 +196,10 @@ namespace UnityEngine
 		{
 			get
 			{
+				// one pair for each clip of the controller it overrides
 				var list = new List<AnimationClipPair>();
-				foreach (var p in m_Overrides) list.Add(new AnimationClipPair { originalClip = new AnimationClip { name = p.Key }, overrideClip = p.Value });
+				if (runtimeAnimatorController != null)
+					foreach (var c in runtimeAnimatorController.animationClips) list.Add(new AnimationClipPair { originalClip = c, overrideClip = this[c] });
 				return list.ToArray();
 			}
 			set { foreach (var p in value) if (p.originalClip != null) m_Overrides[p.originalClip.name] = p.overrideClip; }

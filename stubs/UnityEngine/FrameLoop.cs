@@ -261,20 +261,26 @@ namespace UnityEngine
 		static void DestroyTree(GameObject go)
 		{
 			foreach (var child in go.m_Transform.m_Children.ToArray()) DestroyTree(child.m_GameObject);
-			foreach (var c in go.m_Components.ToArray()) DestroyComponent(c);
+			// each OnDestroy runs while the object's other components are still there, as in the engine
+			var components = go.m_Components.ToArray();
+			foreach (var c in components) Release(c);
+			foreach (var c in components) c.m_Destroyed = true;
 			go.m_Destroyed = true;
 		}
 
 		static void DestroyComponent(Component c)
 		{
 			if (c.m_Destroyed) return;
-			if (c is MonoBehaviour mb)
-			{
-				StopCoroutines(mb, x => true);
-				s_Invokes.RemoveAll(i => i.Owner == mb);
-				if (mb.m_Awoken) CallLifecycle(mb, "OnDestroy");
-			}
+			Release(c);
 			c.m_Destroyed = true;
+		}
+
+		static void Release(Component c)
+		{
+			if (c.m_Destroyed || !(c is MonoBehaviour mb)) return;
+			StopCoroutines(mb, x => true);
+			s_Invokes.RemoveAll(i => i.Owner == mb);
+			if (mb.m_Awoken) CallLifecycle(mb, "OnDestroy");
 		}
 
 		// ---- coroutines ----
