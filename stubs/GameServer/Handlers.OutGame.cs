@@ -1,0 +1,85 @@
+// Stand-in for the game's server: serial codes and the birthday.
+using System;
+using System.Globalization;
+using System.Linq;
+using App.Network;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public static partial class Handlers
+	{
+		const string SerialDateFormat = "yyyy-MM-dd HH:mm:ss";
+
+		static void RegisterOutGame(Server server, PlayerState state)
+		{
+			server.Handle(SerialListModel.URL, request =>
+			{
+				var reply = new SerialListModel();
+				foreach (JObject serial in state.Data["serials"])
+				{
+					var item = new SerialListModel.Serial { id = (int)serial["id"], name = (string)serial["name"] };
+					item.endDate.date = (string)serial["endDate"];
+					reply.result.serials.Add(item);
+				}
+				return reply;
+			});
+
+			server.Handle(SerialInputModel.Request.URL, request =>
+			{
+				var send = request.Param<SerialInputModel.Request>();
+				string code = (send.code ?? string.Empty).Trim();
+				var reply = new SerialInputModel();
+				JObject serial = null;
+				foreach (JObject s in state.Data["serials"]) if ((int)s["id"] == send.id) serial = s;
+				if (serial == null) { reply.Error = Error.ERR_SERIAL_EMPTY_ID; return reply; }
+				if (code.Length == 0) { reply.Error = Error.ERR_SERIAL_EMPTY_CODE; return reply; }
+				if (DateTime.ParseExact((string)serial["endDate"], SerialDateFormat, CultureInfo.InvariantCulture) < DateTime.Now)
+				{
+					reply.Error = Error.ERR_SERIAL_NOT_INPUT_PERIOD;
+					return reply;
+				}
+				if (!((JArray)serial["codes"]).Values<string>().Contains(code)) { reply.Error = Error.ERR_SERIAL_CODE_IS_INVALID; return reply; }
+				var used = (JArray)serial["used"];
+				if (used.Values<string>().Contains(code)) { reply.Error = Error.ERR_SERIAL_CODE_IS_ALREADY_USED; return reply; }
+
+				// the code is spent and its reward waits among the presents
+				used.Add(code);
+				AddPresent(state, (JObject)serial["reward"], (string)serial["name"]);
+				reply.result.message = (string)serial["message"];
+				return reply;
+			});
+
+			server.Handle(UserBirthdayModel.URL, request =>
+			{
+				var send = request.Param<UserRegisterBirthdaySendParam>();
+				var reply = new UserBirthdayModel();
+				if (!int.TryParse(send.year, out int year) || !int.TryParse(send.month, out int month) || !int.TryParse(send.day, out int day)
+					|| year < 1 || month < 1 || month > 12 || day < 1 || day > DateTime.DaysInMonth(year, month))
+				{
+					reply.Error = Error.ERR_WCAT_INVALID_WORD;
+					return reply;
+				}
+				var user = (JObject)state.Data["user"];
+				user["birthday"] = string.Format("{0:D4}-{1:D2}-{2:D2}", year, month, day);
+				reply.result = user.ToObject<UserInfoModel.Param>();
+				return reply;
+			});
+		}
+
+		/// <summary>Puts a reward among the player's presents.</summary>
+		static void AddPresent(PlayerState state, JObject reward, string message)
+		{
+			var presents = state.Data["presents"] as JArray;
+			if (presents == null) state.Data["presents"] = presents = new JArray();
+			int id = 1;
+			foreach (var p in presents) id = Math.Max(id, int.Parse((string)p["id"]) + 1);
+			var present = (JObject)reward.DeepClone();
+			present["id"] = id.ToString();
+			present["message"] = message;
+			present["limitDate"] = "";
+			presents.Add(present);
+			state.Data["status"]["presentNum"] = presents.Count;
+		}
+	}
+}
