@@ -84,5 +84,87 @@ namespace Game.Tests
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
 			Assert.Null(Commands.Find("UI_InputBirthday(Clone)"));
 		}
+
+		static T CreateDialog<T>() where T : Component
+		{
+			return UI_Util.CreateUI<T>(Singleton<UIManager>.I.SystemGUICamera.transform);
+		}
+
+		[Fact]
+		public void TheImageDialogShowsItsPictureAndClosesOnOK()
+		{
+			Game.Start();
+			var picture = new Texture2D(4, 4);
+			var result = Dialog.Result.None;
+
+			Singleton<UIManager>.I.CommonUI.CreateImageDialog(picture).Open(r => result = r);
+			Do("wait 10");
+			Assert.Same(picture, Find<UITexture>("UI_ImageDialog(Clone)/Anchor/Texture Image").mainTexture);
+
+			Do("click UI_ImageDialog(Clone)/Anchor/Button OK", "wait 10");
+			Assert.Equal(Dialog.Result.Yes, result);
+			Assert.Null(Commands.Find("UI_ImageDialog(Clone)"));
+		}
+
+		[Fact]
+		public void TheScrollDialogsFitTheirScrollAreaToTheTextAndClose()
+		{
+			Game.Start();
+			var result = Dialog.Result.None;
+			var scroll = CreateDialog<UI_ScrollDialog>();
+			scroll.Init();
+			scroll.Open(Dialog.Type.OK, "one\ntwo\nthree", r => result = r);
+			Do("wait 10");
+			var body = Find<UILabel>("UI_ScrollDialog(Clone)/Anchor/Label Body");
+			Assert.Equal(body.height, (int)body.GetComponent<BoxCollider>().size.y);
+			Do("click UI_ScrollDialog(Clone)/Anchor/Button OK", "wait 10");
+			Assert.Equal(Dialog.Result.Yes, result);
+
+			bool closed = false;
+			var kr = CreateDialog<UI_ScrollDialogKr>();
+			kr.Init();
+			kr.Open("Notice", "one\ntwo", () => closed = true);
+			Do("wait 10");
+			Assert.Equal("Notice", Find<UILabel>("UI_ScrollDialogKr(Clone)/Anchor/Sprite TitleBG/Label Title").text);
+			var collider = kr.LabelBody.GetComponent<BoxCollider>();
+			Assert.Equal(new Vector2(kr.LabelBody.height, -kr.LabelBody.height / 2f), new Vector2(collider.size.y, collider.center.y));
+			Do("click UI_ScrollDialogKr(Clone)/Anchor/Button OK", "wait 10");
+			Assert.True(closed);
+			Assert.Null(Commands.Find("UI_ScrollDialogKr(Clone)"));
+		}
+
+		[Fact]
+		public void TheSaveDialogReportsTheChoice()
+		{
+			Game.Start();
+			var result = UI_SaveDialog.Result.None;
+			var save = CreateDialog<UI_SaveDialog>();
+			save.Init();
+
+			save.Open("Save before leaving?", r => result = r);
+			Do("wait 10", "click UI_SaveDialog(Clone)/Anchor/Button DontSave", "wait 10");
+
+			Assert.Equal(UI_SaveDialog.Result.DontSave, result);
+			Assert.False(save.IsEnable());
+		}
+
+		[Fact]
+		public void TheTextureDialogPagesThroughItsPicturesAndCloses()
+		{
+			Game.Start();
+			bool closed = false;
+			var dialog = CreateDialog<UI_TextureDialog>();
+
+			dialog.Open(new System.Collections.Generic.List<string> { "TexturesDL/Help/help_1.png", "TexturesDL/Help/help_2.png" }, () => closed = true);
+			Do("wait 5");
+			Assert.Equal("img_dot_on", Find<UISprite>("Texture/PageDot0").spriteName);
+			Assert.Null(Commands.Find("Button (btn_cancel)"));
+
+			Do("click Button (btn_next)", "wait 1");
+			Assert.Equal("img_dot_on", Find<UISprite>("Texture/PageDot1").spriteName);
+			Do("click Button (btn_cancel)", "wait 1");
+			Assert.True(closed);
+			Assert.False(dialog.gameObject.activeSelf);
+		}
 	}
 }
