@@ -166,5 +166,26 @@ namespace Game.Tests
 			Assert.True(closed);
 			Assert.False(dialog.gameObject.activeSelf);
 		}
+
+		[Fact]
+		public void TheFooterMainButtonsOpenTheirListsAndTheSubButtonsSwitchScenes()
+		{
+			StartInArea();
+			var footer = UI_Util.CreateUI<UI_FooterMenu>(Commands.Find("BottomMenu").transform, "UI_FooterMenu");
+			foreach (var button in footer.GetComponentsInChildren<UI_FooterMainButton>())
+				button.Open(Singleton<GlobalDataManager>.I.m_FooterData);
+
+			Do("click UI_FooterMenu(Clone)/Party", "wait 10");
+			Assert.True(footer.IsCurrentSelectCategory(UI_FooterMenu.FooterMainCategory.PARTY));
+			Do("click Party/SubButtons/Button UnitEdit", "wait 60");
+			Assert.Null(Commands.Find("Party/SubButtons"));
+			Assert.True(Singleton<GlobalDataManager>.I.isInnOpenEdit);
+			Assert.Equal(OutGameManager.Scene.Inn, Singleton<OutGameManager>.I.GetCurrentScene());
+
+			Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
+			Do("click UI_FooterMenu(Clone)/Portal", "wait 10", "click Portal/SubButtons/Button Event", "wait 60");
+			Assert.Equal(1, Singleton<GlobalDataManager>.I.LocationListCategory);
+			Assert.Equal(OutGameManager.Scene.Portal, Singleton<OutGameManager>.I.GetCurrentScene());
+		}
 	}
 }
