@@ -9,6 +9,7 @@ public partial class UI_Area : UIController
 	/// The area map: its cameras and 3D root, the menus over it, the blur laid over it while
 	/// another panel is open, and the area's extra settings.
 	/// </summary>
+	[Serializable]
 	public partial class MapInfo
 	{
 		public UI_Area m_Owner;

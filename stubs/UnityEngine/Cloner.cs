@@ -95,7 +95,7 @@ namespace UnityEngine
 			return IsUserSerializableClass(t);
 		}
 
-		static bool IsUserSerializableClass(Type t)
+		internal static bool IsUserSerializableClass(Type t)
 		{
 			if (!t.IsClass || t.IsAbstract || t.IsGenericType || !t.IsDefined(typeof(SerializableAttribute), false)) return false;
 			string asm = t.Assembly.GetName().Name;
