@@ -1,4 +1,5 @@
 // Stand-in for the game's server: the area map, its locations and quests.
+using System.Collections.Generic;
 using System.Linq;
 using App.Network;
 using Newtonsoft.Json.Linq;
@@ -21,6 +22,34 @@ namespace GameServer
 				reply.result = area.ToObject<AreaModel.Param>();
 				return reply;
 			});
+
+			// before a quest: the quest to play at the location (its first one not yet cleared) and the helpers
+			server.Handle(QuestListModel.URL, request =>
+			{
+				var send = request.Param<QuestListSendParam>();
+				var reply = new QuestListModel();
+				var location = AllLocations(state).FirstOrDefault(l => (string)l["code"] == send.questCode);
+				if (location == null)
+				{
+					reply.Error = Error.ERR_QUEST_NOT_OPEN;
+					return reply;
+				}
+				var quests = AllQuests(state).Where(q => (int)q["locationId"] == (int)location["locationId"]).ToList();
+				var quest = quests.FirstOrDefault(q => (int)q["questStatus"] != (int)QuestModel.Param.Status.ClearedComplete) ?? quests.LastOrDefault();
+				if (quest != null) reply.findData.quest = quest.ToObject<QuestModel.Param>();
+				reply.findData.friend = state.Data["helpers"].ToObject<List<UnitModel.UnitModelParam>>();
+				return reply;
+			});
+		}
+
+		static IEnumerable<JObject> AllLocations(PlayerState state)
+		{
+			return state.Data["areas"].SelectMany(a => a["questList"]["locations"]).Cast<JObject>();
+		}
+
+		static IEnumerable<JObject> AllQuests(PlayerState state)
+		{
+			return state.Data["areas"].SelectMany(a => a["questList"]["quests"]).Cast<JObject>();
 		}
 
 		static JObject FindArea(PlayerState state, int areaId)
