@@ -1031,18 +1031,42 @@ public partial class UI_Area : UIController
 	}
 
 	/// <summary>
-	/// Starts the chosen quest with the deck of the current page and the chosen helper.
+	/// Starts the chosen quest with the deck of the current page and the chosen helper: the server
+	/// generates the battle, then the game goes in.
 	/// </summary>
 	private void StartQuest()
 	{
-		if (m_CurrentPlace != Place.Deck || Singleton<GlobalDataManager>.I.m_CurrentQuest == null)
+		GlobalDataManager data = Singleton<GlobalDataManager>.I;
+		if (m_CurrentPlace != Place.Deck || data.m_CurrentQuest == null)
 		{
 			return;
 		}
-		Singleton<GlobalDataManager>.I.m_Player.status.deckNo = m_DeckInfo.m_CurrentDeckNo;
-		Singleton<GlobalDataManager>.I.m_CommonSaveData.lastLocationId = Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId;
+		data.m_Player.status.deckNo = m_DeckInfo.m_CurrentDeckNo;
+		data.m_CommonSaveData.lastLocationId = data.m_CurrentLocation.locationId;
+
+		QuestGenerateModel.RequestSendForm request = new QuestGenerateModel.RequestSendForm();
+		request.qt = QuestGenerateModel.CreateQuestToken();
+		request.qid = data.m_CurrentQuest.questId;
+		request.did = data.m_Player.status.deckNo;
+		request.hard = data.m_CurrentQuest.hard;
+		if (data.m_HelperInfo != null && data.m_HelperInfo.Unit != null)
+		{
+			request.fid = data.m_HelperInfo.userInfo.id;
+			request.fcid = data.m_HelperInfo.Unit.Card.cId;
+			request.fwid = data.m_HelperInfo.Unit.Weapon.wId;
+		}
 		SetOverAll(true);
-		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.GoToInGame, true);
+		Singleton<NetworkManager>.I.Request<QuestGenerateModel.RequestSendForm, QuestGenerateModel>(QuestGenerateModel.addres, request, ret =>
+		{
+			SetOverAll(false);
+			if (ret.Error != App.Network.Error.None)
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+				return;
+			}
+			data.m_CurrentGeneratedQuest = ret.result;
+			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.GoToInGame, true);
+		});
 	}
 
 	private void OnStartToCoop()

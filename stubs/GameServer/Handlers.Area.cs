@@ -23,6 +23,20 @@ namespace GameServer
 				return reply;
 			});
 
+			// the battle of an open quest
+			server.Handle(QuestGenerateModel.addres, request =>
+			{
+				var send = request.Param<QuestGenerateModel.RequestSendForm>();
+				var reply = new QuestGenerateModel();
+				if (FindOpenQuest(state, send.qid) == null)
+				{
+					reply.Error = Error.ERR_QUEST_NOT_OPEN;
+					return reply;
+				}
+				reply.result.qt = send.qt;
+				return reply;
+			});
+
 			// before a quest: the quest to play at the location (its first one not yet cleared) and the helpers
 			server.Handle(QuestListModel.URL, request =>
 			{
@@ -40,6 +54,15 @@ namespace GameServer
 				reply.findData.friend = state.Data["helpers"].ToObject<List<UnitModel.UnitModelParam>>();
 				return reply;
 			});
+		}
+
+		/// <summary>The quest asked for, when the player may play it: its location is open.</summary>
+		static JObject FindOpenQuest(PlayerState state, int questId)
+		{
+			var quest = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == questId);
+			if (quest == null) return null;
+			var location = AllLocations(state).First(l => (int)l["locationId"] == (int)quest["locationId"]);
+			return (bool?)location["isLock"] == true ? null : quest;
 		}
 
 		static IEnumerable<JObject> AllLocations(PlayerState state)
