@@ -45,7 +45,7 @@ public class CardModel : BaseModel
 		{
 			i++;
 		}
-		return i;
+		return i + 1;
 	}
 
 	public static string GetElementTypeText(int elementType)

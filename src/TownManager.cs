@@ -174,6 +174,7 @@ public class TownManager : Singleton<TownManager>
 
 	private IEnumerator Initialize()
 	{
+		Singleton<CameraManager>.I.root3D = MainCamera.camera;
 		yield return StartCoroutine(RequestTownInfo());
 		Singleton<OutGameManager>.I.Menu.OpenTopMenu();
 		Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
@@ -316,6 +317,7 @@ public class TownManager : Singleton<TownManager>
 		IsSuspend = false;
 		IsExploreTransition = false;
 		gameObject.SetActive(true);
+		Singleton<CameraManager>.I.root3D = MainCamera.camera;
 		UpdateTownInfo();
 	}
 

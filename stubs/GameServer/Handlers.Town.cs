@@ -1,0 +1,134 @@
+// Stand-in for the game's server: the town. Building work takes the level's gold and carpenters and
+// runs for the level's build time; finishing it early costs a crystal a started minute.
+using System;
+using System.Globalization;
+using System.Linq;
+using App.Network;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public static partial class Handlers
+	{
+		/// <summary>Seconds of construction one crystal skips.</summary>
+		const int SecondsPerCrystal = 60;
+		const string DateFormat = "yyyy-MM-dd HH:mm:ss";
+
+		static void RegisterTown(Server server, PlayerState state)
+		{
+			server.Handle(TownModel.URL, request => TownReply(state));
+
+			server.Handle(BuildingModel.URL, request =>
+			{
+				var reply = new BuildingModel();
+				var master = BuildingMaster(state, (int?)request.Body?["bId"] ?? 0);
+				if (master == null) reply.Error = Error.ERR_CONNECT_FAILED;
+				else reply.result = master.ToObject<BuildingModel.Param>();
+				return reply;
+			});
+
+			server.Handle(TownManager.URL_BUILD, request =>
+			{
+				var send = request.Param<TownManager.BuildingSendParam>();
+				var level = Level(BuildingMaster(state, send.bId), 1);
+				if (level == null || !PayForWork(state, level, send.useCarpenterNum)) return TownError(Error.ERR_CONNECT_FAILED);
+				var town = (JObject)state.Data["town"];
+				int ubId = (int)town["nextUbId"];
+				town["nextUbId"] = ubId + 1;
+				((JArray)town["userCityBuildingArr"]).Add(new JObject
+				{
+					["ubId"] = ubId, ["bId"] = send.bId, ["bLevel"] = 1, ["posX"] = send.posX, ["posY"] = send.posY,
+					["useCarpenterNum"] = send.useCarpenterNum, ["endDate"] = WorkEnd(level)
+				});
+				return TownReply(state);
+			});
+
+			server.Handle(TownManager.URL_LEVELUP, request =>
+			{
+				var send = request.Param<TownManager.BuildingSendParam>();
+				var built = BuiltBuilding(state, send.ubId);
+				var level = built == null || IsWorking(built) ? null : Level(BuildingMaster(state, (int)built["bId"]), (int)built["bLevel"] + 1);
+				if (level == null || !PayForWork(state, level, send.useCarpenterNum)) return TownError(Error.ERR_CONNECT_FAILED);
+				built["bLevel"] = (int)level["bLevel"];
+				built["useCarpenterNum"] = send.useCarpenterNum;
+				built["endDate"] = WorkEnd(level);
+				return TownReply(state);
+			});
+
+			server.Handle(BuildingCompleteModel.RequestCompleteBuilding.path, request =>
+			{
+				var send = request.Param<BuildingCompleteModel.RequestCompleteBuilding>();
+				var reply = new BuildingCompleteModel();
+				var built = BuiltBuilding(state, send.ubId);
+				if (built == null || string.IsNullOrEmpty((string)built["endDate"]))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				var status = (JObject)state.Data["status"];
+				double remain = (DateTime.ParseExact((string)built["endDate"], DateFormat, CultureInfo.InvariantCulture) - DateTime.Now).TotalSeconds;
+				int crystal = remain > 0 ? (int)Math.Ceiling(remain / SecondsPerCrystal) : 0;
+				if (crystal > 0 && (send.bUseCrystal == 0 || (int)status["crystal"] < crystal))
+				{
+					reply.Error = send.bUseCrystal == 0 ? Error.ERR_CONNECT_FAILED : Error.ERR_CRYSTAL_NOT_ENOUGH;
+					return reply;
+				}
+				status["crystal"] = (int)status["crystal"] - crystal;
+				built["endDate"] = string.Empty;
+				built["useCarpenterNum"] = 0;
+				reply.result.crystal = crystal;
+				reply.result.userStatus = status.ToObject<UserStatusModel.Param>();
+				reply.serverDate = DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture);
+				return reply;
+			});
+		}
+
+		static TownModel TownReply(PlayerState state)
+		{
+			var reply = new TownModel { result = state.Data["town"].ToObject<TownModel.Param>() };
+			reply.serverDate = DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture);
+			return reply;
+		}
+
+		static TownModel TownError(Error error)
+		{
+			return new TownModel { Error = error };
+		}
+
+		static JObject BuildingMaster(PlayerState state, int bId)
+		{
+			return state.Data["buildingMaster"].Cast<JObject>().FirstOrDefault(b => (int)b["bId"] == bId);
+		}
+
+		static JObject Level(JObject master, int level)
+		{
+			return master?["cityBuildlingLevelMasterArr"].Cast<JObject>().FirstOrDefault(l => (int)l["bLevel"] == level);
+		}
+
+		static JObject BuiltBuilding(PlayerState state, int ubId)
+		{
+			return state.Data["town"]["userCityBuildingArr"].Cast<JObject>().FirstOrDefault(b => (int)b["ubId"] == ubId);
+		}
+
+		static bool IsWorking(JObject built)
+		{
+			return !string.IsNullOrEmpty((string)built["endDate"]);
+		}
+
+		/// <summary>Takes the level's gold when the player has it and enough carpenters are free.</summary>
+		static bool PayForWork(PlayerState state, JObject level, int carpenters)
+		{
+			var town = (JObject)state.Data["town"];
+			var status = (JObject)state.Data["status"];
+			int busy = town["userCityBuildingArr"].Cast<JObject>().Where(IsWorking).Sum(b => Math.Max(1, (int?)b["useCarpenterNum"] ?? 0));
+			if ((int)status["money"] < (int)level["money"] || busy + Math.Max(1, carpenters) > (int)town["carpenterNum"]) return false;
+			status["money"] = (int)status["money"] - (int)level["money"];
+			return true;
+		}
+
+		static string WorkEnd(JObject level)
+		{
+			return DateTime.Now.AddSeconds((int)level["buildTime"]).ToString(DateFormat, CultureInfo.InvariantCulture);
+		}
+	}
+}
