@@ -34,6 +34,7 @@ public class UI_Inn : UIController
 	private readonly List<GameObject> m_AccessoryItems = new List<GameObject>();
 	private AssetsModel m_Assets;
 	private Coroutine m_Loading;
+	private bool m_LoadPending;
 
 	public DeckInfoModel.Param DeckInfo { get; private set; }
 	public Page CurrentPage { get; private set; }
@@ -50,15 +51,35 @@ public class UI_Inn : UIController
 	}
 
 	/// <summary>
-	/// Reads the inn's banners from the server and sets the menus up.
+	/// Reads the inn's banners from the server and sets the menus up; the inn kept hidden between
+	/// visits starts reading once it is shown.
 	/// </summary>
 	public void LoadAsync()
 	{
 		if (m_Loading != null)
 		{
 			StopCoroutine(m_Loading);
+			m_Loading = null;
 		}
 		IsLoaded = false;
+		m_LoadPending = true;
+		if (gameObject.activeInHierarchy)
+		{
+			StartLoad();
+		}
+	}
+
+	private void OnEnable()
+	{
+		if (m_LoadPending)
+		{
+			StartLoad();
+		}
+	}
+
+	private void StartLoad()
+	{
+		m_LoadPending = false;
 		m_Loading = StartCoroutine(Load());
 	}
 
