@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the town. Building work takes the level's gold and carpenters and
+// Stand-in for the game's server: the town and its explorations. Building work takes the level's gold and carpenters and
 // runs for the level's build time; finishing it early costs a crystal a started minute.
 using System;
 using System.Globalization;
@@ -13,6 +13,8 @@ namespace GameServer
 		/// <summary>Seconds of construction one crystal skips.</summary>
 		const int SecondsPerCrystal = 60;
 		const string DateFormat = "yyyy-MM-dd HH:mm:ss";
+		/// <summary>How long a party explores.</summary>
+		const int ExploreSeconds = 3600;
 
 		static void RegisterTown(Server server, PlayerState state)
 		{
@@ -79,6 +81,54 @@ namespace GameServer
 				reply.result.crystal = crystal;
 				reply.result.userStatus = status.ToObject<UserStatusModel.Param>();
 				reply.serverDate = DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture);
+				return reply;
+			});
+		}
+
+		static void RegisterExplore(Server server, PlayerState state)
+		{
+			// the castle sends the chosen cards out; they are back after the exploration time
+			server.Handle(TownManager.URL_EXPLORE_START, request =>
+			{
+				var send = request.Param<TownManager.ExploreSendParam>();
+				var reply = new UserExploreModel();
+				var cards = state.Data["cards"].Select(c => (string)c["ucId"]).ToList();
+				if (state.Data["exploring"] != null || send.bId != TownManager.EXPLORE_BUILDING_ID || send.ucIds.Count == 0 || !send.ucIds.All(cards.Contains))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				var explore = new JObject
+				{
+					["ucId"] = send.ucIds[0], ["exploreId"] = 1,
+					["endDate"] = DateTime.UtcNow.AddSeconds(ExploreSeconds).ToString(DateFormat, CultureInfo.InvariantCulture)
+				};
+				state.Data["exploring"] = explore;
+				reply.result = explore.ToObject<UserExploreModel.Param>();
+				return reply;
+			});
+
+			// the party comes back: at its time, or earlier for a crystal a started minute
+			server.Handle(TownManager.URL_EXPLORE_FINISH, request =>
+			{
+				var send = request.Param<TownManager.ExploreSendParam>();
+				var reply = new UserExploreModel();
+				var explore = state.Data["exploring"] as JObject;
+				var status = (JObject)state.Data["status"];
+				if (explore == null)
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				double remain = (DateTime.ParseExact((string)explore["endDate"], DateFormat, CultureInfo.InvariantCulture) - DateTime.UtcNow).TotalSeconds;
+				int crystal = remain > 0 ? (int)Math.Ceiling(remain / SecondsPerCrystal) : 0;
+				if (send.useCrystal < crystal || (int)status["crystal"] < crystal)
+				{
+					reply.Error = Error.ERR_CRYSTAL_NOT_ENOUGH;
+					return reply;
+				}
+				status["crystal"] = (int)status["crystal"] - crystal;
+				state.Data.Remove("exploring");
 				return reply;
 			});
 		}
