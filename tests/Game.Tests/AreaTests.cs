@@ -91,4 +91,124 @@ namespace Game.Tests
 			Assert.False(string.IsNullOrEmpty(Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt));
 		}
 	}
+
+	public class TownTests : GameTest
+	{
+		public TownTests(ServerFixture fixture) : base(fixture) { }
+
+		void OpenTown()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
+				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
+				"click Button (btn_bottom_simcity)", "wait 120");
+		}
+
+		static UserStatusModel.Param Status { get { return Singleton<GlobalDataManager>.I.m_Player.status; } }
+
+		/// <summary>Finishes the selected building's work at once, paying its crystals.</summary>
+		void CompleteNow(string building)
+		{
+			Do("click " + building, "wait 30", "click 07.CompleteButton", "wait 5", "click BuildingSkipMenu/Button Action", "wait 60");
+		}
+
+		[Fact]
+		public void ABuildingIsBuiltLevelledUpAndCompleted()
+		{
+			OpenTown();
+			int money = Status.money, crystal = Status.crystal;
+
+			// the building shop's order: a house on a free place
+			Singleton<TownManager>.I.RequestServerBuildBuilding(1, new Vector3(-300f, -300f, 0f));
+			Do("wait 30");
+			var house = Find<Building>("Building4");
+			Assert.True(house.isStartup);
+			Assert.Equal(money - 500, Status.money);
+
+			CompleteNow("Building4");
+			Assert.False(house.isStartup);
+			Assert.Equal(1, house.Level);
+			Assert.Equal(crystal - 10, Status.crystal);
+
+			Do("click Building4", "wait 30", "click 08.LevelUpButton", "wait 5", "click BtnYes", "wait 30");
+			Assert.True(house.isStartup);
+			Assert.Equal(2, house.Level);
+			Assert.Equal(money - 1500, Status.money);
+
+			CompleteNow("Building4");
+			Assert.False(house.isStartup);
+			Assert.Equal("House Lv.2", house.GetLevelLabelName());
+			Assert.Equal(crystal - 30, Status.crystal);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TheEvolutionScreenShowsTheCardsStatus()
+		{
+			OpenTown();
+			Do("click Building2", "wait 30", "click 20.EvolveBoxButton", "wait 30");
+
+			var menu = Find<TownEvolMenu>("TownEvolMenu");
+			var cards = Singleton<GlobalDataManager>.I.m_Player.stockCards;
+			Assert.Equal(cards.Count, menu.Items.Count);
+			var stars = menu.Items[0].transform.Find("Status/Stars").GetComponentsInChildren<UISprite>().Where(s => s.gameObject.activeSelf);
+			Assert.Equal(cards[0].rarity, stars.Count());
+			Assert.Equal("att_0" + cards[0].elementType, menu.Items[0].transform.Find("Status/Attribute").GetComponent<UISprite>().spriteName);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AnExploreDepartureSendsThePartyAndItsSkipMenuEndsIt()
+		{
+			OpenTown();
+			int crystal = Status.crystal;
+			Do("click Building1", "wait 30", "click 11.ExploreButton", "wait 10");
+			Assert.Equal("Swordsman", Find<UILabel>("UI_DialogExploreRecommend(Clone)/Anchor/Label Unit1").text);
+
+			Do("click BtnYes", "wait 30");
+			Assert.True(Singleton<TownManager>.I.IsExploring());
+			Assert.NotNull(Find<ExploreDeparture>("Explore_Departure_v2(Clone)"));
+			Do("wait 240");
+			Assert.Null(Commands.Find("Explore_Departure_v2(Clone)"));
+			Assert.NotNull(Commands.Find("ExploreBalloon(Clone)"));
+
+			Do("click Building1", "wait 30", "click 11.ExploreButton", "wait 30");
+			Assert.Equal("60", Find<UILabel>("ExploreSkipMenu/Dialog/Label Crystal").text);
+			Do("click ExploreSkipMenu/Dialog/Button Action", "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
+
+			Assert.False(Singleton<TownManager>.I.IsExploring());
+			Assert.Equal(crystal - 60, Status.crystal);
+			Assert.Null(Commands.Find("ExploreBalloon(Clone)"));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+	}
+
+	public class InnTests : GameTest
+	{
+		public InnTests(ServerFixture fixture) : base(fixture) { }
+
+		static string[] Rows(string list)
+		{
+			return Commands.Find(list).GetComponentsInChildren<UILabel>().Where(l => l.name != "Label Count").Select(l => l.text).ToArray();
+		}
+
+		[Fact]
+		public void TheInnListsWeaponsAndAccessories()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
+				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
+				"click Button (btn_bottom_deck)", "wait 120");
+			var player = Singleton<GlobalDataManager>.I.m_Player;
+
+			Do("click TopMenu/Button Weapon", "wait 10");
+			Assert.Equal(player.stockWeapons.Select(w => w.name), Rows("UI_Inn(Clone)/WeaponList"));
+			Assert.Equal(player.stockWeapons.Count.ToString(), Find<UILabel>("WeaponTop/Label Count").text);
+
+			Do("click BtnAccessory", "wait 10");
+			Assert.Equal(new[] { "Lucky Charm" }, Rows("UI_Inn(Clone)/AccessoryList"));
+			Assert.Null(Commands.Find("UI_Inn(Clone)/WeaponList"));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+	}
 }
