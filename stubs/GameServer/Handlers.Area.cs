@@ -23,6 +23,19 @@ namespace GameServer
 				return reply;
 			});
 
+			// after a quest: whether the next quest (maybe in the next block of the area) may be played
+			server.Handle(GoNextBlockModel.URL, request =>
+			{
+				var send = request.Param<GoNextBlockSendParam>();
+				var reply = new GoNextBlockModel();
+				var quest = FindOpenQuest(state, send.qid);
+				int appear = quest == null ? 0 : (int?)quest["appear"] ?? 0;
+				var before = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == appear);
+				reply.result.goNextable = quest != null && (before == null || (int)before["questStatus"] >= (int)QuestModel.Param.Status.ClearedHalfway);
+				if (reply.result.goNextable) state.Data["nextQuestId"] = send.qid;
+				return reply;
+			});
+
 			// the battle of an open quest
 			server.Handle(QuestGenerateModel.addres, request =>
 			{
@@ -37,7 +50,8 @@ namespace GameServer
 				return reply;
 			});
 
-			// before a quest: the quest to play at the location (its first one not yet cleared) and the helpers
+			// before a quest: the quest to play (the next one found after a quest, else the location's first
+			// one not yet cleared) and the helpers
 			server.Handle(QuestListModel.URL, request =>
 			{
 				var send = request.Param<QuestListSendParam>();
@@ -49,7 +63,9 @@ namespace GameServer
 					return reply;
 				}
 				var quests = AllQuests(state).Where(q => (int)q["locationId"] == (int)location["locationId"]).ToList();
-				var quest = quests.FirstOrDefault(q => (int)q["questStatus"] != (int)QuestModel.Param.Status.ClearedComplete) ?? quests.LastOrDefault();
+				var quest = state.Data["nextQuestId"] != null ? FindOpenQuest(state, (int)state.Data["nextQuestId"])
+					: quests.FirstOrDefault(q => (int)q["questStatus"] != (int)QuestModel.Param.Status.ClearedComplete) ?? quests.LastOrDefault();
+				state.Data.Remove("nextQuestId");
 				if (quest != null) reply.findData.quest = quest.ToObject<QuestModel.Param>();
 				reply.findData.friend = state.Data["helpers"].ToObject<List<UnitModel.UnitModelParam>>();
 				return reply;

@@ -92,6 +92,39 @@ namespace Game.Tests
 		}
 	}
 
+	public class GoNextTests : GameTest
+	{
+		public GoNextTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void GoNextBlockAdvancesToTheNextLocationOfTheArea()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
+				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
+				"click UI_AreaLocation(Clone)0", "wait 90", "click UI_QuestListItem0/Button BG", "wait 60",
+				"click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120");
+			Assert.Equal(101, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
+			string token = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt;
+
+			// the cleared quest's result goes on to the next item, as its next button does
+			var stage = Singleton<StageManager>.I;
+			stage.StateContext.SetState(new StageManagerStateStageGoNext(stage, true, UI_QuestListItem.ItemType.Quest, "Forest Path"), true);
+			Do("wait 90");
+
+			Assert.Equal(102, Singleton<InGameManager>.I.NextItem.questId);
+			Assert.Equal(12, Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId);
+			Assert.Equal("Ogre Den", Find<UILabel>("UI_AreaGoNext/Deck/Label Quest").text);
+
+			Assert.Equal(102, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
+
+			// the challenge generates the next quest's battle and goes in again
+			Do("click Button (btn_challenge) Deck", "wait 120");
+			Assert.NotEqual(token, Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt);
+			Assert.True(Singleton<InGameManager>.IsValid());
+		}
+	}
+
 	public class TownTests : GameTest
 	{
 		public TownTests(ServerFixture fixture) : base(fixture) { }
