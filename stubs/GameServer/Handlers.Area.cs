@@ -16,10 +16,20 @@ namespace GameServer
 				var area = FindArea(state, (int?)request.Body?["areaId"] ?? 1);
 				if (area == null)
 				{
-					reply.Error = Error.ERR_CONNECT_FAILED;
+					reply.Error = Error.ERR_QUEST_NOT_OPEN;
 					return reply;
 				}
 				reply.result = area.ToObject<AreaModel.Param>();
+				return reply;
+			});
+
+			server.Handle(LocationModel.URL, request =>
+			{
+				var reply = new LocationModel();
+				int locationId = (int?)request.Body?["locationId"] ?? 0;
+				var location = AllLocations(state).FirstOrDefault(l => (int)l["locationId"] == locationId);
+				if (location == null) reply.Error = Error.ERR_QUEST_NOT_OPEN;
+				else reply.result = location.ToObject<LocationModel.Param>();
 				return reply;
 			});
 

@@ -57,6 +57,39 @@ namespace GameServer
 				return TownReply(state);
 			});
 
+			server.Handle(TownManager.URL_MOVE, request => ChangeBuilding(state, request, (built, send) =>
+			{
+				built["posX"] = send.posX;
+				built["posY"] = send.posY;
+				return true;
+			}));
+
+			server.Handle(TownManager.URL_ROTATE, request => ChangeBuilding(state, request, (built, send) =>
+			{
+				built["direction"] = send.direction;
+				return true;
+			}));
+
+			server.Handle(TownManager.URL_DESTROY, request => ChangeBuilding(state, request, (built, send) =>
+			{
+				if (IsWorking(built)) return false;
+				built.Remove();
+				return true;
+			}));
+
+			// a cancelled work gives its gold back: a new building goes, a levelling one keeps its old level
+			server.Handle(TownManager.URL_CANCEL, request => ChangeBuilding(state, request, (built, send) =>
+			{
+				if (!IsWorking(built)) return false;
+				var status = (JObject)state.Data["status"];
+				status["money"] = (int)status["money"] + (int)Level(BuildingMaster(state, (int)built["bId"]), (int)built["bLevel"])["money"];
+				if ((int)built["bLevel"] == 1) built.Remove();
+				else built["bLevel"] = (int)built["bLevel"] - 1;
+				built["endDate"] = string.Empty;
+				built["useCarpenterNum"] = 0;
+				return true;
+			}));
+
 			server.Handle(BuildingCompleteModel.RequestCompleteBuilding.path, request =>
 			{
 				var send = request.Param<BuildingCompleteModel.RequestCompleteBuilding>();
@@ -131,6 +164,15 @@ namespace GameServer
 				state.Data.Remove("exploring");
 				return reply;
 			});
+		}
+
+		/// <summary>A change to one placed building; the reply is the whole town.</summary>
+		static TownModel ChangeBuilding(PlayerState state, Request request, Func<JObject, TownManager.BuildingSendParam, bool> change)
+		{
+			var send = request.Param<TownManager.BuildingSendParam>();
+			var built = BuiltBuilding(state, send.ubId);
+			if (built == null || !change(built, send)) return TownError(Error.ERR_CONNECT_FAILED);
+			return TownReply(state);
 		}
 
 		static TownModel TownReply(PlayerState state)
