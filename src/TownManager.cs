@@ -318,6 +318,8 @@ public class TownManager : Singleton<TownManager>
 		IsExploreTransition = false;
 		gameObject.SetActive(true);
 		Singleton<CameraManager>.I.root3D = MainCamera.camera;
+		Singleton<OutGameManager>.I.Menu.OpenTopMenu();
+		Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
 		UpdateTownInfo();
 	}
 

@@ -122,6 +122,8 @@ public class UI_Inn : UIController
 	{
 		gameObject.SetActive(true);
 		ChangePage(Page.Top);
+		Singleton<OutGameManager>.I.Menu.OpenTopMenu();
+		Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
 		Util.SafeInvoke(onComplete, true);
 	}
 
