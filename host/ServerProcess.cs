@@ -40,6 +40,14 @@ namespace Host
 			return s;
 		}
 
+		/// <summary>A top-level part of the server's player state, as JSON.</summary>
+		public string State(string key)
+		{
+			m_Process.StandardInput.WriteLine("state " + key);
+			m_Process.StandardInput.Flush();
+			return m_Process.StandardOutput.ReadLine();
+		}
+
 		public void Dispose()
 		{
 			if (m_Process == null) return;

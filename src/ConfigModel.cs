@@ -196,6 +196,32 @@ public class ConfigModel : BaseModel
 			get { return graphicsMode == GraphicsModeType.Quality; }
 		}
 
+		const string PREFS_KEY = "Config";
+
+		/// <summary>The options kept on the device, or the defaults.</summary>
+		public static Param Load()
+		{
+			string json = PlayerPrefs.GetString(PREFS_KEY, string.Empty);
+			if (!string.IsNullOrEmpty(json))
+			{
+				try
+				{
+					var param = Newtonsoft.Json.JsonConvert.DeserializeObject<Param>(json);
+					if (param != null) return param;
+				}
+				catch (Newtonsoft.Json.JsonException)
+				{
+				}
+			}
+			return new Param();
+		}
+
+		public void Save()
+		{
+			PlayerPrefs.SetString(PREFS_KEY, Newtonsoft.Json.JsonConvert.SerializeObject(this));
+			PlayerPrefs.Save();
+		}
+
 		/// <summary>qualityFPS 0..1 picks 30 or 60 frames a second.</summary>
 		public int GetTargetFrameRate()
 		{

@@ -157,6 +157,7 @@ public partial class GlobalDataManager
 		public string townMissionClearExpire = string.Empty;
 		public string townMissionNewExpire = string.Empty;
 		public long lastLoginBonusCheck;
+		public bool alreadyRegistered;
 
 		public List<EventRecord> eventRecords = new List<EventRecord>();
 		public List<int> eventLocationIdRecord = new List<int>();

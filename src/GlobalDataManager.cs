@@ -57,12 +57,17 @@ public partial class GlobalDataManager : Singleton<GlobalDataManager>
 
 	public PlayerModel.Param m_Player = new PlayerModel.Param();
 	public Tutorial m_Tutorial = new Tutorial();
-	public ConfigModel.Param m_Config = new ConfigModel.Param();
+	public ConfigModel.Param m_Config = ConfigModel.Param.Load();
 	public CommonSaveData m_CommonSaveData = CommonSaveData.Load();
 	public Account m_Account = new Account();
 	public EnvironmentData m_Environment = new EnvironmentData();
 	public ServerTimer m_TimerKr = new ServerTimer();
-	public bool m_AlreadyRegistered;
+	/// <summary>The device has signed up once (kept on the device).</summary>
+	public bool m_AlreadyRegistered
+	{
+		get { return m_CommonSaveData.alreadyRegistered; }
+		set { m_CommonSaveData.alreadyRegistered = value; m_CommonSaveData.Save(); }
+	}
 	public bool m_IsResetUser;
 	public Dictionary<string, string> m_AppArgKeys = new Dictionary<string, string>();
 

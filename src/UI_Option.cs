@@ -795,6 +795,15 @@ public class UI_Option : MonoBehaviour
 		off.collider.enabled = isON;
 	}
 
+	/// <summary>The options are kept on the device once the screen goes.</summary>
+	private void OnDestroy()
+	{
+		if (Singleton<GlobalDataManager>.IsValid())
+		{
+			Singleton<GlobalDataManager>.I.m_Config.Save();
+		}
+	}
+
 	public void Close()
 	{
 		if (this.m_OnClose != null)

@@ -20,7 +20,8 @@ namespace GameServer
 			server.Start();
 			Console.WriteLine("listening on http://127.0.0.1:" + port + "/");
 			// runs until stopped (or until standard input closes when started with --stdin)
-			if (Array.IndexOf(args, "--stdin") >= 0) { while (Console.In.ReadLine() != null) { } }
+			// with --stdin, a line "state KEY" prints that part of the player state on one line
+			if (Array.IndexOf(args, "--stdin") >= 0) { string line; while ((line = Console.In.ReadLine()) != null) if (line.StartsWith("state ")) Console.WriteLine(server.State(line.Substring(6))); }
 			else Thread.Sleep(Timeout.Infinite);
 			server.Stop();
 			return 0;

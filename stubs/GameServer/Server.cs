@@ -50,6 +50,12 @@ namespace GameServer
 
 		public void Handle(string url, Func<Request, object> handler) { m_Handlers[url] = handler; }
 
+		/// <summary>A top-level part of the player state as JSON on one line.</summary>
+		public string State(string key)
+		{
+			lock (m_State) return m_State.Data[key]?.ToString(Formatting.None) ?? "null";
+		}
+
 		public void Start()
 		{
 			m_Listener.Start();
