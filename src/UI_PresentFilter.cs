@@ -11,7 +11,7 @@ using UnityEngine;
 public class UI_PresentFilter : MonoBehaviour
 {
 	[SerializeField]
-	private UILabel m_LabelSortOrder;
+	private UI_PresentSortButton[] m_SortButtons;
 
 	private List<PresentModel.Param.TypeIndex> m_HideFilters = new List<PresentModel.Param.TypeIndex>();
 	private PresentModel.Param.SortOrder m_SortOrder = PresentModel.Param.SortOrder.Desc;
@@ -51,9 +51,9 @@ public class UI_PresentFilter : MonoBehaviour
 
 	private void UpdateView()
 	{
-		if (m_LabelSortOrder != null)
+		foreach (var button in m_SortButtons)
 		{
-			m_LabelSortOrder.text = m_EditSortOrder.ToString();
+			button.SetSelect(button.SortOrder == m_EditSortOrder);
 		}
 	}
 
@@ -81,9 +81,17 @@ public class UI_PresentFilter : MonoBehaviour
 		UpdateView();
 	}
 
+	/// <summary>
+	/// Picks the order of the sort button the pressed button belongs to.
+	/// </summary>
 	void OnButtonSortOrder(GameObject buttonObj)
 	{
-		m_EditSortOrder = buttonObj.name.StartsWith("Asc") ? PresentModel.Param.SortOrder.Asc : PresentModel.Param.SortOrder.Desc;
+		var sortButton = buttonObj.GetComponentInParent<UI_PresentSortButton>();
+		if (sortButton == null)
+		{
+			return;
+		}
+		m_EditSortOrder = sortButton.SortOrder;
 		UpdateView();
 	}
 

@@ -9,8 +9,47 @@ namespace GameServer
 {
 	public static partial class Handlers
 	{
+		/// <summary>Presents on one page of the present box.</summary>
+		const int PresentPageSize = 10;
+
 		static void RegisterMenus(Server server, PlayerState state)
 		{
+			server.Handle(PresentListModel.URL, request =>
+			{
+				var send = request.Param<PresentListSendParam>();
+				var all = (JArray)state.Data["presents"];
+				var shown = PresentModel.StringToFilterTypes(send.filters).Select(t => (int)t).ToList();
+				var filtered = all.Where(p => shown.Contains((int)p["type"])).OrderBy(p => int.Parse((string)p["id"])).ToList();
+				if (send.sortOrder == (int)PresentModel.Param.SortOrder.Desc) filtered.Reverse();
+				var reply = new PresentListModel();
+				reply.result.userPresentNum = all.Count;
+				reply.result.filteredPresentNum = filtered.Count;
+				reply.result.pageNumMax = (filtered.Count + PresentPageSize - 1) / PresentPageSize;
+				int page = System.Math.Max(0, System.Math.Min(send.page, reply.result.pageNumMax - 1));
+				reply.result.presents = filtered.Skip(page * PresentPageSize).Take(PresentPageSize).Select(p => p.ToObject<PresentModel.Param>()).ToList();
+				state.Data["status"]["presentNum"] = all.Count;
+				return reply;
+			});
+
+			// a received present leaves the box for the player's items, money, weapons or units
+			server.Handle(PresentReceiveModel.URL, request =>
+			{
+				var send = request.Param<PresentReceiveSendParam>();
+				var all = (JArray)state.Data["presents"];
+				var reply = new PresentReceiveModel();
+				foreach (var id in send.ids)
+				{
+					var present = all.FirstOrDefault(p => (string)p["id"] == id);
+					if (present == null) continue;
+					GivePresent(present.ToObject<PresentModel.Param>(), state, reply.result);
+					present.Remove();
+					reply.result.receivePresentNum++;
+				}
+				state.Data["status"]["presentNum"] = all.Count;
+				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
+				return reply;
+			});
+
 			// the graphics options the player chose, kept for the server's statistics
 			server.Handle(new GraphicOptionLogModel().URL, request =>
 			{
@@ -18,6 +57,53 @@ namespace GameServer
 				state.Data["graphicOptionLog"] = JObject.FromObject(send);
 				return new GraphicOptionLogModel();
 			});
+		}
+
+		static void GivePresent(PresentModel.Param present, PlayerState state, PresentReceiveModel.Param result)
+		{
+			var status = (JObject)state.Data["status"];
+			switch (present.PresentType)
+			{
+			case PresentModel.Param.TypeIndex.Money:
+				status["money"] = (int)status["money"] + present.num;
+				break;
+			case PresentModel.Param.TypeIndex.Soul:
+				status["soul"] = (int)status["soul"] + present.num;
+				break;
+			case PresentModel.Param.TypeIndex.Crystal:
+				status["crystal"] = (int)status["crystal"] + present.num;
+				break;
+			case PresentModel.Param.TypeIndex.Item:
+				var items = (JArray)state.Data["items"];
+				var item = items.FirstOrDefault(i => (string)i["iId"] == present.val);
+				if (item == null) items.Add(item = new JObject { ["iId"] = int.Parse(present.val), ["num"] = 0, ["name"] = present.name, ["desc"] = "", ["rarity"] = 1 });
+				item["num"] = (int)item["num"] + present.num;
+				break;
+			case PresentModel.Param.TypeIndex.Weapon:
+				for (int i = 0; i < present.num; i++)
+				{
+					var weapons = (JArray)state.Data["weapons"];
+					var weapon = new JObject { ["uwId"] = NextId(weapons, "uwId"), ["weaponId"] = int.Parse(present.val), ["wId"] = int.Parse(present.val), ["name"] = present.name, ["rarity"] = 1, ["level"] = 1, ["levelMax"] = 30 };
+					weapons.Add(weapon);
+					result.userWeapons.Add(weapon.ToObject<WeaponModel.Param>());
+				}
+				break;
+			case PresentModel.Param.TypeIndex.Card:
+				for (int i = 0; i < present.num; i++)
+				{
+					var cards = (JArray)state.Data["cards"];
+					var card = new JObject { ["ucId"] = NextId(cards, "ucId"), ["cId"] = int.Parse(present.val), ["cardId"] = int.Parse(present.val), ["name"] = present.name, ["level"] = 1, ["rarity"] = 1 };
+					cards.Add(card);
+					result.userCards.Add(card.ToObject<CardModel.Param>());
+				}
+				break;
+			}
+		}
+
+		/// <summary>The next free number id of a list of the player's things.</summary>
+		static string NextId(JArray list, string key)
+		{
+			return (list.Select(x => int.Parse((string)x[key])).DefaultIfEmpty(0).Max() + 1).ToString();
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,58 @@ namespace Game.Tests
 		void OpenMenu(string button)
 		{
 			Do("click Button Menu", "click " + button, "wait 10");
+		}
+
+		string Text(string name)
+		{
+			return Find<UILabel>(name).text;
+		}
+
+		void ConfirmDialog(string button = "Button OK")
+		{
+			Do("click UI_Dialog(Clone)/Anchor/" + button, "wait 30");
+		}
+
+		[Fact]
+		public void PresentsAreReceivedOneAndAllSortedAndPaged()
+		{
+			SignIn();
+			var player = Singleton<GlobalDataManager>.I.m_Player;
+			int money = player.status.money;
+			OpenMenu("Button (Present) CommonMenu");
+			Assert.Equal("12", Text("Label Count"));
+			Assert.Equal("2", Text("Label PageTotal"));
+
+			// the last one of the first page, oldest first: 2000 gold
+			Do("click UI_PresentListItem(Clone)/Button Receive", "wait 5");
+			ConfirmDialog();
+			Assert.Equal(money + 2000, player.status.money);
+			Assert.Equal("11", Text("Label Count"));
+
+			Do("click Button Filter", "click DescButton/Button", "click UI_PresentFilter/Button OK", "wait 5");
+			Assert.Equal("Anniversary gift", FirstPresent().message);
+			Do("click Button PagePlus", "wait 5");
+			Assert.Equal("2", Text("Label Page"));
+			Assert.Equal("Welcome gift", FirstPresent().message);
+			Do("click Button PageJump", "click DrumRoll(Clone)/Button Up", "click UI_PresentPageJump/Button OK", "wait 5");
+			Assert.Equal("1", Text("Label Page"));
+
+			int potions = player.stockItems.Find(i => i.iId == 1).num;
+			Do("click Button ReceiveAll", "wait 5");
+			ConfirmDialog("Button Yes");
+			ConfirmDialog();
+			Do("click Button ReceiveAll", "wait 5");
+			ConfirmDialog("Button Yes");
+			ConfirmDialog();
+			Assert.Equal("0", Text("Label Count"));
+			Assert.NotNull(Commands.Find("Label NotFound"));
+			Assert.Equal(potions + 3 + 1 + 5, player.stockItems.Find(i => i.iId == 1).num);
+		}
+
+		/// <summary>The present in the top row.</summary>
+		static PresentModel.Param FirstPresent()
+		{
+			return Object.FindObjectsOfType<UI_PresentListItem>().OrderBy(i => i.GetInstanceID()).First().m_PresentData;
 		}
 
 		[Fact]
