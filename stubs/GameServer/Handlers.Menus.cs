@@ -50,6 +50,26 @@ namespace GameServer
 				return reply;
 			});
 
+			// the menu shows the stamp card's button when the server has a card
+			state.Data["user"]["loginStampDispFlag"] = state.Data["loginStamp"] != null;
+
+			// the day's login bonus: the day's stamp of the card, given on the day's first look
+			server.Handle(DailyBonusModel.URL, request =>
+			{
+				var reply = new DailyBonusModel();
+				reply.result.loginStamp = LoginStampCard(state);
+				reply.result.totalLoginCount = (int)state.Data["loginStamp"]["given"];
+				reply.result.presentNum = ((JArray)state.Data["presents"]).Count;
+				return reply;
+			});
+
+			server.Handle(LoginStampModel.URL, request =>
+			{
+				var reply = new LoginStampModel();
+				reply.result = LoginStampCard(state);
+				return reply;
+			});
+
 			// the graphics options the player chose, kept for the server's statistics
 			server.Handle(new GraphicOptionLogModel().URL, request =>
 			{
@@ -98,6 +118,46 @@ namespace GameServer
 				}
 				break;
 			}
+		}
+
+		/// <summary>
+		/// The stamp card; the day's first call stamps the next day of the card, puts its reward in the
+		/// present box and names it in getLoginBonus.
+		/// </summary>
+		static LoginStampModel.Param LoginStampCard(PlayerState state)
+		{
+			var card = (JObject)state.Data["loginStamp"];
+			var stamps = (JArray)card["stamps"];
+			var result = new LoginStampModel.Param { description = (string)card["description"] };
+			string today = System.DateTime.Now.ToString("yyyy-MM-dd");
+			int given = (int)card["given"];
+			if ((string)card["lastDay"] != today && given < stamps.Count)
+			{
+				var stamp = stamps[given];
+				var presents = (JArray)state.Data["presents"];
+				var stampType = (LoginStampModel.LoginStampInfo.TypeIndex)(int)stamp["type"];
+				var presentType = stampType == LoginStampModel.LoginStampInfo.TypeIndex.Gold ? PresentModel.Param.TypeIndex.Money
+					: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Crystal ? PresentModel.Param.TypeIndex.Crystal
+					: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Soul ? PresentModel.Param.TypeIndex.Soul
+					: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Weapon ? PresentModel.Param.TypeIndex.Weapon
+					: PresentModel.Param.TypeIndex.Item;
+				var info = stamp.ToObject<LoginStampModel.LoginStampInfo>();
+				string val = presentType == PresentModel.Param.TypeIndex.Item ? info.iId.ToString() : presentType == PresentModel.Param.TypeIndex.Weapon ? info.wId.ToString() : "0";
+				presents.Add(new JObject { ["id"] = NextId(presents, "id"), ["type"] = (int)presentType, ["val"] = val, ["name"] = stamp["name"], ["num"] = info.Num, ["message"] = "Login stamp", ["limitDate"] = "" });
+				card["given"] = ++given;
+				card["lastDay"] = today;
+				state.Data["status"]["presentNum"] = presents.Count;
+				result.getLoginBonus.name = (string)stamp["name"];
+			}
+			result.totalStampCount = given - 1;
+			for (int i = 0; i < stamps.Count; i++)
+			{
+				var info = stamps[i].ToObject<LoginStampModel.LoginStampInfo>();
+				info.number = i;
+				result.loginStampList.Add(info);
+			}
+			result.totalLoginCount = given;
+			return result;
 		}
 
 		/// <summary>The next free number id of a list of the player's things.</summary>

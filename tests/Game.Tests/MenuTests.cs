@@ -5,14 +5,15 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class MenuTests : GameTest
+	/// <summary>The menus, each job from the host's start; each class has a server of its own.</summary>
+	public abstract class MenuTest : GameTest
 	{
-		readonly ServerProcess m_Server;
+		protected readonly ServerProcess m_Server;
 
-		public MenuTests(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
+		protected MenuTest(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
 
 		/// <summary>From the host's start to the area: the first run names the player, later runs sign straight in.</summary>
-		void SignIn()
+		protected void SignIn()
 		{
 			Game.Start();
 			Do("click Button (btn_start)", "wait 60");
@@ -21,20 +22,26 @@ namespace Game.Tests
 			Do("wait 120");
 		}
 
-		void OpenMenu(string button)
+		protected void OpenMenu(string button)
 		{
 			Do("click Button Menu", "click " + button, "wait 10");
 		}
 
-		string Text(string name)
+		protected static string Text(string name)
 		{
 			return Find<UILabel>(name).text;
 		}
 
-		void ConfirmDialog(string button = "Button OK")
+		protected void ConfirmDialog(string button = "Button OK")
 		{
 			Do("click UI_Dialog(Clone)/Anchor/" + button, "wait 30");
 		}
+
+	}
+
+	public class PresentTests : MenuTest
+	{
+		public PresentTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
 		public void PresentsAreReceivedOneAndAllSortedAndPaged()
@@ -78,6 +85,12 @@ namespace Game.Tests
 			return Object.FindObjectsOfType<UI_PresentListItem>().OrderBy(i => i.GetInstanceID()).First().m_PresentData;
 		}
 
+	}
+
+	public class OptionTests : MenuTest
+	{
+		public OptionTests(ServerFixture fixture) : base(fixture) { }
+
 		[Fact]
 		public void OptionsKeepTheVolumeAndGraphicsAndReportTheGraphicsToTheServer()
 		{
@@ -96,6 +109,24 @@ namespace Game.Tests
 			Do("click Button Sound");
 			Assert.Equal(0.25f, Find<UISlider>("BGM/Slider").value);
 			Assert.Equal(ConfigModel.Param.GraphicsModeType.Performance, Singleton<GlobalDataManager>.I.m_Config.graphicsMode);
+		}
+	}
+	public class LoginStampTests : MenuTest
+	{
+		public LoginStampTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TodaysStampIsGivenAndItsRewardWaitsInThePresentBox()
+		{
+			SignIn();
+			OpenMenu("Button (Stamp) CommonMenu");
+
+			var stamped = Object.FindObjectsOfType<UI_LoginStampItem>().Where(i => i.transform.Find("Stamp").gameObject.activeSelf).ToList();
+			Assert.Equal(3, stamped.Count);
+			Assert.Contains("\"name\":\"50 Crystals\",\"num\":50,\"message\":\"Login stamp\"", m_Server.State("presents"));
+
+			Do("click UI_LoginStamp(Clone)/Button Close", "wait 2");
+			Assert.Null(Commands.Find("UI_LoginStampItem(Clone)"));
 		}
 	}
 }
