@@ -129,4 +129,32 @@ namespace Game.Tests
 			Assert.Null(Commands.Find("UI_LoginStampItem(Clone)"));
 		}
 	}
+
+	public class FriendTests : MenuTest
+	{
+		public FriendTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void AFriendIsFoundFollowedUnfollowedAndSentAMessage()
+		{
+			SignIn();
+			OpenMenu("Button (Friend) CommonMenu");
+			Do("wait 50", "click Top/Button Search", "click Button Search Name", "wait 20", "type SearchPanel/Dialog/Input ali", "click SearchPanel/Dialog/Button Search", "wait 30");
+			Assert.Equal("Alice", Text("UI_FriendListItem0/Label Name"));
+
+			Do("click UI_FriendListItem0/Button Follow", "wait 5", "click Search/Button Back", "wait 5");
+			Assert.Equal("1", Text("Label FollowNum"));
+			Do("click Top/Button Follow", "wait 30", "click UI_FriendListItem0/Button Unfollow", "wait 5", "click Follow/Button Back");
+			Assert.Equal("0", Text("Label FollowNum"));
+
+			// the first message asks for the birthday and the privacy agreement
+			Do("click Top/Button Message", "wait 10", "click UI_InputBirthday(Clone)/Sprite BG/Button OK", "wait 5");
+			ConfirmDialog("Button Yes");
+			ConfirmDialog();
+			ConfirmDialog("Button Yes");
+			Do("wait 30", "click UI_FriendListItem0/Button Message", "wait 60", "type MessageDetail/Input Hello Bob", "click MessageDetail/Button Send", "wait 30");
+			Assert.EndsWith("\nHello Bob", Text("MessageItem0/Label"));
+			Assert.Contains("\"to\":1003,\"message\":\"Hello Bob\"", m_Server.State("friends"));
+		}
+	}
 }
