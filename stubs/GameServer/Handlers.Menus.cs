@@ -9,6 +9,9 @@ namespace GameServer
 {
 	public static partial class Handlers
 	{
+		/// <summary>Monsters on one page of the monster book.</summary>
+		const int MonsterBookPageSize = 9;
+
 		/// <summary>Presents on one page of the present box.</summary>
 		const int PresentPageSize = 10;
 
@@ -67,6 +70,43 @@ namespace GameServer
 			{
 				var reply = new LoginStampModel();
 				reply.result = LoginStampCard(state);
+				return reply;
+			});
+
+			// the monster book: the page of monsters that pass the filters, sorted as asked
+			server.Handle(MonsterBook.MonsterListModel.URL, request =>
+			{
+				var send = request.Param<MonsterBook.MonsterListModel.SendParam>();
+				var monsters = (JArray)state.Data["monsterBook"]["monsters"];
+				var all = monsters.Select(m => m.ToObject<MonsterBook.MonsterInfo>()).ToList();
+				var race = monsters.ToDictionary(m => (int)m["id"], m => (int)m["race"]);
+				var shown = all.Where(m => !send.filterList.Contains((int)MonsterBookFilter(m))).ToList();
+				shown = (send.sortType == (int)ConfigModel.Param.SortTypeMonsterBook.Name ? shown.OrderBy(m => m.name)
+					: send.sortType == (int)ConfigModel.Param.SortTypeMonsterBook.Race ? shown.OrderBy(m => race[m.id]).ThenBy(m => m.id)
+					: shown.OrderBy(m => m.id)).ToList();
+				if (send.sortDesc == 1) shown.Reverse();
+				var reply = new MonsterBook.MonsterListModel();
+				reply.result.total = all.Count;
+				reply.result.collectionNum = all.Count(m => MonsterBookFilter(m) != ConfigModel.Param.FilterTypeMonsterBook.None);
+				reply.result.maxPage = (shown.Count + MonsterBookPageSize - 1) / MonsterBookPageSize;
+				reply.result.page = System.Math.Max(0, System.Math.Min(send.page, reply.result.maxPage - 1));
+				reply.result.monsterList = shown.Skip(reply.result.page * MonsterBookPageSize).Take(MonsterBookPageSize).ToList();
+				return reply;
+			});
+
+			// reading a met monster's detail marks its new info as read
+			server.Handle(MonsterBook.DetailModel.URL, request =>
+			{
+				int id = request.Param<MonsterBook.DetailModel.SendParam>().id;
+				var reply = new MonsterBook.DetailModel();
+				var monster = state.Data["monsterBook"]["monsters"].FirstOrDefault(m => (int)m["id"] == id);
+				if (monster == null || (int)monster["infoStateList"][0]["state"] == (int)MonsterBook.MonsterInfo.InfoState.State.Lock)
+				{
+					reply.Error = Error.ERR_QUEST_NOT_OPEN;
+					return reply;
+				}
+				foreach (var info in monster["infoStateList"])
+					if ((int)info["state"] == (int)MonsterBook.MonsterInfo.InfoState.State.Unread) info["state"] = (int)MonsterBook.MonsterInfo.InfoState.State.Readed;
 				return reply;
 			});
 
@@ -158,6 +198,13 @@ namespace GameServer
 			}
 			result.totalLoginCount = given;
 			return result;
+		}
+
+		/// <summary>Which of the book's filters a monster falls under: not met, met, or defeated.</summary>
+		static ConfigModel.Param.FilterTypeMonsterBook MonsterBookFilter(MonsterBook.MonsterInfo monster)
+		{
+			if (!monster.IsEncountered()) return ConfigModel.Param.FilterTypeMonsterBook.None;
+			return monster.destroyNum > 0 ? ConfigModel.Param.FilterTypeMonsterBook.Defeated : ConfigModel.Param.FilterTypeMonsterBook.Seen;
 		}
 
 		/// <summary>The next free number id of a list of the player's things.</summary>

@@ -157,4 +157,37 @@ namespace Game.Tests
 			Assert.Contains("\"to\":1003,\"message\":\"Hello Bob\"", m_Server.State("friends"));
 		}
 	}
+
+	public class MonsterBookTests : MenuTest
+	{
+		public MonsterBookTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndPhoto()
+		{
+			SignIn();
+			// as the area menu's monster book button does
+			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.MonsterBook, true);
+			Do("wait 60");
+			Assert.Equal("2/3", Text("List/Label Collection"));
+			Assert.Equal("Wolf", Text("Monster0/Label Name"));
+			Assert.Equal("?", Text("Monster2/Label Name"));
+
+			Do("click Monster0", "wait 5");
+			var book = Object.FindObjectOfType<UI_MonsterBook>();
+			Assert.Equal("Wolf", book.Selected.name);
+			Assert.Equal("Beast", Text("Detail/Label Race"));
+			Assert.False(book.Selected.IsNew());
+
+			Do("click Button View", "wait 40");
+			Assert.Equal(1000f, Commands.Find("UI_MonsterBook(Clone)/List").transform.localPosition.x);
+			Do("click Button View Return", "wait 40");
+			Assert.Equal(0f, Commands.Find("UI_MonsterBook(Clone)/List").transform.localPosition.x);
+
+			Do("click Button Photo", "wait 60");
+			Assert.NotNull(Commands.Find("Photo/Camera Texture"));
+			Do("click Photo/Button Return", "wait 60");
+			Assert.Null(Commands.Find("Photo/Camera Texture"));
+		}
+	}
 }
