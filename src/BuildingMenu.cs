@@ -914,6 +914,11 @@ public class BuildingMenu : MonoBehaviour {
     Singleton<TownManager>.I.OpenJewelGeneratorNotificationSettingsUI();
   }
 
+  public void OnClickGallery()
+  {
+    Singleton<TownManager>.I.OpenIllustrationGallery(targetBuilding.Data.bId);
+  }
+
   public void OnClickCharaAlbum()
   {
     Singleton<TownManager>.I.OpenCharaAlbumUI(targetBuilding.Data.bId);

@@ -783,6 +783,21 @@ public class TownManager : Singleton<TownManager>
 		OpenSubScreen("UI_Album");
 	}
 
+	/// <summary>
+	/// The illustration gallery of a gallery building, over the town; closing it gives the town back.
+	/// </summary>
+	public void OpenIllustrationGallery(int bId)
+	{
+		CancelSelectBuilding(null, false);
+		GameObject obj = Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
+		obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
+		obj.GetComponent<IllustrationGallery.UI_DivaGallery>().Open(bId, () =>
+		{
+			Destroy(obj);
+			CancelSelectBuilding(null, true);
+		});
+	}
+
 	public void OpenCharaAlbumUI(int bId)
 	{
 		OpenSubScreen("UI_CharaAlbum");

@@ -40,9 +40,10 @@ public class UI_IllustList : MonoBehaviour {
             GameObject obj = m_OriginItem != null ? Instantiate( m_OriginItem.gameObject ) as GameObject : new GameObject( "UI_IllustItem", typeof( UI_IllustItem ) );
             obj.name = "Illust" + i;
             obj.transform.SetParent( m_ItemRoot != null ? m_ItemRoot : transform, false );
-            obj.SetActive( true );
+            // set up before it is shown: showing it loads the illustration of its path
             var item = obj.GetComponent<UI_IllustItem>();
             item.Setup( i, m_Illusts[i], OnClickItem );
+            obj.SetActive( true );
             m_Items.Add( item );
         }
         m_CenterIndex = 0;

@@ -110,6 +110,16 @@ namespace GameServer
 				return reply;
 			});
 
+			// the illustrations of a gallery building
+			server.Handle(DivaIllustrationGalleryModel.URL, request =>
+			{
+				int buildingId = request.Param<DivaIllustrationGalleryModel.SendParam>().buildingId;
+				var gallery = state.Data["illustGalleries"].FirstOrDefault(g => (int)g["buildingId"] == buildingId);
+				var reply = new DivaIllustrationGalleryModel();
+				if (gallery != null) reply.result = gallery.ToObject<DivaIllustrationGalleryModel.Param>();
+				return reply;
+			});
+
 			// the graphics options the player chose, kept for the server's statistics
 			server.Handle(new GraphicOptionLogModel().URL, request =>
 			{

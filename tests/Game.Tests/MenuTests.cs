@@ -190,4 +190,33 @@ namespace Game.Tests
 			Assert.Null(Commands.Find("Photo/Camera Texture"));
 		}
 	}
+
+	public class GalleryTests : MenuTest
+	{
+		public GalleryTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheGalleryOpensAnIllustration()
+		{
+			SignIn();
+			// as the town's gallery building opens it (TownManager.OpenIllustrationGallery)
+			var obj = Object.Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
+			obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
+			bool closed = false;
+			obj.GetComponent<IllustrationGallery.UI_DivaGallery>().Open(52, () => closed = true);
+			Do("wait 150");
+			Assert.Equal("Morning\nSong".Replace("\n", System.Environment.NewLine), Text("Description/Label Title"));
+
+			Do("click Illust1", "wait 2");
+			Assert.Equal("Evening Stage", Text("Description/Label Title"));
+			Do("click Illust1", "wait 2");
+			var viewer = Object.FindObjectOfType<IllustrationGallery.UI_IllustViewer>();
+			Assert.True(viewer.gameObject.activeInHierarchy);
+			Assert.NotNull(viewer.CurrentTexture);
+			Assert.Null(Commands.Find("UIRoot/Header"));
+
+			Do("click Viewer", "click Header/Button Back", "wait 2");
+			Assert.True(closed);
+		}
+	}
 }
