@@ -219,4 +219,31 @@ namespace Game.Tests
 			Assert.True(closed);
 		}
 	}
+
+	public class BingoTests : MenuTest
+	{
+		public BingoTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ALineOfClearedSquaresGivesItsReward()
+		{
+			SignIn();
+			// the event's sheet, in the menu's window slot
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMission>().Open(1, null);
+			Do("wait 30");
+			var squares = Object.FindObjectsOfType<UI_BingoMissionSheetItem>().OrderBy(i => i.Square.position).ToList();
+			Assert.True(squares[2].Square.IsCurrentClear());
+			Assert.Equal("0", Text("Label Line"));
+
+			bool closed = false;
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMissionResult>().Open(1, () => closed = true);
+			Do("wait 90");
+			Assert.Equal("1", Text("Label Line"));
+			Assert.NotNull(Commands.Find("UI_ResultAreaScoreAchieveRewardListItem(Clone)"));
+			Do("click Button OK", "wait 40", "click CloseButton", "wait 2");
+			Assert.True(closed);
+			Assert.Contains("\"lineCurrentNum\":1", m_Server.State("bingo"));
+			Assert.Contains("\"num\":1000,\"message\":\"Bingo line 1\"", m_Server.State("presents"));
+		}
+	}
 }
