@@ -246,4 +246,60 @@ namespace Game.Tests
 			Assert.Contains("\"num\":1000,\"message\":\"Bingo line 1\"", m_Server.State("presents"));
 		}
 	}
+
+	public class ShareHouseTests : MenuTest
+	{
+		public ShareHouseTests(ServerFixture fixture) : base(fixture) { }
+
+		/// <summary>The share house of the area: the map's balloons and buttons as the area scene holds them, and its status as the area reads it.</summary>
+		void OpenShareHouse()
+		{
+			SignIn();
+			var map = ((UI_Area)Singleton<OutGameManager>.I.CurrentGroup).m_MapInfo;
+			map.m_AreaBalloon = new GameObject("AreaBalloon").AddComponent<UI_AreaBalloonManager>();
+			map.m_Buttons = new GameObject("Buttons");
+			ShareHouseStatusModel.RequestStatus(Singleton<GlobalDataManager>.I.SetSharehouseStatus);
+			Do("wait 5");
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
+			Do("wait 5");
+		}
+
+		[Fact]
+		public void AVisitorIsInvitedTheVisitorListInvitesAgainAndTheRoomIsRenovated()
+		{
+			OpenShareHouse();
+			Assert.Equal("3,000", Text("root/Label EventMoney"));
+			Do("click Button Random", "click invite_random/Button OK", "wait 120");
+			Assert.Equal("2,900", Text("root/Label EventMoney"));
+			Assert.NotNull(Commands.Find("root/Label RandomRemain"));
+
+			// a visitor who came before is called again for free
+			Do("click Button Visitor", "wait 10");
+			var visitors = Object.FindObjectsOfType<UI_ShareHouseVisitorItem>().Where(i => i.gameObject.activeInHierarchy).ToList();
+			Assert.Equal(4, visitors.Count);
+			Do("click Item(Clone)/unlocked/Button Invite", "click invite_free/Button OK", "wait 120");
+			Assert.NotNull(Commands.Find("UI_ShareHouseSns(Clone)/UIRoot/UI_ShareHouseVisitorList(Clone)"));
+
+			// a wall is bought, then the room is set with it
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
+			Do("wait 5", "click Button Renovation", "wait 10");
+			Tap(RenovationItem("Wall 3"));
+			Do("click renovation_buy/Button OK", "wait 5", "click message/Button OK", "wait 5");
+			Assert.Equal(2300, Singleton<GlobalDataManager>.I.ShareHouseStatus.eventMoney);
+			Tap(RenovationItem("Wall 3"));
+			Do("click Button Set", "wait 5");
+			Assert.Contains("\"name\":\"Wall 3\",\"icon\":\"TexturesDL/ShareHouse/Renovation/wall_3.png\",\"model\":\"\",\"modelId\":903,\"money\":600,\"have\":true,\"show\":true", m_Server.State("shareHouse"));
+		}
+
+		static GameObject RenovationItem(string name)
+		{
+			return Object.FindObjectsOfType<UI_ShareHouse2RenovationItem>().First(i => i.gameObject.activeInHierarchy && i.Model.name == name).gameObject;
+		}
+
+		void Tap(GameObject go)
+		{
+			UICamera.Click(go);
+			Do("wait 1");
+		}
+	}
 }
