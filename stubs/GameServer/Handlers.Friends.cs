@@ -96,23 +96,6 @@ namespace GameServer
 				}
 				return reply;
 			});
-
-			// the first message asks for the player's birthday
-			server.Handle(UserBirthdayModel.URL, request =>
-			{
-				var send = request.Param<UserRegisterBirthdaySendParam>();
-				var reply = new UserBirthdayModel();
-				if (!int.TryParse(send.year, out int year) || !int.TryParse(send.month, out int month) || !int.TryParse(send.day, out int day)
-					|| year < 1 || month < 1 || month > 12 || day < 1 || day > DateTime.DaysInMonth(year, month))
-				{
-					reply.Error = Error.ERR_WCAT_INVALID_WORD;
-					return reply;
-				}
-				var user = (JObject)state.Data["user"];
-				user["birthday"] = string.Format("{0:D4}-{1:D2}-{2:D2}", year, month, day);
-				reply.result = user.ToObject<UserInfoModel.Param>();
-				return reply;
-			});
 		}
 
 		static JObject Player(PlayerState state, int id)

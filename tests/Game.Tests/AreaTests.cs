@@ -12,9 +12,7 @@ namespace Game.Tests
 		/// <summary>The first run from the title to the area map.</summary>
 		void OpenArea()
 		{
-			Game.Start();
-			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
-				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180");
+			SignInToArea();
 		}
 
 		static string Label(string name)
@@ -99,10 +97,8 @@ namespace Game.Tests
 		[Fact]
 		public void GoNextBlockAdvancesToTheNextLocationOfTheArea()
 		{
-			Game.Start();
-			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
-				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
-				"click UI_AreaLocation(Clone)0", "wait 90", "click UI_QuestListItem0/Button BG", "wait 60",
+			SignInToArea();
+			Do(				"click UI_AreaLocation(Clone)0", "wait 90", "click UI_QuestListItem0/Button BG", "wait 60",
 				"click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120");
 			Assert.Equal(101, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
 			string token = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt;
@@ -131,10 +127,8 @@ namespace Game.Tests
 
 		void OpenTown()
 		{
-			Game.Start();
-			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
-				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
-				"click Button (btn_bottom_simcity)", "wait 120");
+			SignInToArea();
+			Do(				"click Button (btn_bottom_simcity)", "wait 120");
 		}
 
 		static UserStatusModel.Param Status { get { return Singleton<GlobalDataManager>.I.m_Player.status; } }
@@ -228,10 +222,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheInnListsWeaponsAndAccessories()
 		{
-			Game.Start();
-			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
-				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
-				"click Button (btn_bottom_deck)", "wait 120");
+			SignInToArea();
+			Do(				"click Button (btn_bottom_deck)", "wait 120");
 			var player = Singleton<GlobalDataManager>.I.m_Player;
 
 			Do("click TopMenu/Button Weapon", "wait 10");

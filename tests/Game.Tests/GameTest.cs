@@ -26,6 +26,21 @@ namespace Game.Tests
 			Game = new Commands(Output);
 		}
 
+		/// <summary>
+		/// From the host's start to the area: a new player names themselves; the login stamp that the area
+		/// shows on the day's first visit is closed, and any bonus dialog after it.
+		/// </summary>
+		protected void SignInToArea()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60");
+			if (Commands.Find("Input Name") != null)
+				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
+			Do("wait 180");
+			if (Commands.Find("UI_LoginStamp(Clone)/Button Close") != null) Do("click UI_LoginStamp(Clone)/Button Close", "wait 60");
+			if (Commands.Find("UI_Dialog(Clone)/Anchor/Button OK") != null) Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
+		}
+
 		/// <summary>Runs host commands, one per line.</summary>
 		protected void Do(params string[] lines)
 		{

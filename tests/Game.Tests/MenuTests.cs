@@ -15,11 +15,7 @@ namespace Game.Tests
 		/// <summary>From the host's start to the area: the first run names the player, later runs sign straight in.</summary>
 		protected void SignIn()
 		{
-			Game.Start();
-			Do("click Button (btn_start)", "wait 60");
-			if (Commands.Find("Input Name") != null)
-				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
-			Do("wait 120");
+			SignInToArea();
 		}
 
 		protected void OpenMenu(string button)
@@ -50,20 +46,21 @@ namespace Game.Tests
 			var player = Singleton<GlobalDataManager>.I.m_Player;
 			int money = player.status.money;
 			OpenMenu("Button (Present) CommonMenu");
-			Assert.Equal("12", Text("Label Count"));
+			Assert.Equal("13", Text("Label Count"));
 			Assert.Equal("2", Text("Label PageTotal"));
 
 			// the last one of the first page, oldest first: 2000 gold
 			Do("click UI_PresentListItem(Clone)/Button Receive", "wait 5");
 			ConfirmDialog();
 			Assert.Equal(money + 2000, player.status.money);
-			Assert.Equal("11", Text("Label Count"));
+			Assert.Equal("12", Text("Label Count"));
 
+			// newest first: the stamp the area gave on the day's first visit
 			Do("click Button Filter", "click DescButton/Button", "click UI_PresentFilter/Button OK", "wait 5");
-			Assert.Equal("Anniversary gift", FirstPresent().message);
+			Assert.Equal("Login stamp", FirstPresent().message);
 			Do("click Button PagePlus", "wait 5");
 			Assert.Equal("2", Text("Label Page"));
-			Assert.Equal("Welcome gift", FirstPresent().message);
+			Assert.Equal("Login bonus", FirstPresent().message);
 			Do("click Button PageJump", "click DrumRoll(Clone)/Button Up", "click UI_PresentPageJump/Button OK", "wait 5");
 			Assert.Equal("1", Text("Label Page"));
 

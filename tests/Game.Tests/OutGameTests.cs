@@ -11,9 +11,7 @@ namespace Game.Tests
 		/// <summary>Start, first run (name and terms) and the area with its menus up, as the area opens them.</summary>
 		void StartInArea()
 		{
-			Game.Start();
-			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
-				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 120");
+			SignInToArea();
 			Singleton<OutGameManager>.I.Menu.OpenTopMenu();
 			Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
 		}
