@@ -174,6 +174,7 @@ public class TownManager : Singleton<TownManager>
 
 	private IEnumerator Initialize()
 	{
+		Singleton<CameraManager>.I.root3D = MainCamera.camera;
 		yield return StartCoroutine(RequestTownInfo());
 		Singleton<OutGameManager>.I.Menu.OpenTopMenu();
 		Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
@@ -316,6 +317,9 @@ public class TownManager : Singleton<TownManager>
 		IsSuspend = false;
 		IsExploreTransition = false;
 		gameObject.SetActive(true);
+		Singleton<CameraManager>.I.root3D = MainCamera.camera;
+		Singleton<OutGameManager>.I.Menu.OpenTopMenu();
+		Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
 		UpdateTownInfo();
 	}
 
@@ -781,6 +785,21 @@ public class TownManager : Singleton<TownManager>
 	public void OpenAlbumMenu(int bId)
 	{
 		OpenSubScreen("UI_Album");
+	}
+
+	/// <summary>
+	/// The illustration gallery of a gallery building, over the town; closing it gives the town back.
+	/// </summary>
+	public void OpenIllustrationGallery(int bId)
+	{
+		CancelSelectBuilding(null, false);
+		GameObject obj = Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
+		obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
+		obj.GetComponent<IllustrationGallery.UI_DivaGallery>().Open(bId, () =>
+		{
+			Destroy(obj);
+			CancelSelectBuilding(null, true);
+		});
 	}
 
 	public void OpenCharaAlbumUI(int bId)

@@ -1,0 +1,109 @@
+// Stand-in for the game's server: the area map, its locations and quests.
+using System.Collections.Generic;
+using System.Linq;
+using App.Network;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public static partial class Handlers
+	{
+		static void RegisterArea(Server server, PlayerState state)
+		{
+			server.Handle(AreaModel.URL, request =>
+			{
+				var reply = new AreaModel();
+				var area = FindArea(state, (int?)request.Body?["areaId"] ?? 1);
+				if (area == null)
+				{
+					reply.Error = Error.ERR_QUEST_NOT_OPEN;
+					return reply;
+				}
+				reply.result = area.ToObject<AreaModel.Param>();
+				return reply;
+			});
+
+			server.Handle(LocationModel.URL, request =>
+			{
+				var reply = new LocationModel();
+				int locationId = (int?)request.Body?["locationId"] ?? 0;
+				var location = AllLocations(state).FirstOrDefault(l => (int)l["locationId"] == locationId);
+				if (location == null) reply.Error = Error.ERR_QUEST_NOT_OPEN;
+				else reply.result = location.ToObject<LocationModel.Param>();
+				return reply;
+			});
+
+			// after a quest: whether the next quest (maybe in the next block of the area) may be played
+			server.Handle(GoNextBlockModel.URL, request =>
+			{
+				var send = request.Param<GoNextBlockSendParam>();
+				var reply = new GoNextBlockModel();
+				var quest = FindOpenQuest(state, send.qid);
+				int appear = quest == null ? 0 : (int?)quest["appear"] ?? 0;
+				var before = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == appear);
+				reply.result.goNextable = quest != null && (before == null || (int)before["questStatus"] >= (int)QuestModel.Param.Status.ClearedHalfway);
+				if (reply.result.goNextable) state.Data["nextQuestId"] = send.qid;
+				return reply;
+			});
+
+			// the battle of an open quest
+			server.Handle(QuestGenerateModel.addres, request =>
+			{
+				var send = request.Param<QuestGenerateModel.RequestSendForm>();
+				var reply = new QuestGenerateModel();
+				if (FindOpenQuest(state, send.qid) == null)
+				{
+					reply.Error = Error.ERR_QUEST_NOT_OPEN;
+					return reply;
+				}
+				reply.result.qt = send.qt;
+				return reply;
+			});
+
+			// before a quest: the quest to play (the next one found after a quest, else the location's first
+			// one not yet cleared) and the helpers
+			server.Handle(QuestListModel.URL, request =>
+			{
+				var send = request.Param<QuestListSendParam>();
+				var reply = new QuestListModel();
+				var location = AllLocations(state).FirstOrDefault(l => (string)l["code"] == send.questCode);
+				if (location == null)
+				{
+					reply.Error = Error.ERR_QUEST_NOT_OPEN;
+					return reply;
+				}
+				var quests = AllQuests(state).Where(q => (int)q["locationId"] == (int)location["locationId"]).ToList();
+				var quest = state.Data["nextQuestId"] != null ? FindOpenQuest(state, (int)state.Data["nextQuestId"])
+					: quests.FirstOrDefault(q => (int)q["questStatus"] != (int)QuestModel.Param.Status.ClearedComplete) ?? quests.LastOrDefault();
+				state.Data.Remove("nextQuestId");
+				if (quest != null) reply.findData.quest = quest.ToObject<QuestModel.Param>();
+				reply.findData.friend = state.Data["helpers"].ToObject<List<UnitModel.UnitModelParam>>();
+				return reply;
+			});
+		}
+
+		/// <summary>The quest asked for, when the player may play it: its location is open.</summary>
+		static JObject FindOpenQuest(PlayerState state, int questId)
+		{
+			var quest = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == questId);
+			if (quest == null) return null;
+			var location = AllLocations(state).First(l => (int)l["locationId"] == (int)quest["locationId"]);
+			return (bool?)location["isLock"] == true ? null : quest;
+		}
+
+		static IEnumerable<JObject> AllLocations(PlayerState state)
+		{
+			return state.Data["areas"].SelectMany(a => a["questList"]["locations"]).Cast<JObject>();
+		}
+
+		static IEnumerable<JObject> AllQuests(PlayerState state)
+		{
+			return state.Data["areas"].SelectMany(a => a["questList"]["quests"]).Cast<JObject>();
+		}
+
+		static JObject FindArea(PlayerState state, int areaId)
+		{
+			return state.Data["areas"].Cast<JObject>().FirstOrDefault(a => (int)a["areaId"] == areaId);
+		}
+	}
+}
