@@ -366,7 +366,7 @@ public class CharacterManager : Singleton<CharacterManager>
 		monster.Setup(enemy);
 		if (ai != null)
 		{
-			ai.SetupAIController(ai.GetAIPath(monster.MonsterAi));
+			ai.SetupAIController(AssetModel.Monster.GetAiAssetPath(monster));
 		}
 		AddCharacter(monster);
 		return monster;

@@ -4,11 +4,4 @@
 /// </summary>
 public class EnemyAIController : AIControllerBase
 {
-	protected const string AI_PATH = "InGame/AI/Enemy/";
-
-	/// <summary>The AI asset of the enemy data's AI number.</summary>
-	public string GetAIPath(int ai)
-	{
-		return AI_PATH + ai;
-	}
 }

@@ -4,7 +4,9 @@ namespace Refer
 	/// <summary>
 	/// Status effects. A hit's effect number is a Status value; numbers without a name here are hit
 	/// effects handled elsewhere (24 and 25, 267 and 268 are the drains of Character.CreateDrainHealData).
-	/// End bounds the effect numbers.
+	/// The numbers that the game's code writes out (the status classes' ids, the effect cases of
+	/// QuestGenerateModel: 104, 179, 256, 265, 266, 270 ...) are the ones given here. End bounds the
+	/// effect numbers.
 	/// </summary>
 	public enum Status
 	{
