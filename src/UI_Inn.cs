@@ -8,7 +8,7 @@ using UnityEngine;
 /// player's weapons and accessories. The OutGameManager keeps it between visits, loads it with
 /// LoadAsync and refreshes the lists after other screens changed them.
 /// </summary>
-public class UI_Inn : UIController
+public partial class UI_Inn : UIController
 {
 	public enum Page
 	{
@@ -59,6 +59,8 @@ public class UI_Inn : UIController
 			StopCoroutine(m_Loading);
 		}
 		IsLoaded = false;
+		// The inn is kept hidden between visits; it shows while it loads.
+		gameObject.SetActive(true);
 		m_Loading = StartCoroutine(Load());
 	}
 
@@ -92,6 +94,7 @@ public class UI_Inn : UIController
 		m_TopMenu.Setup(DeckInfo, m_Assets);
 		m_TopMenu.m_OnButton = OnTopMenuButton;
 		m_WeaponTop.Setup(DeckInfo, m_Assets);
+		m_WeaponTop.m_OnButton = OnWeaponTopButton;
 		ChangePage(Page.Top);
 		IsLoaded = true;
 		m_Loading = null;
@@ -199,8 +202,7 @@ public class UI_Inn : UIController
 		}
 		else if (buttonObj == m_TopMenu.ButtonDeckEdit.gameObject)
 		{
-			Singleton<GlobalDataManager>.I.isInnOpenEdit = true;
-			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area, true);
+			OpenUnitMenu();
 		}
 	}
 

@@ -1,0 +1,284 @@
+// Stand-in for the game's server: the party, units and weapons (deck change, unit sale, weapon
+// combine, evolution and skill locks, warehouse moves). The seed's "party" key holds the stock these
+// menus work on: more cards with their deck units, weapons and accessories, and the warehouses.
+using System.Collections.Generic;
+using System.Linq;
+using App.Network;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public static partial class Handlers
+	{
+		/// <summary>Money a unit sells for, by rarity and level.</summary>
+		const int SellPricePerRarityLevel = 100;
+		/// <summary>Money one material costs in a weapon combine, and one step of weapon evolution.</summary>
+		const int CombineCostPerMaterial = 100;
+		const int EvolCostPerStep = 1000;
+		/// <summary>The player's own weapons and accessories: the other side of every warehouse move.</summary>
+		const int InventoryId = 0;
+
+		static void RegisterParty(Server server, PlayerState state)
+		{
+			MergePartySeed(state);
+
+			server.Handle(DeckCardChangeModel.URL, request =>
+			{
+				var send = request.Param<DeckCardChangeSendParam>();
+				var reply = new DeckCardChangeModel();
+				var deck = CurrentDeck(state);
+				var units = (JArray)deck["units"];
+				var hand = HandUnits(state, deck);
+				JToken incoming = units.FirstOrDefault(u => (string)u["ucId"] == send.ucId);
+				JToken outgoing = hand.FirstOrDefault(u => (string)Card(state, (string)u["ucId"])?["cId"] == send.cId);
+				if (incoming == null || (outgoing == null && send.cId != "0"))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				var order = units.ToList();
+				int to = outgoing != null ? order.IndexOf(outgoing) : hand.Count;
+				int from = order.IndexOf(incoming);
+				order[from] = order[to];
+				order[to] = incoming;
+				var changed = new JArray(order.Select(u => u.DeepClone()));
+				if (HandUnits(state, new JObject { ["units"] = changed }).Sum(u => (int)Card(state, (string)u["ucId"])["cost"]) > (int)state.Data["status"]["maxCost"])
+				{
+					reply.Error = Error.ERR_QUEST_COST_OVER;
+					return reply;
+				}
+				deck["units"] = changed;
+				reply.result.decks = state.Data["decks"].ToObject<List<DeckModel.Param>>();
+				reply.result.card = Card(state, send.ucId).ToObject<CardModel.Param>();
+				return reply;
+			});
+
+			server.Handle(CardSellModel.URL, request =>
+			{
+				var send = request.Param<CardSellSendParam>();
+				var reply = new CardSellModel();
+				var cards = (JArray)state.Data["cards"];
+				var inHand = ((JArray)state.Data["decks"]).SelectMany(d => HandUnits(state, d)).Select(u => (string)u["ucId"]).ToList();
+				var sold = send.ucIds.Select(id => Card(state, id)).ToList();
+				if (sold.Count == 0 || sold.Any(c => c == null || (bool?)c["favorite"] == true || inHand.Contains((string)c["ucId"])))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				int money = sold.Sum(c => SellPricePerRarityLevel * (int)c["rarity"] * (int)c["level"]);
+				foreach (var card in sold) card.Remove();
+				foreach (JObject deck in (JArray)state.Data["decks"])
+					foreach (var unit in ((JArray)deck["units"]).Where(u => send.ucIds.Contains((string)u["ucId"])).ToList()) unit.Remove();
+				state.Data["status"]["money"] = (int)state.Data["status"]["money"] + money;
+				reply.result.money = money;
+				reply.result.cards = cards.ToObject<List<CardModel.Param>>();
+				reply.result.decks = state.Data["decks"].ToObject<List<DeckModel.Param>>();
+				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
+				return reply;
+			});
+
+			server.Handle(DeckCombineWeaponModel.URL, request =>
+			{
+				var send = request.Param<DeckCombineWeaponSendParam>();
+				var reply = new DeckCombineWeaponModel();
+				var weapons = (JArray)state.Data["weapons"];
+				var baseWeapon = Weapon(state, send.uwId);
+				var materials = send.cwIds.Select(id => Weapon(state, id)).ToList();
+				int cost = CombineCostPerMaterial * materials.Count;
+				if (baseWeapon == null || materials.Count == 0 || materials.Any(m => m == null || m == baseWeapon || (bool?)m["favorite"] == true)
+					|| materials.Any(m => EquippedIn(state, (string)m["uwId"])))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				if ((int)state.Data["status"]["money"] < cost)
+				{
+					reply.Error = Error.ERR_GOLD_OUT_OF_PURCHASE_LIMIT;
+					return reply;
+				}
+				// each material adds its rarity in levels; its custom skills go into the base's unlocked slots
+				int levelMax = (int)baseWeapon["levelMax"];
+				int before = (int)baseWeapon["level"];
+				baseWeapon["level"] = System.Math.Min(levelMax, before + materials.Sum(m => System.Math.Max(1, (int?)m["rarity"] ?? 1)));
+				var combine = baseWeapon["Combine"] as JObject ?? new JObject();
+				var ids = (combine["skillIds"] as JArray ?? new JArray()).Select(x => (int)x).ToList();
+				var names = (combine["skillNames"] as JArray ?? new JArray()).Select(x => (string)x).ToList();
+				var locks = (combine["lockNo"] as JArray ?? new JArray()).Select(x => (int)x).ToList();
+				var offered = materials.SelectMany(m => ((m["Combine"]?["skillIds"] as JArray) ?? new JArray()).Select((x, i) => ((int)x, (string)m["Combine"]["skillNames"]?[i]))).ToQueue();
+				for (int slot = 0; slot < WeaponModel.Combine.SLOT_COUNT && offered.Count > 0; slot++)
+				{
+					if (locks.Contains(slot + 1)) continue;
+					var (id, name) = offered.Dequeue();
+					while (ids.Count <= slot) { ids.Add(0); names.Add(string.Empty); }
+					ids[slot] = id;
+					names[slot] = name ?? string.Empty;
+				}
+				baseWeapon["Combine"] = new JObject { ["skillIds"] = new JArray(ids), ["skillNames"] = new JArray(names), ["lockNo"] = new JArray(locks) };
+				foreach (var m in materials) m.Remove();
+				state.Data["status"]["money"] = (int)state.Data["status"]["money"] - cost;
+				reply.result.money = (int)state.Data["status"]["money"];
+				reply.result.isExpUp = (int)baseWeapon["level"] > before;
+				reply.result.weapons = weapons.ToObject<List<WeaponModel.Param>>();
+				return reply;
+			});
+
+			server.Handle(DeckCompoWeaponModel.URL, request =>
+			{
+				var send = request.Param<DeckCompoWeaponSendParam>();
+				var reply = new DeckCompoWeaponModel();
+				var weapon = Weapon(state, send.uwId);
+				int cost = EvolCostPerStep * send.up;
+				if (weapon == null || send.up <= 0 || (int?)weapon["evolStep"] + send.up > ((int?)weapon["evolMax"] ?? 0))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				if ((int)state.Data["status"]["money"] < cost)
+				{
+					reply.Error = Error.ERR_GOLD_OUT_OF_PURCHASE_LIMIT;
+					return reply;
+				}
+				weapon["evolStep"] = (int)weapon["evolStep"] + send.up;
+				weapon["atk"] = (int)weapon["atk"] * (10 + send.up) / 10;
+				state.Data["status"]["money"] = (int)state.Data["status"]["money"] - cost;
+				reply.result.money = (int)state.Data["status"]["money"];
+				reply.result.weapon = weapon.ToObject<WeaponModel.Param>();
+				return reply;
+			});
+
+			server.Handle(WeaponCustomLockModel.URL, request =>
+			{
+				var body = request.Body ?? new JObject();
+				var reply = new WeaponCustomLockModel();
+				var weapon = Weapon(state, (string)body["uwId"]);
+				var lockNo = ((body["lockNo"] as JArray) ?? new JArray()).Select(x => (int)x).ToList();
+				if (weapon == null || lockNo.Any(n => n < 1 || n > WeaponModel.Combine.SLOT_COUNT))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				if (!(weapon["Combine"] is JObject)) weapon["Combine"] = new JObject { ["skillIds"] = new JArray(), ["skillNames"] = new JArray() };
+				weapon["Combine"]["lockNo"] = new JArray(lockNo);
+				reply.result = new WeaponCustomLockModel.Param { weapon = weapon.ToObject<WeaponModel.Param>() };
+				return reply;
+			});
+
+			server.Handle(WarehouseListModel.URL, request =>
+			{
+				var send = request.Param<WarehouseListSendParam>();
+				var reply = new WarehouseListModel();
+				var house = Warehouse(state, send.warehouseId);
+				if (house == null)
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				reply.result.weaponList = house["weapons"].ToObject<List<WeaponModel.Param>>();
+				reply.result.accessoryList = house["accessories"].ToObject<List<AccessoryModel.Param>>();
+				return reply;
+			});
+
+			server.Handle(WarehouseMoveWeaponModel.URL, request =>
+			{
+				var send = request.Param<WarehouseMoveWeaponSendParam>();
+				var reply = new WarehouseMoveWeaponModel();
+				var ids = send.uwIds.Select(i => i.ToString()).ToList();
+				if (!Move(state, send.from, send.to, "weapons", "uwId", ids, "maxWeapon"))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				reply.result.fromWarehouse = new WarehouseMoveWeaponModel.WeaponList { weaponList = Stock(state, send.from, "weapons").ToObject<List<WeaponModel.Param>>() };
+				reply.result.toWarehouse = new WarehouseMoveWeaponModel.WeaponList { weaponList = Stock(state, send.to, "weapons").ToObject<List<WeaponModel.Param>>() };
+				return reply;
+			});
+
+			server.Handle(WarehouseMoveAccessoryModel.URL, request =>
+			{
+				var send = request.Param<WarehouseMoveAccessorySendParam>();
+				var reply = new WarehouseMoveAccessoryModel();
+				var ids = send.uaIds.Select(i => i.ToString()).ToList();
+				if (!Move(state, send.from, send.to, "accessories", "uaId", ids, null))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				reply.result.fromWarehouse = new WarehouseMoveAccessoryModel.AccessoryList { accessoryList = Stock(state, send.from, "accessories").ToObject<List<AccessoryModel.Param>>() };
+				reply.result.toWarehouse = new WarehouseMoveAccessoryModel.AccessoryList { accessoryList = Stock(state, send.to, "accessories").ToObject<List<AccessoryModel.Param>>() };
+				return reply;
+			});
+		}
+
+		/// <summary>Adds the "party" seed's cards, units, weapons and accessories to the player's, and its warehouse sizes to the status.</summary>
+		static void MergePartySeed(PlayerState state)
+		{
+			if (!(state.Data["party"] is JObject party)) return;
+			foreach (var key in new[] { "cards", "weapons", "accessories" })
+				foreach (var item in (JArray)party[key] ?? new JArray()) ((JArray)state.Data[key]).Add(item.DeepClone());
+			foreach (var unit in (JArray)party["units"] ?? new JArray()) ((JArray)state.Data["decks"][0]["units"]).Add(unit.DeepClone());
+			state.Data["status"]["maxWeaponWarehouse"] = new JArray(((JArray)party["warehouses"] ?? new JArray()).Select(w => w["size"]));
+		}
+
+		static JObject CurrentDeck(PlayerState state)
+		{
+			var decks = (JArray)state.Data["decks"];
+			int no = (int?)state.Data["status"]["deckNo"] ?? 0;
+			return (JObject)(no >= 0 && no < decks.Count ? decks[no] : decks[0]);
+		}
+
+		/// <summary>The deck's battle members: its first units that have a card.</summary>
+		static List<JToken> HandUnits(PlayerState state, JToken deck)
+		{
+			return ((JArray)deck["units"]).Where(u => Card(state, (string)u["ucId"]) != null).Take(DeckModel.HAND_UNIT_MAX).ToList();
+		}
+
+		static JToken Card(PlayerState state, string ucId)
+		{
+			return ((JArray)state.Data["cards"]).FirstOrDefault(c => (string)c["ucId"] == ucId);
+		}
+
+		static JToken Weapon(PlayerState state, string uwId)
+		{
+			return ((JArray)state.Data["weapons"]).FirstOrDefault(w => (string)w["uwId"] == uwId);
+		}
+
+		static bool EquippedIn(PlayerState state, string uwId)
+		{
+			return ((JArray)state.Data["decks"]).SelectMany(d => HandUnits(state, d)).Any(u => (string)u["uwId"] == uwId);
+		}
+
+		static JObject Warehouse(PlayerState state, int id)
+		{
+			return ((JArray)state.Data["party"]?["warehouses"] ?? new JArray()).FirstOrDefault(w => (int)w["id"] == id) as JObject;
+		}
+
+		/// <summary>The weapons or accessories of a warehouse, or the player's own for InventoryId.</summary>
+		static JArray Stock(PlayerState state, int id, string key)
+		{
+			return id == InventoryId ? (JArray)state.Data[key] : (JArray)Warehouse(state, id)?[key];
+		}
+
+		/// <summary>
+		/// Moves the items of those ids between two stocks; an equipped weapon stays, and the
+		/// destination keeps to its size (the warehouse's, or the status field sizeKey for the inventory).
+		/// </summary>
+		static bool Move(PlayerState state, int from, int to, string key, string idKey, List<string> ids, string sizeKey)
+		{
+			var source = Stock(state, from, key);
+			var target = Stock(state, to, key);
+			if (source == null || target == null || from == to || ids.Count == 0) return false;
+			var items = ids.Select(id => source.FirstOrDefault(x => (string)x[idKey] == id)).ToList();
+			if (items.Any(x => x == null) || (key == "weapons" && items.Any(x => EquippedIn(state, (string)x[idKey])))) return false;
+			int size = to == InventoryId ? (sizeKey == null ? int.MaxValue : (int)state.Data["status"][sizeKey]) : (int)Warehouse(state, to)["size"];
+			if (target.Count + items.Count > size) return false;
+			foreach (var item in items)
+			{
+				item.Remove();
+				target.Add(item);
+			}
+			return true;
+		}
+
+		static Queue<T> ToQueue<T>(this IEnumerable<T> items) { return new Queue<T>(items); }
+	}
+}
