@@ -1,0 +1,116 @@
+using System.Linq;
+using Host;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Starts the game and reaches the area as a new player (or a named one), then the inn.</summary>
+	public abstract class InnTest : GameTest
+	{
+		protected InnTest(ServerFixture fixture) : base(fixture) { }
+
+		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
+
+		protected void StartInArea()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60");
+			if (Commands.Find("Input Name") != null)
+			{
+				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
+			}
+			Do("wait 120");
+		}
+
+		protected void OpenInn()
+		{
+			StartInArea();
+			Do("click Button (btn_bottom_deck)", "wait 90");
+		}
+
+		protected string DialogText()
+		{
+			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
+			return label == null ? null : label.text;
+		}
+
+		protected void AnswerDialog(string button)
+		{
+			Do("wait 30", "click UI_Dialog(Clone)/Anchor/" + button, "wait 30");
+		}
+	}
+
+	public class DeckEditTests : InnTest
+	{
+		public DeckEditTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ThePartyMenuSwapsABattleMemberForAUnitFromTheStock()
+		{
+			OpenInn();
+			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button DeckEdit", "wait 10");
+			var list = Find<UI_UnitEditList>("UI_UnitEditList(Clone)");
+			Assert.Equal(new[] { "Swordsman", "Mage", "Lancer", "Archer" }, list.SelectUnits.Select(u => u.Name));
+
+			Do("click UI_UnitListItem1", "click UI_UnitListItem4", "click Button OK", "wait 10");
+
+			Assert.NotNull(Commands.Find("UI_UnitMenu(Clone)"));
+			Assert.Equal(new[] { "Swordsman", "Fighter", "Lancer", "Archer" }, Player.CurrentDeck.HandUnits.Select(u => u.Name));
+		}
+	}
+
+	public class UnitSaleTests : InnTest
+	{
+		public UnitSaleTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void AUnitOutsideTheBattleMembersIsSoldForMoney()
+		{
+			OpenInn();
+			int money = Player.status.money;
+			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button Sell", "wait 10");
+			Do("click UI_UnitListItem5", "click Button OK");
+			Assert.Equal("Squire", DialogText());
+			AnswerDialog("Button Yes");
+
+			Assert.DoesNotContain(Player.stockCards, c => c.name == "Squire");
+			Assert.Equal(money + 100 * 1 * 2, Player.status.money);
+			Assert.NotNull(Commands.Find("UI_UnitMenu(Clone)"));
+		}
+
+		[Fact]
+		public void ABattleMemberIsNotSold()
+		{
+			OpenInn();
+			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button Sell", "wait 10");
+			Do("click UI_UnitListItem0", "click Button OK");
+
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.WEAPON_SELL_WARN_FAVARITE), DialogText());
+			Assert.Contains(Player.stockCards, c => c.name == "Swordsman");
+		}
+	}
+
+	public class WeaponCustomTests : InnTest
+	{
+		public WeaponCustomTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ALockedSkillSlotKeepsItsSkillWhenMaterialsAreCombinedIn()
+		{
+			OpenInn();
+			Do("click Button (Weapon) InnTop", "wait 5", "click Button (Custom) WeaponTop", "wait 10");
+			Do("click UI_WeaponListItem4", "click Button OK", "wait 5");
+			var list = Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)");
+			Assert.Equal(UI_WeaponEditList.MODE.CUSTOM_MATERIAL, list.Mode);
+
+			Do("click Button Lock1", "wait 10");
+			Assert.True(Commands.Find("UI_WeaponEditList(Clone)/Lock1") != null);
+			Do("click UI_WeaponListItem5", "click UI_WeaponListItem6", "click Button OK", "wait 10");
+
+			var blade = Player.stockWeapons.Single(w => w.name == "Knight Blade");
+			Assert.Equal(new[] { "Edge", "Fury", "Crush" }, blade.Combine.skillNames);
+			Assert.Equal(12, blade.level);
+			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Old Sword" || w.name == "Rusty Axe");
+		}
+	}
+}
