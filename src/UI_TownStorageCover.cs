@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Entrance of the town's weapon storage: one button per warehouse the player has. A warehouse
-/// opens the weapon list in storage mode, which moves weapons between it and the inventory.
+/// Entrance of the town's weapon storage: two buttons per warehouse the player has. A warehouse
+/// opens the weapon list in storage mode, which moves weapons between it and the inventory, or the
+/// list of its accessories, which moves those.
 /// </summary>
 public class UI_TownStorageCover : MonoBehaviour
 {
@@ -17,6 +18,7 @@ public class UI_TownStorageCover : MonoBehaviour
 	private Action<bool> m_OnClose;
 	private bool m_IsMoved;
 	private UI_WeaponEditList m_WeaponList;
+	private UI_AccessoryStorageList m_AccessoryList;
 
 	public int WarehouseNum { get { return Singleton<GlobalDataManager>.I.m_Player.status.maxWeaponWarehouse.Count; } }
 
@@ -24,18 +26,19 @@ public class UI_TownStorageCover : MonoBehaviour
 	{
 		m_OnClose = onClose;
 		m_IsMoved = false;
-		// Buttons are named "Warehouse1".."WarehouseN"; their number is the warehouse id.
-		for (int i = 0; i < WarehouseNum; i++)
+		// Buttons are named "Warehouse1".."WarehouseN" for weapons and "Accessory1".."AccessoryN";
+		// their number is the warehouse id.
+		for (int i = 0; i < WarehouseNum * 2; i++)
 		{
 			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_TownStorageButton")) as GameObject;
-			obj.name = "Warehouse" + (i + 1);
+			obj.name = (i < WarehouseNum ? "Warehouse" : "Accessory") + (i % WarehouseNum + 1);
 			obj.transform.parent = m_ButtonRoot;
 			obj.transform.localScale = Vector3.one;
 			obj.transform.localPosition = Vector3.down * 120f * i;
 			var label = obj.GetComponentInChildren<UILabel>();
 			if (label != null)
 			{
-				label.text = string.Format("{0} ({1})", obj.name, Singleton<GlobalDataManager>.I.m_Player.status.maxWeaponWarehouse[i]);
+				label.text = string.Format("{0} ({1})", obj.name, Singleton<GlobalDataManager>.I.m_Player.status.maxWeaponWarehouse[i % WarehouseNum]);
 			}
 			var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
 			message.target = gameObject;
@@ -49,6 +52,11 @@ public class UI_TownStorageCover : MonoBehaviour
 		if (buttonObj.name.StartsWith("Warehouse") && int.TryParse(buttonObj.name.Substring("Warehouse".Length), out warehouseId))
 		{
 			OpenWarehouse(warehouseId);
+			return;
+		}
+		if (buttonObj.name.StartsWith("Accessory") && int.TryParse(buttonObj.name.Substring("Accessory".Length), out warehouseId))
+		{
+			OpenAccessoryWarehouse(warehouseId);
 			return;
 		}
 		Close();
@@ -74,7 +82,28 @@ public class UI_TownStorageCover : MonoBehaviour
 		});
 	}
 
+	/// <summary>
+	/// Opens the accessories of the given warehouse; this cover waits hidden until the list closes.
+	/// </summary>
+	public void OpenAccessoryWarehouse(int warehouseId)
+	{
+		var obj = Instantiate(Resources.Load("UI/Prefabs/UI_AccessoryStorageList")) as GameObject;
+		obj.transform.parent = transform.parent;
+		obj.transform.localPosition = Vector3.zero;
+		obj.transform.localScale = Vector3.one;
+		m_AccessoryList = obj.GetComponent<UI_AccessoryStorageList>();
+		gameObject.SetActive(false);
+		m_AccessoryList.Open(warehouseId, INVENTORY_ID, moved =>
+		{
+			m_IsMoved |= moved;
+			Destroy(m_AccessoryList.gameObject);
+			m_AccessoryList = null;
+			gameObject.SetActive(true);
+		});
+	}
+
 	public UI_WeaponEditList WeaponList { get { return m_WeaponList; } }
+	public UI_AccessoryStorageList AccessoryList { get { return m_AccessoryList; } }
 
 	public void Close()
 	{

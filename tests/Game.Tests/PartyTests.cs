@@ -113,4 +113,41 @@ namespace Game.Tests
 			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Old Sword" || w.name == "Rusty Axe");
 		}
 	}
+
+	public class WarehouseTests : InnTest
+	{
+		public WarehouseTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void WeaponsAndAccessoriesGoIntoTheWarehouseAndComeBack()
+		{
+			OpenInn();
+			Do("click Button (Weapon) InnTop", "wait 5", "click Button (Storage) WeaponTop", "wait 10", "click Warehouse1", "wait 10");
+			Do("click UI_WeaponListItem4", "click Button OK", "wait 10");
+			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Knight Blade");
+			Do("click Button StorageTab");
+			var weapons = Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)");
+			Assert.Equal(new[] { "Stored Spear", "Knight Blade" }, weapons.StorageWeapons.Select(w => w.name));
+			Do("click UI_WeaponListItem0", "click Button OK", "wait 10");
+			Assert.Contains(Player.stockWeapons, w => w.name == "Stored Spear");
+
+			Do("click Button Back", "click Accessory1", "wait 10", "click UI_AccessoryListItem1", "click Button OK", "wait 10");
+			Assert.Equal(new[] { "Ring of Vigor" }, Player.stockAccessories.Select(a => a.name));
+			Do("click Button StorageTab", "click UI_AccessoryListItem0", "click Button OK", "wait 10");
+			var accessories = Find<UI_AccessoryStorageList>("UI_AccessoryStorageList(Clone)");
+			Assert.Equal(new[] { "Amulet" }, accessories.StorageAccessories.Select(a => a.name));
+			Assert.Equal(new[] { "Ring of Vigor", "Stored Charm" }, Player.stockAccessories.Select(a => a.name));
+		}
+
+		[Fact]
+		public void AnEquippedWeaponStaysOutOfTheWarehouse()
+		{
+			OpenInn();
+			Do("click Button (Weapon) InnTop", "wait 5", "click Button (Storage) WeaponTop", "wait 10", "click Warehouse1", "wait 10");
+			Do("click UI_WeaponListItem0", "click Button OK", "wait 10");
+
+			Assert.Contains(Player.stockWeapons, w => w.name == "Bronze Sword");
+			Assert.Empty(Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)").SelectWeapons);
+		}
+	}
 }
