@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>The character gachas on offer, and the once-only purchase offer when there is one.</summary>
+/// <summary>The character gachas on offer, their stamp cards, and the once-only purchase offer when there is one.</summary>
 public class GachaInfoModel : BaseModel
 {
 	public static string URL = "ajax/gacha/info";
@@ -22,6 +22,8 @@ public class GachaInfoModel : BaseModel
 	public class Param
 	{
 		public List<GachaMaster> gachaList = new List<GachaMaster>();
+		/// <summary>The stamp cards of the gachas that have one.</summary>
+		public List<GachaStampModel> gachaStamps = new List<GachaStampModel>();
 		public OncePurchaseInfoKr oncePurchaseInfoKr;
 	}
 }

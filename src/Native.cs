@@ -3,8 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The game's calls to the device (store, clipboard, game services, install referrer). This build runs on
-/// a desktop device: it has no store, so a purchase comes back as not bought, and the services it lacks
-/// answer "not connected".
+/// a desktop device: purchases go to its store, and the services it lacks answer "not connected".
 /// </summary>
 public static class Native
 {
@@ -23,11 +22,11 @@ public static class Native
 		return (int)PurchaseType.STORE;
 	}
 
-	/// <summary>Starts buying a product; the answer goes to ShopReceiver (empty: nothing bought).</summary>
+	/// <summary>Starts buying a product in the store; its answer goes to ShopReceiver (empty: nothing bought).</summary>
 	public static void RequestPurchase(string itemName, string productId, string url, string userIdHash)
 	{
-		Debug.Log(string.Format("purchase {0} ({1}): no store on this device", itemName, productId));
-		Singleton<ShopReceiver>.I.OnBuyItem(string.Empty);
+		Debug.Log(string.Format("purchase {0} ({1})", itemName, productId));
+		Billing.Purchase(productId, Singleton<ShopReceiver>.I.OnBuyItem);
 	}
 
 	/// <summary>Asks the store for purchases not yet delivered; there are none without a store.</summary>

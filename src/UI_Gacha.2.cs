@@ -45,6 +45,7 @@ public partial class UI_Gacha : UIController
 	private int selectGachaId;
 	private GachaMaster selectGachaMaster;
 	private List<GachaMaster> m_GachaMasters = new List<GachaMaster>();
+	private List<GachaStampModel> m_GachaStamps = new List<GachaStampModel>();
 	private List<UI_GachaCharaCrystal> m_Panels = new List<UI_GachaCharaCrystal>();
 	private GachaExeModel.Param m_GachaResult;
 	private AssetsModel m_assets = new AssetsModel();
@@ -70,6 +71,7 @@ public partial class UI_Gacha : UIController
 	public GachaExeModel.Param GachaResult { get { return m_GachaResult; } }
 	public List<GachaMaster> GachaMasters { get { return m_GachaMasters; } }
 	public List<UI_GachaCharaCrystal> Panels { get { return m_Panels; } }
+	public List<GachaStampModel> GachaStamps { get { return m_GachaStamps; } }
 
 	public override void Open(Action<bool> onComplete)
 	{
@@ -119,6 +121,7 @@ public partial class UI_Gacha : UIController
 				return;
 			}
 			m_GachaMasters = ret.result.gachaList;
+			m_GachaStamps = ret.result.gachaStamps;
 			if (ret.result.oncePurchaseInfoKr != null)
 			{
 				oncePurchaseInfoKr = ret.result.oncePurchaseInfoKr;
@@ -179,6 +182,7 @@ public partial class UI_Gacha : UIController
 			var config = new UI_GachaCharaCrystal.Config();
 			config.gm1 = m_GachaMasters.Find(m => m.bannerImg == banner && m.num <= 1);
 			config.gm11 = m_GachaMasters.Find(m => m.bannerImg == banner && m.num > 1);
+			config.gs = m_GachaStamps.Find(st => (config.gm1 != null && st.gachaId == config.gm1.id) || (config.gm11 != null && st.gachaId == config.gm11.id));
 			config.assets = m_assets;
 			config.reloadAction = () => RequestGachaInfo(m_mainGachaType, selectGachaId, () => OpenCharaGachaPage(m_mainGachaType, selectGachaId));
 
@@ -244,10 +248,10 @@ public partial class UI_Gacha : UIController
 	}
 
 	/// <summary>
-	/// Draws from master. Without enough crystals the player is offered the crystal shop first
-	/// (m_PurchasedCallback hears whether a purchase was made). On success the player's data is
-	/// updated and the draw scene starts; onComplete gets (success, whether the gacha list should
-	/// be reloaded).
+	/// Draws from master: with its tickets when it takes tickets, else with crystals (or free).
+	/// Without enough crystals the player is offered the crystal shop first (m_PurchasedCallback
+	/// hears whether a purchase was made). On success the player's data is updated and the draw
+	/// scene starts; onComplete gets (success, whether the gacha list should be reloaded).
 	/// </summary>
 	private void RequestCharaGacha(GachaMaster master, Action<bool, bool> onComplete)
 	{
@@ -270,9 +274,7 @@ public partial class UI_Gacha : UIController
 			return;
 		}
 
-		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
-		GachaExeSendParam sendParam = GachaExeSendParam.Create(master);
-		Singleton<NetworkManager>.I.Request<GachaExeSendParam, GachaExeModel>(GachaExeModel.URL, sendParam, (GachaExeModel ret) =>
+		Action<GachaExeModel> onReply = (GachaExeModel ret) =>
 		{
 			Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
 			if (ret.Error != App.Network.Error.None)
@@ -284,7 +286,15 @@ public partial class UI_Gacha : UIController
 			ApplyGachaResult(ret.result);
 			onComplete(true, false);
 			StartCoroutine("OpenGachaMultiEffectPage_Impl");
-		});
+		};
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
+		if (master.costItem != null)
+		{
+			var tickets = Singleton<GlobalDataManager>.I.m_Player.stockItems.FindAll(i => i.num > 0 && Array.IndexOf(master.costItem.iIds, i.iId) >= 0);
+			Singleton<NetworkManager>.I.Request<TicketGachaExeSendParam, GachaExeModel>(GachaExeModel.URL_TICKET, TicketGachaExeSendParam.Create(master, tickets), onReply);
+			return;
+		}
+		Singleton<NetworkManager>.I.Request<GachaExeSendParam, GachaExeModel>(GachaExeModel.URL, GachaExeSendParam.Create(master), onReply);
 	}
 
 	/// <summary>
@@ -312,6 +322,12 @@ public partial class UI_Gacha : UIController
 		if (result.gachaMaster != null)
 		{
 			selectGachaMaster = result.gachaMaster;
+		}
+		if (result.gachaStampResult != null && result.gachaStampResult.gachaStamp != null)
+		{
+			GachaStampModel stamp = result.gachaStampResult.gachaStamp;
+			m_GachaStamps.RemoveAll(st => st.gachaStampId == stamp.gachaStampId);
+			m_GachaStamps.Add(stamp);
 		}
 		UpdateCrystalNum();
 	}

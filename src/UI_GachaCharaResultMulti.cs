@@ -54,7 +54,7 @@ public class UI_GachaCharaResultMulti : MonoBehaviour
 			obj.transform.localPosition = new Vector3((i % ICON_PER_LINE) * ICON_SPACE, -(i / ICON_PER_LINE) * ICON_SPACE, 0f);
 			var icon = obj.GetComponent<UI_PresentIcon>();
 			var info = UI_PresentIcon.ToIconInfo(order.card);
-			info.name = isNew ? "NEW" : string.Empty;
+			info.name = isNew ? order.card.name + " NEW" : order.card.name;
 			icon.SetPresent(info);
 			m_Icons.Add(icon);
 			m_IsNew.Add(isNew);
