@@ -62,6 +62,8 @@ public class UI_GachaCharaResultMulti : MonoBehaviour
 		m_ButtonAgain.SetActive(result.gachaEndFlag == 0);
 		UpdateCampaignInfo(result.campaignGachaInfo);
 		RefreshCrystalNum(result.gachaMaster);
+		// The gacha blocked taps while it tore the draw scene down; the page takes them once shown.
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
 	}
 
 	public void UpdateCampaignInfo(CampaignGachaInfo campaignInfo)

@@ -2,7 +2,7 @@
 // offer, the pool they draw from (by weight), the stamp cards, the tickets the player holds and the
 // shop's products. A draw takes its price (crystals, tickets or the day's free draw) and adds the drawn
 // cards; a card the player already has comes as a rune in the presents. Purchases are never paid here:
-// the server only says whether a product may be bought.
+// the server only says whether a product may be bought (on sale, and within its limit).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -96,9 +96,14 @@ namespace GameServer
 				var send = request.Param<UserCanPurchaseSendParam>();
 				var reply = new UserCanPurchaseModel();
 				var products = ((JArray)state.Data["gacha"]?["products"] ?? new JArray()).Concat((JArray)state.Data["gacha"]?["directBuys"] ?? new JArray());
-				if (!products.Any(p => (string)p["productId"] == send.productId))
+				var product = products.FirstOrDefault(p => (string)p["productId"] == send.productId);
+				if (product == null)
 				{
 					reply.Error = Error.ERR_GOLD_OUTSIDE_THE_SPECIFIED_PERIOD;
+				}
+				else if (product["limit"] != null && ((int?)product["bought"] ?? 0) >= (int)product["limit"])
+				{
+					reply.Error = Error.ERR_GOLD_OUT_OF_PURCHASE_LIMIT;
 				}
 				return reply;
 			});

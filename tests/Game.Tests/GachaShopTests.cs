@@ -1,0 +1,184 @@
+using System.IO;
+using System.Linq;
+using Host;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Starts the game, reaches the area and opens the gacha from the footer.</summary>
+	public abstract class GachaTest : InnTest
+	{
+		protected GachaTest(ServerFixture fixture) : base(fixture) { }
+
+		protected UI_Gacha Gacha { get { return Find<UI_Gacha>("UI_Gacha(Clone)"); } }
+
+		protected void OpenGacha()
+		{
+			StartInArea();
+			Do("click Button (btn_bottom_gacha)", "wait 90");
+		}
+
+		/// <summary>Presses a draw button of a panel and says yes to the price.</summary>
+		protected void DrawFrom(int panel, string button)
+		{
+			Do("click UI_GachaCharaCrystal" + panel + "/Buttons/" + button, "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 60");
+		}
+
+		protected UI_GachaCharaResultMulti Result { get { return Find<UI_GachaCharaResultMulti>("UI_GachaCharaResultMulti(Clone)"); } }
+
+		protected string[] DrawnNames()
+		{
+			return Result.Icons.Select(i => i.GetComponentInChildren<UILabel>().text).ToArray();
+		}
+	}
+
+	public class GachaDrawTests : GachaTest
+	{
+		public GachaDrawTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void OneAndTenDrawsTakeTheirCrystalsShowTheDrawnCharactersAndAdvanceTheStamp()
+		{
+			OpenGacha();
+			int crystal = Player.status.crystal;
+
+			DrawFrom(0, "Single/Gacha Single Button");
+			Assert.Single(DrawnNames());
+			Assert.Equal(crystal - 50, Player.status.crystal);
+			Do("click Button Back", "wait 10");
+			int cards = Player.stockCards.Count;
+
+			DrawFrom(0, "Eleven/Gacha Eleven Button");
+			var names = DrawnNames();
+			Assert.Equal(10, names.Length);
+			Assert.Equal(crystal - 550, Player.status.crystal);
+			// new characters join the player; the rest come as runes
+			Assert.Equal(cards + Result.IsNew.Count(n => n), Player.stockCards.Count);
+			Assert.Equal(Gacha.GachaResult.order.Select(o => o.card.name), names.Select(n => n.Replace(" NEW", "")));
+
+			Do("click Button Back", "wait 10");
+			var stamp = Find<UI_GachaStampDetail>("UI_GachaCharaCrystal0/Stamp");
+			Assert.Equal(1, stamp.Model.CurrentGetStampPerSheet);
+			Assert.Equal("icn_stamp_on", Find<UISprite>("UI_GachaCharaCrystal0/Stamp/Stamp1").spriteName);
+			Assert.Equal("icn_stamp_off", Find<UISprite>("UI_GachaCharaCrystal0/Stamp/Stamp2").spriteName);
+		}
+
+		[Fact]
+		public void WithoutEnoughCrystalsTheShortageDialogOpensAndNothingIsDrawn()
+		{
+			OpenGacha();
+			int crystal = Player.status.crystal;
+
+			Do("click UI_GachaCharaCrystal1/Buttons/Eleven/Gacha Eleven Button", "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
+
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.CMN_CRYSTAL_SHORTAGE_AND_BUY), DialogText());
+			Assert.Null(Result);
+			Assert.Equal(crystal, Player.status.crystal);
+		}
+	}
+
+	public class TicketAndFreeGachaTests : GachaTest
+	{
+		public TicketAndFreeGachaTests(ServerFixture fixture) : base(fixture) { }
+
+		static int Tickets { get { return Player.stockItems.Where(i => i.iId == 50).Sum(i => i.num); } }
+
+		[Fact]
+		public void ATicketDrawTakesATicketAndTheFreeDrawIsGoneOnceTaken()
+		{
+			OpenGacha();
+			int crystal = Player.status.crystal;
+			int tickets = Tickets;
+
+			DrawFrom(2, "Single/Gacha Single Button");
+			Assert.Single(DrawnNames());
+			Assert.Equal(tickets - 1, Tickets);
+			Do("click Button Back", "wait 10");
+
+			Assert.Contains(Gacha.GachaMasters, m => m.freeGachaInfo != null);
+			DrawFrom(3, "Single/Gacha Single Button");
+			Assert.Single(DrawnNames());
+			Do("click Button Back", "wait 10");
+
+			Assert.Equal(crystal, Player.status.crystal);
+			Assert.DoesNotContain(Gacha.GachaMasters, m => m.freeGachaInfo != null);
+			Assert.Null(Commands.Find("UI_GachaCharaCrystal3"));
+		}
+	}
+
+	/// <summary>The server stand-in for a player who registered a birthday earlier, as the shop asks before selling.</summary>
+	public sealed class BirthdayServerFixture : System.IDisposable
+	{
+		public readonly ServerProcess Server;
+		readonly string m_Seed = Path.GetTempFileName();
+
+		public BirthdayServerFixture()
+		{
+			var seed = JObject.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "seed.json")));
+			seed["user"]["birthday"] = "2000-01-01";
+			File.WriteAllText(m_Seed, seed.ToString());
+			System.Environment.SetEnvironmentVariable("GAME_SERVER_SEED", m_Seed);
+			try { Server = ServerProcess.Start(); }
+			finally { System.Environment.SetEnvironmentVariable("GAME_SERVER_SEED", null); }
+		}
+
+		public void Dispose()
+		{
+			Server.Dispose();
+			File.Delete(m_Seed);
+		}
+	}
+
+	public class ShopTests : GachaTest, IClassFixture<BirthdayServerFixture>
+	{
+		public ShopTests(ServerFixture fixture, BirthdayServerFixture shop) : base(fixture)
+		{
+			NetworkManager.APP_HOST = shop.Server.Url;
+			Billing.Reset();
+		}
+
+		static UI_PurchaseListItem Product(string productId)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UI_PurchaseListItem>().Single(i => i.m_Info.productId == productId);
+		}
+
+		void OpenCrystalShop()
+		{
+			StartInArea();
+			Do("click Button (btn_bottom_shop)", "wait 10");
+			Assert.True(Find<UI_ShopKrButton>("Button Purchase1") != null);
+			Assert.Equal("Until 12/31", Find<UI_ShopKrButton>("Button Purchase1").LabelLimitDate.text);
+			Do("click Button Jewel", "wait 10");
+		}
+
+		[Fact]
+		public void TheShopListsItsProductsAndAPurchaseEndsUnpaidWithNothingGiven()
+		{
+			OpenCrystalShop();
+			int crystal = Player.status.crystal;
+			var names = UnityEngine.Object.FindObjectsOfType<UI_PurchaseListItem>().Select(i => i.m_Info.name);
+			Assert.Equal(new[] { "100 Crystals", "550 Crystals", "First-time 300 Crystals" }, names.OrderBy(n => n));
+
+			UICamera.Click(Product("crystal_100").transform.Find("Button BG").gameObject);
+			Do("wait 10");
+
+			Assert.Equal(new[] { "crystal_100" }, Billing.Requested);
+			Assert.Null(Commands.Find("UI_Purchase(Clone)"));
+			Assert.NotNull(Commands.Find("UI_ShopKr(Clone)"));
+			Assert.Equal(crystal, Player.status.crystal);
+		}
+
+		[Fact]
+		public void AProductTheServerRefusesNeverReachesTheStore()
+		{
+			OpenCrystalShop();
+
+			UICamera.Click(Product("crystal_first").transform.Find("Button BG").gameObject);
+			Do("wait 10");
+
+			Assert.Equal(Singleton<MessageManager>.I.GetErrorMessage(App.Network.Error.ERR_GOLD_OUT_OF_PURCHASE_LIMIT), DialogText());
+			Assert.Empty(Billing.Requested);
+		}
+	}
+}
