@@ -137,10 +137,17 @@ public class UI_UnitEnhanceTree : MonoBehaviour
 		m_StartItem = m_UnitEnhanceTreeItems.Find(i => i.m_PrevItem == null);
 	}
 
+	/// <summary>
+	/// Redraws every skill; a locked skill whose skill before it is learned becomes learnable.
+	/// </summary>
 	public void UpdateViewAll()
 	{
 		foreach (var item in m_UnitEnhanceTreeItems)
 		{
+			if (item.m_Skill.LearnStatus == SkillTreeListModel.Skill.LearnStatusIndex.Locked && (item.m_PrevItem == null || item.m_PrevItem.IsLearned))
+			{
+				item.m_Skill.LearnStatus = SkillTreeListModel.Skill.LearnStatusIndex.Learnable;
+			}
 			item.UpdateView();
 		}
 	}

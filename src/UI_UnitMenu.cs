@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The party menu: deck edit, sale of units, the soul board of the leader, the weapon list and the
-/// weapon storage. Each opens its screen over this menu, which waits hidden until it closes.
+/// The party menu: deck edit, sale of units, the soul board of the leader, the leader's class up,
+/// the weapon list and the weapon storage. Each opens its screen over this menu, which waits hidden
+/// until it closes.
 /// </summary>
 public class UI_UnitMenu : MonoBehaviour
 {
@@ -31,6 +32,7 @@ public class UI_UnitMenu : MonoBehaviour
 		case "Button Enhance": OpenEnhance(); break;
 		case "Button Weapon": OpenWeaponList(); break;
 		case "Button Storage": Singleton<OutGameManager>.I.Menu.OpenTownStorage(moved => { }); break;
+		case "Button ClassUp": RequestClassUp(); break;
 		default: Close(); break;
 		}
 	}
@@ -158,9 +160,62 @@ public class UI_UnitMenu : MonoBehaviour
 		{
 			return null;
 		}
+		if (m_Chara == null)
+		{
+			// The board shows the unit beside it; without a body from the screen showing the party,
+			// the menu makes one of its own.
+			m_Chara = Singleton<CharacterManager>.I.PopGachaPreviewPlayer(leader.Card);
+			m_Chara.gameObject.SetActive(false);
+		}
 		var tree = OpenSubScreen<UI_UnitEnhanceTree>("UI/Prefabs/SoulBoard/UI_UnitEnhanceTree");
 		tree.Open(leader, m_Chara, CloseSubScreen);
 		return tree;
+	}
+
+	/// <summary>
+	/// Classes the leader up to its next advanced job; the class up logo plays once the server has
+	/// taken the shards.
+	/// </summary>
+	public void RequestClassUp()
+	{
+		var leader = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandLeaderUnit;
+		if (leader == null)
+		{
+			return;
+		}
+		var param = new AdvancedJobModel.SendParam();
+		param.ucId = leader.ucId;
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
+		Singleton<NetworkManager>.I.Request<AdvancedJobModel.SendParam, AdvancedJobModel>(AdvancedJobModel.URL, param, (AdvancedJobModel ret) =>
+		{
+			Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
+			if (ret.Error != App.Network.Error.None)
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+				return;
+			}
+			var player = Singleton<GlobalDataManager>.I.m_Player;
+			int index = player.stockCards.FindIndex(c => c.ucId == ret.result.card.ucId);
+			if (index >= 0)
+			{
+				player.stockCards[index] = ret.result.card;
+			}
+			player.RefreshDecks();
+			if (ret.result.userStatus != null)
+			{
+				int deckNo = player.status.deckNo;
+				player.status = ret.result.userStatus;
+				player.status.deckNo = deckNo;
+			}
+			player.SetAdvancedJobItem(ret.result.advancedJobItemInfo);
+			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_ClassUp")) as GameObject;
+			obj.transform.parent = transform.parent;
+			obj.transform.localPosition = Vector3.zero;
+			obj.transform.localScale = Vector3.one;
+			var classUp = obj.GetComponent<UI_ClassUp>();
+			classUp.m_OnComplete = () => Destroy(obj);
+			classUp.Open();
+		});
 	}
 
 	public UI_WeaponEditList OpenWeaponList()

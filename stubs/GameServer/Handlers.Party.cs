@@ -1,6 +1,7 @@
-// Stand-in for the game's server: the party, units and weapons (deck change, unit sale, weapon
-// combine, evolution and skill locks, warehouse moves). The seed's "party" key holds the stock these
-// menus work on: more cards with their deck units, weapons and accessories, and the warehouses.
+// Stand-in for the game's server: the party, units and weapons (deck change, unit sale, the soul
+// board's learns, limit break and class up, weapon combine, evolution and skill locks, warehouse
+// moves). The seed's "party" key holds the stock these menus work on: more cards with their deck
+// units, weapons and accessories, the warehouses, the soul board and the limit break and class costs.
 using System.Collections.Generic;
 using System.Linq;
 using App.Network;
@@ -209,13 +210,204 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>Adds the "party" seed's cards, units, weapons and accessories to the player's, and its warehouse sizes to the status.</summary>
+		static void RegisterSoulBoard(Server server, PlayerState state)
+		{
+			server.Handle(DeckUserCardDetailModel.URL, request =>
+			{
+				var card = Card(state, (string)request.Body?["ucId"]);
+				var reply = new DeckUserCardDetailModel();
+				if (card == null)
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				reply.result.cardDetail = CardDetail(card);
+				reply.result.exceedCosts = state.Data["party"]["exceed"]["costs"].ToObject<List<DeckExceedModel.ExceedCost>>();
+				reply.result.exceedAddParams = state.Data["party"]["exceed"]["addParams"].ToObject<List<DeckExceedModel.ExceedAddParam>>();
+				return reply;
+			});
+
+			server.Handle(SkillTreeListModel.URL, request =>
+			{
+				string ucId = (string)request.Body?["ucId"];
+				var reply = new SkillTreeListModel();
+				if (Card(state, ucId) == null)
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				reply.result.skills = SkillTree(state, ucId).ToObject<List<SkillTreeListModel.Skill>>();
+				return reply;
+			});
+
+			server.Handle(ExBoardTreeListModel.URL, request => new ExBoardTreeListModel());
+
+			server.Handle(SkillTreeLearnSkillModel.URL, request =>
+			{
+				var body = request.Body ?? new JObject();
+				string ucId = (string)body["ucId"];
+				var reply = new SkillTreeLearnSkillModel();
+				var card = Card(state, ucId);
+				var wanted = body["nos"] is JArray nos ? nos.Select(x => (int)x).ToList() : new List<int> { (int?)body["no"] ?? 0 };
+				var tree = SkillTree(state, ucId);
+				// each skill comes with the ones before it on its branch that are not learned yet
+				var learn = new List<JToken>();
+				foreach (int no in wanted)
+					for (var skill = tree.FirstOrDefault(x => (int)x["no"] == no); skill != null && (int)skill["learnStatus"] != 2 && !learn.Contains(skill);
+						skill = tree.FirstOrDefault(x => (int)x["no"] == (int)skill["prevNo"]))
+						learn.Add(skill);
+				if (card == null || learn.Count == 0)
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				var status = state.Data["status"];
+				var items = (JArray)state.Data["items"];
+				int soul = learn.Sum(x => (int?)x["learnCost"]["soul"] ?? 0);
+				var needItems = learn.SelectMany(x => (JArray)x["learnCost"]["items"] ?? new JArray()).GroupBy(i => (int)i["iId"]).ToDictionary(g => g.Key, g => g.Sum(i => (int)i["num"]));
+				bool useCrystal = (int?)body["useCrystalFlag"] == 1;
+				if (useCrystal)
+				{
+					int crystal = learn.Sum(x => (int?)x["learnCost"]["crystalNum"] ?? 0);
+					if ((int)status["crystal"] < crystal)
+					{
+						reply.Error = Error.ERR_CRYSTAL_NOT_ENOUGH;
+						return reply;
+					}
+					status["crystal"] = (int)status["crystal"] - crystal;
+				}
+				else
+				{
+					if ((int)status["soul"] < soul || needItems.Any(n => items.Where(i => (int)i["iId"] == n.Key).Sum(i => (int)i["num"]) < n.Value))
+					{
+						reply.Error = Error.ERR_CONNECT_FAILED;
+						return reply;
+					}
+					status["soul"] = (int)status["soul"] - soul;
+					foreach (var n in needItems)
+					{
+						var item = items.First(i => (int)i["iId"] == n.Key);
+						item["num"] = (int)item["num"] - n.Value;
+					}
+				}
+				var learned = (JObject)state.Data["party"]["learned"];
+				var list = (JArray)learned[ucId] ?? (JArray)(learned[ucId] = new JArray());
+				foreach (var skill in learn)
+				{
+					list.Add((int)skill["no"]);
+					AddStatus(card, (JObject)skill["add"]);
+				}
+				reply.result.card = card.ToObject<CardModel.Param>();
+				reply.result.userStatus = status.ToObject<UserStatusModel.Param>();
+				reply.result.items = items.ToObject<List<ItemModel.Param>>();
+				return reply;
+			});
+
+			server.Handle(DeckExceedModel.URL, request =>
+			{
+				var card = Card(state, (string)request.Body?["ucId"]);
+				var reply = new DeckExceedModel();
+				var exceed = state.Data["party"]["exceed"];
+				if (card == null || ((int?)card["exceedCnt"] ?? 0) >= ((int?)card["exceedMaxCnt"] ?? 0))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				int next = ((int?)card["exceedCnt"] ?? 0) + 1;
+				var items = (JArray)state.Data["items"];
+				var cost = ((JArray)exceed["costs"]).FirstOrDefault(c => (int)c["exceedCnt"] == next);
+				var needs = cost == null ? new List<JToken>() : ((JArray)cost["items"]).ToList();
+				if (needs.Any(n => items.Where(i => (int)i["iId"] == (int)n["iId"]).Sum(i => (int)i["num"]) < (int)n["num"]))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				foreach (var n in needs)
+				{
+					var item = items.First(i => (int)i["iId"] == (int)n["iId"]);
+					item["num"] = (int)item["num"] - (int)n["num"];
+				}
+				card["exceedCnt"] = next;
+				var add = ((JArray)exceed["addParams"]).FirstOrDefault(a => (int)a["exceedCnt"] == next) as JObject;
+				if (add != null) AddStatus(card, add);
+				reply.result.card = card.ToObject<CardModel.Param>();
+				reply.result.exceedAddParams = exceed["addParams"].ToObject<List<DeckExceedModel.ExceedAddParam>>();
+				reply.result.items = items.ToObject<List<ItemModel.Param>>();
+				reply.result.advancedJobItemInfo = AdvancedJobItems(state);
+				reply.result.presentNum = (int?)state.Data["status"]["presentNum"] ?? 0;
+				return reply;
+			});
+
+			server.Handle(AdvancedJobModel.URL, request =>
+			{
+				var card = Card(state, (string)request.Body?["ucId"]);
+				var reply = new AdvancedJobModel();
+				var classUp = state.Data["party"]["classUp"];
+				var shard = ((JArray)classUp["items"]).FirstOrDefault(i => (int)i["id"] == (int)AdvancedJobItemModel.ID.Normal);
+				var job = card?["advancedJobInfo"] as JObject;
+				int level = (int?)job?["level"] ?? 0;
+				int cost = (int)classUp["cost"];
+				// a class up needs every limit break done, a class left, and the shards
+				if (card == null || ((int?)card["exceedCnt"] ?? 0) < ((int?)card["exceedMaxCnt"] ?? 0) || level >= ((int?)job?["maxLevel"] ?? 0)
+					|| shard == null || (int)shard["num"] < cost)
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				shard["num"] = (int)shard["num"] - cost;
+				job["level"] = level + 1;
+				AddStatus(card, (JObject)classUp["add"]);
+				reply.result.card = card.ToObject<CardModel.Param>();
+				reply.result.cardDetail = CardDetail(card);
+				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
+				reply.result.advancedJobItemInfo = AdvancedJobItems(state);
+				return reply;
+			});
+		}
+
+		/// <summary>The soul board of a card, each skill with its learn status (2 learned, 1 learnable, 0 locked).</summary>
+		static JArray SkillTree(PlayerState state, string ucId)
+		{
+			var learned = ((JArray)state.Data["party"]["learned"]?[ucId] ?? new JArray()).Select(x => (int)x).ToList();
+			var tree = (JArray)state.Data["party"]["skillTree"].DeepClone();
+			foreach (var skill in tree)
+			{
+				int prev = (int)skill["prevNo"];
+				skill["learnStatus"] = learned.Contains((int)skill["no"]) ? 2 : (prev == 0 || learned.Contains(prev) ? 1 : 0);
+			}
+			return tree;
+		}
+
+		static DeckUserCardDetailModel.CardDetail CardDetail(JToken card)
+		{
+			var detail = new JObject { ["ucId"] = card["ucId"], ["level"] = card["level"], ["levelMax"] = (int?)card["levelMax"] ?? 50 };
+			foreach (var key in new[] { "hp", "sp", "atk", "def", "hit", "agi" }) detail[key] = (int?)card[key] ?? 0;
+			return detail.ToObject<DeckUserCardDetailModel.CardDetail>();
+		}
+
+		static void AddStatus(JToken card, JObject add)
+		{
+			foreach (var p in add?.Properties() ?? Enumerable.Empty<JProperty>())
+				if (p.Name != "exceedCnt") card[p.Name] = ((int?)card[p.Name] ?? 0) + (int)p.Value;
+		}
+
+		static AdvancedJobItemModel.Param AdvancedJobItems(PlayerState state)
+		{
+			return new AdvancedJobItemModel.Param { items = state.Data["party"]["classUp"]["items"].ToObject<List<AdvancedJobItemModel.Item>>() };
+		}
+
+		/// <summary>
+		/// Adds the "party" seed's cards, units, weapons and accessories to the player's, its limit break and
+		/// class maximums to those cards, and its warehouse sizes to the status.
+		/// </summary>
 		static void MergePartySeed(PlayerState state)
 		{
 			if (!(state.Data["party"] is JObject party)) return;
 			foreach (var key in new[] { "cards", "weapons", "accessories" })
 				foreach (var item in (JArray)party[key] ?? new JArray()) ((JArray)state.Data[key]).Add(item.DeepClone());
 			foreach (var unit in (JArray)party["units"] ?? new JArray()) ((JArray)state.Data["decks"][0]["units"]).Add(unit.DeepClone());
+			foreach (var rank in ((JObject)party["cardRanks"] ?? new JObject()).Properties())
+				foreach (var p in ((JObject)rank.Value).Properties()) Card(state, rank.Name)[p.Name] = p.Value.DeepClone();
 			state.Data["status"]["maxWeaponWarehouse"] = new JArray(((JArray)party["warehouses"] ?? new JArray()).Select(w => w["size"]));
 		}
 

@@ -150,4 +150,64 @@ namespace Game.Tests
 			Assert.Empty(Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)").SelectWeapons);
 		}
 	}
+
+	public class SoulBoardTests : InnTest
+	{
+		public SoulBoardTests(ServerFixture fixture) : base(fixture) { }
+
+		static CardModel.Param Leader { get { return Player.CurrentDeck.HandLeaderUnit.Card; } }
+
+		void OpenSoulBoard()
+		{
+			OpenInn();
+			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button Enhance", "wait 30");
+		}
+
+		[Fact]
+		public void ASkillIsLearnedForSoulAndTheNextOneWithoutItsMaterialsShowsTheDialog()
+		{
+			OpenSoulBoard();
+			int soul = Player.status.soul;
+			int hp = Leader.hp;
+
+			Do("click SkillItem1", "wait 5", "click Button Normal");
+			AnswerDialog("Button Yes");
+			Do("wait 150");
+
+			Assert.Equal(soul - 100, Player.status.soul);
+			Assert.Equal(hp + 50, Leader.hp);
+			Assert.Equal("frm_soul_learned", Find<UISprite>("SkillItem1/m_SpriteFrame").spriteName);
+			Assert.Equal("frm_soul_learnable", Find<UISprite>("SkillItem2/m_SpriteFrame").spriteName);
+
+			Do("click SkillItem2", "wait 5", "click Button Normal", "wait 30");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SOULBOARD_OPEN_NOT_YET), DialogText());
+			Assert.Equal(soul - 100, Player.status.soul);
+		}
+
+		[Fact]
+		public void TheLeaderIsClassedUpOnceItsLimitBreaksAreDone()
+		{
+			OpenInn();
+			int atk = Leader.atk;
+			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button ClassUp", "wait 5");
+			Assert.Null(Commands.Find("UI_ClassUp(Clone)"));
+			Assert.Equal(0, Leader.advancedJobInfo.level);
+			AnswerDialog("Button OK");
+
+			Do("click Button Enhance", "wait 30");
+			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
+			Assert.Equal(1, Leader.exceedCnt);
+			Assert.Equal("icn_exceed_rainbow", Find<UISprite>("Button LimitBreak/Mark1").spriteName);
+			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
+			Assert.Equal(2, Leader.exceedCnt);
+			Assert.Equal(atk + 30 + 40, Leader.atk);
+
+			Do("click Button Back", "wait 10", "click Button ClassUp", "wait 5");
+			Assert.NotNull(Commands.Find("UI_ClassUp(Clone)"));
+			Assert.Equal(1, Leader.advancedJobInfo.level);
+			Assert.Equal(2, Player.advancedJobItem.GetData().num);
+			Do("wait 60");
+			Assert.Null(Commands.Find("UI_ClassUp(Clone)"));
+		}
+	}
 }
