@@ -1381,8 +1381,46 @@ public class UI_Menu : UIController {
 	}
 	#endregion //Bottommenu
 
+	/// <summary>
+	/// The brigade's bonuses are the town's, so the screen opens once the town is up: the town
+	/// master is read first, and the tribes are the race names.
+	/// </summary>
 	public void OpenBrigadeInfo(PlayerModel.Param player)
 	{
+		if (!Singleton<TownManager>.IsValid() || Singleton<TownManager>.I.Data == null)
+		{
+			OpenLockedMessage();
+			return;
+		}
+		StartCoroutine(OpenBrigadeInfoImp(player));
+	}
+
+	private IEnumerator OpenBrigadeInfoImp(PlayerModel.Param player)
+	{
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
+		TownMasterModel master = null;
+		yield return StartCoroutine(Singleton<NetworkManager>.I.Request<TownMasterModel>(TownMasterModel.URL, r => master = r));
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
+		if (master.Error != App.Network.Error.None)
+		{
+			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, master.Error, null);
+			yield break;
+		}
+		GlobalDataManager global = Singleton<GlobalDataManager>.I;
+		global.townMaster = master.result;
+		if (global.m_TribeMaster.tribeArr.Count == 0)
+		{
+			yield return StartCoroutine(global.LoadRaceNameMaster());
+			foreach (var race in global.m_RaceNameMaster.names)
+			{
+				global.m_TribeMaster.tribeArr.Add(new TribeMasterModel.TribeParam { id = race.Key, name = race.Value, shortName = race.Value });
+			}
+		}
+		GameObject resObj = Instantiate( Resources.Load( "UI/Prefabs/UI_BrigadeStatus" ) ) as GameObject;
+		resObj.transform.parent = transform;
+		resObj.transform.localPosition = Vector3.zero;
+		resObj.transform.localScale = Vector3.one;
+		resObj.GetComponent<UI_BrigadeStatus>().Open(player, () => Destroy(resObj));
 	}
 
 	/// <summary>

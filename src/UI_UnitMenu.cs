@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The party menu: deck edit, sale of units, the soul board of the leader, the leader's class up,
-/// the weapon list and the weapon storage. Each opens its screen over this menu, which waits hidden
-/// until it closes.
+/// the brigade's status, the weapon list and the weapon storage. Each opens its screen over this
+/// menu, which waits hidden until it closes.
 /// </summary>
 public class UI_UnitMenu : MonoBehaviour
 {
@@ -33,6 +33,7 @@ public class UI_UnitMenu : MonoBehaviour
 		case "Button Weapon": OpenWeaponList(); break;
 		case "Button Storage": Singleton<OutGameManager>.I.Menu.OpenTownStorage(moved => { }); break;
 		case "Button ClassUp": RequestClassUp(); break;
+		case "Button Brigade": Singleton<OutGameManager>.I.Menu.OpenBrigadeInfo(Singleton<GlobalDataManager>.I.m_Player); break;
 		default: Close(); break;
 		}
 	}

@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the party, units and weapons (deck change, unit sale, the soul
 // board's learns, limit break and class up, weapon combine, evolution and skill locks, warehouse
-// moves). The seed's "party" key holds the stock these menus work on: more cards with their deck
-// units, weapons and accessories, the warehouses, the soul board and the limit break and class costs.
+// moves, and the town master's building bonuses that the brigade status lists). The seed's "party" key
+// holds the stock these menus work on: more cards with their deck units, weapons and accessories,
+// the warehouses, the soul board, the limit break and class costs, and the building bonuses.
 using System.Collections.Generic;
 using System.Linq;
 using App.Network;
@@ -22,6 +23,13 @@ namespace GameServer
 		static void RegisterParty(Server server, PlayerState state)
 		{
 			MergePartySeed(state);
+
+			server.Handle(TownMasterModel.URL, request =>
+			{
+				var reply = new TownMasterModel();
+				reply.result.cityBuildingBonusMasterArr = ((JArray)state.Data["party"]?["buildingBonuses"] ?? new JArray()).ToObject<List<TownMasterModel.BuildingBonus>>();
+				return reply;
+			});
 
 			server.Handle(DeckCardChangeModel.URL, request =>
 			{

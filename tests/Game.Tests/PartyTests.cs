@@ -210,4 +210,30 @@ namespace Game.Tests
 			Assert.Null(Commands.Find("UI_ClassUp(Clone)"));
 		}
 	}
+
+	public class BrigadeTests : InnTest
+	{
+		public BrigadeTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheBrigadeStatusListsItsLimitsAndTheBuildingBonusesInForce()
+		{
+			StartInArea();
+			Do("click Button (btn_bottom_simcity)", "wait 120", "click Button (btn_bottom_deck)", "wait 90");
+			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button Brigade", "wait 10");
+
+			Assert.Equal("100(+0)", Find<UILabel>("UI_BrigadeStatus(Clone)/deckMaxLabel").text);
+			Assert.Equal("50", Find<UILabel>("UI_BrigadeStatus(Clone)/weaponWarehouseMaxLabel").text);
+			// only the bonus that needs no building is in force in a town without buildings
+			var bonuses = UnityEngine.Object.FindObjectsOfType<UI_BuildingBonusItem>();
+			Assert.Single(bonuses);
+			Assert.Equal("+5", Find<UILabel>("UI_BuildingBonusItem(Clone)/m_LabelHp").text);
+			Assert.Equal("+3", Find<UILabel>("UI_BuildingBonusItem(Clone)/m_LabelAtk").text);
+			Do("click Button Tribe", "wait 15");
+			Assert.Equal(new[] { "Beast", "Dragon", "Elf", "Human" }, UnityEngine.Object.FindObjectsOfType<UI_CharatypeButton>().Select(b => b.text).OrderBy(t => t));
+
+			Do("click Button Close", "wait 5");
+			Assert.Null(Commands.Find("UI_BrigadeStatus(Clone)"));
+		}
+	}
 }
