@@ -114,6 +114,29 @@ namespace Game.Tests
 		}
 	}
 
+	public class WeaponEvolveTests : InnTest
+	{
+		public WeaponEvolveTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void AWeaponEvolvesForMoneyUpToItsMaximum()
+		{
+			OpenInn();
+			int money = Player.status.money;
+			Do("click Button (Weapon) InnTop", "wait 5", "click Button (Evolve) WeaponTop", "wait 10");
+
+			Do("click UI_WeaponListItem4", "click Button OK", "wait 10");
+			var blade = Player.stockWeapons.Single(w => w.name == "Knight Blade");
+			Assert.Equal(1, blade.evolStep);
+			Assert.Equal(220, blade.atk);
+			Assert.Equal(money - 1000, Player.status.money);
+
+			Do("click UI_WeaponListItem4", "click Button OK", "wait 10", "click UI_WeaponListItem4", "click Button OK", "wait 10");
+			Assert.Equal(2, Player.stockWeapons.Single(w => w.name == "Knight Blade").evolStep);
+			Assert.Equal(money - 2000, Player.status.money);
+		}
+	}
+
 	public class WarehouseTests : InnTest
 	{
 		public WarehouseTests(ServerFixture fixture) : base(fixture) { }
