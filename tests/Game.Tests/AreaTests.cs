@@ -1,0 +1,247 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class AreaTests : GameTest
+	{
+		public AreaTests(ServerFixture fixture) : base(fixture) { }
+
+		/// <summary>The first run from the title to the area map.</summary>
+		void OpenArea()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
+				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180");
+		}
+
+		static string Label(string name)
+		{
+			var label = Find<UILabel>(name);
+			return label == null ? null : label.text;
+		}
+
+		/// <summary>Fingers on the screen for one frame, as the engine reports them.</summary>
+		static void Touch(params Vector2[] fingers)
+		{
+			Input.Touches.Clear();
+			for (int i = 0; i < fingers.Length; i++) Input.Touches.Add(new Touch { fingerId = i, position = fingers[i], phase = TouchPhase.Moved });
+			FrameLoop.Run(1);
+		}
+
+		[Fact]
+		public void TheAreaMapOpensAfterTheTitle()
+		{
+			OpenArea();
+
+			Assert.Empty(FrameLoop.Exceptions);
+			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
+			Assert.Equal(1, Singleton<GlobalDataManager>.I.m_CurrentArea.areaId);
+			Assert.Equal("Forest Edge", Label("UI_AreaLocation(Clone)0/m_NameLabel"));
+			Assert.Equal("Ogre Hollow", Label("UI_AreaLocation(Clone)1/m_NameLabel"));
+			Assert.NotNull(Commands.Find("UI_AreaMenuKr(Clone)/Row/Button Offer"));
+		}
+
+		[Fact]
+		public void TheCameraFollowsTouchDragAndRotate()
+		{
+			OpenArea();
+			var camera = Find<UI_AreaCamera>("PlaceMap/3DCamera");
+			UICamera.lastHit = new RaycastHit();
+			Vector3 start = camera.transform.position;
+
+			// one finger drags to the right: the map follows it, so the camera goes left
+			for (int x = 400; x <= 700; x += 20) Touch(new Vector2(x, 300));
+			Touch();
+			Assert.True(camera.transform.position.x < start.x - 1f);
+			Assert.Equal(start.z, camera.transform.position.z, 3);
+
+			// two fingers twist a quarter turn: the camera turns about the ground point it looks at
+			float yaw = camera.transform.eulerAngles.y;
+			Vector3 look = camera.GetLookGround(camera.transform);
+			var centre = new Vector2(568, 320);
+			for (int a = 0; a <= 90; a += 10)
+			{
+				var arm = new Vector2(Mathf.Cos(a * Mathf.Deg2Rad), Mathf.Sin(a * Mathf.Deg2Rad)) * 150f;
+				Touch(centre - arm, centre + arm);
+			}
+			Touch();
+			Assert.NotEqual(yaw, camera.transform.eulerAngles.y, 1);
+			Assert.True(Vector3.Distance(look, camera.GetLookGround(camera.transform)) < 1f);
+		}
+
+		[Fact]
+		public void ChoosingALocationListsItsQuestsAndPickingOneStartsTheBattle()
+		{
+			OpenArea();
+			Do("click UI_AreaLocation(Clone)1", "wait 90");
+			Assert.Equal("Ogre Den", Label("UI_QuestListItem0/PageName/Label Name"));
+			Assert.Null(Commands.Find("UI_QuestListItem1"));
+
+			Do("click UI_QuestListItem0/Button BG", "wait 60");
+			Assert.Equal("Aria", Label("UI_FriendListItem0/m_LabelName"));
+			Do("click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120");
+
+			Assert.True(Singleton<InGameManager>.IsValid());
+			Assert.False(Singleton<OutGameManager>.IsValid());
+			Assert.Equal(102, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
+			Assert.Equal(2001, Singleton<GlobalDataManager>.I.m_HelperInfo.userInfo.id);
+			Assert.False(string.IsNullOrEmpty(Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt));
+		}
+	}
+
+	public class GoNextTests : GameTest
+	{
+		public GoNextTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void GoNextBlockAdvancesToTheNextLocationOfTheArea()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
+				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
+				"click UI_AreaLocation(Clone)0", "wait 90", "click UI_QuestListItem0/Button BG", "wait 60",
+				"click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120");
+			Assert.Equal(101, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
+			string token = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt;
+
+			// the cleared quest's result goes on to the next item, as its next button does
+			var stage = Singleton<StageManager>.I;
+			stage.StateContext.SetState(new StageManagerStateStageGoNext(stage, true, UI_QuestListItem.ItemType.Quest, "Forest Path"), true);
+			Do("wait 90");
+
+			Assert.Equal(102, Singleton<InGameManager>.I.NextItem.questId);
+			Assert.Equal(12, Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId);
+			Assert.Equal("Ogre Den", Find<UILabel>("UI_AreaGoNext/Deck/Label Quest").text);
+
+			Assert.Equal(102, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
+
+			// the challenge generates the next quest's battle and goes in again
+			Do("click Button (btn_challenge) Deck", "wait 120");
+			Assert.NotEqual(token, Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt);
+			Assert.True(Singleton<InGameManager>.IsValid());
+		}
+	}
+
+	public class TownTests : GameTest
+	{
+		public TownTests(ServerFixture fixture) : base(fixture) { }
+
+		void OpenTown()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
+				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
+				"click Button (btn_bottom_simcity)", "wait 120");
+		}
+
+		static UserStatusModel.Param Status { get { return Singleton<GlobalDataManager>.I.m_Player.status; } }
+
+		/// <summary>Finishes the selected building's work at once, paying its crystals.</summary>
+		void CompleteNow(string building)
+		{
+			Do("click " + building, "wait 30", "click 07.CompleteButton", "wait 5", "click BuildingSkipMenu/Button Action", "wait 60");
+		}
+
+		[Fact]
+		public void ABuildingIsBuiltLevelledUpAndCompleted()
+		{
+			OpenTown();
+			int money = Status.money, crystal = Status.crystal;
+
+			// the building shop's order: a house on a free place
+			Singleton<TownManager>.I.RequestServerBuildBuilding(1, new Vector3(-300f, -300f, 0f));
+			Do("wait 30");
+			var house = Find<Building>("Building4");
+			Assert.True(house.isStartup);
+			Assert.Equal(money - 500, Status.money);
+
+			CompleteNow("Building4");
+			Assert.False(house.isStartup);
+			Assert.Equal(1, house.Level);
+			Assert.Equal(crystal - 10, Status.crystal);
+
+			Do("click Building4", "wait 30", "click 08.LevelUpButton", "wait 5", "click BtnYes", "wait 30");
+			Assert.True(house.isStartup);
+			Assert.Equal(2, house.Level);
+			Assert.Equal(money - 1500, Status.money);
+
+			CompleteNow("Building4");
+			Assert.False(house.isStartup);
+			Assert.Equal("House Lv.2", house.GetLevelLabelName());
+			Assert.Equal(crystal - 30, Status.crystal);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TheEvolutionScreenShowsTheCardsStatus()
+		{
+			OpenTown();
+			Do("click Building2", "wait 30", "click 20.EvolveBoxButton", "wait 30");
+
+			var menu = Find<TownEvolMenu>("TownEvolMenu");
+			var cards = Singleton<GlobalDataManager>.I.m_Player.stockCards;
+			Assert.Equal(cards.Count, menu.Items.Count);
+			var stars = menu.Items[0].transform.Find("Status/Stars").GetComponentsInChildren<UISprite>().Where(s => s.gameObject.activeSelf);
+			Assert.Equal(cards[0].rarity, stars.Count());
+			Assert.Equal("att_0" + cards[0].elementType, menu.Items[0].transform.Find("Status/Attribute").GetComponent<UISprite>().spriteName);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AnExploreDepartureSendsThePartyAndItsSkipMenuEndsIt()
+		{
+			OpenTown();
+			int crystal = Status.crystal;
+			Do("click Building1", "wait 30", "click 11.ExploreButton", "wait 10");
+			Assert.Equal("Swordsman", Find<UILabel>("UI_DialogExploreRecommend(Clone)/Anchor/Label Unit1").text);
+
+			Do("click BtnYes", "wait 30");
+			Assert.True(Singleton<TownManager>.I.IsExploring());
+			Assert.NotNull(Find<ExploreDeparture>("Explore_Departure_v2(Clone)"));
+			Do("wait 240");
+			Assert.Null(Commands.Find("Explore_Departure_v2(Clone)"));
+			Assert.NotNull(Commands.Find("ExploreBalloon(Clone)"));
+
+			Do("click Building1", "wait 30", "click 11.ExploreButton", "wait 30");
+			Assert.Equal("60", Find<UILabel>("ExploreSkipMenu/Dialog/Label Crystal").text);
+			Do("click ExploreSkipMenu/Dialog/Button Action", "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
+
+			Assert.False(Singleton<TownManager>.I.IsExploring());
+			Assert.Equal(crystal - 60, Status.crystal);
+			Assert.Null(Commands.Find("ExploreBalloon(Clone)"));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+	}
+
+	public class InnTests : GameTest
+	{
+		public InnTests(ServerFixture fixture) : base(fixture) { }
+
+		static string[] Rows(string list)
+		{
+			return Commands.Find(list).GetComponentsInChildren<UILabel>().Where(l => l.name != "Label Count").Select(l => l.text).ToArray();
+		}
+
+		[Fact]
+		public void TheInnListsWeaponsAndAccessories()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
+				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 180",
+				"click Button (btn_bottom_deck)", "wait 120");
+			var player = Singleton<GlobalDataManager>.I.m_Player;
+
+			Do("click TopMenu/Button Weapon", "wait 10");
+			Assert.Equal(player.stockWeapons.Select(w => w.name), Rows("UI_Inn(Clone)/WeaponList"));
+			Assert.Equal(player.stockWeapons.Count.ToString(), Find<UILabel>("WeaponTop/Label Count").text);
+
+			Do("click BtnAccessory", "wait 10");
+			Assert.Equal(new[] { "Lucky Charm" }, Rows("UI_Inn(Clone)/AccessoryList"));
+			Assert.Null(Commands.Find("UI_Inn(Clone)/WeaponList"));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+	}
+}

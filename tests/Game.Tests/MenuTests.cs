@@ -1,0 +1,305 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The menus, each job from the host's start; each class has a server of its own.</summary>
+	public abstract class MenuTest : GameTest
+	{
+		protected readonly ServerProcess m_Server;
+
+		protected MenuTest(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
+
+		/// <summary>From the host's start to the area: the first run names the player, later runs sign straight in.</summary>
+		protected void SignIn()
+		{
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60");
+			if (Commands.Find("Input Name") != null)
+				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
+			Do("wait 120");
+		}
+
+		protected void OpenMenu(string button)
+		{
+			Do("click Button Menu", "click " + button, "wait 10");
+		}
+
+		protected static string Text(string name)
+		{
+			return Find<UILabel>(name).text;
+		}
+
+		protected void ConfirmDialog(string button = "Button OK")
+		{
+			Do("click UI_Dialog(Clone)/Anchor/" + button, "wait 30");
+		}
+
+	}
+
+	public class PresentTests : MenuTest
+	{
+		public PresentTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void PresentsAreReceivedOneAndAllSortedAndPaged()
+		{
+			SignIn();
+			var player = Singleton<GlobalDataManager>.I.m_Player;
+			int money = player.status.money;
+			OpenMenu("Button (Present) CommonMenu");
+			Assert.Equal("12", Text("Label Count"));
+			Assert.Equal("2", Text("Label PageTotal"));
+
+			// the last one of the first page, oldest first: 2000 gold
+			Do("click UI_PresentListItem(Clone)/Button Receive", "wait 5");
+			ConfirmDialog();
+			Assert.Equal(money + 2000, player.status.money);
+			Assert.Equal("11", Text("Label Count"));
+
+			Do("click Button Filter", "click DescButton/Button", "click UI_PresentFilter/Button OK", "wait 5");
+			Assert.Equal("Anniversary gift", FirstPresent().message);
+			Do("click Button PagePlus", "wait 5");
+			Assert.Equal("2", Text("Label Page"));
+			Assert.Equal("Welcome gift", FirstPresent().message);
+			Do("click Button PageJump", "click DrumRoll(Clone)/Button Up", "click UI_PresentPageJump/Button OK", "wait 5");
+			Assert.Equal("1", Text("Label Page"));
+
+			int potions = player.stockItems.Find(i => i.iId == 1).num;
+			Do("click Button ReceiveAll", "wait 5");
+			ConfirmDialog("Button Yes");
+			ConfirmDialog();
+			Do("click Button ReceiveAll", "wait 5");
+			ConfirmDialog("Button Yes");
+			ConfirmDialog();
+			Assert.Equal("0", Text("Label Count"));
+			Assert.NotNull(Commands.Find("Label NotFound"));
+			Assert.Equal(potions + 3 + 1 + 5, player.stockItems.Find(i => i.iId == 1).num);
+		}
+
+		/// <summary>The present in the top row.</summary>
+		static PresentModel.Param FirstPresent()
+		{
+			return Object.FindObjectsOfType<UI_PresentListItem>().OrderBy(i => i.GetInstanceID()).First().m_PresentData;
+		}
+
+	}
+
+	public class OptionTests : MenuTest
+	{
+		public OptionTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void OptionsKeepTheVolumeAndGraphicsAndReportTheGraphicsToTheServer()
+		{
+			SignIn();
+			OpenMenu("Button (Option) CommonMenu");
+			Do("click Button Sound");
+			Find<UISlider>("BGM/Slider").value = 0.25f;
+			Do("click Button Back Sound", "click Button Quality", "click Button Graphics Mode Performance", "click Button Back Quality", "wait 10", "click Button Back", "wait 2");
+
+			Assert.Contains("\"simple\":1", m_Server.State("graphicOptionLog"));
+			Assert.Null(Commands.Find("UI_Option(Clone)"));
+
+			FrameLoop.Reset();
+			SignIn();
+			OpenMenu("Button (Option) CommonMenu");
+			Do("click Button Sound");
+			Assert.Equal(0.25f, Find<UISlider>("BGM/Slider").value);
+			Assert.Equal(ConfigModel.Param.GraphicsModeType.Performance, Singleton<GlobalDataManager>.I.m_Config.graphicsMode);
+		}
+	}
+	public class LoginStampTests : MenuTest
+	{
+		public LoginStampTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TodaysStampIsGivenAndItsRewardWaitsInThePresentBox()
+		{
+			SignIn();
+			OpenMenu("Button (Stamp) CommonMenu");
+
+			var stamped = Object.FindObjectsOfType<UI_LoginStampItem>().Where(i => i.transform.Find("Stamp").gameObject.activeSelf).ToList();
+			Assert.Equal(3, stamped.Count);
+			Assert.Contains("\"name\":\"50 Crystals\",\"num\":50,\"message\":\"Login stamp\"", m_Server.State("presents"));
+
+			Do("click UI_LoginStamp(Clone)/Button Close", "wait 2");
+			Assert.Null(Commands.Find("UI_LoginStampItem(Clone)"));
+		}
+	}
+
+	public class FriendTests : MenuTest
+	{
+		public FriendTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void AFriendIsFoundFollowedUnfollowedAndSentAMessage()
+		{
+			SignIn();
+			OpenMenu("Button (Friend) CommonMenu");
+			Do("wait 50", "click Top/Button Search", "click Button Search Name", "wait 20", "type SearchPanel/Dialog/Input ali", "click SearchPanel/Dialog/Button Search", "wait 30");
+			Assert.Equal("Alice", Text("UI_FriendListItem0/Label Name"));
+
+			Do("click UI_FriendListItem0/Button Follow", "wait 5", "click Search/Button Back", "wait 5");
+			Assert.Equal("1", Text("Label FollowNum"));
+			Do("click Top/Button Follow", "wait 30", "click UI_FriendListItem0/Button Unfollow", "wait 5", "click Follow/Button Back");
+			Assert.Equal("0", Text("Label FollowNum"));
+
+			// the first message asks for the birthday and the privacy agreement
+			Do("click Top/Button Message", "wait 10", "click UI_InputBirthday(Clone)/Sprite BG/Button OK", "wait 5");
+			ConfirmDialog("Button Yes");
+			ConfirmDialog();
+			ConfirmDialog("Button Yes");
+			Do("wait 30", "click UI_FriendListItem0/Button Message", "wait 60", "type MessageDetail/Input Hello Bob", "click MessageDetail/Button Send", "wait 30");
+			Assert.EndsWith("\nHello Bob", Text("MessageItem0/Label"));
+			Assert.Contains("\"to\":1003,\"message\":\"Hello Bob\"", m_Server.State("friends"));
+		}
+	}
+
+	public class MonsterBookTests : MenuTest
+	{
+		public MonsterBookTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndPhoto()
+		{
+			SignIn();
+			// as the area menu's monster book button does
+			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.MonsterBook, true);
+			Do("wait 60");
+			Assert.Equal("2/3", Text("List/Label Collection"));
+			Assert.Equal("Wolf", Text("Monster0/Label Name"));
+			Assert.Equal("?", Text("Monster2/Label Name"));
+
+			Do("click Monster0", "wait 5");
+			var book = Object.FindObjectOfType<UI_MonsterBook>();
+			Assert.Equal("Wolf", book.Selected.name);
+			Assert.Equal("Beast", Text("Detail/Label Race"));
+			Assert.False(book.Selected.IsNew());
+
+			Do("click Button View", "wait 40");
+			Assert.Equal(1000f, Commands.Find("UI_MonsterBook(Clone)/List").transform.localPosition.x);
+			Do("click Button View Return", "wait 40");
+			Assert.Equal(0f, Commands.Find("UI_MonsterBook(Clone)/List").transform.localPosition.x);
+
+			Do("click Button Photo", "wait 60");
+			Assert.NotNull(Commands.Find("Photo/Camera Texture"));
+			Do("click Photo/Button Return", "wait 60");
+			Assert.Null(Commands.Find("Photo/Camera Texture"));
+		}
+	}
+
+	public class GalleryTests : MenuTest
+	{
+		public GalleryTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheGalleryOpensAnIllustration()
+		{
+			SignIn();
+			// as the town's gallery building opens it (TownManager.OpenIllustrationGallery)
+			var obj = Object.Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
+			obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
+			bool closed = false;
+			obj.GetComponent<IllustrationGallery.UI_DivaGallery>().Open(52, () => closed = true);
+			Do("wait 150");
+			Assert.Equal("Morning\nSong".Replace("\n", System.Environment.NewLine), Text("Description/Label Title"));
+
+			Do("click Illust1", "wait 2");
+			Assert.Equal("Evening Stage", Text("Description/Label Title"));
+			Do("click Illust1", "wait 2");
+			var viewer = Object.FindObjectOfType<IllustrationGallery.UI_IllustViewer>();
+			Assert.True(viewer.gameObject.activeInHierarchy);
+			Assert.NotNull(viewer.CurrentTexture);
+			Assert.Null(Commands.Find("UIRoot/Header"));
+
+			Do("click Viewer", "click Header/Button Back", "wait 2");
+			Assert.True(closed);
+		}
+	}
+
+	public class BingoTests : MenuTest
+	{
+		public BingoTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ALineOfClearedSquaresGivesItsReward()
+		{
+			SignIn();
+			// the event's sheet, in the menu's window slot
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMission>().Open(1, null);
+			Do("wait 30");
+			var squares = Object.FindObjectsOfType<UI_BingoMissionSheetItem>().OrderBy(i => i.Square.position).ToList();
+			Assert.True(squares[2].Square.IsCurrentClear());
+			Assert.Equal("0", Text("Label Line"));
+
+			bool closed = false;
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMissionResult>().Open(1, () => closed = true);
+			Do("wait 90");
+			Assert.Equal("1", Text("Label Line"));
+			Assert.NotNull(Commands.Find("UI_ResultAreaScoreAchieveRewardListItem(Clone)"));
+			Do("click Button OK", "wait 40", "click CloseButton", "wait 2");
+			Assert.True(closed);
+			Assert.Contains("\"lineCurrentNum\":1", m_Server.State("bingo"));
+			Assert.Contains("\"num\":1000,\"message\":\"Bingo line 1\"", m_Server.State("presents"));
+		}
+	}
+
+	public class ShareHouseTests : MenuTest
+	{
+		public ShareHouseTests(ServerFixture fixture) : base(fixture) { }
+
+		/// <summary>The share house of the area: the map's balloons and buttons as the area scene holds them, and its status as the area reads it.</summary>
+		void OpenShareHouse()
+		{
+			SignIn();
+			var map = ((UI_Area)Singleton<OutGameManager>.I.CurrentGroup).m_MapInfo;
+			map.m_AreaBalloon = new GameObject("AreaBalloon").AddComponent<UI_AreaBalloonManager>();
+			map.m_Buttons = new GameObject("Buttons");
+			ShareHouseStatusModel.RequestStatus(Singleton<GlobalDataManager>.I.SetSharehouseStatus);
+			Do("wait 5");
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
+			Do("wait 5");
+		}
+
+		[Fact]
+		public void AVisitorIsInvitedTheVisitorListInvitesAgainAndTheRoomIsRenovated()
+		{
+			OpenShareHouse();
+			Assert.Equal("3,000", Text("root/Label EventMoney"));
+			Do("click Button Random", "click invite_random/Button OK", "wait 120");
+			Assert.Equal("2,900", Text("root/Label EventMoney"));
+			Assert.NotNull(Commands.Find("root/Label RandomRemain"));
+
+			// a visitor who came before is called again for free
+			Do("click Button Visitor", "wait 10");
+			var visitors = Object.FindObjectsOfType<UI_ShareHouseVisitorItem>().Where(i => i.gameObject.activeInHierarchy).ToList();
+			Assert.Equal(4, visitors.Count);
+			Do("click Item(Clone)/unlocked/Button Invite", "click invite_free/Button OK", "wait 120");
+			Assert.NotNull(Commands.Find("UI_ShareHouseSns(Clone)/UIRoot/UI_ShareHouseVisitorList(Clone)"));
+
+			// a wall is bought, then the room is set with it
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
+			Do("wait 5", "click Button Renovation", "wait 10");
+			Tap(RenovationItem("Wall 3"));
+			Do("click renovation_buy/Button OK", "wait 5", "click message/Button OK", "wait 5");
+			Assert.Equal(2300, Singleton<GlobalDataManager>.I.ShareHouseStatus.eventMoney);
+			Tap(RenovationItem("Wall 3"));
+			Do("click Button Set", "wait 5");
+			Assert.Contains("\"name\":\"Wall 3\",\"icon\":\"TexturesDL/ShareHouse/Renovation/wall_3.png\",\"model\":\"\",\"modelId\":903,\"money\":600,\"have\":true,\"show\":true", m_Server.State("shareHouse"));
+		}
+
+		static GameObject RenovationItem(string name)
+		{
+			return Object.FindObjectsOfType<UI_ShareHouse2RenovationItem>().First(i => i.gameObject.activeInHierarchy && i.Model.name == name).gameObject;
+		}
+
+		void Tap(GameObject go)
+		{
+			UICamera.Click(go);
+			Do("wait 1");
+		}
+	}
+}
