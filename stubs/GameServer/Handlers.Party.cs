@@ -1,8 +1,8 @@
 // Stand-in for the game's server: the party, units and weapons (deck change, unit sale, the soul
 // board's learns, limit break and class up, weapon combine, evolution and skill locks, warehouse
 // moves, and the town master's building bonuses that the brigade status lists). The seed's "party" key
-// holds the stock these menus work on: more cards with their deck units, weapons and accessories,
-// the warehouses, the soul board, the limit break and class costs, and the building bonuses.
+// holds what these menus read besides the player's stock: the warehouses, the soul board, the limit
+// break and class costs, and the building bonuses.
 using System.Collections.Generic;
 using System.Linq;
 using App.Network;
@@ -22,8 +22,6 @@ namespace GameServer
 
 		static void RegisterParty(Server server, PlayerState state)
 		{
-			MergePartySeed(state);
-
 			server.Handle(TownMasterModel.URL, request =>
 			{
 				var reply = new TownMasterModel();
@@ -402,21 +400,6 @@ namespace GameServer
 		static AdvancedJobItemModel.Param AdvancedJobItems(PlayerState state)
 		{
 			return new AdvancedJobItemModel.Param { items = state.Data["party"]["classUp"]["items"].ToObject<List<AdvancedJobItemModel.Item>>() };
-		}
-
-		/// <summary>
-		/// Adds the "party" seed's cards, units, weapons and accessories to the player's, its limit break and
-		/// class maximums to those cards, and its warehouse sizes to the status.
-		/// </summary>
-		static void MergePartySeed(PlayerState state)
-		{
-			if (!(state.Data["party"] is JObject party)) return;
-			foreach (var key in new[] { "cards", "weapons", "accessories" })
-				foreach (var item in (JArray)party[key] ?? new JArray()) ((JArray)state.Data[key]).Add(item.DeepClone());
-			foreach (var unit in (JArray)party["units"] ?? new JArray()) ((JArray)state.Data["decks"][0]["units"]).Add(unit.DeepClone());
-			foreach (var rank in ((JObject)party["cardRanks"] ?? new JObject()).Properties())
-				foreach (var p in ((JObject)rank.Value).Properties()) Card(state, rank.Name)[p.Name] = p.Value.DeepClone();
-			state.Data["status"]["maxWeaponWarehouse"] = new JArray(((JArray)party["warehouses"] ?? new JArray()).Select(w => w["size"]));
 		}
 
 		static JObject CurrentDeck(PlayerState state)

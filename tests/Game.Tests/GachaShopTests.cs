@@ -1,21 +1,27 @@
-using System.IO;
 using System.Linq;
 using Host;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>Starts the game, reaches the area and opens the gacha from the footer.</summary>
-	public abstract class GachaTest : InnTest
+	public abstract class GachaTest : GameTest
 	{
 		protected GachaTest(ServerFixture fixture) : base(fixture) { }
+
+		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
+
+		protected string DialogText()
+		{
+			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
+			return label == null ? null : label.text;
+		}
 
 		protected UI_Gacha Gacha { get { return Find<UI_Gacha>("UI_Gacha(Clone)"); } }
 
 		protected void OpenGacha()
 		{
-			StartInArea();
+			SignInToArea();
 			Do("click Button (btn_bottom_gacha)", "wait 90");
 		}
 
@@ -108,26 +114,9 @@ namespace Game.Tests
 	}
 
 	/// <summary>The server stand-in for a player who registered a birthday earlier, as the shop asks before selling.</summary>
-	public sealed class BirthdayServerFixture : System.IDisposable
+	public sealed class BirthdayServerFixture : SeedServerFixture
 	{
-		public readonly ServerProcess Server;
-		readonly string m_Seed = Path.GetTempFileName();
-
-		public BirthdayServerFixture()
-		{
-			var seed = JObject.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "seed.json")));
-			seed["user"]["birthday"] = "2000-01-01";
-			File.WriteAllText(m_Seed, seed.ToString());
-			System.Environment.SetEnvironmentVariable("GAME_SERVER_SEED", m_Seed);
-			try { Server = ServerProcess.Start(); }
-			finally { System.Environment.SetEnvironmentVariable("GAME_SERVER_SEED", null); }
-		}
-
-		public void Dispose()
-		{
-			Server.Dispose();
-			File.Delete(m_Seed);
-		}
+		public BirthdayServerFixture() : base(seed => seed["user"]["birthday"] = "2000-01-01") { }
 	}
 
 	public class ShopTests : GachaTest, IClassFixture<BirthdayServerFixture>
@@ -145,7 +134,7 @@ namespace Game.Tests
 
 		void OpenCrystalShop()
 		{
-			StartInArea();
+			SignInToArea();
 			Do("click Button (btn_bottom_shop)", "wait 10");
 			Assert.True(Find<UI_ShopKrButton>("Button Purchase1") != null);
 			Assert.Equal("Until 12/31", Find<UI_ShopKrButton>("Button Purchase1").LabelLimitDate.text);

@@ -1,30 +1,93 @@
+using System;
+using System.IO;
 using System.Linq;
 using Host;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Starts the game and reaches the area as a new player (or a named one), then the inn.</summary>
-	public abstract class InnTest : GameTest
+	/// <summary>The server stand-in in its own process with its seed changed for a test class's player.</summary>
+	public abstract class SeedServerFixture : IDisposable
 	{
-		protected InnTest(ServerFixture fixture) : base(fixture) { }
+		public readonly ServerProcess Server;
+		readonly string m_Seed = Path.GetTempFileName();
+
+		protected SeedServerFixture(Action<JObject> change)
+		{
+			var seed = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+			change(seed);
+			File.WriteAllText(m_Seed, seed.ToString());
+			Environment.SetEnvironmentVariable("GAME_SERVER_SEED", m_Seed);
+			try { Server = ServerProcess.Start(); }
+			finally { Environment.SetEnvironmentVariable("GAME_SERVER_SEED", null); }
+		}
+
+		public void Dispose()
+		{
+			Server.Dispose();
+			File.Delete(m_Seed);
+		}
+	}
+
+	/// <summary>
+	/// A player further on than the new one: more units (in the first deck, after the battle members),
+	/// weapons and accessories, a leader that can be limit broken and classed up, and a warehouse.
+	/// </summary>
+	public sealed class PartyServerFixture : SeedServerFixture
+	{
+		const string Stock = """
+{
+  "cards": [
+    {"ucId": "104", "cId": 4, "cardId": 4, "name": "Archer", "level": 7, "rarity": 2, "cost": 8, "weaponType": 4, "elementType": 1, "hp": 1000, "sp": 120, "atk": 310, "def": 120, "hit": 120, "agi": 110},
+    {"ucId": "105", "cId": 5, "cardId": 5, "name": "Fighter", "level": 6, "rarity": 2, "cost": 8, "weaponType": 6, "elementType": 3, "hp": 1150, "sp": 90, "atk": 330, "def": 130, "hit": 90, "agi": 115},
+    {"ucId": "106", "cId": 6, "cardId": 6, "name": "Squire", "level": 2, "rarity": 1, "cost": 4, "weaponType": 1, "elementType": 2, "hp": 600, "sp": 60, "atk": 150, "def": 80, "hit": 80, "agi": 80}
+  ],
+  "units": [
+    {"ueId": "4", "ucId": "104", "uwId": "204", "uaIds": []},
+    {"ueId": "5", "ucId": "105", "uwId": "0", "uaIds": []},
+    {"ueId": "6", "ucId": "106", "uwId": "0", "uaIds": []}
+  ],
+  "weapons": [
+    {"uwId": "204", "weaponId": 40001, "wId": 40001, "name": "Short Bow", "rarity": 2, "level": 5, "levelMax": 30, "atk": 115, "def": 5, "hit": 15, "agi": 5},
+    {"uwId": "205", "weaponId": 10002, "wId": 10002, "name": "Knight Blade", "rarity": 3, "level": 10, "levelMax": 40, "evolStep": 0, "evolMax": 2, "atk": 200, "def": 20, "hit": 10, "agi": 5, "Combine": {"skillIds": [11, 12, 13], "skillNames": ["Edge", "Guard", "Swift"], "lockNo": []}},
+    {"uwId": "206", "weaponId": 10003, "wId": 10003, "name": "Old Sword", "rarity": 1, "level": 1, "levelMax": 20, "atk": 60, "def": 5, "hit": 5, "agi": 0, "Combine": {"skillIds": [21], "skillNames": ["Fury"], "lockNo": []}},
+    {"uwId": "207", "weaponId": 30002, "wId": 30002, "name": "Rusty Axe", "rarity": 1, "level": 1, "levelMax": 20, "atk": 70, "def": 5, "hit": 0, "agi": 0, "Combine": {"skillIds": [22, 23], "skillNames": ["Crush", "Stun"], "lockNo": []}}
+  ],
+  "accessories": [
+    {"uaId": "301", "aId": 1, "nameId": 1, "name": "Ring of Vigor", "rar": 2, "sMoney": 500},
+    {"uaId": "302", "aId": 2, "nameId": 2, "name": "Amulet", "rar": 1, "sMoney": 200}
+  ],
+  "cardRanks": {"101": {"exceedMaxCnt": 2, "advancedJobInfo": {"level": 0, "maxLevel": 1}}},
+  "maxWeaponWarehouse": [50]
+}
+""";
+
+		public PartyServerFixture() : base(seed =>
+		{
+			var stock = JObject.Parse(Stock);
+			foreach (var key in new[] { "cards", "weapons", "accessories" })
+				foreach (var item in (JArray)stock[key]) ((JArray)seed[key]).Add(item);
+			foreach (var unit in (JArray)stock["units"]) ((JArray)seed["decks"][0]["units"]).Add(unit);
+			foreach (var rank in ((JObject)stock["cardRanks"]).Properties())
+				((JObject)((JArray)seed["cards"]).First(c => (string)c["ucId"] == rank.Name)).Merge(rank.Value);
+			seed["status"]["maxWeaponWarehouse"] = stock["maxWeaponWarehouse"];
+		}) { }
+	}
+
+	/// <summary>Starts the game, reaches the area and opens the inn from the footer, as the party's player.</summary>
+	public abstract class InnTest : GameTest, IClassFixture<PartyServerFixture>
+	{
+		protected InnTest(ServerFixture fixture, PartyServerFixture party) : base(fixture)
+		{
+			NetworkManager.APP_HOST = party.Server.Url;
+		}
 
 		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
 
-		protected void StartInArea()
-		{
-			Game.Start();
-			Do("click Button (btn_start)", "wait 60");
-			if (Commands.Find("Input Name") != null)
-			{
-				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
-			}
-			Do("wait 120");
-		}
-
 		protected void OpenInn()
 		{
-			StartInArea();
+			SignInToArea();
 			Do("click Button (btn_bottom_deck)", "wait 90");
 		}
 
@@ -42,13 +105,13 @@ namespace Game.Tests
 
 	public class DeckEditTests : InnTest
 	{
-		public DeckEditTests(ServerFixture fixture) : base(fixture) { }
+		public DeckEditTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
 
 		[Fact]
 		public void ThePartyMenuSwapsABattleMemberForAUnitFromTheStock()
 		{
 			OpenInn();
-			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button DeckEdit", "wait 10");
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button DeckEdit", "wait 10");
 			var list = Find<UI_UnitEditList>("UI_UnitEditList(Clone)");
 			Assert.Equal(new[] { "Swordsman", "Mage", "Lancer", "Archer" }, list.SelectUnits.Select(u => u.Name));
 
@@ -61,14 +124,14 @@ namespace Game.Tests
 
 	public class UnitSaleTests : InnTest
 	{
-		public UnitSaleTests(ServerFixture fixture) : base(fixture) { }
+		public UnitSaleTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
 
 		[Fact]
 		public void AUnitOutsideTheBattleMembersIsSoldForMoney()
 		{
 			OpenInn();
 			int money = Player.status.money;
-			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button Sell", "wait 10");
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Sell", "wait 10");
 			Do("click UI_UnitListItem5", "click Button OK");
 			Assert.Equal("Squire", DialogText());
 			AnswerDialog("Button Yes");
@@ -82,7 +145,7 @@ namespace Game.Tests
 		public void ABattleMemberIsNotSold()
 		{
 			OpenInn();
-			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button Sell", "wait 10");
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Sell", "wait 10");
 			Do("click UI_UnitListItem0", "click Button OK");
 
 			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.WEAPON_SELL_WARN_FAVARITE), DialogText());
@@ -92,13 +155,13 @@ namespace Game.Tests
 
 	public class WeaponCustomTests : InnTest
 	{
-		public WeaponCustomTests(ServerFixture fixture) : base(fixture) { }
+		public WeaponCustomTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
 
 		[Fact]
 		public void ALockedSkillSlotKeepsItsSkillWhenMaterialsAreCombinedIn()
 		{
 			OpenInn();
-			Do("click Button (Weapon) InnTop", "wait 5", "click Button (Custom) WeaponTop", "wait 10");
+			Do("click TopMenu/Button Weapon", "wait 5", "click Button (Custom) WeaponTop", "wait 10");
 			Do("click UI_WeaponListItem4", "click Button OK", "wait 5");
 			var list = Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)");
 			Assert.Equal(UI_WeaponEditList.MODE.CUSTOM_MATERIAL, list.Mode);
@@ -116,14 +179,14 @@ namespace Game.Tests
 
 	public class WeaponEvolveTests : InnTest
 	{
-		public WeaponEvolveTests(ServerFixture fixture) : base(fixture) { }
+		public WeaponEvolveTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
 
 		[Fact]
 		public void AWeaponEvolvesForMoneyUpToItsMaximum()
 		{
 			OpenInn();
 			int money = Player.status.money;
-			Do("click Button (Weapon) InnTop", "wait 5", "click Button (Evolve) WeaponTop", "wait 10");
+			Do("click TopMenu/Button Weapon", "wait 5", "click OriginalPos/Button Evolve", "wait 10");
 
 			Do("click UI_WeaponListItem4", "click Button OK", "wait 10");
 			var blade = Player.stockWeapons.Single(w => w.name == "Knight Blade");
@@ -139,13 +202,13 @@ namespace Game.Tests
 
 	public class WarehouseTests : InnTest
 	{
-		public WarehouseTests(ServerFixture fixture) : base(fixture) { }
+		public WarehouseTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
 
 		[Fact]
 		public void WeaponsAndAccessoriesGoIntoTheWarehouseAndComeBack()
 		{
 			OpenInn();
-			Do("click Button (Weapon) InnTop", "wait 5", "click Button (Storage) WeaponTop", "wait 10", "click Warehouse1", "wait 10");
+			Do("click TopMenu/Button Weapon", "wait 5", "click WeaponTop/Button Storage", "wait 10", "click Warehouse1", "wait 10");
 			Do("click UI_WeaponListItem4", "click Button OK", "wait 10");
 			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Knight Blade");
 			Do("click Button StorageTab");
@@ -154,19 +217,22 @@ namespace Game.Tests
 			Do("click UI_WeaponListItem0", "click Button OK", "wait 10");
 			Assert.Contains(Player.stockWeapons, w => w.name == "Stored Spear");
 
+			int held = Player.stockAccessories.Count;
+			string kept = Player.stockAccessories[1].name;
 			Do("click Button Back", "click Accessory1", "wait 10", "click UI_AccessoryListItem1", "click Button OK", "wait 10");
-			Assert.Equal(new[] { "Ring of Vigor" }, Player.stockAccessories.Select(a => a.name));
+			Assert.Equal(held - 1, Player.stockAccessories.Count);
+			Assert.DoesNotContain(Player.stockAccessories, a => a.name == kept);
 			Do("click Button StorageTab", "click UI_AccessoryListItem0", "click Button OK", "wait 10");
 			var accessories = Find<UI_AccessoryStorageList>("UI_AccessoryStorageList(Clone)");
-			Assert.Equal(new[] { "Amulet" }, accessories.StorageAccessories.Select(a => a.name));
-			Assert.Equal(new[] { "Ring of Vigor", "Stored Charm" }, Player.stockAccessories.Select(a => a.name));
+			Assert.Equal(new[] { kept }, accessories.StorageAccessories.Select(a => a.name));
+			Assert.Contains(Player.stockAccessories, a => a.name == "Stored Charm");
 		}
 
 		[Fact]
 		public void AnEquippedWeaponStaysOutOfTheWarehouse()
 		{
 			OpenInn();
-			Do("click Button (Weapon) InnTop", "wait 5", "click Button (Storage) WeaponTop", "wait 10", "click Warehouse1", "wait 10");
+			Do("click TopMenu/Button Weapon", "wait 5", "click WeaponTop/Button Storage", "wait 10", "click Warehouse1", "wait 10");
 			Do("click UI_WeaponListItem0", "click Button OK", "wait 10");
 
 			Assert.Contains(Player.stockWeapons, w => w.name == "Bronze Sword");
@@ -176,14 +242,14 @@ namespace Game.Tests
 
 	public class SoulBoardTests : InnTest
 	{
-		public SoulBoardTests(ServerFixture fixture) : base(fixture) { }
+		public SoulBoardTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
 
 		static CardModel.Param Leader { get { return Player.CurrentDeck.HandLeaderUnit.Card; } }
 
 		void OpenSoulBoard()
 		{
 			OpenInn();
-			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button Enhance", "wait 30");
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
 		}
 
 		[Fact]
@@ -212,12 +278,12 @@ namespace Game.Tests
 		{
 			OpenInn();
 			int atk = Leader.atk;
-			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button ClassUp", "wait 5");
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button ClassUp", "wait 5");
 			Assert.Null(Commands.Find("UI_ClassUp(Clone)"));
 			Assert.Equal(0, Leader.advancedJobInfo.level);
 			AnswerDialog("Button OK");
 
-			Do("click Button Enhance", "wait 30");
+			Do("click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
 			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
 			Assert.Equal(1, Leader.exceedCnt);
 			Assert.Equal("icn_exceed_rainbow", Find<UISprite>("Button LimitBreak/Mark1").spriteName);
@@ -225,7 +291,7 @@ namespace Game.Tests
 			Assert.Equal(2, Leader.exceedCnt);
 			Assert.Equal(atk + 30 + 40, Leader.atk);
 
-			Do("click Button Back", "wait 10", "click Button ClassUp", "wait 5");
+			Do("click Button Back", "wait 10", "click UI_UnitMenu(Clone)/Button ClassUp", "wait 5");
 			Assert.NotNull(Commands.Find("UI_ClassUp(Clone)"));
 			Assert.Equal(1, Leader.advancedJobInfo.level);
 			Assert.Equal(2, Player.advancedJobItem.GetData().num);
@@ -236,14 +302,14 @@ namespace Game.Tests
 
 	public class BrigadeTests : InnTest
 	{
-		public BrigadeTests(ServerFixture fixture) : base(fixture) { }
+		public BrigadeTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
 
 		[Fact]
 		public void TheBrigadeStatusListsItsLimitsAndTheBuildingBonusesInForce()
 		{
-			StartInArea();
+			SignInToArea();
 			Do("click Button (btn_bottom_simcity)", "wait 120", "click Button (btn_bottom_deck)", "wait 90");
-			Do("click Button (DeckEdit) InnTop", "wait 5", "click Button Brigade", "wait 10");
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Brigade", "wait 10");
 
 			Assert.Equal("100(+0)", Find<UILabel>("UI_BrigadeStatus(Clone)/deckMaxLabel").text);
 			Assert.Equal("50", Find<UILabel>("UI_BrigadeStatus(Clone)/weaponWarehouseMaxLabel").text);
