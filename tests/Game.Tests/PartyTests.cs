@@ -325,4 +325,28 @@ namespace Game.Tests
 			Assert.Null(Commands.Find("UI_BrigadeStatus(Clone)"));
 		}
 	}
+
+	public class EvolutionTests : GameTest
+	{
+		public EvolutionTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ACharacterChosenInTheTownsEvolutionMenuEvolvesBesideTheLeaderAndATapReturnsToTown()
+		{
+			SignInToArea();
+			Do("click Button (btn_bottom_simcity)", "wait 120", "click Building2", "wait 30", "click 20.EvolveBoxButton", "wait 30");
+			var item = Find<TownEvolMenu>("TownEvolMenu").Items[1];
+			UICamera.Click(item.transform.Find("Button Character").gameObject);
+			Do("wait 120");
+
+			Assert.Equal(OutGameManager.Scene.CharaEvolu, Singleton<OutGameManager>.I.GetCurrentScene());
+			var acting = Find<UI_CharaEvolu>("UI_CharaEvolu(Clone)").Acting;
+			Assert.Equal(new[] { "pc0001_evolu(Clone)", "pc0002_evolu(Clone)" }, acting.GetComponentsInChildren<UnityEngine.Animation>().Select(a => a.name));
+
+			Gesture.ShortTap(UnityEngine.Vector2.zero);
+			Do("wait 120");
+			Assert.Equal(OutGameManager.Scene.Town, Singleton<OutGameManager>.I.GetCurrentScene());
+			Assert.Null(Commands.Find("UI_CharaEvolu(Clone)"));
+		}
+	}
 }

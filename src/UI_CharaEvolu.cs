@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Evolution cutscene screen: the leader and the evolving character (the card from before evolution)
+/// stand on the character's evolution card, in its rarity's frame. A short tap returns to town.
+/// </summary>
+public class UI_CharaEvolu : UIController
+{
+	private UI_CharaEvoluActing evoluActing = null;
+
+	public UI_CharaEvoluActing Acting { get { return evoluActing; } }
+
+	public override void Open(System.Action<bool> onComplete)
+	{
+		StartCoroutine(OpenImp(onComplete));
+	}
+
+	private System.Collections.IEnumerator OpenImp(System.Action<bool> onComplete)
+	{
+		if (null != evoluActing)
+		{
+			Destroy(evoluActing.gameObject);
+		}
+		evoluActing = null;
+
+		Singleton<SoundManager>.I.StopBGM();
+
+		CardModel.Param charaCard = Singleton<TownManager>.I.EvolutionCardBefore;
+		CardModel.Param playerCard = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandLeaderUnit.Card;
+		yield return StartCoroutine(Singleton<CharacterManager>.I.LoadEvolCardModels(new List<CardModel.Param> { playerCard, charaCard }));
+
+		GameObject playerPrefab = Singleton<CharacterManager>.I.LoadPlayerPrefab(playerCard.GetModelId(), CardModel.Param.JobStyleScene.Evolu) as GameObject;
+		GameObject charaPrefab = Singleton<CharacterManager>.I.LoadPlayerPrefab(charaCard.GetModelId(), CardModel.Param.JobStyleScene.Evolu) as GameObject;
+		Texture cardTexture = Singleton<ResourceManager>.I.Load(charaCard.GetImagePath(CardModel.Param.ImageKind.Evol)) as Texture;
+		Texture frameTexture = Singleton<ResourceManager>.I.Load(CardModel.Param.GetEvolFrameImagePath(charaCard.rarity)) as Texture;
+
+		yield return StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(
+			"OutGame/CharaEvolu/CharaEvolu.prefab", this, delegate(AssetModel asset)
+			{
+				GameObject go = Instantiate(asset.asset) as GameObject;
+				evoluActing = go.GetComponent<UI_CharaEvoluActing>();
+				evoluActing.Setup(playerCard, playerPrefab, charaCard, charaPrefab, cardTexture, frameTexture);
+			}
+		));
+
+		// Taps are taken once the scene is up.
+		Gesture.onShortTapE += OnShortTap;
+
+		if (onComplete != null)
+		{
+			onComplete(true);
+		}
+	}
+
+	private void OnShortTap(Vector2 screen_pos)
+	{
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Town);
+	}
+
+	private void OnDestroy()
+	{
+		Gesture.onShortTapE -= OnShortTap;
+
+		if (null != evoluActing)
+		{
+			Destroy(evoluActing.gameObject);
+		}
+		evoluActing = null;
+	}
+}
