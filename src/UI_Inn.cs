@@ -8,7 +8,7 @@ using UnityEngine;
 /// player's weapons and accessories. The OutGameManager keeps it between visits, loads it with
 /// LoadAsync and refreshes the lists after other screens changed them.
 /// </summary>
-public class UI_Inn : UIController
+public partial class UI_Inn : UIController
 {
 	public enum Page
 	{
@@ -113,6 +113,7 @@ public class UI_Inn : UIController
 		m_TopMenu.Setup(DeckInfo, m_Assets);
 		m_TopMenu.m_OnButton = OnTopMenuButton;
 		m_WeaponTop.Setup(DeckInfo, m_Assets);
+		m_WeaponTop.m_OnButton = OnWeaponTopButton;
 		ChangePage(Page.Top);
 		IsLoaded = true;
 		m_Loading = null;
@@ -222,8 +223,7 @@ public class UI_Inn : UIController
 		}
 		else if (buttonObj == m_TopMenu.ButtonDeckEdit.gameObject)
 		{
-			Singleton<GlobalDataManager>.I.isInnOpenEdit = true;
-			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area, true);
+			OpenUnitMenu();
 		}
 	}
 

@@ -1,0 +1,352 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The server stand-in in its own process with its seed changed for a test class's player.</summary>
+	public abstract class SeedServerFixture : IDisposable
+	{
+		public readonly ServerProcess Server;
+		readonly string m_Seed = Path.GetTempFileName();
+
+		protected SeedServerFixture(Action<JObject> change)
+		{
+			var seed = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+			change(seed);
+			File.WriteAllText(m_Seed, seed.ToString());
+			Environment.SetEnvironmentVariable("GAME_SERVER_SEED", m_Seed);
+			try { Server = ServerProcess.Start(); }
+			finally { Environment.SetEnvironmentVariable("GAME_SERVER_SEED", null); }
+		}
+
+		public void Dispose()
+		{
+			Server.Dispose();
+			File.Delete(m_Seed);
+		}
+	}
+
+	/// <summary>
+	/// A player further on than the new one: more units (in the first deck, after the battle members),
+	/// weapons and accessories, a leader that can be limit broken and classed up, and a warehouse.
+	/// </summary>
+	public sealed class PartyServerFixture : SeedServerFixture
+	{
+		const string Stock = """
+{
+  "cards": [
+    {"ucId": "104", "cId": 4, "cardId": 4, "name": "Archer", "level": 7, "rarity": 2, "cost": 8, "weaponType": 4, "elementType": 1, "hp": 1000, "sp": 120, "atk": 310, "def": 120, "hit": 120, "agi": 110},
+    {"ucId": "105", "cId": 5, "cardId": 5, "name": "Fighter", "level": 6, "rarity": 2, "cost": 8, "weaponType": 6, "elementType": 3, "hp": 1150, "sp": 90, "atk": 330, "def": 130, "hit": 90, "agi": 115},
+    {"ucId": "106", "cId": 6, "cardId": 6, "name": "Squire", "level": 2, "rarity": 1, "cost": 4, "weaponType": 1, "elementType": 2, "hp": 600, "sp": 60, "atk": 150, "def": 80, "hit": 80, "agi": 80}
+  ],
+  "units": [
+    {"ueId": "4", "ucId": "104", "uwId": "204", "uaIds": []},
+    {"ueId": "5", "ucId": "105", "uwId": "0", "uaIds": []},
+    {"ueId": "6", "ucId": "106", "uwId": "0", "uaIds": []}
+  ],
+  "weapons": [
+    {"uwId": "204", "weaponId": 40001, "wId": 40001, "name": "Short Bow", "rarity": 2, "level": 5, "levelMax": 30, "atk": 115, "def": 5, "hit": 15, "agi": 5},
+    {"uwId": "205", "weaponId": 10002, "wId": 10002, "name": "Knight Blade", "rarity": 3, "level": 10, "levelMax": 40, "evolStep": 0, "evolMax": 2, "atk": 200, "def": 20, "hit": 10, "agi": 5, "Combine": {"skillIds": [11, 12, 13], "skillNames": ["Edge", "Guard", "Swift"], "lockNo": []}},
+    {"uwId": "206", "weaponId": 10003, "wId": 10003, "name": "Old Sword", "rarity": 1, "level": 1, "levelMax": 20, "atk": 60, "def": 5, "hit": 5, "agi": 0, "Combine": {"skillIds": [21], "skillNames": ["Fury"], "lockNo": []}},
+    {"uwId": "207", "weaponId": 30002, "wId": 30002, "name": "Rusty Axe", "rarity": 1, "level": 1, "levelMax": 20, "atk": 70, "def": 5, "hit": 0, "agi": 0, "Combine": {"skillIds": [22, 23], "skillNames": ["Crush", "Stun"], "lockNo": []}}
+  ],
+  "accessories": [
+    {"uaId": "301", "aId": 1, "nameId": 1, "name": "Ring of Vigor", "rar": 2, "sMoney": 500},
+    {"uaId": "302", "aId": 2, "nameId": 2, "name": "Amulet", "rar": 1, "sMoney": 200}
+  ],
+  "cardRanks": {"101": {"exceedMaxCnt": 2, "advancedJobInfo": {"level": 0, "maxLevel": 1}}},
+  "maxWeaponWarehouse": [50]
+}
+""";
+
+		public PartyServerFixture() : base(seed =>
+		{
+			var stock = JObject.Parse(Stock);
+			foreach (var key in new[] { "cards", "weapons", "accessories" })
+				foreach (var item in (JArray)stock[key]) ((JArray)seed[key]).Add(item);
+			foreach (var unit in (JArray)stock["units"]) ((JArray)seed["decks"][0]["units"]).Add(unit);
+			foreach (var rank in ((JObject)stock["cardRanks"]).Properties())
+				((JObject)((JArray)seed["cards"]).First(c => (string)c["ucId"] == rank.Name)).Merge(rank.Value);
+			seed["status"]["maxWeaponWarehouse"] = stock["maxWeaponWarehouse"];
+		}) { }
+	}
+
+	/// <summary>Starts the game, reaches the area and opens the inn from the footer, as the party's player.</summary>
+	public abstract class InnTest : GameTest, IClassFixture<PartyServerFixture>
+	{
+		protected InnTest(ServerFixture fixture, PartyServerFixture party) : base(fixture)
+		{
+			NetworkManager.APP_HOST = party.Server.Url;
+		}
+
+		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
+
+		protected void OpenInn()
+		{
+			SignInToArea();
+			Do("click Button (btn_bottom_deck)", "wait 90");
+		}
+
+		protected string DialogText()
+		{
+			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
+			return label == null ? null : label.text;
+		}
+
+		protected void AnswerDialog(string button)
+		{
+			Do("wait 30", "click UI_Dialog(Clone)/Anchor/" + button, "wait 30");
+		}
+	}
+
+	public class DeckEditTests : InnTest
+	{
+		public DeckEditTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+
+		[Fact]
+		public void ThePartyMenuSwapsABattleMemberForAUnitFromTheStock()
+		{
+			OpenInn();
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button DeckEdit", "wait 10");
+			var list = Find<UI_UnitEditList>("UI_UnitEditList(Clone)");
+			Assert.Equal(new[] { "Swordsman", "Mage", "Lancer", "Archer" }, list.SelectUnits.Select(u => u.Name));
+
+			Do("click UI_UnitListItem1", "click UI_UnitListItem4", "click Button OK", "wait 10");
+
+			Assert.NotNull(Commands.Find("UI_UnitMenu(Clone)"));
+			Assert.Equal(new[] { "Swordsman", "Fighter", "Lancer", "Archer" }, Player.CurrentDeck.HandUnits.Select(u => u.Name));
+		}
+	}
+
+	public class UnitSaleTests : InnTest
+	{
+		public UnitSaleTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+
+		[Fact]
+		public void AUnitOutsideTheBattleMembersIsSoldForMoney()
+		{
+			OpenInn();
+			int money = Player.status.money;
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Sell", "wait 10");
+			Do("click UI_UnitListItem5", "click Button OK");
+			Assert.Equal("Squire", DialogText());
+			AnswerDialog("Button Yes");
+
+			Assert.DoesNotContain(Player.stockCards, c => c.name == "Squire");
+			Assert.Equal(money + 100 * 1 * 2, Player.status.money);
+			Assert.NotNull(Commands.Find("UI_UnitMenu(Clone)"));
+		}
+
+		[Fact]
+		public void ABattleMemberIsNotSold()
+		{
+			OpenInn();
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Sell", "wait 10");
+			Do("click UI_UnitListItem0", "click Button OK");
+
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.WEAPON_SELL_WARN_FAVARITE), DialogText());
+			Assert.Contains(Player.stockCards, c => c.name == "Swordsman");
+		}
+	}
+
+	public class WeaponCustomTests : InnTest
+	{
+		public WeaponCustomTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+
+		[Fact]
+		public void ALockedSkillSlotKeepsItsSkillWhenMaterialsAreCombinedIn()
+		{
+			OpenInn();
+			Do("click TopMenu/Button Weapon", "wait 5", "click Button (Custom) WeaponTop", "wait 10");
+			Do("click UI_WeaponListItem4", "click Button OK", "wait 5");
+			var list = Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)");
+			Assert.Equal(UI_WeaponEditList.MODE.CUSTOM_MATERIAL, list.Mode);
+
+			Do("click Button Lock1", "wait 10");
+			Assert.True(Commands.Find("UI_WeaponEditList(Clone)/Lock1") != null);
+			Do("click UI_WeaponListItem5", "click UI_WeaponListItem6", "click Button OK", "wait 10");
+
+			var blade = Player.stockWeapons.Single(w => w.name == "Knight Blade");
+			Assert.Equal(new[] { "Edge", "Fury", "Crush" }, blade.Combine.skillNames);
+			Assert.Equal(12, blade.level);
+			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Old Sword" || w.name == "Rusty Axe");
+		}
+	}
+
+	public class WeaponEvolveTests : InnTest
+	{
+		public WeaponEvolveTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+
+		[Fact]
+		public void AWeaponEvolvesForMoneyUpToItsMaximum()
+		{
+			OpenInn();
+			int money = Player.status.money;
+			Do("click TopMenu/Button Weapon", "wait 5", "click OriginalPos/Button Evolve", "wait 10");
+
+			Do("click UI_WeaponListItem4", "click Button OK", "wait 10");
+			var blade = Player.stockWeapons.Single(w => w.name == "Knight Blade");
+			Assert.Equal(1, blade.evolStep);
+			Assert.Equal(220, blade.atk);
+			Assert.Equal(money - 1000, Player.status.money);
+
+			Do("click UI_WeaponListItem4", "click Button OK", "wait 10", "click UI_WeaponListItem4", "click Button OK", "wait 10");
+			Assert.Equal(2, Player.stockWeapons.Single(w => w.name == "Knight Blade").evolStep);
+			Assert.Equal(money - 2000, Player.status.money);
+		}
+	}
+
+	public class WarehouseTests : InnTest
+	{
+		public WarehouseTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+
+		[Fact]
+		public void WeaponsAndAccessoriesGoIntoTheWarehouseAndComeBack()
+		{
+			OpenInn();
+			Do("click TopMenu/Button Weapon", "wait 5", "click WeaponTop/Button Storage", "wait 10", "click Warehouse1", "wait 10");
+			Do("click UI_WeaponListItem4", "click Button OK", "wait 10");
+			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Knight Blade");
+			Do("click Button StorageTab");
+			var weapons = Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)");
+			Assert.Equal(new[] { "Stored Spear", "Knight Blade" }, weapons.StorageWeapons.Select(w => w.name));
+			Do("click UI_WeaponListItem0", "click Button OK", "wait 10");
+			Assert.Contains(Player.stockWeapons, w => w.name == "Stored Spear");
+
+			int held = Player.stockAccessories.Count;
+			string kept = Player.stockAccessories[1].name;
+			Do("click Button Back", "click Accessory1", "wait 10", "click UI_AccessoryListItem1", "click Button OK", "wait 10");
+			Assert.Equal(held - 1, Player.stockAccessories.Count);
+			Assert.DoesNotContain(Player.stockAccessories, a => a.name == kept);
+			Do("click Button StorageTab", "click UI_AccessoryListItem0", "click Button OK", "wait 10");
+			var accessories = Find<UI_AccessoryStorageList>("UI_AccessoryStorageList(Clone)");
+			Assert.Equal(new[] { kept }, accessories.StorageAccessories.Select(a => a.name));
+			Assert.Contains(Player.stockAccessories, a => a.name == "Stored Charm");
+		}
+
+		[Fact]
+		public void AnEquippedWeaponStaysOutOfTheWarehouse()
+		{
+			OpenInn();
+			Do("click TopMenu/Button Weapon", "wait 5", "click WeaponTop/Button Storage", "wait 10", "click Warehouse1", "wait 10");
+			Do("click UI_WeaponListItem0", "click Button OK", "wait 10");
+
+			Assert.Contains(Player.stockWeapons, w => w.name == "Bronze Sword");
+			Assert.Empty(Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)").SelectWeapons);
+		}
+	}
+
+	public class SoulBoardTests : InnTest
+	{
+		public SoulBoardTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+
+		static CardModel.Param Leader { get { return Player.CurrentDeck.HandLeaderUnit.Card; } }
+
+		void OpenSoulBoard()
+		{
+			OpenInn();
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
+		}
+
+		[Fact]
+		public void ASkillIsLearnedForSoulAndTheNextOneWithoutItsMaterialsShowsTheDialog()
+		{
+			OpenSoulBoard();
+			int soul = Player.status.soul;
+			int hp = Leader.hp;
+
+			Do("click SkillItem1", "wait 5", "click Button Normal");
+			AnswerDialog("Button Yes");
+			Do("wait 150");
+
+			Assert.Equal(soul - 100, Player.status.soul);
+			Assert.Equal(hp + 50, Leader.hp);
+			Assert.Equal("frm_soul_learned", Find<UISprite>("SkillItem1/m_SpriteFrame").spriteName);
+			Assert.Equal("frm_soul_learnable", Find<UISprite>("SkillItem2/m_SpriteFrame").spriteName);
+
+			Do("click SkillItem2", "wait 5", "click Button Normal", "wait 30");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SOULBOARD_OPEN_NOT_YET), DialogText());
+			Assert.Equal(soul - 100, Player.status.soul);
+		}
+
+		[Fact]
+		public void TheLeaderIsClassedUpOnceItsLimitBreaksAreDone()
+		{
+			OpenInn();
+			int atk = Leader.atk;
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button ClassUp", "wait 5");
+			Assert.Null(Commands.Find("UI_ClassUp(Clone)"));
+			Assert.Equal(0, Leader.advancedJobInfo.level);
+			AnswerDialog("Button OK");
+
+			Do("click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
+			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
+			Assert.Equal(1, Leader.exceedCnt);
+			Assert.Equal("icn_exceed_rainbow", Find<UISprite>("Button LimitBreak/Mark1").spriteName);
+			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
+			Assert.Equal(2, Leader.exceedCnt);
+			Assert.Equal(atk + 30 + 40, Leader.atk);
+
+			Do("click Button Back", "wait 10", "click UI_UnitMenu(Clone)/Button ClassUp", "wait 5");
+			Assert.NotNull(Commands.Find("UI_ClassUp(Clone)"));
+			Assert.Equal(1, Leader.advancedJobInfo.level);
+			Assert.Equal(2, Player.advancedJobItem.GetData().num);
+			Do("wait 60");
+			Assert.Null(Commands.Find("UI_ClassUp(Clone)"));
+		}
+	}
+
+	public class BrigadeTests : InnTest
+	{
+		public BrigadeTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+
+		[Fact]
+		public void TheBrigadeStatusListsItsLimitsAndTheBuildingBonusesInForce()
+		{
+			SignInToArea();
+			Do("click Button (btn_bottom_simcity)", "wait 120", "click Button (btn_bottom_deck)", "wait 90");
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Brigade", "wait 10");
+
+			Assert.Equal("100(+0)", Find<UILabel>("UI_BrigadeStatus(Clone)/deckMaxLabel").text);
+			Assert.Equal("50", Find<UILabel>("UI_BrigadeStatus(Clone)/weaponWarehouseMaxLabel").text);
+			// only the bonus that needs no building is in force in a town without buildings
+			var bonuses = UnityEngine.Object.FindObjectsOfType<UI_BuildingBonusItem>();
+			Assert.Single(bonuses);
+			Assert.Equal("+5", Find<UILabel>("UI_BuildingBonusItem(Clone)/m_LabelHp").text);
+			Assert.Equal("+3", Find<UILabel>("UI_BuildingBonusItem(Clone)/m_LabelAtk").text);
+			Do("click Button Tribe", "wait 15");
+			Assert.Equal(new[] { "Beast", "Dragon", "Elf", "Human" }, UnityEngine.Object.FindObjectsOfType<UI_CharatypeButton>().Select(b => b.text).OrderBy(t => t));
+
+			Do("click Button Close", "wait 5");
+			Assert.Null(Commands.Find("UI_BrigadeStatus(Clone)"));
+		}
+	}
+
+	public class EvolutionTests : GameTest
+	{
+		public EvolutionTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ACharacterChosenInTheTownsEvolutionMenuEvolvesBesideTheLeaderAndATapReturnsToTown()
+		{
+			SignInToArea();
+			Do("click Button (btn_bottom_simcity)", "wait 120", "click Building2", "wait 30", "click 20.EvolveBoxButton", "wait 30");
+			var item = Find<TownEvolMenu>("TownEvolMenu").Items[1];
+			UICamera.Click(item.transform.Find("Button Character").gameObject);
+			Do("wait 120");
+
+			Assert.Equal(OutGameManager.Scene.CharaEvolu, Singleton<OutGameManager>.I.GetCurrentScene());
+			var acting = Find<UI_CharaEvolu>("UI_CharaEvolu(Clone)").Acting;
+			Assert.Equal(new[] { "pc0001_evolu(Clone)", "pc0002_evolu(Clone)" }, acting.GetComponentsInChildren<UnityEngine.Animation>().Select(a => a.name));
+
+			Gesture.ShortTap(UnityEngine.Vector2.zero);
+			Do("wait 120");
+			Assert.Equal(OutGameManager.Scene.Town, Singleton<OutGameManager>.I.GetCurrentScene());
+			Assert.Null(Commands.Find("UI_CharaEvolu(Clone)"));
+		}
+	}
+}
