@@ -65,8 +65,13 @@ namespace Host
 				case "screen":
 					m_Out.Write(Screen());
 					break;
+				case "echo":
+					// marks a point in the output, for a program that drives the host
+					m_Out.WriteLine(line.Trim().Substring(4).Trim());
+					m_Out.Flush();
+					break;
 				default:
-					m_Out.WriteLine("commands: click NAME, type NAME TEXT, wait N, screen, quit");
+					m_Out.WriteLine("commands: click NAME, type NAME TEXT, wait N, screen, echo TEXT, quit");
 					break;
 			}
 			return true;

@@ -435,6 +435,7 @@ public partial class CoopManager
 				}
 			}
 		}
+		NotifyRoomChanged();
 	}
 
 	private static void SetClientData(ClientInfo client, RoomModel.UserInfo user)
@@ -530,6 +531,7 @@ public partial class CoopManager
 		m_Pending.Clear();
 		m_Received.Clear();
 		ClearAllPublishInfo();
+		NotifyRoomChanged();
 	}
 
 	/// <summary>
@@ -859,7 +861,7 @@ public partial class CoopManager
 		JObject obj = JObject.Parse(json);
 		JToken c = obj["c"];
 		Type type = GetPacketClass(c != null ? (int)c : 0);
-		return (Coop_Model_Base)obj.ToObject(type);
+		return (Coop_Model_Base)obj.ToObject(type, Newtonsoft.Json.JsonSerializer.Create(JSONSerializer.Settings));
 	}
 
 	private void OnRelayMessage(string json)
@@ -913,8 +915,16 @@ public partial class CoopManager
 		switch (model.packet_type)
 		{
 		case PACKET_TYPE.ROOM_JOIN:
-			// A new member: fetch their data and tell them this client's state.
-			UpdateRoomInfo(null);
+			// A new member: fetch their data (their relay id is known once their slot is) and tell
+			// them this client's state.
+			UpdateRoomInfo((bool ok) =>
+			{
+				SlotInfo joined = (model.ClientId >= 1 && model.ClientId <= SlotNum) ? SlotList[model.ClientId - 1] : null;
+				if (ok && joined != null && joined.clientInfo != null)
+				{
+					joined.clientInfo.accessId = model.from_user_id;
+				}
+			});
 			SendLocalClientStatus(model.from_user_id);
 			SendLocalClientEditStatus(model.from_user_id);
 			return true;
@@ -942,6 +952,7 @@ public partial class CoopManager
 			if (client != null)
 			{
 				client.status = ClientStatus.LEAVE;
+				HandOnHost(client);
 			}
 			if (m_RoomStatus == RoomStatus.LOBBY)
 			{

@@ -13,6 +13,11 @@ public class QuestModel : BaseModel
 
 	public Param result = new Param();
 
+	public class SendParam
+	{
+		public int questId;
+	}
+
 	/// <summary>Difficulty of the quest (normal, hard, ...).</summary>
 	public int Difficulty
 	{

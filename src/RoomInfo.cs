@@ -22,6 +22,7 @@ public class RoomInfo
 		public string inviteLink = string.Empty;
 		public List<RoomModel.SlotInfo> slotInfos = new List<RoomModel.SlotInfo>();
 		public RoomModel.PublishInfo publishInfo;
+		public LobbyInfo.QuestInfo questInfo = new LobbyInfo.QuestInfo();	// 募集中のクエスト
 
 		public bool isExistInviteLink()
 		{

@@ -10,9 +10,41 @@ public class RoomModel : BaseModel
 
 	public RoomInfo result = new RoomInfo();
 
+	// ルームの作成・入室・退室・キック・クエスト変更: 返信はどれもルーム情報
+	public static string CreateURL = "ajax/coop2/create";
+	public static string ApplyURL = "ajax/coop2/apply";
+	public static string LeaveURL = "ajax/coop2/leave";
+	public static string KickURL = "ajax/coop2/kick";
+	public static string ChangeQuestURL = "ajax/coop2/changequest";
+
 	public class SendParam
 	{
 		public string lobbyId;
+	}
+
+	public class CreateSendParam
+	{
+		public int questId;
+		public int gameType;		// CoopManager.GameType
+		public int filterTag;		// RoomTag bits
+	}
+
+	/// <summary>
+	/// Joins the room of an invite code (from the public room list or typed in).
+	/// </summary>
+	public class ApplySendParam
+	{
+		public string inviteCode;
+	}
+
+	public class KickSendParam : SendParam
+	{
+		public int userId;
+	}
+
+	public class ChangeQuestSendParam : SendParam
+	{
+		public int questId;
 	}
 
 	/// <summary>

@@ -20,8 +20,9 @@ namespace GameServer
 					reply.Error = Error.ERR_CONNECT_FAILED;
 					return reply;
 				}
-				state.Data["account"] = send.playerId;
 				request.ReplyToken = "session-" + send.playerId;
+				state.Account = request.ReplyToken;
+				state.Data["account"] = send.playerId;
 				reply.tutorial = (int)state.Data["tutorial"];
 				FillDeckData(reply.result, state);
 				reply.result.userInfo = state.Data["user"].ToObject<UserInfoModel.Param>();

@@ -1,5 +1,6 @@
-// Stand-in for the game's server: the one player's state, seeded from seed.json beside the program.
+// Stand-in for the game's server: the players' state, each seeded from seed.json beside the program.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 
@@ -7,13 +8,38 @@ namespace GameServer
 {
 	public class PlayerState
 	{
-		/// <summary>The seeded data: user, units, weapons, items, areas and quests, changed by the requests.</summary>
-		public JObject Data;
+		readonly JObject m_Seed;
+		readonly Dictionary<string, JObject> m_Accounts = new Dictionary<string, JObject>();
+		int m_NextUserId;
+
+		PlayerState(JObject seed)
+		{
+			m_Seed = seed;
+			m_NextUserId = (int)seed["user"]["id"];
+		}
+
+		/// <summary>The session of the request being answered (its X-Token; empty before sign-in).</summary>
+		public string Account = string.Empty;
+
+		/// <summary>The seeded data of the request's player: user, units, weapons, items, areas and quests, changed by the requests.</summary>
+		public JObject Data { get { return Get(Account); } }
+
+		/// <summary>The data of a session's player; each new signed-in player gets a copy of the seed with the next user id.</summary>
+		public JObject Get(string account)
+		{
+			if (!m_Accounts.TryGetValue(account, out var data))
+			{
+				data = (JObject)m_Seed.DeepClone();
+				if (account.Length > 0) data["user"]["id"] = m_NextUserId++;
+				m_Accounts[account] = data;
+			}
+			return data;
+		}
 
 		public static PlayerState Load()
 		{
 			string path = Environment.GetEnvironmentVariable("GAME_SERVER_SEED") ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
-			return new PlayerState { Data = JObject.Parse(File.ReadAllText(path)) };
+			return new PlayerState(JObject.Parse(File.ReadAllText(path)));
 		}
 	}
 }

@@ -21,6 +21,8 @@ namespace GameServer
 		public JObject Body;
 		/// <summary>Set by a handler to start a session: sent back in the X-Token header.</summary>
 		public string ReplyToken;
+		/// <summary>The session the game sent in the X-Token header (empty before sign-in).</summary>
+		public string Token = string.Empty;
 		public T Param<T>() where T : new() { return Body == null ? new T() : Body.ToObject<T>(); }
 	}
 
@@ -81,7 +83,7 @@ namespace GameServer
 			using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = await reader.ReadToEndAsync();
 			string reply;
 			string token = null;
-			try { reply = Answer(url, body, out token); }
+			try { reply = Answer(url, body, ctx.Request.Headers["X-Token"], out token); }
 			catch (Exception e)
 			{
 				Console.Error.WriteLine("server: " + url + ": " + e);
@@ -96,12 +98,13 @@ namespace GameServer
 		}
 
 		/// <summary>Answers a request: its handler's reply, else the model's own reply with error 0, else an error for an unknown URL.</summary>
-		public string Answer(string url, string body, out string token)
+		public string Answer(string url, string body, string session, out string token)
 		{
-			var request = new Request { Url = url, Body = string.IsNullOrWhiteSpace(body) ? null : JObject.Parse(body) };
+			var request = new Request { Url = url, Body = string.IsNullOrWhiteSpace(body) ? null : JObject.Parse(body), Token = session ?? string.Empty };
 			object reply;
 			lock (m_State)
 			{
+				m_State.Account = request.Token;
 				if (m_Handlers.TryGetValue(url, out var handler)) reply = handler(request);
 				else if (m_Models.TryGetValue(url, out var model)) reply = Activator.CreateInstance(model);
 				else reply = new { error = UnknownUrlError, errorMsg = "unknown URL " + url };
@@ -114,16 +117,24 @@ namespace GameServer
 	/// <summary>The co-op relay: each text message a member sends goes to the other members of its room.</summary>
 	public class Relay
 	{
-		readonly Dictionary<string, List<WebSocket>> m_Rooms = new Dictionary<string, List<WebSocket>>();
+		/// <summary>A member's socket, and the lock that keeps one send at a time on it (several members may forward to it at once).</summary>
+		class Member
+		{
+			public WebSocket Socket;
+			public readonly SemaphoreSlim Sending = new SemaphoreSlim(1, 1);
+		}
+
+		readonly Dictionary<string, List<Member>> m_Rooms = new Dictionary<string, List<Member>>();
 
 		public async Task Serve(HttpListenerContext ctx)
 		{
 			string room = ctx.Request.QueryString["room"] ?? "lobby";
-			var ws = (await ctx.AcceptWebSocketAsync(null)).WebSocket;
+			var me = new Member { Socket = (await ctx.AcceptWebSocketAsync(null)).WebSocket };
+			var ws = me.Socket;
 			lock (m_Rooms)
 			{
-				if (!m_Rooms.TryGetValue(room, out var members)) m_Rooms[room] = members = new List<WebSocket>();
-				members.Add(ws);
+				if (!m_Rooms.TryGetValue(room, out var members)) m_Rooms[room] = members = new List<Member>();
+				members.Add(me);
 			}
 			var buffer = new byte[64 * 1024];
 			try
@@ -139,20 +150,25 @@ namespace GameServer
 						ms.Write(buffer, 0, r.Count);
 					} while (!r.EndOfMessage);
 					if (r.MessageType == WebSocketMessageType.Close) break;
-					WebSocket[] others;
-					lock (m_Rooms) others = m_Rooms[room].Where(x => x != ws).ToArray();
+					Member[] others;
+					lock (m_Rooms) others = m_Rooms[room].Where(x => x != me).ToArray();
 					foreach (var other in others)
 					{
-						try { await other.SendAsync(new ArraySegment<byte>(ms.ToArray()), r.MessageType, true, CancellationToken.None); }
+						await other.Sending.WaitAsync();
+						try { await other.Socket.SendAsync(new ArraySegment<byte>(ms.ToArray()), r.MessageType, true, CancellationToken.None); }
 						catch (WebSocketException) { }
+						catch (ObjectDisposedException) { }
+						finally { other.Sending.Release(); }
 					}
 				}
 			}
 			catch (WebSocketException) { }
 			finally
 			{
-				lock (m_Rooms) m_Rooms[room].Remove(ws);
+				lock (m_Rooms) m_Rooms[room].Remove(me);
+				await me.Sending.WaitAsync();
 				try { await ws.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None); } catch (Exception) { }
+				finally { me.Sending.Release(); }
 			}
 		}
 	}
