@@ -168,10 +168,10 @@ namespace GameServer
 
 			server.Handle(CoopUpdateDeck.URL, request =>
 			{
-				var send = request.Param<CoopUpdateDeckSendParam>();
-				var room = FindRoom(send.lobbyId);
+				// (the game's send-param takes its room from the client's CoopManager when made: read the fields)
+				var room = FindRoom((string)request.Body["lobbyId"]);
 				if (room == null) return Error(App.Network.Error.ERR_COOP_SEARCH_NOT_FOUND_LOBBY);
-				room.Units[System.Array.IndexOf(room.Members, state.Account)] = send.ueid;
+				room.Units[System.Array.IndexOf(room.Members, state.Account)] = (string)request.Body["ueid"];
 				return new CoopUpdateDeck();
 			});
 

@@ -61,5 +61,39 @@ namespace Game.Tests
 				Assert.Contains("[\"Ann\"]", screen);
 			}
 		}
+			[Fact]
+		public void AMemberJoinsSeesTheQuestChangeChangesTheirUnitLeavesAndIsKicked()
+		{
+			StartFirst("Cat");
+			Do("click Button Create", "wait 5");
+			ClickQuest("Goblin Raid");
+			using (var second = StartSecond("Dan"))
+			{
+				second.Do("click RoomListItem(Clone)", "wait 30");
+				Assert.Contains("Name [\"Dan\"]", second.Screen());
+				Do("wait 30");
+				Assert.Equal("Dan", Coop.SlotList[1].clientInfo.userName);
+
+				Do("click Button QuestChange", "wait 5");
+				ClickQuest("Golem Gate");
+				Assert.True(second.WaitFor("[\"Golem Gate\"]"));
+
+				// the unit list: empty the slot, pick the third unit (the lancer, equipment set 3), OK
+				second.Do("click Button Deck", "wait 5", "click Slot0/UI_UnitListItem(Clone)", "click UI_UnitListItem2", "click Button OK", "wait 30");
+				Do("wait 160");
+				Assert.Equal("3", Coop.SlotList[1].clientInfo.equipment.eid);
+
+				second.Do("click Button Leave", "wait 30");
+				Assert.Contains("Button Create", second.Screen());
+				Do("wait 30");
+				Assert.Null(Coop.SlotList[1].clientInfo);
+
+				second.Do("wait 150", "click RoomListItem(Clone)", "wait 30");
+				Do("wait 30", "click Player1/Info/Button Kick", "wait 30");
+				Assert.Null(Coop.SlotList[1].clientInfo);
+				second.Do("wait 30");
+				Assert.Contains("Button Create", second.Screen());
+			}
+		}
 	}
 }
