@@ -95,5 +95,24 @@ namespace Game.Tests
 				Assert.Contains("Button Create", second.Screen());
 			}
 		}
+
+		[Fact]
+		public void WhenTheOwnerLeavesTheNextMemberOwnsTheRoom()
+		{
+			using (var second = StartSecond("Eve"))
+			{
+				second.Do("click Button Create", "wait 5", "click UI_QuestListItem(Clone)/Button BG", "wait 30");
+				StartFirst("Fay");
+				Do("click RoomListItem(Clone)", "wait 30");
+				Assert.False(Coop.IsHostPlayer());
+				Assert.Null(Commands.Find("Button Start"));
+
+				second.Do("click Button Leave", "wait 30");
+				Do("wait 60");
+				Assert.True(Coop.IsHostPlayer());
+				Assert.NotNull(Commands.Find("Button Start"));
+				Assert.Null(Coop.SlotList[0].clientInfo);
+			}
+		}
 	}
 }
