@@ -110,6 +110,8 @@ namespace Host
 				if (label.enabled && label.text.Length > 0) sb.Append(" [\"").Append(label.text.Replace("\n", "\\n")).Append("\"]");
 			foreach (var sprite in t.GetComponents<UISprite>())
 				if (sprite.enabled && sprite.spriteName.Length > 0) sb.Append(" <").Append(sprite.spriteName).Append('>');
+			foreach (var sprite in t.GetComponents<exSprite>())
+				if (sprite.enabled && sprite.atlas != null && sprite.index >= 0 && sprite.index < sprite.atlas.elements.Length) sb.Append(" <").Append(sprite.atlas.elements[sprite.index].name).Append('>');
 			sb.AppendLine();
 			foreach (Transform child in t) Write(sb, child, depth + 1);
 		}
