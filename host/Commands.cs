@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -65,13 +67,22 @@ namespace Host
 				case "screen":
 					m_Out.Write(Screen());
 					break;
+				case "get":
+				{
+					// get NAME Type.member: a field or property of a component (of that type or a base) of the active object
+					string rest = line.Trim().Substring(3).Trim();
+					int space = rest.LastIndexOf(' ');
+					var go = space > 0 ? Find(rest.Substring(0, space)) : null;
+					m_Out.WriteLine(go == null ? "no active object " + rest : rest.Substring(space + 1) + " = " + Get(go, rest.Substring(space + 1)));
+					break;
+				}
 				case "echo":
 					// marks a point in the output, for a program that drives the host
 					m_Out.WriteLine(line.Trim().Substring(4).Trim());
 					m_Out.Flush();
 					break;
 				default:
-					m_Out.WriteLine("commands: click NAME, type NAME TEXT, wait N, screen, echo TEXT, quit");
+					m_Out.WriteLine("commands: click NAME, type NAME TEXT, wait N, screen, get NAME Type.member, echo TEXT, quit");
 					break;
 			}
 			return true;
@@ -96,6 +107,38 @@ namespace Host
 			for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
 				if (t == null || t.name != parts[i]) return false;
 			return true;
+		}
+
+		/// <summary>The value of Type.member on the object, as text (a list as its items).</summary>
+		static string Get(GameObject go, string typeAndMember)
+		{
+			int dot = typeAndMember.LastIndexOf('.');
+			if (dot <= 0) return "(Type.member)";
+			string typeName = typeAndMember.Substring(0, dot), member = typeAndMember.Substring(dot + 1);
+			object target = typeName == "GameObject" ? go : (object)go.GetComponents<Component>().FirstOrDefault(c => IsOrDerives(c.GetType(), typeName));
+			if (target == null) return "(no " + typeName + ")";
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			for (var t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(member, flags | BindingFlags.DeclaredOnly);
+				if (f != null) return Text(f.GetValue(target));
+				var p = t.GetProperty(member, flags | BindingFlags.DeclaredOnly);
+				if (p != null) return Text(p.GetValue(target));
+			}
+			return "(no " + member + ")";
+		}
+
+		static bool IsOrDerives(Type t, string name)
+		{
+			for (; t != null; t = t.BaseType) if (t.Name == name) return true;
+			return false;
+		}
+
+		static string Text(object value)
+		{
+			if (value == null) return "null";
+			if (value is IEnumerable items && !(value is string)) return "[" + string.Join(", ", items.Cast<object>().Select(Text)) + "]";
+			return value.ToString();
 		}
 
 		/// <summary>The active objects as an indented tree, with their labels' text and sprites' names.</summary>

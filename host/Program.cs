@@ -4,7 +4,8 @@ namespace Host
 {
 	/// <summary>
 	/// Starts the game server stand-in (unless GAME_SERVER_URL points at one), then the game, and reads typed
-	/// commands from standard input: click NAME, type NAME TEXT, wait N, screen, echo TEXT, quit.
+	/// commands from standard input: click NAME, type NAME TEXT, wait N, screen, get NAME Type.member,
+	/// echo TEXT, quit.
 	/// </summary>
 	public static class Program
 	{

@@ -61,6 +61,12 @@ public class CharacterManager : Singleton<CharacterManager>
 		if (chara != null && !characters.Contains(chara))
 		{
 			characters.Add(chara);
+			// A character has its stage id from when it appears, so the members of a co-op room,
+			// whose characters appear in the same order, give each one the same id.
+			if (Singleton<StageManager>.IsValid())
+			{
+				Singleton<StageManager>.I.AddStageObject(chara);
+			}
 		}
 	}
 

@@ -234,6 +234,21 @@ public class StageObject : MonoBehaviour
 	/// <summary>Applies a received co-op packet; true when it was handled.</summary>
 	public virtual bool HandleCoopEvent(Coop_Model_Base model)
 	{
+		switch (model.packet_type)
+		{
+		case PACKET_TYPE.DAMAGE:
+			// Damage another member's client worked out: the owner takes it, a copy shows it.
+			DamageData damage = ((Coop_Model_Damage)model).ConvertToDamageData(this);
+			if (IsOriginal)
+			{
+				Damage(damage);
+			}
+			else
+			{
+				EvaluateDamageData(damage);
+			}
+			return true;
+		}
 		return false;
 	}
 

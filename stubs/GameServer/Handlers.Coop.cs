@@ -175,6 +175,22 @@ namespace GameServer
 				return new CoopUpdateDeck();
 			});
 
+			// the match starts: each member generates the room's quest; the room closes to new members
+			server.Handle(QuestGenerateModel.RequestCoop.path, request =>
+			{
+				var room = FindRoom(request.Param<QuestGenerateModel.RequestCoop>().id);
+				if (room == null) return Error(App.Network.Error.ERR_COOP_SEARCH_NOT_FOUND_LOBBY);
+				room.Started = true;
+				var reply = new QuestGenerateModel();
+				var battle = (JObject)state.Data["questBattles"][(string)FindQuest(room.QuestId)["battle"]];
+				reply.result = GenerateQuest(state, battle, room.LobbyId + "-" + room.QuestId);
+				foreach (string member in room.Members.Where(m => m != null))
+				{
+					reply.result.userContinueTokens.Add(new QuestGenerateModel.UserContinueToken { userId = UserId(member), continueToken = room.LobbyId + "-" + UserId(member) });
+				}
+				return reply;
+			});
+
 			// rooms others may join: open, not started, with a free slot, not the player's own
 			server.Handle(PublicRoomListModel.URL, request =>
 			{

@@ -1,17 +1,23 @@
 using System;
 using System.Linq;
+using System.Threading;
 using Host;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Two game clients against one server stand-in: this test's client and a second host process.</summary>
+	/// <summary>
+	/// Two game clients against one server stand-in: this test's client and a second host process. Each
+	/// test signs in new players; rooms of earlier tests stay on the server.
+	/// </summary>
 	public class CoopTests : GameTest
 	{
 		public CoopTests(ServerFixture fixture) : base(fixture) { }
 
 		static int s_Players;
+
+		static CoopManager Coop { get { return Singleton<CoopManager>.I; } }
 
 		/// <summary>A new player names themselves and opens the co-op portal.</summary>
 		static string[] ToPortal(string name)
@@ -34,6 +40,17 @@ namespace Game.Tests
 			return second;
 		}
 
+		/// <summary>Runs this client's frames until the condition holds (what the other client sent takes real time to come).</summary>
+		static bool WaitUntil(Func<bool> condition)
+		{
+			for (int i = 0; i < 300 && !condition(); i++)
+			{
+				FrameLoop.Run(1);
+				Thread.Sleep(1);
+			}
+			return condition();
+		}
+
 		/// <summary>Picks a quest in the open quest selector.</summary>
 		void ClickQuest(string name)
 		{
@@ -42,14 +59,57 @@ namespace Game.Tests
 			Do("wait 30");
 		}
 
-		static CoopManager Coop { get { return Singleton<CoopManager>.I; } }
+		void CreateRoom(string quest)
+		{
+			Do("click Button Create", "wait 5");
+			ClickQuest(quest);
+		}
+
+		/// <summary>The first player's room, with the second in it, started by its owner: both play the quest.</summary>
+		SecondClient PlayTogether(string owner, string member)
+		{
+			StartFirst(owner);
+			CreateRoom("Goblin Raid");
+			var second = StartSecond(member);
+			second.Do("click RoomListItem(Clone)", "wait 30");
+			Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo != null && !string.IsNullOrEmpty(Coop.SlotList[1].clientInfo.accessId)));
+			Do("click Button Start");
+			// the owner's confirm goes out, the member accepts, then the match starts on both
+			for (int i = 0; i < 20 && !Coop.IsInGame(); i++)
+			{
+				second.Do("wait 5");
+				WaitUntil(() => Coop.IsInGame());
+			}
+			Assert.True(second.WaitFor("MapIcon Player_" + member));
+			Assert.True(WaitUntil(() => Singleton<InGameManager>.IsValid() && Singleton<InGameManager>.I.players != null && Singleton<InGameManager>.I.players[1] != null));
+			return second;
+		}
+
+		/// <summary>A value the second client prints for "get NAME Type.member".</summary>
+		static string Get(SecondClient second, string nameAndMember)
+		{
+			string member = nameAndMember.Substring(nameAndMember.LastIndexOf(' ') + 1) + " = ";
+			string line = second.Do("get " + nameAndMember).Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(member));
+			return line == null ? null : line.Substring(member.Length);
+		}
+
+		/// <summary>The second client's value once it is the expected one (it runs frames until then, or gives up).</summary>
+		static string GetWhen(SecondClient second, string nameAndMember, Func<string, bool> expected)
+		{
+			string value = Get(second, nameAndMember);
+			for (int i = 0; i < 30 && (value == null || !expected(value)); i++)
+			{
+				second.Do("wait 5");
+				value = Get(second, nameAndMember);
+			}
+			return value;
+		}
 
 		[Fact]
 		public void ARoomOpenedByOnePlayerIsInTheOthersRoomList()
 		{
 			StartFirst("Ann");
-			Do("click Button Create", "wait 5");
-			ClickQuest("Goblin Raid");
+			CreateRoom("Goblin Raid");
 			Assert.True(Coop.IsInLobby());
 			Assert.True(Coop.IsHostPlayer());
 
@@ -61,18 +121,17 @@ namespace Game.Tests
 				Assert.Contains("[\"Ann\"]", screen);
 			}
 		}
-			[Fact]
+
+		[Fact]
 		public void AMemberJoinsSeesTheQuestChangeChangesTheirUnitLeavesAndIsKicked()
 		{
 			StartFirst("Cat");
-			Do("click Button Create", "wait 5");
-			ClickQuest("Goblin Raid");
+			CreateRoom("Goblin Raid");
 			using (var second = StartSecond("Dan"))
 			{
 				second.Do("click RoomListItem(Clone)", "wait 30");
 				Assert.Contains("Name [\"Dan\"]", second.Screen());
-				Do("wait 30");
-				Assert.Equal("Dan", Coop.SlotList[1].clientInfo.userName);
+				Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo != null && Coop.SlotList[1].clientInfo.userName == "Dan"));
 
 				Do("click Button QuestChange", "wait 5");
 				ClickQuest("Golem Gate");
@@ -80,19 +139,17 @@ namespace Game.Tests
 
 				// the unit list: empty the slot, pick the third unit (the lancer, equipment set 3), OK
 				second.Do("click Button Deck", "wait 5", "click Slot0/UI_UnitListItem(Clone)", "click UI_UnitListItem2", "click Button OK", "wait 30");
-				Do("wait 160");
-				Assert.Equal("3", Coop.SlotList[1].clientInfo.equipment.eid);
+				Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo.equipment.eid == "3"));
 
 				second.Do("click Button Leave", "wait 30");
 				Assert.Contains("Button Create", second.Screen());
-				Do("wait 30");
-				Assert.Null(Coop.SlotList[1].clientInfo);
+				Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo == null));
 
 				second.Do("wait 150", "click RoomListItem(Clone)", "wait 30");
-				Do("wait 30", "click Player1/Info/Button Kick", "wait 30");
+				Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo != null && !string.IsNullOrEmpty(Coop.SlotList[1].clientInfo.accessId)));
+				Do("click Player1/Info/Button Kick", "wait 30");
 				Assert.Null(Coop.SlotList[1].clientInfo);
-				second.Do("wait 30");
-				Assert.Contains("Button Create", second.Screen());
+				Assert.True(second.WaitFor("Button Create"));
 			}
 		}
 
@@ -108,10 +165,50 @@ namespace Game.Tests
 				Assert.Null(Commands.Find("Button Start"));
 
 				second.Do("click Button Leave", "wait 30");
-				Do("wait 60");
-				Assert.True(Coop.IsHostPlayer());
+				Assert.True(WaitUntil(() => Coop.IsHostPlayer()));
+				Assert.True(WaitUntil(() => Coop.SlotList[0].clientInfo == null));
 				Assert.NotNull(Commands.Find("Button Start"));
-				Assert.Null(Coop.SlotList[0].clientInfo);
+			}
+		}
+
+		[Fact]
+		public void TheOwnerStartsTheQuestAndBothPlayItWithEachOthersCharacter()
+		{
+			using (var second = PlayTogether("Gil", "Hal"))
+			{
+				Player[] players = Singleton<InGameManager>.I.players;
+				Assert.Same(Singleton<CharacterManager>.I.myChara, players[0]);
+				Assert.Equal(StageObject.CoopModeType.ORIGINAL, players[0].CoopMode);
+				Assert.Equal("Player_Hal", players[1].name);
+				Assert.Equal(StageObject.CoopModeType.PUPPET, players[1].CoopMode);
+
+				Assert.Equal("ORIGINAL", Get(second, "Player_Hal StageObject.CoopMode"));
+				Assert.Equal("PUPPET", Get(second, "Player_Gil StageObject.CoopMode"));
+			}
+		}
+
+		[Fact]
+		public void DamageHealPositionAndStatusReachTheSameCharacterOnTheOtherClient()
+		{
+			using (var second = PlayTogether("Ivy", "Jon"))
+			{
+				Character me = Singleton<CharacterManager>.I.myChara;
+				Player jon = Singleton<InGameManager>.I.players[1];
+				int maxHp = me.MaxHp;
+
+				me.Damage(new DamageData { DamageValue = 100, IsDrawFont = false });
+				me.Heal(new HealData(30, false));
+				me.transform.position = new Vector3(3f, 0f, 4f);
+				// a flame hit on the other player's character, three times: its owner's build-up sets it burning
+				AttackTable.HitData flame = AttackTable.Datas[3000001].hitDatas[0];
+				for (int i = 0; i < 3; i++) jon.Status(new StatusData(me, flame, -1, false));
+				Do("wait 100");	// the position goes out every three seconds
+
+				string hp = (maxHp - 70).ToString(), position = new Vector3(3f, 0f, 4f).ToString();
+				Assert.Equal(hp, GetWhen(second, "Player_Ivy StageObject.Hp", v => v == hp));
+				Assert.Equal(position, GetWhen(second, "Player_Ivy Transform.position", v => v == position));
+				Assert.Contains("CharacterStatusBurning", GetWhen(second, "Player_Jon Character.statusList", v => v.Contains("CharacterStatusBurning")));
+				Assert.Null(jon.GetStatus(Refer.Status.Burning));
 			}
 		}
 	}
