@@ -211,5 +211,34 @@ namespace Game.Tests
 				Assert.Null(jon.GetStatus(Refer.Status.Burning));
 			}
 		}
+
+		[Fact]
+		public void JoiningARoomThatIsGoneShowsTheErrorAndStaysInThePortal()
+		{
+			using (var second = StartSecond("Kim"))
+			{
+				second.Do("click Button Create", "wait 5", "click UI_QuestListItem(Clone)/Button BG", "wait 30");
+				StartFirst("Lee");
+				second.Do("click Button Leave", "wait 30");
+
+				Do("click RoomListItem(Clone)", "wait 30");
+				Assert.False(Coop.IsCoop);
+				Assert.Contains("ERR_COOP_SEARCH_NOT_FOUND_LOBBY", Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body").text);
+				Assert.NotNull(Commands.Find("Button Create"));
+			}
+		}
+
+		[Fact]
+		public void APacketWithEngineStructsSurvivesTheRelayFormat()
+		{
+			var sent = new Coop_Model_Position { position = new Vector3(1.5f, 0f, -2f), direction = 90f, dest_object_id = 7 };
+			string json = sent.Serialize<Coop_Model_Position>();
+			var got = (Coop_Model_Position)Newtonsoft.Json.JsonConvert.DeserializeObject(json, typeof(Coop_Model_Position), JSONSerializer.Settings);
+
+			Assert.Contains("\"position\":{\"x\":1.5,\"y\":0.0,\"z\":-2.0}", json);
+			Assert.Equal(sent.position, got.position);
+			Assert.Equal(PACKET_TYPE.POSITION, got.packet_type);
+			Assert.Equal(7, got.dest_object_id);
+		}
 	}
 }
