@@ -93,7 +93,7 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>The active objects as an indented tree, with their labels' text and sprites' names.</summary>
+		/// <summary>The active objects as an indented tree, with their labels' text and their sprites' and textures' names.</summary>
 		public static string Screen()
 		{
 			var sb = new StringBuilder();
@@ -110,6 +110,8 @@ namespace Host
 				if (label.enabled && label.text.Length > 0) sb.Append(" [\"").Append(label.text.Replace("\n", "\\n")).Append("\"]");
 			foreach (var sprite in t.GetComponents<UISprite>())
 				if (sprite.enabled && sprite.spriteName.Length > 0) sb.Append(" <").Append(sprite.spriteName).Append('>');
+			foreach (var texture in t.GetComponents<UITexture>())
+				if (texture.enabled && texture.mainTexture != null) sb.Append(" <").Append(texture.mainTexture.name).Append('>');
 			foreach (var sprite in t.GetComponents<exSprite>())
 				if (sprite.enabled && sprite.atlas != null && sprite.index >= 0 && sprite.index < sprite.atlas.elements.Length) sb.Append(" <").Append(sprite.atlas.elements[sprite.index].name).Append('>');
 			sb.AppendLine();

@@ -30,6 +30,8 @@ public class CharacterManager : Singleton<CharacterManager>
 	private GameObject friendRoot;
 	private GameObject enemyRoot;
 	private readonly Dictionary<string, UnityEngine.Object> actionCache = new Dictionary<string, UnityEngine.Object>();
+	/// <summary>The ordering actions the events of every action table name (one table, shared).</summary>
+	private readonly OrderingActionTable orderingActions = new OrderingActionTable();
 
 	/// <summary>Parent of the friendly characters on the stage.</summary>
 	public GameObject FriendRoot
@@ -197,6 +199,7 @@ public class CharacterManager : Singleton<CharacterManager>
 			table = ScriptableObject.CreateInstance<ActionObjectTable>();
 			Newtonsoft.Json.JsonConvert.PopulateObject(text.text, table);
 			table.name = actionId;
+			table.orderingActionTable = orderingActions;
 		}
 		actionCache[actionId] = table;
 		return table;
@@ -265,6 +268,10 @@ public class CharacterManager : Singleton<CharacterManager>
 		GameObject prefab = unit != null && unit.Card != null ? LoadPlayerPrefab(unit.Card.GetModelId(), CardModel.Param.JobStyleScene.None) as GameObject : null;
 		GameObject go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("Player");
 		go.name = "Player";
+		if (go.GetComponent<Animation>() == null)
+		{
+			go.AddComponent<Animation>();
+		}
 		go.transform.SetParent(FriendRoot.transform, false);
 		go.transform.position = pos;
 		go.transform.rotation = rot;
@@ -346,7 +353,8 @@ public class CharacterManager : Singleton<CharacterManager>
 	public Monster PopEnemy(InGameManager.Enemy enemy, Vector3 pos, Quaternion rot)
 	{
 		int monsterId = (int)enemy.param.monsterId;
-		GameObject go = new GameObject("Monster_" + monsterId);
+		// the monster's model plays its motions
+		GameObject go = new GameObject("Monster_" + monsterId, typeof(Animation));
 		go.transform.SetParent(EnemyRoot.transform, false);
 		go.transform.position = pos;
 		go.transform.rotation = rot;

@@ -47,7 +47,8 @@ public partial class CoopManager
 	private bool isWaitingAccept;
 
 	public List<SlotInfo> SlotList = CreateSlotList();
-	public GameType gameType = GameType.Coop4;
+	// No co-op game until a room gives one: -1, as the requests of a solo quest mark it.
+	public GameType gameType = (GameType)(-1);
 
 	/// <summary>
 	/// The generated quest of the match, set just before the quest starts.

@@ -32,6 +32,7 @@ public partial class InGameManager : Singleton<InGameManager>
 		PreCacheStageObject();
 		PreCacheCommonEffect();
 
+		SetupAutoModeFromQuestModel(Singleton<GlobalDataManager>.I.m_CurrentQuest);
 		CreateInGameUI();
 		questTypeEventController = CreateQuestTypeEventListener((Refer.QuestGameType)generate.questGameType);
 		QuestPlayingDataCtrl = new QuestPlayingDataController();

@@ -21,14 +21,9 @@ public class PathFindingManager : Singleton<PathFindingManager>
 
 	private void SetupPath()
 	{
-		if (path != null)
-		{
-			return;
-		}
-		path = GetComponent<AstarPath>();
 		if (path == null)
 		{
-			path = gameObject.AddComponent<AstarPath>();
+			path = GetComponent<AstarPath>() ?? gameObject.AddComponent<AstarPath>();
 		}
 		if (path.astarData == null)
 		{
@@ -43,7 +38,10 @@ public class PathFindingManager : Singleton<PathFindingManager>
 	/// <summary>Remakes the grid: width x depth nodes of side nodeSize centred on center, all walkable.</summary>
 	public void SetupGrid(Vector3 center, int width, int depth, float nodeSize)
 	{
-		SetupPath();
+		if (path == null)
+		{
+			SetupPath();
+		}
 		GridGraph graph = new GridGraph();
 		graph.center = center;
 		graph.width = Mathf.Max(1, width);

@@ -251,11 +251,57 @@ public class StageManager : Singleton<StageManager>
 		Monster monster = Singleton<CharacterManager>.I.PopEnemy(enemy, pos, rot);
 		enemy.isPopComplete = true;
 		AddStageObject(monster);
+		monster.OnDead += () => OnEnemyDead(monster, enemy);
 		if (OnPopEnemy != null)
 		{
 			OnPopEnemy(monster);
 		}
 		return monster;
+	}
+
+	/// <summary>
+	/// An enemy of the stage fell: it counts as defeated in the quest's result, and it leaves its
+	/// drops (its gold and its item) on the field, where they fly to the operated character.
+	/// </summary>
+	private void OnEnemyDead(Monster monster, InGameManager.Enemy enemy)
+	{
+		if (!Singleton<InGameManager>.IsValid())
+		{
+			return;
+		}
+		if (!enemy.isDeathRecorded && InGameUtility.IsValidAddDestroyedEnemy(enemy.data))
+		{
+			enemy.isDeathRecorded = true;
+			Singleton<InGameManager>.I.result.destroyEnemyIds.Add(enemy.data.id);
+		}
+		if (enemy.isItemDroped)
+		{
+			return;
+		}
+		enemy.isItemDroped = true;
+		Vector3 pos = monster.transform.position;
+		if ((int)enemy.param.gold > 0)
+		{
+			PopDropItem(new Item { type = Refer.ItemType.Gold, num = (int)enemy.param.gold }, pos);
+		}
+		for (int i = 0; enemy.data.itemId != 0 && i < Mathf.Max(1, enemy.data.dropNum); i++)
+		{
+			PopDropItem(new Item { type = Refer.ItemType.Item, id = enemy.data.itemId, num = 1 }, pos);
+		}
+	}
+
+	public DropItem PopDropItem(Item item, Vector3 pos)
+	{
+		GameObject go = new GameObject("DropItem");
+		if (fieldRoot != null)
+		{
+			go.transform.SetParent(fieldRoot.transform, false);
+		}
+		go.transform.position = pos;
+		DropItem drop = go.AddComponent<DropItem>();
+		drop.m_Item = item;
+		dropItems.Add(drop);
+		return drop;
 	}
 
 	/// <summary>Pops every enemy of the current stage that is alive and has not appeared yet.</summary>

@@ -454,10 +454,11 @@ namespace Refer
 		Type3,
 	}
 
+	/// <summary>Ids of the stage states the HUD checks: the stage manager's own ids.</summary>
 	public enum StageState
 	{
-		Playing = 0,
-		RescueWait,
+		Playing = (int)StageManager.State.Playing,
+		RescueWait = (int)StageManager.State.RescueWait,
 	}
 
 	public enum MonsterHpGaugeType

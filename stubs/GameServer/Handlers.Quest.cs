@@ -26,7 +26,7 @@ namespace GameServer
 					reply.Error = Error.ERR_QUEST_NOT_OPEN;
 					return reply;
 				}
-				reply.result = GenerateQuest(state, quest, send.qt);
+				reply.result = GenerateQuest(state, quest, send);
 				state.Data["playing"] = new JObject { ["qt"] = send.qt, ["ct"] = send.qt, ["qid"] = send.qid, ["continues"] = 0 };
 				return reply;
 			});
@@ -110,15 +110,16 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The battle of a seeded quest: each stage's enemies with the parameters of their monsters, the
-		/// monster table, and each enemy's drop.
+		/// The battle of a seeded quest: each stage's enemies with the parameters of their monsters and
+		/// their drops, the monster table, and the skills and attacks of the deck's cards (their weapons'
+		/// normal attacks and their action skills) and of the monsters.
 		/// </summary>
-		static QuestGenerateModel.Param GenerateQuest(PlayerState state, JObject quest, string qt)
+		static QuestGenerateModel.Param GenerateQuest(PlayerState state, JObject quest, QuestGenerateModel.RequestSendForm send)
 		{
 			var monsters = (JObject)state.Data["monsterMaster"];
 			var param = new QuestGenerateModel.Param
 			{
-				qt = qt,
+				qt = send.qt,
 				questGameType = (int?)quest["questGameType"] ?? 0,
 				questGameVal = (int?)quest["questGameVal"] ?? 0,
 				totalFloor = (int?)quest["totalFloor"] ?? 0,
@@ -127,7 +128,7 @@ namespace GameServer
 			};
 			param.continueCostList.one = ContinueCost;
 			param.continueCostList.all = ContinueCost;
-			var usedMonsters = new HashSet<int>();
+			var skillIds = new List<int>();
 			foreach (JObject stageSeed in (JArray)quest["stages"])
 			{
 				var stage = new QuestGenerateModel.Stage
@@ -143,21 +144,11 @@ namespace GameServer
 					// one parameter set for each kind of monster on the stage
 					if (!stage.stageEnemyParams.Exists(p => (int)p.monsterId == monsterId))
 					{
-						stage.stageEnemyParams.Add(new QuestGenerateModel.Stage.EnemyParam
-						{
-							smonId = (XorInt)monsterId,
-							monsterId = (XorInt)monsterId,
-							hp = (XorInt)(int)monster["hp"],
-							atk = (XorInt)(int)monster["atk"],
-							def = (XorInt)(int)monster["def"],
-							hit = (XorInt)(int)monster["hit"],
-							agi = (XorInt)(int)monster["agi"],
-							level = (XorInt)(int)monster["level"],
-							exp = (XorInt)(int)monster["exp"],
-							gold = (XorInt)(int)monster["gold"],
-							scale = 1f,
-							range = (float)monster["range"],
-						});
+						var enemyParam = monster.ToObject<QuestGenerateModel.Stage.EnemyParam>();
+						enemyParam.smonId = monsterId;
+						enemyParam.monsterId = monsterId;
+						enemyParam.scale = 1f;
+						stage.stageEnemyParams.Add(enemyParam);
 					}
 					stage.stageEnemies.Add(new QuestGenerateModel.Stage.Enemy
 					{
@@ -168,29 +159,40 @@ namespace GameServer
 						dropNum = (int?)enemySeed["dropNum"] ?? 0,
 						boss = (int?)enemySeed["boss"] ?? 0,
 					});
-					usedMonsters.Add(monsterId);
+					if (!param.monsters.Exists(m => m.id == monsterId))
+					{
+						var data = monster.ToObject<QuestGenerateModel.Monster>();
+						param.monsters.Add(data);
+						skillIds.AddRange(new[] { data.skillId1, data.skillId2, data.skillId3, data.skillId4 });
+					}
 				}
 				param.stageDatas.Add(stage);
 			}
-			foreach (int monsterId in usedMonsters)
+			var deck = state.Data["decks"].FirstOrDefault(d => (int)d["deckNo"] == send.did) ?? state.Data["decks"].First();
+			foreach (var unit in deck["units"])
 			{
-				var monster = (JObject)monsters[monsterId.ToString()];
-				param.monsters.Add(new QuestGenerateModel.Monster
-				{
-					id = monsterId,
-					name = (string)monster["name"],
-					modelId = (int)monster["modelId"],
-					range = (float)monster["range"],
-					speed = (float)monster["speed"],
-					height = 1f,
-				});
+				var card = state.Data["cards"].FirstOrDefault(c => (string)c["ucId"] == (string)unit["ucId"]);
+				if (card == null) continue;
+				for (int i = 0; i < 3; i++) skillIds.Add(InGameUtility.NORMAL_ATTACK_BASE + (int)card["weaponType"] * 100 + i);
+				foreach (string slot in new[] { "asId1", "asId2", "asExtId1", "asExtId2" }) skillIds.Add((int?)card[slot] ?? 0);
 			}
+			var skills = (JObject)state.Data["battleSkills"];
+			foreach (int skillId in skillIds.Distinct())
+			{
+				var skill = skills[skillId.ToString()] as JObject;
+				if (skill == null) continue;
+				var actionSkill = skill.ToObject<QuestGenerateModel.ActionSkill>();
+				actionSkill.skillId = skillId;
+				param.actionSkills.Add(actionSkill);
+			}
+			param.attacks = state.Data["battleAttacks"].ToObject<List<QuestGenerateModel.Attack>>();
 			return param;
 		}
 
 		/// <summary>
-		/// Records the clear and gives what the play earned: the drops of the defeated enemies, their exp
-		/// and gold with the quest's own, and the exp of the cards that went.
+		/// Records the clear and gives what the play earned: the quest's exp and gold, the exp of the
+		/// defeated enemies, the gold and items picked up (as much as the defeated enemies dropped), and
+		/// the exp to the cards that went.
 		/// </summary>
 		static void CompleteQuest(PlayerState state, JObject quest, int questId, JObject send, QuestCompleteModel.Param result)
 		{
@@ -199,8 +201,9 @@ namespace GameServer
 			result.userStatus.before = status.ToObject<UserStatusModel.Param>();
 
 			var destroyed = new HashSet<int>(send["destroyEnemyIds"]?.ToObject<List<int>>() ?? new List<int>());
+			var picked = send["itemIds"]?.ToObject<List<int>>() ?? new List<int>();
 			int exp = (int)quest["exp"];
-			int gold = (int)quest["gold"];
+			int droppedGold = 0;
 			var rewards = new QuestCompleteModel.RewardInfo();
 			foreach (JObject stage in (JArray)quest["stages"])
 			{
@@ -209,13 +212,15 @@ namespace GameServer
 					if (!destroyed.Contains((int)enemy["id"])) continue;
 					var monster = (JObject)monsters[(string)enemy["monsterId"]];
 					exp += (int)monster["exp"];
-					gold += (int)monster["gold"];
+					droppedGold += (int)monster["gold"];
 					int itemId = (int?)enemy["itemId"] ?? 0;
-					if (itemId != 0) rewards.getItems.Add(GiveItem(state, itemId, Math.Max(1, (int?)enemy["dropNum"] ?? 1)));
+					int num = 0;
+					for (int i = Math.Max(1, (int?)enemy["dropNum"] ?? 1); itemId != 0 && i > 0 && picked.Remove(itemId); i--) num++;
+					if (num > 0) rewards.getItems.Add(GiveItem(state, itemId, num));
 				}
 			}
-			rewards.getMoney = gold;
-			status["money"] = (int)status["money"] + gold;
+			rewards.getMoney = (int)quest["gold"] + Math.Min(droppedGold, (int?)send["gold"] ?? 0);
+			status["money"] = (int)status["money"] + rewards.getMoney;
 			GiveUserExp(status, exp);
 			result.retRewards.questRewards = rewards;
 
