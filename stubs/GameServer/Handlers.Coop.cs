@@ -183,7 +183,7 @@ namespace GameServer
 				room.Started = true;
 				var reply = new QuestGenerateModel();
 				var battle = (JObject)state.Data["questBattles"][(string)FindQuest(room.QuestId)["battle"]];
-				reply.result = GenerateQuest(state, battle, room.LobbyId + "-" + room.QuestId);
+				reply.result = GenerateQuest(state, battle, new QuestGenerateModel.RequestSendForm { qt = room.LobbyId + "-" + room.QuestId, qid = room.QuestId });
 				foreach (string member in room.Members.Where(m => m != null))
 				{
 					reply.result.userContinueTokens.Add(new QuestGenerateModel.UserContinueToken { userId = UserId(member), continueToken = room.LobbyId + "-" + UserId(member) });
