@@ -63,6 +63,12 @@ public class CharacterManager : Singleton<CharacterManager>
 		if (chara != null && !characters.Contains(chara))
 		{
 			characters.Add(chara);
+			// A character has its stage id from when it appears, so the members of a co-op room,
+			// whose characters appear in the same order, give each one the same id.
+			if (Singleton<StageManager>.IsValid())
+			{
+				Singleton<StageManager>.I.AddStageObject(chara);
+			}
 		}
 	}
 
@@ -268,6 +274,10 @@ public class CharacterManager : Singleton<CharacterManager>
 		GameObject prefab = unit != null && unit.Card != null ? LoadPlayerPrefab(unit.Card.GetModelId(), CardModel.Param.JobStyleScene.None) as GameObject : null;
 		GameObject go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("Player");
 		go.name = "Player";
+		if (go.GetComponent<Animation>() == null)
+		{
+			go.AddComponent<Animation>();
+		}
 		go.transform.SetParent(FriendRoot.transform, false);
 		go.transform.position = pos;
 		go.transform.rotation = rot;
@@ -349,7 +359,8 @@ public class CharacterManager : Singleton<CharacterManager>
 	public Monster PopEnemy(InGameManager.Enemy enemy, Vector3 pos, Quaternion rot)
 	{
 		int monsterId = (int)enemy.param.monsterId;
-		GameObject go = new GameObject("Monster_" + monsterId);
+		// the monster's model plays its motions
+		GameObject go = new GameObject("Monster_" + monsterId, typeof(Animation));
 		go.transform.SetParent(EnemyRoot.transform, false);
 		go.transform.position = pos;
 		go.transform.rotation = rot;
