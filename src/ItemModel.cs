@@ -10,7 +10,7 @@ public class ItemModel : BaseModel
 
 	public static string GetImagePath(int iId)
 	{
-		return "Textures/ItemIcon/item_" + iId;
+		return "Textures/ItemIcon/item_" + iId + ".png";
 	}
 
 	/// <summary>Prefab shown when the item is drawn from a gacha.</summary>

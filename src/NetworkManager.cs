@@ -30,8 +30,8 @@ public class NetworkManager : Singleton<NetworkManager>
 	private static readonly CookieContainer s_Cookies = new CookieContainer();
 	private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { CookieContainer = s_Cookies }) { Timeout = TimeSpan.FromSeconds(20) };
 
-	/// <summary>False while playing without the server (the in-game flow then skips online steps).</summary>
-	public bool m_IsOnlineMode = true;
+	/// <summary>True while a quest is played online with others (a failed one then returns to the co-op portal).</summary>
+	public bool m_IsOnlineMode;
 
 	/// <summary>Session token the server gave; sent with every request.</summary>
 	public string m_Token = string.Empty;

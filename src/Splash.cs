@@ -20,7 +20,8 @@ public class Splash : MonoBehaviour
 		Persist<TimeManager>();
 		Persist<MessageManager>();
 
-		SceneManager.ChangeScene(SceneManager.Scene.Register);
+		// the out-game opens at the title, whatever scene a quest left it at
+		Singleton<SceneManager>.I.ChangeSceneEx(SceneManager.Scene.Register);
 	}
 
 	/// <summary>Takes the splash away: the first screen shows.</summary>

@@ -9,61 +9,147 @@ namespace Game.Tests
 	{
 		public QuestFlowTests(ServerFixture fixture) : base(fixture) { }
 
-		/// <summary>The first run up to the area, then the quest the area would start: its generate request and the scene change.</summary>
+		/// <summary>
+		/// The start up to the area, then the quest the area's quest list starts: the quest picked,
+		/// its generate request and the change to the battle scene; the clear condition is read and closed.
+		/// </summary>
 		void StartQuest(int questId)
 		{
 			Game.Start();
-			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement",
-				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 120");
+			Do("click Button (btn_start)", "wait 60");
+			// a new player names themselves first (the server keeps the name for the next tests)
+			if (Commands.Find("Input Name") != null)
+				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
+			Do("wait 120");
 			var gdm = Singleton<GlobalDataManager>.I;
-			gdm.m_CurrentQuest = new QuestModel.Param { questId = questId, autoMode = (int)QuestModel.Param.Auto.Valid };
+			gdm.m_CurrentQuest = new QuestModel.Param { questId = questId, autoMode = (int)QuestModel.Param.Auto.Valid, clearRequirement = "Defeat every enemy" };
 			var request = new QuestGenerateModel.RequestSendForm { qt = QuestGenerateModel.CreateQuestToken(), qid = questId, did = gdm.m_Player.status.deckNo };
 			QuestGenerateModel reply = null;
 			Singleton<NetworkManager>.I.Request<QuestGenerateModel.RequestSendForm, QuestGenerateModel>(QuestGenerateModel.addres, request, r => reply = r);
 			for (int i = 0; i < 10 && reply == null; i++) FrameLoop.Run(1);
 			Assert.Equal(App.Network.Error.None, reply.Error);
 			gdm.m_CurrentGeneratedQuest = reply.result;
-			FrameLoop.Exceptions.Clear();
 			SceneManager.ChangeScene(SceneManager.Scene.InGame);
 			Do("wait 90");
+			Assert.Equal("Clear condition\nDefeat every enemy", DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
 		}
 
-		void Diag()
+		static string DialogText()
 		{
-			Game.Execute("screen");
-			var seen = new System.Collections.Generic.HashSet<string>();
-			var sb = new System.Text.StringBuilder();
-			foreach (var e in FrameLoop.Exceptions)
+			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
+			return label == null ? null : label.text;
+		}
+
+		/// <summary>The number the HUD's digit sprites under that object show (the lowest digit first).</summary>
+		static int HudNumber(string name)
+		{
+			int value = 0;
+			foreach (Transform digit in Commands.Find(name).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Reverse())
 			{
-				string key = e.GetType().Name + e.StackTrace?.Split('\n').FirstOrDefault();
-				if (seen.Add(key)) sb.AppendLine("EXC " + e);
+				var sprite = digit.GetComponent<exSprite>();
+				value = value * 10 + int.Parse(sprite.atlas.elements[sprite.index].name.Substring("battle_font_".Length));
 			}
-			sb.AppendLine(Output.ToString());
-			if (Singleton<StageManager>.IsValid()) sb.AppendLine("STATE " + Singleton<StageManager>.I.StateContext.CurrentState);
-			if (Singleton<CharacterManager>.IsValid())
-				foreach (var c in Singleton<CharacterManager>.I.GetCharas())
-					sb.AppendLine("CHARA " + c.name + " hp " + c.Hp + "/" + c.MaxHp + " pos " + c.transform.position + " state " + c.StateContext.CurrentState + " dead " + c.IsDead());
-			if (Singleton<InGameManager>.IsValid())
-			{
-				var igm = Singleton<InGameManager>.I;
-				var me = Singleton<CharacterManager>.I.myChara as Player;
-				var pf = Singleton<PathFindingManager>.I;
-				sb.AppendLine("PF " + pf.name + " path " + pf.path + " data " + pf.path?.astarData + " grid " + pf.path?.astarData?.gridGraph);
-				sb.AppendLine("DISP " + igm.IsDispAutoModeButton + " " + Singleton<GlobalDataManager>.I.m_CurrentQuest?.autoMode + " ta " + igm.IsTimeAttack + " coop " + Singleton<CoopManager>.I.IsCoop + Singleton<CoopManager>.I.IsCoop2p + Singleton<CoopManager>.I.IsCoop4 + Singleton<CoopManager>.I.IsGTCoop2p + Singleton<CoopManager>.I.IsGTCoop4);
-				sb.AppendLine("AUTO " + igm.IsAutoMode + " me " + me + " ctl " + me?.controller + " invalid " + (me?.controller as UserControllerBase)?.IsInvalidOnTouch() + " target " + me?.targetObject + " controllable " + Singleton<StageManager>.I.IsUserControlable() + " enemies " + Singleton<CharacterManager>.I.GetEnemies(false).Count + " timescale " + Singleton<TimeManager>.I.TimeScale);
-			}
-			if (Singleton<InGameManager>.IsValid()) sb.AppendLine("DESTROYED " + string.Join(",", Singleton<InGameManager>.I.result.destroyEnemyIds));
-			System.IO.File.WriteAllText("/tmp/wc_diag.txt", sb.ToString());
+			return value;
+		}
+
+		static Player Me { get { return Singleton<CharacterManager>.I.myChara as Player; } }
+
+		static int EnemiesStanding { get { return Singleton<CharacterManager>.I.GetEnemies(false).Count(e => !e.IsDead()); } }
+
+		/// <summary>Every member of the party takes a hit it cannot survive.</summary>
+		static void DefeatTheParty()
+		{
+			foreach (var player in Singleton<InGameManager>.I.players.Where(p => p != null))
+				player.Damage(new DamageData { DamageValue = player.MaxHp, FontColorType = DamageFontBase.ColorType.ToUser });
 		}
 
 		[Fact]
-		public void AQuestStartsWithTheStageThePartyAndTheMonsters()
+		public void AQuestStartsWithTheStageThePartyAndTheMonstersAndTheHudShowsHpAndSp()
 		{
 			StartQuest(101);
-			Do("screen", "click UI_Dialog(Clone)/Anchor/Button OK", "wait 20", "click UI_AutoPlayButton(Clone)", "wait 20", "screen");
-			Do("wait 600");
-			Diag();
-			Assert.Empty(FrameLoop.Exceptions);
+
+			Assert.IsType<StageManagerStatePlaying>(Singleton<StageManager>.I.StateContext.CurrentState);
+			Assert.Equal("Swordsman", Me.unit.Card.name);
+			Assert.Equal(2, EnemiesStanding);
+			Assert.Equal(1200, HudNumber("hpspRoot/myCharaHp"));
+			Assert.Equal(1200, HudNumber("hpspRoot/myCharaMaxHp"));
+			Assert.Equal(100, HudNumber("hpspRoot/myCharaMaxSp"));
+			Assert.Equal(Me.DisplaySp, HudNumber("hpspRoot/myCharaSp"));
+		}
+
+		[Fact]
+		public void DefeatingTheMonstersClearsTheStageAndTheResultShowsTheDropsAndScoreSentToTheServer()
+		{
+			StartQuest(101);
+			var status = Singleton<GlobalDataManager>.I.m_Player.status;
+			int money = status.money, exp = status.exp;
+
+			Do("click UI_AutoPlayButton(Clone)", "wait 300");
+
+			Assert.Equal(0, EnemiesStanding);
+			Assert.IsType<StageManagerStateResult>(Singleton<StageManager>.I.StateContext.CurrentState);
+			Assert.Equal("60", Find<UILabel>("UI_ResultGameTypeBase(Clone)/Label Gold").text);
+			Assert.Equal("0", Find<UILabel>("UI_ResultGameTypeBase(Clone)/Label Score").text);
+			Assert.Equal("item_2", Find<UITexture>("Drops/UI_ResultDropItem(Clone)/Icon").mainTexture.name);
+			// the server gave the quest's gold and the gold picked up, and the exp of the quest and the goblins
+			status = Singleton<GlobalDataManager>.I.m_Player.status;
+			Assert.Equal(money + 200 + 60, status.money);
+			Assert.Equal(exp + 70, status.exp);
+
+			Do("click UI_ResultGameTypeBase(Clone)/Button OK", "wait 150");
+			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
+		}
+
+		[Fact]
+		public void ThePartyDownOpensTheContinueAndAContinueRevivesForCrystals()
+		{
+			StartQuest(103);
+			int crystal = Singleton<GlobalDataManager>.I.m_Player.status.crystal;
+
+			DefeatTheParty();
+			Do("wait 30");
+			Assert.StartsWith("Revive", DialogText());
+
+			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 10", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
+			Assert.False(Me.IsDead());
+			Assert.Equal(Me.MaxHp, Me.Hp);
+			Assert.Equal(crystal - 50, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
+			Assert.IsType<StageManagerStatePlaying>(Singleton<StageManager>.I.StateContext.CurrentState);
+		}
+
+		[Fact]
+		public void RetiringTheFallenPartyReturnsToTheArea()
+		{
+			StartQuest(103);
+
+			DefeatTheParty();
+			Do("wait 30", "click UI_Dialog(Clone)/Anchor/Button No", "wait 10");
+			Assert.Equal("Return to the title screen.", DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 200");
+			// the failed quest's hint, then the area
+			Assert.NotNull(DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 100");
+
+			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
+		}
+
+		[Fact]
+		public void ThePauseMenuStopsTheBattleAndClosingItResumes()
+		{
+			StartQuest(101);
+
+			Do("click pauseButton", "wait 10");
+			Assert.NotNull(Commands.Find("UI_InGamePauseMenu(Clone)/Anchor/Button Retire"));
+			Assert.Equal(0f, Time.timeScale);
+			Do("click UI_AutoPlayButton(Clone)", "wait 100");
+			Assert.Equal(2, EnemiesStanding);
+
+			Do("click UI_InGamePauseMenu(Clone)/Anchor/Button Close", "wait 10");
+			Assert.Null(Commands.Find("UI_InGamePauseMenu(Clone)"));
+			Assert.Equal(1f, Time.timeScale);
+			Do("wait 200");
+			Assert.Equal(0, EnemiesStanding);
 		}
 	}
 }
