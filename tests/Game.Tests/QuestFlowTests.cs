@@ -41,16 +41,14 @@ namespace Game.Tests
 			return label == null ? null : label.text;
 		}
 
-		/// <summary>The number the HUD's digit sprites under that object show (the lowest digit first).</summary>
-		static int HudNumber(string name)
+		/// <summary>The number the digit sprites under that object show, in the order of the objects (or the lowest digit first).</summary>
+		static int ShownNumber(string name, bool lowestFirst = false)
 		{
-			int value = 0;
-			foreach (Transform digit in Commands.Find(name).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Reverse())
-			{
-				var sprite = digit.GetComponent<exSprite>();
-				value = value * 10 + int.Parse(sprite.atlas.elements[sprite.index].name.Substring("battle_font_".Length));
-			}
-			return value;
+			var digits = Commands.Find(name).transform.Cast<Transform>()
+				.Where(t => t.gameObject.activeSelf && t.GetComponent<exSprite>() != null)
+				.Select(t => t.GetComponent<exSprite>()).Select(sprite => sprite.atlas.elements[sprite.index].name.Substring("battle_font_".Length))
+				.Where(d => d.Length == 1 && char.IsDigit(d[0]));
+			return int.Parse(string.Concat(lowestFirst ? digits.Reverse() : digits));
 		}
 
 		static Player Me { get { return Singleton<CharacterManager>.I.myChara as Player; } }
@@ -72,10 +70,10 @@ namespace Game.Tests
 			Assert.IsType<StageManagerStatePlaying>(Singleton<StageManager>.I.StateContext.CurrentState);
 			Assert.Equal("Swordsman", Me.unit.Card.name);
 			Assert.Equal(2, EnemiesStanding);
-			Assert.Equal(1200, HudNumber("hpspRoot/myCharaHp"));
-			Assert.Equal(1200, HudNumber("hpspRoot/myCharaMaxHp"));
-			Assert.Equal(100, HudNumber("hpspRoot/myCharaMaxSp"));
-			Assert.Equal(Me.DisplaySp, HudNumber("hpspRoot/myCharaSp"));
+			Assert.Equal(1200, ShownNumber("hpspRoot/myCharaHp", true));
+			Assert.Equal(1200, ShownNumber("hpspRoot/myCharaMaxHp", true));
+			Assert.Equal(100, ShownNumber("hpspRoot/myCharaMaxSp", true));
+			Assert.Equal(Me.DisplaySp, ShownNumber("hpspRoot/myCharaSp", true));
 		}
 
 		[Fact]
@@ -150,6 +148,28 @@ namespace Game.Tests
 			Assert.Equal(1f, Time.timeScale);
 			Do("wait 200");
 			Assert.Equal(0, EnemiesStanding);
+		}
+
+		[Fact]
+		public void DamageNumbersAndTheHitCounterAppear()
+		{
+			// the option to add up the hits a target takes in a moment
+			Singleton<GlobalDataManager>.I.m_Config.doAggregateDamage = true;
+			StartQuest(102);
+			var ogre = Singleton<CharacterManager>.I.GetEnemies(false)[0];
+
+			Do("click UI_AutoPlayButton(Clone)");
+			int shown = 0, hits = 0;
+			for (int i = 0; i < 300 && hits == 0; i++)
+			{
+				Do("wait 1");
+				if (shown == 0 && Commands.Find("damageFontRoot/AggregateDamageFont") != null) shown = ShownNumber("AggregateDamageFont/NumbersParent");
+				if (Commands.Find("AggregateDamageFont/HitCounter") != null) hits = ShownNumber("AggregateDamageFont/HitCounter", true);
+			}
+
+			Assert.True(shown > 0);
+			Assert.Equal(2, hits);
+			Assert.True(ogre.MaxHp - ogre.Hp >= shown);
 		}
 	}
 }
