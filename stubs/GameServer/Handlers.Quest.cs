@@ -234,10 +234,41 @@ namespace GameServer
 			}
 
 			var clears = state.Data["questClears"] as JObject ?? (JObject)(state.Data["questClears"] = new JObject());
-			var clear = clears[questId.ToString()] as JObject ?? (JObject)(clears[questId.ToString()] = new JObject { ["count"] = 0, ["bestScore"] = 0 });
+			var clear = clears[questId.ToString()] as JObject ?? (JObject)(clears[questId.ToString()] = new JObject { ["count"] = 0, ["bestScore"] = 0, ["bestRestTime"] = -1 });
 			clear["count"] = (int)clear["count"] + 1;
 			clear["bestScore"] = Math.Max((int)clear["bestScore"], (int?)send["score"] ?? 0);
+			if (quest["gradeBorders"] != null)
+			{
+				result.retRewards.towerAttackRewards = GradeTower(quest, send, destroyed, rewards, clear);
+			}
 			result.userStatus.after = status.ToObject<UserStatusModel.Param>();
+		}
+
+		/// <summary>
+		/// The record of a tower time attack: the floors cleared (all of them when every enemy fell), the
+		/// time left, its grade (one for each of the quest's borders of seconds left that it reached, only
+		/// when the tower was cleared), the same grade for the drops, the items, and whether it beat the
+		/// best time left.
+		/// </summary>
+		static QuestCompleteModel.TowerAttackRewards GradeTower(JObject quest, JObject send, HashSet<int> destroyed, QuestCompleteModel.RewardInfo rewards, JObject clear)
+		{
+			bool allClear = ((JArray)quest["stages"]).SelectMany(st => st["enemies"]).All(e => destroyed.Contains((int)e["id"]));
+			int restTime = (int?)send["restTime"] ?? 0;
+			int grade = allClear ? quest["gradeBorders"].Count(b => restTime >= (int)b * 1000) : 0;
+			var tower = new QuestCompleteModel.TowerAttackRewards
+			{
+				totalFloor = (int)quest["totalFloor"],
+				clearFloor = allClear ? (int)quest["totalFloor"] : (int?)send["clearFloorNum"] ?? 0,
+				allClear = allClear ? 1 : 0,
+				restTime = allClear ? restTime : 0,
+				timeAttackGrade = grade,
+				grade = grade,
+				newRecord = allClear && restTime > (int)clear["bestRestTime"] ? 1 : 0,
+			};
+			if (tower.IsNewRecord) clear["bestRestTime"] = restTime;
+			foreach (var item in rewards.getItems)
+				for (int i = 0; i < item.num; i++) tower.rewards.getItems.Add(item.iId);
+			return tower;
 		}
 
 		/// <summary>Adds items to the player's and answers what was given.</summary>

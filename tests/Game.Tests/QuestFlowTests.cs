@@ -5,9 +5,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class QuestFlowTests : GameTest
+	public class QuestFlowTests : GameTest, System.IDisposable
 	{
 		public QuestFlowTests(ServerFixture fixture) : base(fixture) { }
+
+		public void Dispose() { System.IO.File.AppendAllText("/tmp/wc_exc.txt", string.Join("\n----\n", FrameLoop.Exceptions.Where(e => !e.ToString().Contains("UI_Area")).Select(e => e.ToString()))); }
 
 		/// <summary>
 		/// The start up to the area, then the quest the area's quest list starts: the quest picked,
@@ -170,6 +172,20 @@ namespace Game.Tests
 			Assert.True(shown > 0);
 			Assert.Equal(2, hits);
 			Assert.True(ogre.MaxHp - ogre.Hp >= shown);
+		}
+
+		[Fact]
+		public void ATowerTimeAttackResultShowsItsGrade()
+		{
+			StartQuest(104);
+
+			Do("click UI_AutoPlayButton(Clone)", "wait 600");
+
+			// cleared with more than 50 of its 60 seconds left: the top grade of the tower's six
+			Assert.NotNull(Commands.Find("UI_ResultTowerTimeAttack(Clone)/Anchor/Grade/Texture Grade 6"));
+			Assert.Equal("1", Find<UILabel>("FloorValue/Label Floor").text);
+			Assert.Equal("item_2", Find<UITexture>("Card/UI_ResultDropItem(Clone)/Icon").mainTexture.name);
+			Assert.Equal("drop_frame_6", Find<UISprite>("Card/UI_ResultDropItem(Clone)/Frame").spriteName);
 		}
 	}
 }
