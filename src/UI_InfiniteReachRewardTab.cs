@@ -2,12 +2,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Tab of the infinite dungeon reward screen listing the floor rewards in order; the reward of
-/// the floor the player is at is marked.
+/// Tab of the infinite dungeon reward screen listing the floor rewards in order, each floor with
+/// its reward items; the reward of the floor the player is heading for is marked, and the rewards
+/// of the floors before it show as received.
 /// </summary>
 public class UI_InfiniteReachRewardTab : MonoBehaviour
 {
-	public const float LineHeight = 48f;
+	public const string ItemPrefabPath = "UI/Prefabs/InfiniteDungeon/UI_InfiniteRewardItem";
+	public const float LineHeight = 96f;
+	public const float ItemWidth = 90f;
 
 	[SerializeField]
 	private Transform m_ListRoot;
@@ -25,16 +28,27 @@ public class UI_InfiniteReachRewardTab : MonoBehaviour
 		{
 			return;
 		}
-		for (int i = 0; i < param.rewardStatus.floorRewards.Count; i++)
+		List<InfiniteTopModel.InfiniteFloorRewardInfo> rewards = param.rewardStatus.floorRewards;
+		int current = rewards.FindIndex(r => r.current != 0);
+		for (int i = 0; i < rewards.Count; i++)
 		{
-			InfiniteTopModel.InfiniteFloorRewardInfo reward = param.rewardStatus.floorRewards[i];
-			GameObject line = new GameObject("Reward " + (i + 1));
+			InfiniteTopModel.InfiniteFloorRewardInfo reward = rewards[i];
+			GameObject line = new GameObject("Reward " + reward.floor + "F");
 			line.transform.parent = m_ListRoot;
 			line.transform.localPosition = Vector3.down * LineHeight * i;
 			line.transform.localScale = Vector3.one;
 			UILabel label = line.AddComponent<UILabel>();
-			// The floor being played is marked.
-			label.text = (reward.current != 0 ? "> " : "  ") + (i + 1).ToString();
+			// The floor being played for is marked.
+			label.text = (i == current ? "> " : "  ") + reward.floor + "F";
+			for (int j = 0; j < reward.items.Count; j++)
+			{
+				GameObject obj = Instantiate(Resources.Load(ItemPrefabPath)) as GameObject;
+				obj.transform.parent = line.transform;
+				obj.transform.localPosition = Vector3.right * ItemWidth * (j + 1);
+				obj.transform.localScale = Vector3.one;
+				// The rewards of the floors before the marked one have been received.
+				obj.GetComponent<UI_InfiniteRewardItem>().Open(reward.items[j], current >= 0 && i < current);
+			}
 			m_Lines.Add(line);
 		}
 	}

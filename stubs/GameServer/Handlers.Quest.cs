@@ -1,6 +1,7 @@
 // Stand-in for the game's server: quests. The generate request builds the battle (stages, enemies,
 // monsters and drops) from the seeded quest data; completing a quest records the clear and gives the
-// drops of the defeated enemies, the exp and the gold; continues take crystals; retiring ends the play.
+// drops of the defeated enemies, the exp and the gold (and grades a tower time attack); continues take
+// crystals; retiring ends the play. The infinite dungeon's top tells the floor reached and its rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -88,6 +89,34 @@ namespace GameServer
 				foreach (int userId in send.targetUserIds)
 				{
 					reply.result.userContinueTokens.Add(new QuestGenerateModel.UserContinueToken { userId = userId, continueToken = reply.result.ct });
+				}
+				return reply;
+			});
+
+			server.Handle(InfiniteTopModel.URL, request =>
+			{
+				var reply = new InfiniteTopModel();
+				var dungeon = (JObject)state.Data["infiniteDungeon"];
+				int reached = (int)dungeon["floor"];
+				reply.result.treasureLink = (string)dungeon["treasureLink"] ?? string.Empty;
+				reply.result.rewardStatus.currentFloor = reached + "F";
+				bool marked = false;
+				foreach (JObject floorSeed in (JArray)dungeon["floorRewards"])
+				{
+					var floor = new InfiniteTopModel.InfiniteFloorRewardInfo { floor = (int)floorSeed["floor"] };
+					// the reward the player is heading for: the first floor not reached yet
+					if (!marked && floor.floor > reached)
+					{
+						floor.current = 1;
+						marked = true;
+					}
+					foreach (JObject itemSeed in (JArray)floorSeed["items"])
+					{
+						var item = itemSeed.ToObject<InfiniteTopModel.InfiniteFloorRewardItemInfo>();
+						if (item.type == UI_PresentIcon.IconInfo.Type.Item) item.texturePath = ItemModel.GetImagePath(item.id);
+						floor.items.Add(item);
+					}
+					reply.result.rewardStatus.floorRewards.Add(floor);
 				}
 				return reply;
 			});

@@ -17,24 +17,35 @@ namespace Game.Tests
 		/// </summary>
 		void StartQuest(int questId)
 		{
+			SignIn();
+			var gdm = Singleton<GlobalDataManager>.I;
+			gdm.m_CurrentQuest = new QuestModel.Param { questId = questId, autoMode = (int)QuestModel.Param.Auto.Valid, clearRequirement = "Defeat every enemy" };
+			var request = new QuestGenerateModel.RequestSendForm { qt = QuestGenerateModel.CreateQuestToken(), qid = questId, did = gdm.m_Player.status.deckNo };
+			gdm.m_CurrentGeneratedQuest = Request<QuestGenerateModel.RequestSendForm, QuestGenerateModel>(QuestGenerateModel.addres, request).result;
+			SceneManager.ChangeScene(SceneManager.Scene.InGame);
+			Do("wait 90");
+			Assert.Equal("Clear condition\nDefeat every enemy", DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
+		}
+
+		/// <summary>The start up to the area.</summary>
+		void SignIn()
+		{
 			Game.Start();
 			Do("click Button (btn_start)", "wait 60");
 			// a new player names themselves first (the server keeps the name for the next tests)
 			if (Commands.Find("Input Name") != null)
 				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
 			Do("wait 120");
-			var gdm = Singleton<GlobalDataManager>.I;
-			gdm.m_CurrentQuest = new QuestModel.Param { questId = questId, autoMode = (int)QuestModel.Param.Auto.Valid, clearRequirement = "Defeat every enemy" };
-			var request = new QuestGenerateModel.RequestSendForm { qt = QuestGenerateModel.CreateQuestToken(), qid = questId, did = gdm.m_Player.status.deckNo };
-			QuestGenerateModel reply = null;
-			Singleton<NetworkManager>.I.Request<QuestGenerateModel.RequestSendForm, QuestGenerateModel>(QuestGenerateModel.addres, request, r => reply = r);
+		}
+
+		static T Request<TSend, T>(string url, TSend param) where T : BaseModel
+		{
+			T reply = null;
+			Singleton<NetworkManager>.I.Request<TSend, T>(url, param, r => reply = r);
 			for (int i = 0; i < 10 && reply == null; i++) FrameLoop.Run(1);
 			Assert.Equal(App.Network.Error.None, reply.Error);
-			gdm.m_CurrentGeneratedQuest = reply.result;
-			SceneManager.ChangeScene(SceneManager.Scene.InGame);
-			Do("wait 90");
-			Assert.Equal("Clear condition\nDefeat every enemy", DialogText());
-			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
+			return reply;
 		}
 
 		static string DialogText()
@@ -186,6 +197,30 @@ namespace Game.Tests
 			Assert.Equal("1", Find<UILabel>("FloorValue/Label Floor").text);
 			Assert.Equal("item_2", Find<UITexture>("Card/UI_ResultDropItem(Clone)/Icon").mainTexture.name);
 			Assert.Equal("drop_frame_6", Find<UISprite>("Card/UI_ResultDropItem(Clone)/Frame").spriteName);
+		}
+
+		[Fact]
+		public void TheInfiniteDungeonRewardListsItsItems()
+		{
+			SignIn();
+			// the dungeon's top, and its reward screen opened over the out-game as the dungeon portal does
+			var top = Request<object, InfiniteTopModel>(InfiniteTopModel.URL, new object()).result;
+			var screen = Object.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteReward")) as GameObject;
+			screen.transform.parent = Singleton<UIManager>.I.UIParent.transform;
+			bool closed = false;
+			screen.GetComponent<UI_InfiniteReward>().Open(top, () => closed = true);
+			Do("wait 5");
+
+			Assert.Equal("7F", Find<UILabel>("NoBtnFloor/Label Floor").text);
+			// floor 5's reward was received; floor 10's is the next one, floor 20's after it
+			Assert.Equal("> 10F", Find<UILabel>("Reward 10F").text);
+			Assert.NotNull(Commands.Find("Reward 5F/UI_InfiniteRewardItem(Clone)/m_Complete"));
+			Assert.Equal("item_1", Find<UITexture>("Reward 10F/UI_InfiniteRewardItem(Clone)/m_TextureIcon").mainTexture.name);
+			Assert.Equal(new[] { "×5", "×50" }, Commands.Find("Reward 10F").GetComponentsInChildren<UI_InfiniteRewardItem>().Select(i => i.m_NumLabel.text));
+			Assert.Equal("×100", Find<UILabel>("Reward 20F/UI_InfiniteRewardItem(Clone)/m_NumLabel").text);
+
+			Do("click Button Back");
+			Assert.True(closed);
 		}
 	}
 }
