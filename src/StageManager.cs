@@ -418,12 +418,10 @@ public class StageManager : Singleton<StageManager>
 		}
 	}
 
-	/// <summary>Gives the mission up and goes back to the area map.</summary>
+	/// <summary>Gives the mission up: the stage fails, which tells the server and goes back to the area map.</summary>
 	public void RetireMission()
 	{
-		StateContext.SetState(new StageManagerStateBase(this, State.Retire), true);
-		Cleanup(true);
-		SceneManager.ChangeOutGame(OutGameManager.Scene.Area);
+		StateContext.SetState(new StageManagerStateStageFail(this), true);
 	}
 
 	/// <summary>Removes the stage's objects (and the characters too when isAll).</summary>

@@ -5,11 +5,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class QuestFlowTests : GameTest, System.IDisposable
+	public class QuestFlowTests : GameTest
 	{
 		public QuestFlowTests(ServerFixture fixture) : base(fixture) { }
-
-		public void Dispose() { System.IO.File.AppendAllText("/tmp/wc_exc.txt", string.Join("\n----\n", FrameLoop.Exceptions.Where(e => !e.ToString().Contains("UI_Area")).Select(e => e.ToString()))); }
 
 		/// <summary>
 		/// The start up to the area, then the quest the area's quest list starts: the quest picked,
@@ -221,6 +219,40 @@ namespace Game.Tests
 
 			Do("click Button Back");
 			Assert.True(closed);
+		}
+
+		[Fact]
+		public void RetiringFromThePauseMenuEndsThePlayOnTheServerAndReturnsToTheArea()
+		{
+			StartQuest(101);
+			string qt = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt;
+
+			Do("click pauseButton", "click UI_InGamePauseMenu(Clone)/Anchor/Button Retire", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 200",
+				"click UI_Dialog(Clone)/Anchor/Button OK", "wait 100");
+
+			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
+			// the play is over: the server takes no result for it any more
+			QuestCompleteModel reply = null;
+			Singleton<NetworkManager>.I.Request<QuestCompleteSendParam, QuestCompleteModel>(QuestCompleteModel.URL, new QuestCompleteSendParam(new InGameManager.Result()) { qt = qt }, r => reply = r);
+			for (int i = 0; i < 10 && reply == null; i++) FrameLoop.Run(1);
+			Assert.Equal(App.Network.Error.ERR_QUEST_NOT_OPEN, reply.Error);
+		}
+
+		[Fact]
+		public void AFallenEnemyCountsOnceAndLeavesItsDropsOnce()
+		{
+			StartQuest(101);
+			var goblin = (Monster)Singleton<CharacterManager>.I.GetEnemies(false)[0];
+
+			goblin.Death();
+			goblin.Death();
+			Do("wait 60");
+
+			var result = Singleton<InGameManager>.I.result;
+			Assert.Equal(new[] { 1 }, result.destroyEnemyIds.Select(id => (int)id));
+			Assert.Equal(30, (int)result.gold);
+			Assert.Equal(new[] { 2 }, result.itemIds.Select(id => (int)id));
+			Assert.Empty(Singleton<StageManager>.I.dropItems);
 		}
 	}
 }
