@@ -16,8 +16,8 @@ namespace GameServer
 
 		static void RegisterFriends(Server server, PlayerState state)
 		{
-			var friends = (JObject)state.Data["friends"];
-			Func<string, List<int>> ids = key => friends[key].Select(x => (int)x).ToList();
+			JObject Friends() { return (JObject)state.Data["friends"]; }
+			Func<string, List<int>> ids = key => Friends()[key].Select(x => (int)x).ToList();
 			Func<int> me = () => (int)state.Data["user"]["id"];
 
 			server.Handle(FriendTopModel.URL, request =>
@@ -53,19 +53,19 @@ namespace GameServer
 				else if (ids("follows").Contains(id)) reply.Error = Error.ERR_FRIEND_FOLLOW_ALREADY;
 				else if (ids("follows").Count >= (int)state.Data["status"]["maxFollow"]) reply.Error = Error.ERR_FRIEND_FOLLOW_MAX;
 				else if (Player(state, id) == null) reply.Error = Error.ERR_USER_CODE_NOT_FOUND;
-				else ((JArray)friends["follows"]).Add(id);
+				else ((JArray)Friends()["follows"]).Add(id);
 				return reply;
 			});
 			server.Handle(FriendUnfollowModel.URL, request =>
 			{
 				int id = request.Param<FriendUnfollowSendParam>().friendUserId;
-				friends["follows"] = new JArray(ids("follows").Where(x => x != id));
+				Friends()["follows"] = new JArray(ids("follows").Where(x => x != id));
 				return new FriendUnfollowModel();
 			});
 			server.Handle(FriendDeleteFollowModel.URL, request =>
 			{
 				int id = request.Param<FriendDeleteFollowSendParam>().friendUserId;
-				friends["followers"] = new JArray(ids("followers").Where(x => x != id));
+				Friends()["followers"] = new JArray(ids("followers").Where(x => x != id));
 				return new FriendDeleteFollowModel();
 			});
 
@@ -79,14 +79,14 @@ namespace GameServer
 					return reply;
 				}
 				foreach (int id in send.friendUserIdList)
-					((JArray)friends["messages"]).Add(new JObject { ["from"] = me(), ["to"] = id, ["message"] = send.message, ["createdAt"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm") });
+					((JArray)Friends()["messages"]).Add(new JObject { ["from"] = me(), ["to"] = id, ["message"] = send.message, ["createdAt"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm") });
 				return reply;
 			});
 			// the messages between the player and a friend, newest first
 			server.Handle("ajax/friend/messagedetaillist", request =>
 			{
 				var send = request.Param<UI_Friend.MessageDetailPost>();
-				var talk = friends["messages"].Where(m => ((int)m["from"] == me() && (int)m["to"] == send.friendUserId) || ((int)m["from"] == send.friendUserId && (int)m["to"] == me())).Reverse().ToList();
+				var talk = Friends()["messages"].Where(m => ((int)m["from"] == me() && (int)m["to"] == send.friendUserId) || ((int)m["from"] == send.friendUserId && (int)m["to"] == me())).Reverse().ToList();
 				var reply = new MessageModel();
 				reply.result.pageNumMax = (talk.Count + FriendPageSize - 1) / FriendPageSize;
 				foreach (var m in talk.Skip(send.page * FriendPageSize).Take(FriendPageSize))

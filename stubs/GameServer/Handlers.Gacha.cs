@@ -20,8 +20,8 @@ namespace GameServer
 
 		static void RegisterGacha(Server server, PlayerState state)
 		{
-			if (state.Data["gacha"] is JObject gacha)
-				foreach (var item in (JArray)gacha["items"] ?? new JArray()) ((JArray)state.Data["items"]).Add(item.DeepClone());
+			if (state.Seed["gacha"] is JObject gacha)
+				foreach (var item in (JArray)gacha["items"] ?? new JArray()) ((JArray)state.Seed["items"]).Add(item.DeepClone());
 
 			server.Handle(GachaInfoModel.URL, request =>
 			{

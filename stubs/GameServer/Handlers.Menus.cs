@@ -54,7 +54,7 @@ namespace GameServer
 			});
 
 			// the menu shows the stamp card's button when the server has a card
-			state.Data["user"]["loginStampDispFlag"] = state.Data["loginStamp"] != null;
+			state.Seed["user"]["loginStampDispFlag"] = state.Seed["loginStamp"] != null;
 
 			// the day's login bonus: the day's stamp of the card, given on the day's first look
 			server.Handle(DailyBonusModel.URL, request =>

@@ -14,13 +14,13 @@ namespace GameServer
 
 		static void RegisterShareHouse(Server server, PlayerState state)
 		{
-			var house = (JObject)state.Data["shareHouse"];
+			JObject House() { return (JObject)state.Data["shareHouse"]; }
 			Func<int> now = () => (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
 			server.Handle(ShareHouseStatusModel.URL, request =>
 			{
 				var reply = new ShareHouseStatusModel();
-				reply.result = house["status"].ToObject<ShareHouseStatusModel.Param>();
+				reply.result = House()["status"].ToObject<ShareHouseStatusModel.Param>();
 				reply.result.areaId = request.Param<ShareHouseStatusModel.SendParam>().areaId;
 				return reply;
 			});
@@ -28,9 +28,9 @@ namespace GameServer
 			server.Handle(ShareHouseInviteInfoModel.URL, request =>
 			{
 				var reply = new ShareHouseInviteInfoModel();
-				reply.result.people = house["people"].ToObject<ShareHouseInviteInfoModel.People>();
-				reply.result.people.enablePremiumInvite = house["people"]["items"].Any(p => !(bool)p["have"]);
-				reply.result.renovation = house["renovation"].ToObject<ShareHouseInviteInfoModel.Renovation>();
+				reply.result.people = House()["people"].ToObject<ShareHouseInviteInfoModel.People>();
+				reply.result.people.enablePremiumInvite = House()["people"]["items"].Any(p => !(bool)p["have"]);
+				reply.result.renovation = House()["renovation"].ToObject<ShareHouseInviteInfoModel.Renovation>();
 				return reply;
 			});
 
@@ -39,8 +39,8 @@ namespace GameServer
 			server.Handle(ShareHouseInviteModel.URL, request =>
 			{
 				var send = request.Param<ShareHouseInviteModel.SendParam>();
-				var status = (JObject)house["status"];
-				var people = (JObject)house["people"];
+				var status = (JObject)House()["status"];
+				var people = (JObject)House()["people"];
 				var items = people["items"];
 				var reply = new ShareHouseInviteModel();
 				string waitKey = send.type == 1 ? "premiumInviteAvailableAt" : "inviteAvailableAt";
@@ -70,8 +70,8 @@ namespace GameServer
 			server.Handle(ShareHouseInviteBoostModel.URL, request =>
 			{
 				var send = request.Param<ShareHouseInviteBoostModel.SendParam>();
-				var status = (JObject)house["status"];
-				var people = (JObject)house["people"];
+				var status = (JObject)House()["status"];
+				var people = (JObject)House()["people"];
 				var reply = new ShareHouseInviteBoostModel();
 				if ((int)status["eventMoney"] < send.useMoney)
 				{
@@ -82,15 +82,15 @@ namespace GameServer
 				people["inviteAvailableAt"] = 0;
 				people["premiumInviteAvailableAt"] = 0;
 				reply.result.people = people.ToObject<ShareHouseInviteInfoModel.People>();
-				reply.result.renovation = house["renovation"].ToObject<ShareHouseInviteInfoModel.Renovation>();
+				reply.result.renovation = House()["renovation"].ToObject<ShareHouseInviteInfoModel.Renovation>();
 				return reply;
 			});
 
 			server.Handle(ShareHouseBuyRenovationItemModel.URL, request =>
 			{
 				int id = request.Param<ShareHouseBuyRenovationItemModel.SendParam>().itemId;
-				var status = (JObject)house["status"];
-				var item = house["renovation"]["items"].FirstOrDefault(i => (int)i["id"] == id);
+				var status = (JObject)House()["status"];
+				var item = House()["renovation"]["items"].FirstOrDefault(i => (int)i["id"] == id);
 				var reply = new ShareHouseBuyRenovationItemModel();
 				if (item == null || (bool)item["have"] || (bool)item["isLock"] || (int)status["eventMoney"] < (int)item["money"])
 				{
@@ -106,7 +106,7 @@ namespace GameServer
 			server.Handle(ShareHouseRenovationModel.URL, request =>
 			{
 				var ids = request.Param<ShareHouseRenovationModel.SendParam>().items;
-				var items = house["renovation"]["items"];
+				var items = House()["renovation"]["items"];
 				var chosen = items.Where(i => ids.Contains((int)i["id"])).ToList();
 				var reply = new ShareHouseRenovationModel();
 				if (chosen.Count != ids.Length || chosen.Any(i => !(bool)i["have"]) || chosen.Select(i => (int)i["type"]).Distinct().Count() != chosen.Count)

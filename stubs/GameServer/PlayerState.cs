@@ -18,6 +18,9 @@ namespace GameServer
 			m_NextUserId = (int)seed["user"]["id"];
 		}
 
+		/// <summary>The seed each new player's data is copied from: what the server sets up at its start goes here.</summary>
+		public JObject Seed { get { return m_Seed; } }
+
 		/// <summary>The session of the request being answered (its X-Token; empty before sign-in).</summary>
 		public string Account = string.Empty;
 
