@@ -829,6 +829,13 @@ public partial class Character : StageObject
 			EvaluateHeal(damage.ElementAbsorptValue, damage.IsDrawFont);
 		}
 		int dealt = EvaluateDamageData(damage);
+		// The owner's client decides its character's HP; the others show the same damage.
+		if (CoopManager.IsSynchronize && IsOriginal)
+		{
+			Coop_Model_Damage model = new Coop_Model_Damage(damage);
+			model.dest_object_id = Singleton<StageManager>.I.GetStageObjectId(this);
+			Singleton<CoopManager>.I.SendInGameEventPacketBroadcast<Coop_Model_Damage>(model, true);
+		}
 		DrawDamage(damage);
 		AnyDamageProcess(damage);
 		if (Hp <= 0)
@@ -1106,6 +1113,20 @@ public partial class Character : StageObject
 	{
 		if (status == null || statusAilments == null || IsDead())
 		{
+			return;
+		}
+		// A hit on another member's character: the build-up is its owner's, so the hit goes to
+		// the room (the owner adds it, the others evaluate it).
+		if (CoopManager.IsSynchronize && IsPuppet)
+		{
+			Coop_Model_Status model = new Coop_Model_Status();
+			model.aid = status.AttackId;
+			model.hid = status.HitId;
+			model.sid = status.SkillId;
+			model.atk = status.Attacker != null ? Singleton<StageManager>.I.GetStageObjectId(status.Attacker) : -1;
+			model.iid = status.IsIgnoreDamage;
+			model.dest_object_id = Singleton<StageManager>.I.GetStageObjectId(this);
+			Singleton<CoopManager>.I.SendInGameEventPacketBroadcast<Coop_Model_Status>(model, true);
 			return;
 		}
 		if (!statusAilments.IsFromHit(status))

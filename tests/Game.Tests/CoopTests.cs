@@ -22,8 +22,7 @@ namespace Game.Tests
 		/// <summary>A new player names themselves and opens the co-op portal.</summary>
 		static string[] ToPortal(string name)
 		{
-			return new[] { "click Button (btn_start)", "wait 60", "type Input Name " + name, "click Toggle Agreement",
-				"click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK", "wait 120", "click Button (btn_bottom_portal)", "wait 60" };
+			return NewPlayerToArea(name).Concat(new[] { "click Button (btn_bottom_portal)", "wait 60" }).ToArray();
 		}
 
 		void StartFirst(string name)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -26,19 +27,32 @@ namespace Game.Tests
 			Game = new Commands(Output);
 		}
 
+		const string Title = "click Button (btn_start)", CloseStamp = "click UI_LoginStamp(Clone)/Button Close", CloseDialog = "click UI_Dialog(Clone)/Anchor/Button OK";
+
+		/// <summary>A new player's name entry, terms ticked.</summary>
+		static string[] Naming(string name)
+		{
+			return new[] { "type Input Name " + name, "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK" };
+		}
+
+		/// <summary>The host's commands that take a new player from the title to the area: the name, then the day's login stamp closed with its bonus dialog.</summary>
+		public static string[] NewPlayerToArea(string name)
+		{
+			return new[] { Title, "wait 60" }.Concat(Naming(name)).Concat(new[] { "wait 180", CloseStamp, "wait 60", CloseDialog, "wait 30" }).ToArray();
+		}
+
 		/// <summary>
-		/// From the host's start to the area: a new player names themselves; the login stamp that the area
-		/// shows on the day's first visit is closed, and any bonus dialog after it.
+		/// From the host's start to the area: a new player names themselves (a later run signs straight in);
+		/// the login stamp that the area shows on the day's first visit is closed, and any bonus dialog after it.
 		/// </summary>
 		protected void SignInToArea()
 		{
 			Game.Start();
-			Do("click Button (btn_start)", "wait 60");
-			if (Commands.Find("Input Name") != null)
-				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
+			Do(Title, "wait 60");
+			if (Commands.Find("Input Name") != null) Do(Naming("Hero"));
 			Do("wait 180");
-			if (Commands.Find("UI_LoginStamp(Clone)/Button Close") != null) Do("click UI_LoginStamp(Clone)/Button Close", "wait 60");
-			if (Commands.Find("UI_Dialog(Clone)/Anchor/Button OK") != null) Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
+			if (Commands.Find(CloseStamp.Substring(6)) != null) Do(CloseStamp, "wait 60");
+			if (Commands.Find(CloseDialog.Substring(6)) != null) Do(CloseDialog, "wait 30");
 		}
 
 		/// <summary>Runs host commands, one per line.</summary>

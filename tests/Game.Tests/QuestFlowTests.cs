@@ -15,7 +15,7 @@ namespace Game.Tests
 		/// </summary>
 		void StartQuest(int questId)
 		{
-			SignIn();
+			SignInToArea();
 			var gdm = Singleton<GlobalDataManager>.I;
 			gdm.m_CurrentQuest = new QuestModel.Param { questId = questId, autoMode = (int)QuestModel.Param.Auto.Valid, clearRequirement = "Defeat every enemy" };
 			var request = new QuestGenerateModel.RequestSendForm { qt = QuestGenerateModel.CreateQuestToken(), qid = questId, did = gdm.m_Player.status.deckNo };
@@ -24,17 +24,6 @@ namespace Game.Tests
 			Do("wait 90");
 			Assert.Equal("Clear condition\nDefeat every enemy", DialogText());
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
-		}
-
-		/// <summary>The start up to the area.</summary>
-		void SignIn()
-		{
-			Game.Start();
-			Do("click Button (btn_start)", "wait 60");
-			// a new player names themselves first (the server keeps the name for the next tests)
-			if (Commands.Find("Input Name") != null)
-				Do("type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
-			Do("wait 120");
 		}
 
 		static T Request<TSend, T>(string url, TSend param) where T : BaseModel
@@ -200,7 +189,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheInfiniteDungeonRewardListsItsItems()
 		{
-			SignIn();
+			SignInToArea();
 			// the dungeon's top, and its reward screen opened over the out-game as the dungeon portal does
 			var top = Request<object, InfiniteTopModel>(InfiniteTopModel.URL, new object()).result;
 			var screen = Object.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteReward")) as GameObject;
