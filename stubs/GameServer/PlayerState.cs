@@ -10,12 +10,15 @@ namespace GameServer
 	{
 		readonly JObject m_Seed;
 		readonly Dictionary<string, JObject> m_Accounts = new Dictionary<string, JObject>();
+		readonly HashSet<int> m_OtherPlayerIds = new HashSet<int>();
 		int m_NextUserId;
 
 		PlayerState(JObject seed)
 		{
 			m_Seed = seed;
 			m_NextUserId = (int)seed["user"]["id"];
+			// the other players the seed knows (friends to find and follow) keep their ids
+			foreach (var player in (seed["friends"]?["players"] as JArray) ?? new JArray()) m_OtherPlayerIds.Add((int)player["id"]);
 		}
 
 		/// <summary>The seed each new player's data is copied from: what the server sets up at its start goes here.</summary>
@@ -27,13 +30,17 @@ namespace GameServer
 		/// <summary>The seeded data of the request's player: user, units, weapons, items, areas and quests, changed by the requests.</summary>
 		public JObject Data { get { return Get(Account); } }
 
-		/// <summary>The data of a session's player; each new signed-in player gets a copy of the seed with the next user id.</summary>
+		/// <summary>The data of a session's player; each new signed-in player gets a copy of the seed with the next user id that no other player holds.</summary>
 		public JObject Get(string account)
 		{
 			if (!m_Accounts.TryGetValue(account, out var data))
 			{
 				data = (JObject)m_Seed.DeepClone();
-				if (account.Length > 0) data["user"]["id"] = m_NextUserId++;
+				if (account.Length > 0)
+				{
+					while (m_OtherPlayerIds.Contains(m_NextUserId)) m_NextUserId++;
+					data["user"]["id"] = m_NextUserId++;
+				}
 				m_Accounts[account] = data;
 			}
 			return data;
