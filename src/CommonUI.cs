@@ -182,6 +182,22 @@ public class CommonUI : MonoBehaviour
 		MainDialog.Open(type, Singleton<MessageManager>.I.GetErrorMessage(error), onComplete, false);
 	}
 
+	/// <summary>A request behind the frontal collider: an error shows in a dialog, a success goes to onSuccess.</summary>
+	public void Request<TSend, TModel>(string url, TSend param, Action<TModel> onSuccess) where TModel : BaseModel
+	{
+		FrontalCollider = true;
+		Singleton<NetworkManager>.I.Request<TSend, TModel>(url, param, (TModel ret) =>
+		{
+			FrontalCollider = false;
+			if (ret.Error != App.Network.Error.None)
+			{
+				OpenDialog(Dialog.Type.OK, ret.Error, null);
+				return;
+			}
+			onSuccess(ret);
+		});
+	}
+
 	public void OpenDialogWithTitle(Dialog.Type type, string body, string title, Action<Dialog.Result> onComplete = null, bool isEncoding = false)
 	{
 		MainDialog.Open(type, body, title, onComplete, isEncoding);

@@ -39,7 +39,7 @@ public class UI_AccessoryStorageList : MonoBehaviour
 		var param = new WarehouseListSendParam();
 		param.dataType = WarehouseListSendParam.DetailDataType;
 		param.warehouseId = warehouseId;
-		Send<WarehouseListSendParam, WarehouseListModel>(WarehouseListModel.URL, param, ret =>
+		Singleton<UIManager>.I.CommonUI.Request<WarehouseListSendParam, WarehouseListModel>(WarehouseListModel.URL, param, ret =>
 		{
 			m_StorageAccessories = ret.result.accessoryList;
 			BuildList();
@@ -117,7 +117,7 @@ public class UI_AccessoryStorageList : MonoBehaviour
 	{
 		var param = new WarehouseMoveAccessorySendParam();
 		param.SetupParam(m_IsStorageSide ? m_WarehouseId : m_InventoryId, m_IsStorageSide ? m_InventoryId : m_WarehouseId, accessories);
-		Send<WarehouseMoveAccessorySendParam, WarehouseMoveAccessoryModel>(WarehouseMoveAccessoryModel.URL, param, ret =>
+		Singleton<UIManager>.I.CommonUI.Request<WarehouseMoveAccessorySendParam, WarehouseMoveAccessoryModel>(WarehouseMoveAccessoryModel.URL, param, ret =>
 		{
 			var player = Singleton<GlobalDataManager>.I.m_Player;
 			List<AccessoryModel.Param> storage = m_IsStorageSide ? ret.result.fromWarehouse.accessoryList : ret.result.toWarehouse.accessoryList;
@@ -126,21 +126,6 @@ public class UI_AccessoryStorageList : MonoBehaviour
 			player.RefreshDecks();
 			m_IsMoved = true;
 			BuildList();
-		});
-	}
-
-	private void Send<TSend, TModel>(string url, TSend param, Action<TModel> onSuccess) where TModel : BaseModel
-	{
-		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
-		Singleton<NetworkManager>.I.Request<TSend, TModel>(url, param, (TModel ret) =>
-		{
-			Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
-			if (ret.Error != App.Network.Error.None)
-			{
-				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
-				return;
-			}
-			onSuccess(ret);
 		});
 	}
 

@@ -482,7 +482,7 @@ public partial class UI_WeaponEditList : MonoBehaviour
 		var param = new DeckCombineWeaponSendParam();
 		param.uwId = baseWeapon.uwId;
 		param.SetMaterialUwIds(materials);
-		Send<DeckCombineWeaponSendParam, DeckCombineWeaponModel>(DeckCombineWeaponModel.URL, param, ret =>
+		Singleton<UIManager>.I.CommonUI.Request<DeckCombineWeaponSendParam, DeckCombineWeaponModel>(DeckCombineWeaponModel.URL, param, ret =>
 		{
 			var player = Singleton<GlobalDataManager>.I.m_Player;
 			var materialIds = materials.Select(m => m.uwId).ToList();
@@ -508,7 +508,7 @@ public partial class UI_WeaponEditList : MonoBehaviour
 		var param = new DeckCompoWeaponSendParam();
 		param.uwId = weapon.uwId;
 		param.up = 1;
-		Send<DeckCompoWeaponSendParam, DeckCompoWeaponModel>(DeckCompoWeaponModel.URL, param, ret =>
+		Singleton<UIManager>.I.CommonUI.Request<DeckCompoWeaponSendParam, DeckCompoWeaponModel>(DeckCompoWeaponModel.URL, param, ret =>
 		{
 			ReplaceWeapon(ret.result.weapon);
 			Singleton<GlobalDataManager>.I.m_Player.status.money = ret.result.money;
@@ -526,7 +526,7 @@ public partial class UI_WeaponEditList : MonoBehaviour
 			return;
 		}
 		var param = WeaponCustomLockModel.PostData.Create(weapon, slotIndex);
-		Send<WeaponCustomLockModel.PostData, WeaponCustomLockModel>(WeaponCustomLockModel.URL, param, ret =>
+		Singleton<UIManager>.I.CommonUI.Request<WeaponCustomLockModel.PostData, WeaponCustomLockModel>(WeaponCustomLockModel.URL, param, ret =>
 		{
 			WeaponModel.Param locked = ret.result != null && ret.result.weapon != null ? ret.result.weapon : null;
 			if (locked != null)
@@ -547,7 +547,7 @@ public partial class UI_WeaponEditList : MonoBehaviour
 		int to = IsStorage() ? m_InventoryId : m_WarehouseId;
 		var param = new WarehouseMoveWeaponSendParam();
 		param.SetupParam(from, to, weapons);
-		Send<WarehouseMoveWeaponSendParam, WarehouseMoveWeaponModel>(WarehouseMoveWeaponModel.URL, param, ret =>
+		Singleton<UIManager>.I.CommonUI.Request<WarehouseMoveWeaponSendParam, WarehouseMoveWeaponModel>(WarehouseMoveWeaponModel.URL, param, ret =>
 		{
 			var player = Singleton<GlobalDataManager>.I.m_Player;
 			List<WeaponModel.Param> fromList = IsStorage() ? m_StorageWeapons : player.stockWeapons;
@@ -594,21 +594,6 @@ public partial class UI_WeaponEditList : MonoBehaviour
 			stock[index] = weapon;
 		}
 		Singleton<GlobalDataManager>.I.m_Player.RefreshDecks();
-	}
-
-	private void Send<TSend, TModel>(string url, TSend param, Action<TModel> onSuccess) where TModel : BaseModel
-	{
-		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
-		Singleton<NetworkManager>.I.Request<TSend, TModel>(url, param, (TModel ret) =>
-		{
-			Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
-			if (ret.Error != App.Network.Error.None)
-			{
-				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
-				return;
-			}
-			onSuccess(ret);
-		});
 	}
 
 	public void Close()

@@ -43,16 +43,14 @@ namespace GameServer
 				int before = (int)sheet["lineCurrentNum"];
 				var rewards = new QuestCompleteModel.RewardInfo();
 				var lineRewards = (JArray)sheet["lineRewards"];
-				var presents = (JArray)state.Data["presents"];
 				for (int i = before; i < lines && i < lineRewards.Count; i++)
 				{
 					// the reward waits in the present box
 					int money = (int)lineRewards[i]["money"];
 					rewards.getMoney += money;
-					presents.Add(new JObject { ["id"] = NextId(presents, "id"), ["type"] = (int)PresentModel.Param.TypeIndex.Money, ["val"] = "0", ["name"] = lineRewards[i]["rewardName"], ["num"] = money, ["message"] = "Bingo line " + (i + 1), ["limitDate"] = "" });
+					AddPresent(state, new JObject { ["type"] = (int)PresentModel.Param.TypeIndex.Money, ["val"] = "0", ["name"] = lineRewards[i]["rewardName"], ["num"] = money }, "Bingo line " + (i + 1));
 					lineRewards[i]["achieved"] = 1;
 				}
-				state.Data["status"]["presentNum"] = presents.Count;
 				sheet["lineCurrentNum"] = lines;
 				var info = SheetInfo(sheet);
 				info.isPlayBingoEffect = lines > before;

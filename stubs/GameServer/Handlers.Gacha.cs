@@ -153,7 +153,7 @@ namespace GameServer
 				{
 					order.iId = RuneItemIdBase + cId;
 					result.presentItems.Add(new GachaExeModel.PresentItem { iId = order.iId, name = picked["name"] + " Rune", rar = (int)picked["rarity"] });
-					status["presentNum"] = ((int?)status["presentNum"] ?? 0) + 1;
+					AddPresent(state, new JObject { ["type"] = (int)PresentModel.Param.TypeIndex.Item, ["val"] = order.iId.ToString(), ["name"] = picked["name"] + " Rune", ["num"] = 1 }, "Gacha");
 				}
 				else
 				{

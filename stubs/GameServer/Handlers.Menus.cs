@@ -129,6 +129,18 @@ namespace GameServer
 			});
 		}
 
+		/// <summary>Puts a reward (type, val, name, num) in the player's present box, with its message.</summary>
+		static void AddPresent(PlayerState state, JObject reward, string message)
+		{
+			var presents = (JArray)state.Data["presents"];
+			var present = new JObject { ["id"] = NextId(presents, "id") };
+			present.Merge(reward);
+			present["message"] = message;
+			present["limitDate"] = "";
+			presents.Add(present);
+			state.Data["status"]["presentNum"] = presents.Count;
+		}
+
 		static void GivePresent(PresentModel.Param present, PlayerState state, PresentReceiveModel.Param result)
 		{
 			var status = (JObject)state.Data["status"];
@@ -184,7 +196,6 @@ namespace GameServer
 			if ((string)card["lastDay"] != today && given < stamps.Count)
 			{
 				var stamp = stamps[given];
-				var presents = (JArray)state.Data["presents"];
 				var stampType = (LoginStampModel.LoginStampInfo.TypeIndex)(int)stamp["type"];
 				var presentType = stampType == LoginStampModel.LoginStampInfo.TypeIndex.Gold ? PresentModel.Param.TypeIndex.Money
 					: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Crystal ? PresentModel.Param.TypeIndex.Crystal
@@ -193,10 +204,9 @@ namespace GameServer
 					: PresentModel.Param.TypeIndex.Item;
 				var info = stamp.ToObject<LoginStampModel.LoginStampInfo>();
 				string val = presentType == PresentModel.Param.TypeIndex.Item ? info.iId.ToString() : presentType == PresentModel.Param.TypeIndex.Weapon ? info.wId.ToString() : "0";
-				presents.Add(new JObject { ["id"] = NextId(presents, "id"), ["type"] = (int)presentType, ["val"] = val, ["name"] = stamp["name"], ["num"] = info.Num, ["message"] = "Login stamp", ["limitDate"] = "" });
+				AddPresent(state, new JObject { ["type"] = (int)presentType, ["val"] = val, ["name"] = stamp["name"], ["num"] = info.Num }, "Login stamp");
 				card["given"] = ++given;
 				card["lastDay"] = today;
-				state.Data["status"]["presentNum"] = presents.Count;
 				result.getLoginBonus.name = (string)stamp["name"];
 			}
 			result.totalStampCount = given - 1;

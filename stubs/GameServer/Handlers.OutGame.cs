@@ -66,20 +66,5 @@ namespace GameServer
 				return reply;
 			});
 		}
-
-		/// <summary>Puts a reward among the player's presents.</summary>
-		static void AddPresent(PlayerState state, JObject reward, string message)
-		{
-			var presents = state.Data["presents"] as JArray;
-			if (presents == null) state.Data["presents"] = presents = new JArray();
-			int id = 1;
-			foreach (var p in presents) id = Math.Max(id, int.Parse((string)p["id"]) + 1);
-			var present = (JObject)reward.DeepClone();
-			present["id"] = id.ToString();
-			present["message"] = message;
-			present["limitDate"] = "";
-			presents.Add(present);
-			state.Data["status"]["presentNum"] = presents.Count;
-		}
 	}
 }

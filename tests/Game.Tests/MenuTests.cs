@@ -12,12 +12,6 @@ namespace Game.Tests
 
 		protected MenuTest(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
 
-		/// <summary>From the host's start to the area: the first run names the player, later runs sign straight in.</summary>
-		protected void SignIn()
-		{
-			SignInToArea();
-		}
-
 		protected void OpenMenu(string button)
 		{
 			Do("click Button Menu", "click " + button, "wait 10");
@@ -42,7 +36,7 @@ namespace Game.Tests
 		[Fact]
 		public void PresentsAreReceivedOneAndAllSortedAndPaged()
 		{
-			SignIn();
+			SignInToArea();
 			var player = Singleton<GlobalDataManager>.I.m_Player;
 			int money = player.status.money;
 			OpenMenu("Button (Present) CommonMenu");
@@ -91,7 +85,7 @@ namespace Game.Tests
 		[Fact]
 		public void OptionsKeepTheVolumeAndGraphicsAndReportTheGraphicsToTheServer()
 		{
-			SignIn();
+			SignInToArea();
 			OpenMenu("Button (Option) CommonMenu");
 			Do("click Button Sound");
 			Find<UISlider>("BGM/Slider").value = 0.25f;
@@ -101,7 +95,7 @@ namespace Game.Tests
 			Assert.Null(Commands.Find("UI_Option(Clone)"));
 
 			FrameLoop.Reset();
-			SignIn();
+			SignInToArea();
 			OpenMenu("Button (Option) CommonMenu");
 			Do("click Button Sound");
 			Assert.Equal(0.25f, Find<UISlider>("BGM/Slider").value);
@@ -115,7 +109,7 @@ namespace Game.Tests
 		[Fact]
 		public void TodaysStampIsGivenAndItsRewardWaitsInThePresentBox()
 		{
-			SignIn();
+			SignInToArea();
 			OpenMenu("Button (Stamp) CommonMenu");
 
 			var stamped = Object.FindObjectsOfType<UI_LoginStampItem>().Where(i => i.transform.Find("Stamp").gameObject.activeSelf).ToList();
@@ -134,7 +128,7 @@ namespace Game.Tests
 		[Fact]
 		public void AFriendIsFoundFollowedUnfollowedAndSentAMessage()
 		{
-			SignIn();
+			SignInToArea();
 			OpenMenu("Button (Friend) CommonMenu");
 			Do("wait 50", "click Top/Button Search", "click Button Search Name", "wait 20", "type SearchPanel/Dialog/Input ali", "click SearchPanel/Dialog/Button Search", "wait 30");
 			Assert.Equal("Alice", Text("UI_FriendListItem0/Label Name"));
@@ -162,7 +156,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndPhoto()
 		{
-			SignIn();
+			SignInToArea();
 			// as the area menu's monster book button does
 			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.MonsterBook, true);
 			Do("wait 60");
@@ -195,7 +189,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheGalleryOpensAnIllustration()
 		{
-			SignIn();
+			SignInToArea();
 			// as the town's gallery building opens it (TownManager.OpenIllustrationGallery)
 			var obj = Object.Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
 			obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
@@ -224,7 +218,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALineOfClearedSquaresGivesItsReward()
 		{
-			SignIn();
+			SignInToArea();
 			// the event's sheet, in the menu's window slot
 			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMission>().Open(1, null);
 			Do("wait 30");
@@ -251,7 +245,7 @@ namespace Game.Tests
 		/// <summary>The share house of the area: the map's balloons and buttons as the area scene holds them, and its status as the area reads it.</summary>
 		void OpenShareHouse()
 		{
-			SignIn();
+			SignInToArea();
 			var map = ((UI_Area)Singleton<OutGameManager>.I.CurrentGroup).m_MapInfo;
 			map.m_AreaBalloon = new GameObject("AreaBalloon").AddComponent<UI_AreaBalloonManager>();
 			map.m_Buttons = new GameObject("Buttons");
