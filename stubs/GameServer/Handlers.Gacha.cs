@@ -20,8 +20,8 @@ namespace GameServer
 
 		static void RegisterGacha(Server server, PlayerState state)
 		{
-			if (state.Data["gacha"] is JObject gacha)
-				foreach (var item in (JArray)gacha["items"] ?? new JArray()) ((JArray)state.Data["items"]).Add(item.DeepClone());
+			if (state.Seed["gacha"] is JObject gacha)
+				foreach (var item in (JArray)gacha["items"] ?? new JArray()) ((JArray)state.Seed["items"]).Add(item.DeepClone());
 
 			server.Handle(GachaInfoModel.URL, request =>
 			{
@@ -153,7 +153,7 @@ namespace GameServer
 				{
 					order.iId = RuneItemIdBase + cId;
 					result.presentItems.Add(new GachaExeModel.PresentItem { iId = order.iId, name = picked["name"] + " Rune", rar = (int)picked["rarity"] });
-					status["presentNum"] = ((int?)status["presentNum"] ?? 0) + 1;
+					AddPresent(state, new JObject { ["type"] = (int)PresentModel.Param.TypeIndex.Item, ["val"] = order.iId.ToString(), ["name"] = picked["name"] + " Rune", ["num"] = 1 }, "Gacha");
 				}
 				else
 				{
