@@ -1849,8 +1849,14 @@ public partial class Character : StageObject
 		SensorArea.radius = GetSensorRadius() + SensorUpValueForSneak;
 	}
 
+	/// <summary>Switches the weapon form (sub type) a player fights with, as its owner's client reported it.</summary>
 	public void ChaingeSubWeaponType(int subWeaponType, bool isPlayEffect, int level)
 	{
+		Player player = this as Player;
+		if (player != null)
+		{
+			player.CurrentWeaponSubType = subWeaponType;
+		}
 	}
 
 	public void ChaingeSubWeaponTypePlayEffect(int subWeaponType, bool isPlayEffect, int level)
