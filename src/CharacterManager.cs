@@ -355,7 +355,7 @@ public class CharacterManager : Singleton<CharacterManager>
 		return monster;
 	}
 
-	/// <summary>Pops a stage enemy: the monster class its id names (Monster_&lt;id&gt;), or a plain Monster, with the enemy AI of its data when it has one.</summary>
+	/// <summary>Pops a stage enemy: the monster class its id names (Monster_&lt;id&gt;), or a part or a plain Monster, with the enemy AI of its data when it has one.</summary>
 	public Monster PopEnemy(InGameManager.Enemy enemy, Vector3 pos, Quaternion rot)
 	{
 		int monsterId = (int)enemy.param.monsterId;
@@ -367,7 +367,7 @@ public class CharacterManager : Singleton<CharacterManager>
 		Type type = Type.GetType("Monster_" + monsterId);
 		if (type == null || !typeof(Monster).IsAssignableFrom(type))
 		{
-			type = typeof(Monster);
+			type = Monster.IsPartsMonster(monsterId) ? typeof(PartsMonster) : typeof(Monster);
 		}
 		Monster monster = go.AddComponent(type) as Monster;
 		EnemyAIController ai = monster.HasAI() ? go.AddComponent<EnemyAIController>() : null;

@@ -8,5 +8,7 @@ public static class InGameRefer
 		public const int Boss_KeyOn = 1;
 		public const int AIChange_Boss = 2;
 		public const int AIChange_Member = 3;
+		/// <summary>Popped by the monster of its group and cluster (PopEnemyParam), not at the stage's start.</summary>
+		public const int Pop = 6;
 	}
 }

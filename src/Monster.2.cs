@@ -202,6 +202,7 @@ public partial class Monster : Character, ICatchable
 		}
 		statusAilments = new StatusAilments(defence.StatusAilmentsBlock, defence.StatusDebuffBlock);
 		SetupBehaviour();
+		SetupDataBehaviours();
 		SetupHpBar();
 	}
 
@@ -351,6 +352,39 @@ public partial class Monster : Character, ICatchable
 	public int GetEnemySkillId_Death()
 	{
 		return GetEnemySkillId(12);
+	}
+
+	/// <summary>
+	/// Adds the behaviours that the monster's data names to those of its class, and keeps the ones
+	/// the monster reads by field.
+	/// </summary>
+	protected void SetupDataBehaviours()
+	{
+		if (monsterData == null || monsterData.behaviours == null)
+		{
+			return;
+		}
+		foreach (int type in monsterData.behaviours)
+		{
+			if (!HasBehaviour((MonsterBehaviour.BehaviourType)type))
+			{
+				CreateBehaviour((MonsterBehaviour.BehaviourType)type);
+			}
+		}
+		behaviourQTE = GetBehaviour(MonsterBehaviour.BehaviourType.QTE) as MonsterBehaviourQTE;
+		behaviourAtkSpeed = GetBehaviour(MonsterBehaviour.BehaviourType.AtkSpeed) as MonsterBehaviourAtkSpeed;
+		behaviourMoveSpeed = GetBehaviour(MonsterBehaviour.BehaviourType.MoveSpeed) as MonsterBehaviourMoveSpeed;
+		behaviourStageChange = GetBehaviour(MonsterBehaviour.BehaviourType.StageChange) as MonsterBehaviourStageChange;
+		behaviourAvoidInstantDeath = GetBehaviour(MonsterBehaviour.BehaviourType.AvoidInstantDeath) as MonsterBehaviourAvoidInstantDeath;
+	}
+
+	/// <summary>Action event: a stage-change monster takes the party on to its next stage.</summary>
+	public void StageChange()
+	{
+		if (behaviourStageChange != null)
+		{
+			behaviourStageChange.StageChange();
+		}
 	}
 
 	/// <summary>The stage a stage-change monster sends the party to (its data's stage id).</summary>
@@ -530,6 +564,35 @@ public partial class Monster : Character, ICatchable
 	//-------------------------------------------------------------------------------------
 	// Parts, pops and pairs
 
+	/// <summary>Whether the monster of the id is a part of another (its data names the partial behaviour).</summary>
+	public static bool IsPartsMonster(int monsterId)
+	{
+		MonsterTable.Data data = MonsterTable.Get(monsterId);
+		return data != null && data.param.behaviours != null && data.param.behaviours.Contains((int)MonsterBehaviour.BehaviourType.Partial);
+	}
+
+	/// <summary>
+	/// Pops the parts of the monster: the enemies of its stage and group that it pops, whose monster
+	/// is a part, each joined to it by the pop of its cluster offset.
+	/// </summary>
+	public void PopParts()
+	{
+		InGameManager.Stage stage = Singleton<StageManager>.I.CurrentStage;
+		if (stage == null || stageEnemyData == null)
+		{
+			return;
+		}
+		foreach (InGameManager.Enemy enemy in stage.enemies)
+		{
+			if (enemy.data.appear == InGameRefer.EnemyAppearType.Pop && enemy.data.group == stageEnemyData.data.group && IsPartsMonster((int)enemy.param.monsterId))
+			{
+				PopEnemyParam param = GetPopEnemyParam(enemy.data.clusterId - stageEnemyData.data.clusterId);
+				param.SetTransform(myTransform);
+				param.PopEnemy();
+			}
+		}
+	}
+
 	/// <summary>Becomes a part of a parent monster, attached to its node.</summary>
 	public virtual bool SetParentMonster(Monster parent, Transform parentTransform)
 	{
@@ -570,6 +633,7 @@ public partial class Monster : Character, ICatchable
 		}
 		PopEnemyParam created = gameObject.AddComponent<PopEnemyParam>();
 		created.Setup(this, key);
+		created.SetPopEnemyData();
 		return created;
 	}
 

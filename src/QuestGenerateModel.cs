@@ -1891,6 +1891,7 @@ public class QuestGenerateModel : BaseModel
 		public int weaponClass;
 		public int weaponSubId;
 		public int blockType;
+		public List<int> behaviours = new List<int>(); // ビヘイビア (MonsterBehaviour.BehaviourType), 怒りと旋回のほかに
 		public List<MonsterAdviceParam> adviceInfo = new List<MonsterAdviceParam>(); // モンスター専用アドバイス.
 
 		public int darkBlock { get { return bb; } }

@@ -256,6 +256,7 @@ public class StageManager : Singleton<StageManager>
 		{
 			OnPopEnemy(monster);
 		}
+		monster.PopParts();
 		return monster;
 	}
 
@@ -314,7 +315,7 @@ public class StageManager : Singleton<StageManager>
 		}
 		foreach (InGameManager.Enemy enemy in stage.enemies)
 		{
-			if (!enemy.isPopComplete)
+			if (!enemy.isPopComplete && enemy.data.appear != InGameRefer.EnemyAppearType.Pop)
 			{
 				SpawnEnemy(enemy, GetEnemySpawnPoint(enemy.spawnPointId));
 			}

@@ -252,6 +252,70 @@ namespace Game.Tests
 			Assert.False(((EnemyAIController)stage.Monster.controller).aiRuntimeController.GetBool("isAngry"));
 		}
 
+		/// <summary>The quest with its slime made monster 3 of the given behaviours, and more enemies and stages.</summary>
+		static string QuestWith(string behaviours, string enemies = "", string stages = "")
+		{
+			return BattleStage.Quest
+				.Replace(@"""monsterId"": 1, ""hp"": 3000", @"""monsterId"": 3, ""hp"": 3000")
+				.Replace(@"{""id"": 1, ""spawnId"": 1, ""smonId"": 1}", @"{""id"": 1, ""spawnId"": 1, ""smonId"": 1, ""group"": 1, ""clusterId"": 10, ""val1"": 2}" + enemies)
+				.Replace(@"""stageDatas"": [", @"""monsters"": [{""id"": 3, ""name"": ""Chaser"", ""behaviours"": [" + behaviours + @"]}, {""id"": 4, ""name"": ""Horn"", ""behaviours"": [1]}], ""stageDatas"": [" + stages);
+		}
+
+		[Fact]
+		public void AChasingMonsterCannotBeAimedAt()
+		{
+			var stage = BattleStage.Open(QuestWith("8"));
+
+			Assert.True(stage.Monster.HasBehaviour(MonsterBehaviour.BehaviourType.Chase));
+			Assert.False(stage.Monster.IsTargetable);
+			Assert.DoesNotContain(stage.Monster, Singleton<StageManager>.I.targetableObjects);
+		}
+
+		[Fact]
+		public void AStageChangeMonsterTakesThePartyToItsNextStage()
+		{
+			var stage = BattleStage.Open(QuestWith("6", stages: @"{""stageId"": 2, ""mapId"": 1,
+				""stageEnemies"": [{""id"": 5, ""spawnId"": 1, ""smonId"": 2}],
+				""stageEnemyParams"": [{""smonId"": 2, ""monsterId"": 2, ""hp"": 900}]}, "));
+
+			// the action event of its stage change
+			stage.Monster.gameObject.SendMessage("StageChange");
+			FrameLoop.Run(5);
+
+			Assert.Equal(2, stage.Manager.currentStageId);
+			var enemies = Singleton<CharacterManager>.I.GetEnemies(false);
+			Assert.Single(enemies);
+			Assert.Equal(900, enemies[0].Hp);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void ABossPartTakesItsOwnDamageAndFallsWithTheBoss()
+		{
+			// the horn: a part the boss pops at its cluster offset 1
+			var stage = BattleStage.Open(QuestWith("", @", {""id"": 2, ""spawnId"": 1, ""smonId"": 2, ""appear"": 6, ""group"": 1, ""clusterId"": 11, ""val1"": 1, ""val2"": 1}")
+				.Replace(@"""level"": 1}]", @"""level"": 1}, {""smonId"": 2, ""monsterId"": 4, ""hp"": 800, ""def"": 50}]"));
+			var boss = stage.Monster;
+			var part = Singleton<CharacterManager>.I.GetEnemies(false).Find(c => c != boss) as PartsMonster;
+			Assert.NotNull(part);
+			Assert.Contains(part, boss.GetPartialMonsters());
+			boss.TargetRotate = boss.myTransform.rotation = Quaternion.LookRotation(Vector3.forward);
+
+			Tap(stage);
+
+			// the boss is hit from behind; a part takes no back attack
+			Assert.Equal(3000 - (int)(420 * 1.25f - 25), boss.Hp);
+			Assert.Equal(800 - 395, part.Hp);
+
+			// a lethal hit's death
+			boss.Death();
+			FrameLoop.Run(1);
+
+			Assert.True(boss.IsDead());
+			Assert.True(part.IsDead());
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
 		[Fact]
 		public void AMonsterWhoseHpRunsOutDies()
 		{
