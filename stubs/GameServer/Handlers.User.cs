@@ -54,6 +54,20 @@ namespace GameServer
 				return reply;
 			});
 
+			server.Handle(TutorialPresentRequestModel.URL, request =>
+			{
+				// each present that is ready (1) is taken (2)
+				var presents = (JObject)state.Data["tutorialPresent"];
+				foreach (JProperty present in presents.Properties())
+				{
+					if ((int)present.Value == 1)
+					{
+						present.Value = 2;
+					}
+				}
+				return new TutorialPresentModel { result = presents.ToObject<TutorialPresentModel.Param>() };
+			});
+
 			server.Handle(DeckAllListModel.URL, request =>
 			{
 				var reply = new DeckAllListModel();

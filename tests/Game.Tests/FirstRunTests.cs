@@ -43,6 +43,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFirstNameEarnsATutorialPresentThatTheAreaHandsOver()
+		{
+			Game.Start();
+			Do(NewPlayerToArea("Hero"));
+
+			Assert.Equal("UI_tutorialbonus_name", Find<UITexture>("UI_TutorialPresentDialog(Clone)/Anchor/Texture Top").mainTexture.name);
+			Assert.Equal("UI_tutorialbonus_name_on", Find<UITexture>("UI_TutorialPresentDialog(Clone)/Anchor/Texture Sub0").mainTexture.name);
+			Assert.Equal("UI_tutorialbonus_levelup_off", Find<UITexture>("UI_TutorialPresentDialog(Clone)/Anchor/Texture Sub1").mainTexture.name);
+
+			Do("click UI_TutorialPresentDialog(Clone)/Anchor/Button OK", "wait 30");
+
+			Assert.Null(Commands.Find("UI_TutorialPresentDialog(Clone)"));
+			// the server's state: taken
+			Assert.Equal(2, Singleton<GlobalDataManager>.I.m_Player.tutorialPresent.updateUserName);
+		}
+
+		[Fact]
 		public void WithoutTheTermsTickedTheNameIsNotSent()
 		{
 			Game.Start();
