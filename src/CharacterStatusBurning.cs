@@ -4,13 +4,12 @@ using UnityEngine;
 /// 火炎: burns the owner every second for a share of the attacker's attack (statVal1 in 0.1%),
 /// for statVal2 seconds (10 s by default), tinting it red.
 /// </summary>
-public class CharacterStatusBurning : CharacterStatusSpaceTimeEffectBase
+public class CharacterStatusBurning : CharacterStatusSlipDamage
 {
 	protected const int BURNING_EFFECT_ID = 25;
 	protected static readonly Color statusColor = new Color(1f, 0.35f, 0.2f, 1f);
 
 	protected Character attacker;
-	protected int damageValue;
 	protected float effectTime;
 
 	protected virtual Refer.Status BurningStatus { get { return Refer.Status.Burning; } }
@@ -60,20 +59,6 @@ public class CharacterStatusBurning : CharacterStatusSpaceTimeEffectBase
 	protected override float GetEffectTime()
 	{
 		return effectTime > 0f ? effectTime : GetDefaultTime();
-	}
-
-	protected override float GetSpaceTime()
-	{
-		return 1f;
-	}
-
-	protected override DamageData CreateDamageData()
-	{
-		AttackCollision.Attack attack = new AttackCollision.Attack();
-		attack.AttackValue = damageValue;
-		DamageData damage = new DamageData();
-		damage.Setup(attack, null, -1, owner.defence, null, false, true, false, DamageFontBase.ColorType.Judgment, true, StatusAdder);
-		return damage;
 	}
 
 	protected override void OnDestroy()

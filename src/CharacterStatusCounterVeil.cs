@@ -3,35 +3,11 @@ using UnityEngine;
 
 /// <summary>
 /// カウンターの衣: whoever hits the owner is struck back at once with the attack row after this
-/// hit; effect num0 on the owner, num0+1 on each counter.
+/// hit; effect num0 on the owner, num0+1 on each counter. Set up like the flame veil.
 /// </summary>
-public class CharacterStatusCounterVeil : CharacterStatus
+public class CharacterStatusCounterVeil : CharacterStatusFlameVeil
 {
-	public static void GetEffectIds(QuestGenerateModel.Attack.HitInfo hitInfo, List<int> set)
-	{
-		if (0 < hitInfo.num0)
-		{
-			set.Add(hitInfo.num0);
-			set.Add(hitInfo.num0 + 1);
-		}
-	}
-
-	public static void GetSeNameList(QuestGenerateModel.Attack.HitInfo hitInfo, List<string> o_seNameList)
-	{
-		string seName = GetSeName(hitInfo.statGain);
-		if (!string.IsNullOrEmpty(seName))
-		{
-			o_seNameList.Add(seName);
-		}
-	}
-
-	protected virtual Refer.Status VeilStatus { get { return Refer.Status.CounterVeil; } }
-
-	public override void Setup(Character owner, AttackTable.HitData hit)
-	{
-		base.Setup(owner, hit, hit.num0 > 0 ? hit.num0 : -1);
-		statusId = (int)VeilStatus;
-	}
+	protected override Refer.Status VeilStatus { get { return Refer.Status.CounterVeil; } }
 
 	public override int OnDamage(DamageData damageData)
 	{
@@ -76,24 +52,12 @@ public class CharacterStatusCounterVeil : CharacterStatus
 			}
 			ac.isForcedCutSpAdd = true;
 			target.BeHurt(target.GetWeakPointTransform(null).gameObject, ac);
-			if (hit.num0 > 0 && Singleton<EffectManager>.IsValid())
-			{
-				Singleton<EffectManager>.I.Create(hit.num0 + 1, target.statusTransform);
-			}
+			PlayTriggerEffect(target.statusTransform);
 			any = true;
 		}
 		if (any)
 		{
-			string seName = GetSeName(hit.statGain);
-			if (!string.IsNullOrEmpty(seName))
-			{
-				Singleton<SoundManager>.I.PlaySplitSE(seName);
-			}
+			PlayTriggerSe();
 		}
-	}
-
-	public override bool IsBad()
-	{
-		return false;
 	}
 }

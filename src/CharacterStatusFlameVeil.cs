@@ -1,30 +1,11 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// 炎の衣: the owner wears flames (effect num0). Whoever hits it catches fire from the hit row of
 /// this status (burning by its statVal1 and statVal2); num0+1 flares on each catch.
 /// </summary>
-public class CharacterStatusFlameVeil : CharacterStatus
+public class CharacterStatusFlameVeil : CharacterStatusTriggerEffect
 {
-	public static void GetEffectIds(QuestGenerateModel.Attack.HitInfo hitInfo, List<int> set)
-	{
-		if (0 < hitInfo.num0)
-		{
-			set.Add(hitInfo.num0);
-			set.Add(hitInfo.num0 + 1);
-		}
-	}
-
-	public static void GetSeNameList(QuestGenerateModel.Attack.HitInfo hitInfo, List<string> o_seNameList)
-	{
-		string seName = GetSeName(hitInfo.statGain);
-		if (!string.IsNullOrEmpty(seName))
-		{
-			o_seNameList.Add(seName);
-		}
-	}
-
 	protected virtual Refer.Status VeilStatus { get { return Refer.Status.FlameVeil; } }
 
 	public override void Setup(Character owner, AttackTable.HitData hit)
@@ -52,24 +33,7 @@ public class CharacterStatusFlameVeil : CharacterStatus
 		if (target.SetupBurning(hit, owner) != null)
 		{
 			PlayTriggerEffect(target.statusTransform);
-			string seName = GetSeName(hit.statGain);
-			if (!string.IsNullOrEmpty(seName))
-			{
-				Singleton<SoundManager>.I.PlaySplitSE(seName);
-			}
+			PlayTriggerSe();
 		}
-	}
-
-	protected void PlayTriggerEffect(Transform parent)
-	{
-		if (hit.num0 > 0 && Singleton<EffectManager>.IsValid())
-		{
-			Singleton<EffectManager>.I.Create(hit.num0 + 1, parent);
-		}
-	}
-
-	public override bool IsBad()
-	{
-		return false;
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 /// percent times n; effect num0 + n - 1 shows the level. The hit's effect names the buff
 /// (charge attack buff, sword charge buff, weapon model change), so each keeps its slot.
 /// </summary>
-public class CharacterStatusLevelupParamUp : CharacterStatus
+public class CharacterStatusLevelupParamUp : CharacterStatusPlayerBuff
 {
 	protected int level;
 
@@ -52,30 +52,9 @@ public class CharacterStatusLevelupParamUp : CharacterStatus
 
 	protected virtual void ApplyLevel()
 	{
-		Player player = owner as Player;
-		if (player == null)
-		{
-			return;
-		}
 		BuffParamData.Param p = new BuffParamData.Param();
 		p.atkUpRate = hit.statVal1 * 0.01f * level;
 		p.defUpRate = hit.statVal2 * 0.01f * level;
-		player.BuffParams.RemoveParam(statusId);
-		player.BuffParams.RegisterParam(statusId, p);
-	}
-
-	protected override void OnDestroy()
-	{
-		Player player = owner as Player;
-		if (player != null)
-		{
-			player.BuffParams.RemoveParam(statusId);
-		}
-		base.OnDestroy();
-	}
-
-	public override bool IsBad()
-	{
-		return false;
+		SetPlayerBuffParam(p);
 	}
 }

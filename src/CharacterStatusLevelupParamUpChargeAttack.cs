@@ -29,16 +29,10 @@ public class CharacterStatusLevelupParamUpChargeAttack : CharacterStatusLevelupP
 
 	protected override void ApplyLevel()
 	{
-		Player player = owner as Player;
-		if (player == null)
-		{
-			return;
-		}
 		BuffParamData.Param p = new BuffParamData.Param();
 		p.atkUpRate = hit.statVal1 * 0.01f * level;
 		p.defUpRate = hit.statVal2 * 0.01f * level;
 		p.specialAttackDamageUpRate = hit.statVal1 * 0.01f * level;
-		player.BuffParams.RemoveParam(statusId);
-		player.BuffParams.RegisterParam(statusId, p);
+		SetPlayerBuffParam(p);
 	}
 }

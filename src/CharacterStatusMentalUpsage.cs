@@ -4,7 +4,7 @@ using UnityEngine;
 /// メンタルアップ: a combo reward that raises attack by statVal1 percent per level. Gloves level it
 /// up with further combos, up to MAX_LEVEL; each setup also refreshes the time.
 /// </summary>
-public class CharacterStatusMentalUpsage : CharacterStatus
+public class CharacterStatusMentalUpsage : CharacterStatusPlayerBuff
 {
 	public const int MAX_LEVEL = 5;
 	const int MENTAL_UPSAGE_EFFECT_ID = 1510;
@@ -21,33 +21,13 @@ public class CharacterStatusMentalUpsage : CharacterStatus
 		base.Setup(owner, hit, MENTAL_UPSAGE_EFFECT_ID + buffLevel);
 		statusId = (int)Refer.Status.MentalUpsage;
 
-		Player player = owner as Player;
-		if (player != null)
-		{
-			BuffParamData.Param p = new BuffParamData.Param();
-			p.atkUpRate = hit.statVal1 * 0.01f * (buffLevel + 1);
-			player.BuffParams.RemoveParam(statusId);
-			player.BuffParams.RegisterParam(statusId, p);
-		}
+		BuffParamData.Param p = new BuffParamData.Param();
+		p.atkUpRate = hit.statVal1 * 0.01f * (buffLevel + 1);
+		SetPlayerBuffParam(p);
 	}
 
 	public bool CanLevelUp()
 	{
 		return buffLevel < MAX_LEVEL - 1;
-	}
-
-	protected override void OnDestroy()
-	{
-		Player player = owner as Player;
-		if (player != null)
-		{
-			player.BuffParams.RemoveParam(statusId);
-		}
-		base.OnDestroy();
-	}
-
-	public override bool IsBad()
-	{
-		return false;
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// (attack, defence, speed, attack speed, or attack and defence for the plain form) by statVal1
 /// percent. The stage ticks it through UpdateAlways so it also runs for members off screen.
 /// </summary>
-public class CharacterStatusOrchestraBuff : CharacterStatus
+public class CharacterStatusOrchestraBuff : CharacterStatusPlayerBuff
 {
 	const int DEFAULT_EFFECT_ID = 2878;
 
@@ -24,12 +24,7 @@ public class CharacterStatusOrchestraBuff : CharacterStatus
 		statusId = (int)Refer.Status.OrchestraBuff;
 
 		param = CreateParam(hit);
-		Player player = owner as Player;
-		if (player != null)
-		{
-			player.BuffParams.RemoveParam(statusId);
-			player.BuffParams.RegisterParam(statusId, param);
-		}
+		SetPlayerBuffParam(param);
 
 		if (partyFlag)
 		{
@@ -78,21 +73,6 @@ public class CharacterStatusOrchestraBuff : CharacterStatus
 		}
 		OnAlwaysEffect();
 		UpdateTimer();
-	}
-
-	protected override void OnDestroy()
-	{
-		Player player = owner as Player;
-		if (player != null)
-		{
-			player.BuffParams.RemoveParam(statusId);
-		}
-		base.OnDestroy();
-	}
-
-	public override bool IsBad()
-	{
-		return false;
 	}
 
 	protected override CharacterStatus SetupReserveStatus(Character character)

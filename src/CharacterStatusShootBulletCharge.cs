@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,30 +5,12 @@ using UnityEngine;
 /// num2 milliseconds, 1.5 s by default). When the time is up the bullet num1 is fired at the
 /// owner's target, its attack raised by statVal1 percent when fully charged.
 /// </summary>
-public class CharacterStatusShootBulletCharge : CharacterStatus
+public class CharacterStatusShootBulletCharge : CharacterStatusTriggerEffect
 {
 	const float BULLET_SPEED = 12f;
 
 	float chargeTimer;
 	bool isFull;
-
-	public static void GetEffectIds(QuestGenerateModel.Attack.HitInfo hitInfo, List<int> set)
-	{
-		if (0 < hitInfo.num0)
-		{
-			set.Add(hitInfo.num0);
-			set.Add(hitInfo.num0 + 1);
-		}
-	}
-
-	public static void GetSeNameList(QuestGenerateModel.Attack.HitInfo hitInfo, List<string> o_seNameList)
-	{
-		string seName = GetSeName(hitInfo.statGain);
-		if (!string.IsNullOrEmpty(seName))
-		{
-			o_seNameList.Add(seName);
-		}
-	}
 
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
@@ -54,15 +35,8 @@ public class CharacterStatusShootBulletCharge : CharacterStatus
 		if (chargeTimer >= ChargeTime)
 		{
 			isFull = true;
-			if (hit.num0 > 0 && Singleton<EffectManager>.IsValid())
-			{
-				Singleton<EffectManager>.I.Create(hit.num0 + 1, owner.statusTransform);
-			}
-			string seName = GetSeName(hit.statGain);
-			if (!string.IsNullOrEmpty(seName))
-			{
-				Singleton<SoundManager>.I.PlaySplitSE(seName);
-			}
+			PlayTriggerEffect(owner.statusTransform);
+			PlayTriggerSe();
 		}
 	}
 
@@ -94,10 +68,5 @@ public class CharacterStatusShootBulletCharge : CharacterStatus
 		{
 			bullet.SkillId = skillId;
 		}
-	}
-
-	public override bool IsBad()
-	{
-		return false;
 	}
 }

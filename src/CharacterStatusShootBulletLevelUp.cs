@@ -6,7 +6,7 @@ using UnityEngine;
 /// levels (3 by default); every level adds statVal1 percent to the damage of its normal attacks.
 /// Effect num0 + level shows the level.
 /// </summary>
-public class CharacterStatusShootBulletLevelUp : CharacterStatus
+public class CharacterStatusShootBulletLevelUp : CharacterStatusPlayerBuff
 {
 	protected int level;
 
@@ -69,29 +69,8 @@ public class CharacterStatusShootBulletLevelUp : CharacterStatus
 
 	protected virtual void ApplyLevel()
 	{
-		Player player = owner as Player;
-		if (player == null)
-		{
-			return;
-		}
 		BuffParamData.Param p = new BuffParamData.Param();
 		p.normalAttackDamageUpRate = hit.statVal1 * 0.01f * level;
-		player.BuffParams.RemoveParam(statusId);
-		player.BuffParams.RegisterParam(statusId, p);
-	}
-
-	protected override void OnDestroy()
-	{
-		Player player = owner as Player;
-		if (player != null)
-		{
-			player.BuffParams.RemoveParam(statusId);
-		}
-		base.OnDestroy();
-	}
-
-	public override bool IsBad()
-	{
-		return false;
+		SetPlayerBuffParam(p);
 	}
 }

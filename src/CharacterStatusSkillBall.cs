@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,27 +5,9 @@ using UnityEngine;
 /// starts uses one up and gives back statVal2 SP (num0+1 plays). The status ends with the last
 /// ball.
 /// </summary>
-public class CharacterStatusSkillBall : CharacterStatus
+public class CharacterStatusSkillBall : CharacterStatusTriggerEffect
 {
 	int ballCount;
-
-	public static void GetEffectIds(QuestGenerateModel.Attack.HitInfo hitInfo, List<int> set)
-	{
-		if (0 < hitInfo.num0)
-		{
-			set.Add(hitInfo.num0);
-			set.Add(hitInfo.num0 + 1);
-		}
-	}
-
-	public static void GetSeNameList(QuestGenerateModel.Attack.HitInfo hitInfo, List<string> o_seNameList)
-	{
-		string seName = GetSeName(hitInfo.statGain);
-		if (!string.IsNullOrEmpty(seName))
-		{
-			o_seNameList.Add(seName);
-		}
-	}
 
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
@@ -47,23 +28,11 @@ public class CharacterStatusSkillBall : CharacterStatus
 		{
 			player.AddSp(hit.statVal2, true, false);
 		}
-		if (hit.num0 > 0 && Singleton<EffectManager>.IsValid())
-		{
-			Singleton<EffectManager>.I.Create(hit.num0 + 1, owner.statusTransform);
-		}
-		string seName = GetSeName(hit.statGain);
-		if (!string.IsNullOrEmpty(seName))
-		{
-			Singleton<SoundManager>.I.PlaySplitSE(seName);
-		}
+		PlayTriggerEffect(owner.statusTransform);
+		PlayTriggerSe();
 		if (ballCount <= 0)
 		{
 			End();
 		}
-	}
-
-	public override bool IsBad()
-	{
-		return false;
 	}
 }

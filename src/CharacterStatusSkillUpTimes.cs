@@ -5,7 +5,7 @@ using UnityEngine;
 /// SkillSpDownTimes lowers their SP cost, by statVal1 percent. Each skill used spends one time; the
 /// status ends after the skill that spent the last one.
 /// </summary>
-public class CharacterStatusSkillUpTimes : CharacterStatus
+public class CharacterStatusSkillUpTimes : CharacterStatusPlayerBuff
 {
 	/// <summary>
 	/// The statuses that count down per skill use.
@@ -24,21 +24,16 @@ public class CharacterStatusSkillUpTimes : CharacterStatus
 		statusId = hit.effect;
 		remainTimes = hit.num0 > 0 ? hit.num0 : 1;
 
-		Player player = owner as Player;
-		if (player != null)
+		BuffParamData.Param p = new BuffParamData.Param();
+		if ((Refer.Status)hit.effect == Refer.Status.SkillSpDownTimes)
 		{
-			BuffParamData.Param p = new BuffParamData.Param();
-			if ((Refer.Status)hit.effect == Refer.Status.SkillSpDownTimes)
-			{
-				p.spDownRate = hit.statVal1 * 0.01f;
-			}
-			else
-			{
-				p.actionSkillDamageUpRate = hit.statVal1 * 0.01f;
-			}
-			player.BuffParams.RemoveParam(statusId);
-			player.BuffParams.RegisterParam(statusId, p);
+			p.spDownRate = hit.statVal1 * 0.01f;
 		}
+		else
+		{
+			p.actionSkillDamageUpRate = hit.statVal1 * 0.01f;
+		}
+		SetPlayerBuffParam(p);
 	}
 
 
@@ -70,21 +65,6 @@ public class CharacterStatusSkillUpTimes : CharacterStatus
 			End();
 			return true;
 		}
-		return false;
-	}
-
-	protected override void OnDestroy()
-	{
-		Player player = owner as Player;
-		if (player != null)
-		{
-			player.BuffParams.RemoveParam(statusId);
-		}
-		base.OnDestroy();
-	}
-
-	public override bool IsBad()
-	{
 		return false;
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// within num2 hundredths (5 by default) is healed by statVal1 percent of its max HP; num0+1 plays
 /// on each friend healed.
 /// </summary>
-public class CharacterStatusSongDiffuser : CharacterStatus
+public class CharacterStatusSongDiffuser : CharacterStatusTriggerEffect
 {
 	float intervalTimer;
 
@@ -20,15 +20,6 @@ public class CharacterStatusSongDiffuser : CharacterStatus
 		{
 			set.Add(id);
 			set.Add(id + 1);
-		}
-	}
-
-	public static void GetSeNameList(QuestGenerateModel.Attack.HitInfo hitInfo, List<string> o_seNameList)
-	{
-		string seName = GetSeName(hitInfo.statGain);
-		if (!string.IsNullOrEmpty(seName))
-		{
-			o_seNameList.Add(seName);
 		}
 	}
 
@@ -67,15 +58,7 @@ public class CharacterStatusSongDiffuser : CharacterStatus
 			}
 			int value = Mathf.Max(1, Util.Ftoi(chara.MaxHp * hit.statVal1 * 0.01f));
 			chara.Heal(new HealData(value, true, owner, Refer.AttackTarget.Myself));
-			if (hit.num0 > 0 && Singleton<EffectManager>.IsValid())
-			{
-				Singleton<EffectManager>.I.Create(hit.num0 + 1, chara.statusTransform);
-			}
+			PlayTriggerEffect(chara.statusTransform);
 		}
-	}
-
-	public override bool IsBad()
-	{
-		return false;
 	}
 }

@@ -1,28 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// A hydra head a monster plants on the stage: it bites the owner's enemies that come near, with
-/// the hit the owner gives it, at most once a second each.
+/// A hydra head a monster plants on the stage: a vine that bites instead, so its reach is shorter
+/// (2 rather than 3); it hits the owner's enemies that come near, with the hit the owner gives it,
+/// at most once a second each.
 /// </summary>
-public class HydraHead : PlacementObject
+public class HydraHead : AgaveVine
 {
-	public Character Owner;
-	public AttackTable.HitData HitData;
-	public float attackRadius = 2f;
-	public float attackInterval = 1f;
-
-	private float attackTimer;
-
-	protected override void Update()
+	protected override void Awake()
 	{
-		base.Update();
-		attackTimer -= Time.deltaTime;
-		if (attackTimer > 0f || Owner == null || HitData == null)
-		{
-			return;
-		}
-		attackTimer = attackInterval;
-		PlacedAttack.HitNear(Owner, this, HitData, attackRadius);
+		base.Awake();
+		attackRadius = 2f;
 	}
 }
 

@@ -1,44 +1,16 @@
-using System;
 using UnityEngine;
 
 /// <summary>
 /// Racing header: the time left and the lap being run out of the race's laps.
 /// </summary>
-public class UI_InGameRacingRemain : MonoBehaviour
+public class UI_InGameRacingRemain : UI_InGameTimeLimitRemain
 {
-	// Where added and subtracted time pop-ups fly to.
-	public GameObject objTimerNumsRoot;
-
-	[SerializeField]
-	private UILabel m_LabelTime;
 	[SerializeField]
 	private UILabel m_LabelLap;
 
-	private float m_Time;
-	private Action m_OnClose;
-
-	public void Open(Action onClose)
+	protected override bool HasTimeLimit
 	{
-		m_OnClose = onClose;
-		gameObject.SetActive(true);
-	}
-
-	public void Close()
-	{
-		if (m_OnClose != null)
-		{
-			m_OnClose();
-		}
-	}
-
-	/// <summary>
-	/// A race without a time limit shows no time.
-	/// </summary>
-	public void SetTime(float leastTime, float prevTime)
-	{
-		m_Time = Mathf.Max(0f, leastTime);
-		bool hasLimit = !Singleton<InGameManager>.IsValid() || Singleton<InGameManager>.I.HasRacingTimeLimit;
-		m_LabelTime.text = hasLimit ? UI_InGameTimeAttackRemainTime.FormatTime(m_Time) : string.Empty;
+		get { return Singleton<InGameManager>.I.HasRacingTimeLimit; }
 	}
 
 	/// <summary>
@@ -55,15 +27,5 @@ public class UI_InGameRacingRemain : MonoBehaviour
 		{
 			m_LabelLap.text = string.Format("LAP {0}", lap);
 		}
-	}
-
-	public void AddTime(float score)
-	{
-		SetTime(m_Time + score, m_Time);
-	}
-
-	public void SubTime(float score)
-	{
-		SetTime(m_Time + score, m_Time);
 	}
 }

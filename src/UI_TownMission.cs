@@ -48,21 +48,10 @@ public class UI_TownMission : MonoBehaviour
 		m_LabelNotFound.gameObject.SetActive(m_Missions.Count == 0);
 		for (int i = 0; i < m_Missions.Count; i++)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_TownMissionListItem")) as GameObject;
-			obj.name = "TownMission" + i;
-			obj.transform.parent = m_ListRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = Vector3.down * ITEM_OFFSET_Y * i;
-			var label = obj.GetComponentInChildren<UILabel>();
-			if (label != null)
-			{
-				label.text = m_Missions[i].name + "\n" + m_Missions[i].timeInfo;
-			}
+			string text = m_Missions[i].name + "\n" + m_Missions[i].timeInfo;
+			var obj = UI_Util.CreateListRow("UI_TownMissionListItem", m_ListRoot, i, ITEM_OFFSET_Y, "TownMission", text, gameObject, "OnSelectMission");
 			var icon = UI_Util.CreateUI<UI_TownMissionIcon>(obj.transform);
 			icon.SetTownMission(m_Missions[i]);
-			var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
-			message.target = gameObject;
-			message.functionName = "OnSelectMission";
 			m_Rows.Add(obj);
 		}
 	}

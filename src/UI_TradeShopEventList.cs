@@ -49,19 +49,8 @@ public class UI_TradeShopEventList : MonoBehaviour
 
 		for (int i = 0; i < m_Shops.Count; i++)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_TradeShopEventListItem")) as GameObject;
-			obj.name = "TradeShop" + i;
-			obj.transform.parent = m_ListRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = Vector3.down * ITEM_OFFSET_Y * i;
-			var label = obj.GetComponentInChildren<UILabel>();
-			if (label != null)
-			{
-				label.text = m_Shops[i].rareItemInfo + "\n" + m_Shops[i].timeInfo;
-			}
-			var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
-			message.target = gameObject;
-			message.functionName = "OnSelectShop";
+			string text = m_Shops[i].rareItemInfo + "\n" + m_Shops[i].timeInfo;
+			var obj = UI_Util.CreateListRow("UI_TradeShopEventListItem", m_ListRoot, i, ITEM_OFFSET_Y, "TradeShop", text, gameObject, "OnSelectShop");
 			m_Rows.Add(obj);
 		}
 	}

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Helpers for building UI: make a UI part from its prefab under a parent, slide a list in, the screen
-/// size.
+/// Helpers for building UI: make a UI part from its prefab under a parent, make a row of a list, slide a
+/// list in, the screen size.
 /// </summary>
 public static class UI_Util
 {
@@ -23,6 +23,29 @@ public static class UI_Util
 		go.transform.localScale = Vector3.one;
 		go.layer = parent.gameObject.layer;
 		return go.GetComponent<T>();
+	}
+
+	/// <summary>
+	/// Makes row index of a list from UI/Prefabs/path under listRoot, offsetY further down per index and
+	/// named namePrefix and the index, with text in its first label; a tap on it calls functionName on
+	/// target with the row.
+	/// </summary>
+	public static GameObject CreateListRow(string path, Transform listRoot, int index, float offsetY, string namePrefix, string text, GameObject target, string functionName)
+	{
+		var obj = UnityEngine.Object.Instantiate(Resources.Load(UI_PREFAB_ROOT + path)) as GameObject;
+		obj.name = namePrefix + index;
+		obj.transform.parent = listRoot;
+		obj.transform.localScale = Vector3.one;
+		obj.transform.localPosition = Vector3.down * offsetY * index;
+		var label = obj.GetComponentInChildren<UILabel>();
+		if (label != null)
+		{
+			label.text = text;
+		}
+		var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
+		message.target = target;
+		message.functionName = functionName;
+		return obj;
 	}
 
 	/// <summary>
