@@ -110,9 +110,37 @@ public class StageManagerStateResult : StageManagerStateBase
 	}
 
 	/// <summary>
-	/// Leaves the battle for the scene the quest was started from.
+	/// A player who goes on through the field on a clear goes on to the next quest of the location
+	/// once it is found (the go-next state); otherwise the battle is left.
 	/// </summary>
 	private void OnCloseResult()
+	{
+		InGameManager igm = Singleton<InGameManager>.I;
+		if (!igm.IsGoNextableLocation())
+		{
+			Leave();
+			return;
+		}
+		igm.SetupOpenningItemInfo(Singleton<GlobalDataManager>.I.m_CurrentLocation, UI_QuestListItem.ItemType.Quest, null);
+		igm.StartCoroutine(igm.FindNextItem());
+		igm.StartCoroutine(igm.WaitFindingNextItem(() =>
+		{
+			if (!igm.IsGoNextable())
+			{
+				Leave();
+				return;
+			}
+			Object.Destroy(m_ResultObject);
+			m_ResultObject = null;
+			// the next item is found: the state goes straight to it
+			owner.StateContext.SetState(new StageManagerStateStageGoNext(owner, true, UI_QuestListItem.ItemType.None, null), true);
+		}));
+	}
+
+	/// <summary>
+	/// Leaves the battle for the scene the quest was started from.
+	/// </summary>
+	private void Leave()
 	{
 		Singleton<GlobalDataManager>.I.SaveAndClearInGameKey();
 		Singleton<TransitionManager>.I.FadeOut(0f, 1f, null, () =>

@@ -103,10 +103,10 @@ namespace Game.Tests
 			Assert.Equal(101, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
 			string token = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt;
 
-			// the cleared quest's result goes on to the next item, as its next button does
-			var stage = Singleton<StageManager>.I;
-			stage.StateContext.SetState(new StageManagerStateStageGoNext(stage, true, UI_QuestListItem.ItemType.Quest, "Forest Path"), true);
-			Do("wait 90");
+			// a player who goes on through the field on a clear (the server's setting): the closed result goes on to the next item
+			Singleton<GlobalDataManager>.I.m_Player.info.goNextQuestAreaFlag = true;
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10", "click UI_AutoPlayButton(Clone)", "wait 300", "click UI_ResultGameTypeBase(Clone)/Button OK", "wait 90");
+			Assert.IsType<StageManagerStateStageGoNext>(Singleton<StageManager>.I.StateContext.CurrentState);
 
 			Assert.Equal(102, Singleton<InGameManager>.I.NextItem.questId);
 			Assert.Equal(12, Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId);
