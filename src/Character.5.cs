@@ -1726,6 +1726,34 @@ public partial class Character : StageObject
 		return Shoot(attackOrderNo, bulletId, offsetZ, startTime, string.Empty, myTransform.position + myTransform.forward, false, 0, 10f);
 	}
 
+	/// <summary>
+	/// Action event: shoots bullet args[1] with hit args[0] of the current attack at speed args[2],
+	/// from node args[3] (empty: the body) at offset args[4], aimed at the target when args[5]. The
+	/// bullet belongs to the skill playing; it is shot after the random delay ShootDelay set, if any.
+	/// </summary>
+	public void ShootBullet(object[] args)
+	{
+		int attackKey = (int)args[0];
+		if (currentAttack == null || attackKey < 0 || attackKey >= currentAttack.hitDatas.Count)
+		{
+			return;
+		}
+		StartCoroutine(ShootBulletAfterDelay(currentAttack.hitDatas[attackKey], GetCurrentSkillId(), GetShootDelay(), args));
+	}
+
+	private IEnumerator ShootBulletAfterDelay(AttackTable.HitData hit, int skillId, float delay, object[] args)
+	{
+		if (delay > 0f)
+		{
+			yield return new WaitForSeconds(delay);
+		}
+		BulletController bullet = Shoot(hit, (int)args[1], 0, (float)args[2], (string)args[3], (Vector3)args[4], GetAttackValue(hit), Hit, (bool)args[5], delay, 10f, false, false);
+		if (bullet != null)
+		{
+			bullet.SkillId = skillId;
+		}
+	}
+
 	public bool IsEnableReserveHeal(Character chara, Player targetPlayer)
 	{
 		return chara != null && chara != this && chara != targetPlayer && !chara.IsDead() && chara.TeamID == TeamID;

@@ -186,6 +186,17 @@ public class CharacterManager : Singleton<CharacterManager>
 		return target.gameObject.activeInHierarchy || isIncludeReserve;
 	}
 
+	/// <summary>Loads the ordering actions the action tables' events name, from Data/ordering_action.json.</summary>
+	protected override void Awake()
+	{
+		base.Awake();
+		TextAsset text = Resources.Load<TextAsset>("Data/ordering_action");
+		if (text != null)
+		{
+			orderingActions.actionList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<OrderingAction>>(text.text);
+		}
+	}
+
 	/// <summary>The action table of an attack, loaded from Data/Action/&lt;id&gt;.json once.</summary>
 	public UnityEngine.Object LoadAction(string actionId)
 	{

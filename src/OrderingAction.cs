@@ -93,7 +93,7 @@ public class OrderingAction
 		object[] values = new object[msg.argTypes.Count];
 		for (int i = 0; i < values.Length; i++)
 		{
-			string raw = (args != null && index < args.Length && args[index] != null) ? args[index].ToString() : string.Empty;
+			string raw = (args != null && index < args.Length && args[index] != null) ? System.Convert.ToString(args[index], System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
 			index++;
 			values[i] = Convert(msg.argTypes[i], raw);
 		}

@@ -979,6 +979,47 @@ public partial class Player : Character
 		return state;
 	}
 
+	/// <summary>
+	/// Action event: starts the line attack drawn with the finger (args as DrawLineAttack.Setup takes
+	/// them), with a skill camera that turns touches into points of the stage; it ends with the action.
+	/// </summary>
+	public void StartDrawLineAttack(object[] args)
+	{
+		DrawLineAttack line = gameObject.AddComponent<DrawLineAttack>();
+		SkillCameraAnimePlayer skillCamera = Singleton<CameraManager>.I.CameraAnimationAddComponentWithRoot3D<SkillCameraAnimePlayer>();
+		skillCamera.Owner = this;
+		line.Setup(args, this, skillCamera, null, () =>
+		{
+			Singleton<CameraManager>.I.CameraAnimationListRemove(skillCamera);
+			Destroy(line);
+		});
+	}
+
+	public override void OnActionEnd(ActionSkillTable.Data skill)
+	{
+		base.OnActionEnd(skill);
+		DrawLineAttack line = GetComponent<DrawLineAttack>();
+		if (line != null)
+		{
+			line.Finish();
+		}
+	}
+
+	/// <summary>A line drawn by the player on its owner's client bursts here too.</summary>
+	public override bool HandleCoopEvent(Coop_Model_Base model)
+	{
+		if (model.packet_type != PACKET_TYPE.DRAW_LINE_ATTACK)
+		{
+			return base.HandleCoopEvent(model);
+		}
+		DrawLineAttack line = GetComponent<DrawLineAttack>();
+		if (line != null)
+		{
+			line.CreateLineAttackCoop((Coop_Model_DrawLineAttack)model);
+		}
+		return true;
+	}
+
 	public int GetCachedSkillAttackValueForAI(ActionSkillTable.Data skill)
 	{
 		if (skill == null)

@@ -45,6 +45,7 @@ namespace Game.Tests
 				{""skillId"": 3000013, ""name"": ""Cooking"", ""atkId1"": 3000013},
 				{""skillId"": 3000014, ""name"": ""Shadow clone"", ""atkId1"": 3000014},
 				{""skillId"": 3000015, ""name"": ""Line slash"", ""atkId1"": 3000015},
+				{""skillId"": 3000016, ""name"": ""Penetrating shot"", ""atkId1"": 3000016},
 				{""skillId"": 5000001, ""name"": ""Bite"", ""atkId1"": 5000001},
 				{""skillId"": 5000003, ""name"": ""Mind leech"", ""atkId1"": 5000003}],
 			""stageDatas"": [{""stageId"": 1, ""mapId"": 1,

@@ -6,11 +6,11 @@ namespace Game.Tests
 {
 	public class SkillTests : FrameTest
 	{
-		/// <summary>The player fires bullet bulletId with the first hit of an attack, as its skills do.</summary>
-		static BulletController Shoot(BattleStage stage, int attackId, int bulletId, float speed)
+		/// <summary>The player fires the skill as its button does; the skill's action shoots what it shoots.</summary>
+		static void InvokeSkill(BattleStage stage, int skillId)
 		{
-			Player player = stage.Player;
-			return player.Shoot(AttackTable.Get(attackId).hitDatas[0], bulletId, 0, speed, string.Empty, Vector3.zero, player.AttackValue, player.Hit, false, 0f, 10f, false, false);
+			((UserController)stage.Player.controller).InvokeSkill(skillId, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
+			FrameLoop.Run(1);
 		}
 
 		static List<Character> Enemies()
@@ -24,8 +24,9 @@ namespace Game.Tests
 			var stage = BattleStage.Open();
 			stage.Monster.myTransform.position = new Vector3(4f, 0f, 4f);
 
-			BulletController bullet = Shoot(stage, 3000011, 10, 8f);
-			Assert.IsType<KR3DChaseBulletController>(bullet);
+			InvokeSkill(stage, 3000011);
+			var bullet = Object.FindObjectOfType<KR3DChaseBulletController>();
+			Assert.NotNull(bullet);
 			FrameLoop.Run(2);
 			Vector3 toMonster = (stage.Monster.myTransform.position - bullet.transform.position).normalized;
 			Assert.True(Vector3.Dot(bullet.transform.forward, toMonster) > 0.99f);
@@ -45,7 +46,8 @@ namespace Game.Tests
 			List<Character> monsters = Enemies();
 			monsters[1].myTransform.position = new Vector3(0f, 0f, 4f);
 
-			BulletController bullet = Shoot(stage, 3000011, 11, 10f);
+			InvokeSkill(stage, 3000016);
+			var bullet = Object.FindObjectOfType<KRPenetrateMagicBulletController>();
 			FrameLoop.Run(20);
 
 			Assert.Equal(3000 - 395, monsters[0].Hp);
@@ -57,9 +59,7 @@ namespace Game.Tests
 		public void AHookShotPullsTheMonsterItCaught()
 		{
 			var stage = BattleStage.Open();
-			stage.Player.Skill(3000012);
-			BulletController hook = Shoot(stage, 3000012, 12, 5f);
-			hook.SkillId = 3000012;
+			InvokeSkill(stage, 3000012);
 
 			FrameLoop.Run(10);
 			// hook (50%): 210 less 25
@@ -119,11 +119,10 @@ namespace Game.Tests
 		public void ALineDrawnOnTheStageBurstsAlongItsLength()
 		{
 			var stage = BattleStage.Open();
-			stage.Player.Skill(3000015);
-			var line = stage.Player.gameObject.AddComponent<DrawLineAttack>();
-			bool completed = false;
-			// the skill's arguments: bullet 15, width 50% of the length, no tutorial effect, 0.2 s between lines, hit 0
-			line.Setup(new object[] { 0, 15, 50, -1, 0.2f, 0, 0.8f }, stage.Player, new SkillCameraAnimePlayer(), null, () => completed = true);
+			// the skill starts the line attack: bullet 15, width 50% of the length, no tutorial effect, 0.2 s between lines, hit 0
+			InvokeSkill(stage, 3000015);
+			var line = stage.Player.GetComponent<DrawLineAttack>();
+			Assert.NotNull(line);
 
 			// the skill's camera looks down on the stage; the finger draws over the ground
 			Camera camera = Singleton<CameraManager>.I.root3D;
@@ -144,8 +143,9 @@ namespace Game.Tests
 			FrameLoop.Run(10);
 			Assert.Equal(3000 - 605, stage.Monster.Hp);
 
-			line.Finish();
-			Assert.True(completed);
+			// the line attack ends with the skill's action (3 s)
+			FrameLoop.Run(90);
+			Assert.True(line == null);
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
