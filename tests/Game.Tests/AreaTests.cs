@@ -71,6 +71,57 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADraggedMapGlidesOnAfterTheFingerLifts()
+		{
+			OpenArea();
+			var camera = Find<UI_AreaCamera>("PlaceMap/3DCamera");
+			UICamera.lastHit = new RaycastHit();
+
+			// the drag state follows the finger and hands its last move to the idle state on release
+			for (int x = 400; x <= 700; x += 20) Touch(new Vector2(x, 300));
+			Assert.IsType<AreaCameraTouchMoveState>(camera.StateContext.CurrentState);
+			Touch();
+			float released = camera.transform.position.x;
+			FrameLoop.Run(10);
+			Assert.True(camera.transform.position.x < released - 1f);
+		}
+
+		[Fact]
+		public void TheCameraGoesToTheLocationsCharacterAndBackToTheMap()
+		{
+			OpenArea();
+			var camera = Find<UI_AreaCamera>("PlaceMap/3DCamera");
+			Vector3 start = camera.transform.position;
+			UI_AreaObject ogre = camera.Area.LocationNpcs[12];
+
+			// Ogre Hollow's character: the camera glides to its camera point and stays there, the character selected
+			Do("click UI_AreaLocation(Clone)1", "wait 120");
+			Assert.IsType<AreaCameraTargetState>(camera.StateContext.CurrentState);
+			Assert.True(ogre.IsSelected);
+			Assert.True(Vector3.Distance(ogre.GetCameraTransform().position, camera.transform.position) < 0.01f);
+			Assert.Equal(30f, camera.camera.fieldOfView);
+
+			// back on the map the camera glides back to where it was
+			Do("click PlaceLocation/BtnBack", "wait 120");
+			Assert.IsType<AreaCameraTouchIdolState>(camera.StateContext.CurrentState);
+			Assert.False(ogre.IsSelected);
+			Assert.True(Vector3.Distance(start, camera.transform.position) < 1f);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AWallLocationShowsItsWallAndCannons()
+		{
+			OpenArea();
+			var wall = Find<UI_AreaLocationShingeki>("UI_AreaLocationShingeki(Clone)2");
+
+			// the location's dialog data names the marker and gives its wall (2) and cannons (3 of 5)
+			Assert.Equal("wall2", Find<UISprite>("UI_AreaLocationShingeki(Clone)2/Wall").spriteName);
+			Assert.Equal(3, wall.transform.Cast<Transform>().Count(c => c.name.StartsWith("Cannon") && c.gameObject.activeSelf));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
 		public void ChoosingALocationListsItsQuestsAndPickingOneStartsTheBattle()
 		{
 			OpenArea();
