@@ -293,4 +293,33 @@ namespace Game.Tests
 			Do("wait 1");
 		}
 	}
+
+	public class ShareHouseLocationTests : MenuTest
+	{
+		public ShareHouseLocationTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheSelectorOfALocationGroupGoesToTheNextLocation()
+		{
+			SignInToArea();
+			Do("click UI_AreaLocation(Clone)0", "wait 90");
+			// the other location of the group beside it (of two, the left side takes it)
+			Assert.NotNull(Commands.Find("UI_ShareHouseLocationSelector(Clone)/BtnLeft/Icon/icn_hollow(Clone)"));
+
+			Do("click BtnRight", "wait 90");
+			Assert.Equal(12, Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId);
+			Assert.Equal("Ogre Den", Text("UI_QuestListItem0/PageName/Label Name"));
+		}
+
+		[Fact]
+		public void ALocationShowsTheWeatherOfItsSituation()
+		{
+			SignInToArea();
+			Do("click UI_AreaLocation(Clone)1", "wait 90");
+			Assert.Equal("Rain: fire attacks are weak", Text("UI_ShareHouseLocationWeather(Clone)/m_description"));
+			Assert.Equal("rain_icon", Find<UISprite>("UI_ShareHouseLocationWeather(Clone)/m_weatherIcon").spriteName);
+			Assert.Equal("att_03", Find<UISprite>("UI_ShareHouseLocationWeather(Clone)/m_weakpointIcon").spriteName);
+			Assert.Equal("My umbrella is gone again!", Text("UI_ShareHouseLocationWeather(Clone)/m_charaComment"));
+		}
+	}
 }
