@@ -3,13 +3,14 @@ using UnityEngine;
 
 /// <summary>
 /// Evolution cutscene screen: the leader and the evolving character (the card from before evolution)
-/// stand on the character's evolution card, in its rarity's frame. A short tap returns to town.
+/// stand on the character's evolution card, in its rarity's frame; a character whose evolution
+/// direction is solo stands there alone, in its second evolution motions. A short tap returns to town.
 /// </summary>
 public class UI_CharaEvolu : UIController
 {
-	private UI_CharaEvoluActing evoluActing = null;
+	private MonoBehaviour evoluActing = null;
 
-	public UI_CharaEvoluActing Acting { get { return evoluActing; } }
+	public MonoBehaviour Acting { get { return evoluActing; } }
 
 	public override void Open(System.Action<bool> onComplete)
 	{
@@ -35,12 +36,28 @@ public class UI_CharaEvolu : UIController
 		Texture cardTexture = Singleton<ResourceManager>.I.Load(charaCard.GetImagePath(CardModel.Param.ImageKind.Evol)) as Texture;
 		Texture frameTexture = Singleton<ResourceManager>.I.Load(CardModel.Param.GetEvolFrameImagePath(charaCard.rarity)) as Texture;
 
+		bool solo = charaCard.FiendEvolveDirectionType == CardModel.FriendEvolDirectionType.SoloEvol;
+		if (solo)
+		{
+			yield return StartCoroutine(Singleton<CharacterManager>.I.LoadSecondEvolvMotion(charaCard));
+		}
+
 		yield return StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(
-			"OutGame/CharaEvolu/CharaEvolu.prefab", this, delegate(AssetModel asset)
+			solo ? "OutGame/CharaEvolu/CharaSoloEvol.prefab" : "OutGame/CharaEvolu/CharaEvolu.prefab", this, delegate(AssetModel asset)
 			{
 				GameObject go = Instantiate(asset.asset) as GameObject;
-				evoluActing = go.GetComponent<UI_CharaEvoluActing>();
-				evoluActing.Setup(playerCard, playerPrefab, charaCard, charaPrefab, cardTexture, frameTexture);
+				if (solo)
+				{
+					UI_CharaSoloEvolActing soloActing = go.GetComponent<UI_CharaSoloEvolActing>();
+					soloActing.Setup(charaCard, charaPrefab, cardTexture, frameTexture);
+					evoluActing = soloActing;
+				}
+				else
+				{
+					UI_CharaEvoluActing acting = go.GetComponent<UI_CharaEvoluActing>();
+					acting.Setup(playerCard, playerPrefab, charaCard, charaPrefab, cardTexture, frameTexture);
+					evoluActing = acting;
+				}
 			}
 		));
 

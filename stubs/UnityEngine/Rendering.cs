@@ -209,6 +209,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
+		/// <summary>The blank material that stands in for a material asset of a missing scene or prefab.</summary>
+		internal Material() { }
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{

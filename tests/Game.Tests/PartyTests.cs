@@ -326,27 +326,59 @@ namespace Game.Tests
 		}
 	}
 
-	public class EvolutionTests : GameTest
+	/// <summary>Starts the game and has the second card (the Mage) evolve from the town's evolution menu.</summary>
+	public abstract class EvolutionTest : GameTest
 	{
-		public EvolutionTests(ServerFixture fixture) : base(fixture) { }
+		protected EvolutionTest(ServerFixture fixture) : base(fixture) { }
 
-		[Fact]
-		public void ACharacterChosenInTheTownsEvolutionMenuEvolvesBesideTheLeaderAndATapReturnsToTown()
+		protected UnityEngine.MonoBehaviour EvolveTheMage()
 		{
 			SignInToArea();
 			Do("click Button (btn_bottom_simcity)", "wait 120", "click Building2", "wait 30", "click 20.EvolveBoxButton", "wait 30");
 			var item = Find<TownEvolMenu>("TownEvolMenu").Items[1];
 			UICamera.Click(item.transform.Find("Button Character").gameObject);
 			Do("wait 120");
+			return Find<UI_CharaEvolu>("UI_CharaEvolu(Clone)").Acting;
+		}
+	}
 
+	public class EvolutionTests : EvolutionTest
+	{
+		public EvolutionTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ACharacterChosenInTheTownsEvolutionMenuEvolvesBesideTheLeaderAndATapReturnsToTown()
+		{
+			var acting = EvolveTheMage();
 			Assert.Equal(OutGameManager.Scene.CharaEvolu, Singleton<OutGameManager>.I.GetCurrentScene());
-			var acting = Find<UI_CharaEvolu>("UI_CharaEvolu(Clone)").Acting;
 			Assert.Equal(new[] { "pc0001_evolu(Clone)", "pc0002_evolu(Clone)" }, acting.GetComponentsInChildren<UnityEngine.Animation>().Select(a => a.name));
 
 			Gesture.ShortTap(UnityEngine.Vector2.zero);
 			Do("wait 120");
 			Assert.Equal(OutGameManager.Scene.Town, Singleton<OutGameManager>.I.GetCurrentScene());
 			Assert.Null(Commands.Find("UI_CharaEvolu(Clone)"));
+		}
+	}
+
+	/// <summary>The server stand-in for a player whose second card (the Mage) goes the solo way when it evolves.</summary>
+	public sealed class SoloEvolutionServerFixture : SeedServerFixture
+	{
+		public SoloEvolutionServerFixture() : base(seed => seed["cards"][1]["friendEvolDirection"] = (int)CardModel.FriendEvolDirectionType.SoloEvol) { }
+	}
+
+	public class SoloEvolutionTests : EvolutionTest, IClassFixture<SoloEvolutionServerFixture>
+	{
+		public SoloEvolutionTests(ServerFixture fixture, SoloEvolutionServerFixture solo) : base(fixture)
+		{
+			NetworkManager.APP_HOST = solo.Server.Url;
+		}
+
+		[Fact]
+		public void ACharacterThatEvolvesTheSoloWayEvolvesAloneWithoutTheLeader()
+		{
+			var acting = EvolveTheMage();
+			Assert.IsType<UI_CharaSoloEvolActing>(acting);
+			Assert.Equal(new[] { "pc0002_evolu(Clone)" }, acting.GetComponentsInChildren<UnityEngine.Animation>().Select(a => a.name));
 		}
 	}
 }
