@@ -44,6 +44,9 @@ public class TownEvolMenu : MonoBehaviour
 			Singleton<TownManager>.I.MemoryEventCardParam = card;
 			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.CharaMemoryEvent, true);
 			break;
+		case TownEvolMenuItem.Mode.FriendEvol:
+			OnClickCharacter(card);
+			break;
 		default:
 			Singleton<TownManager>.I.EvolutionCardBefore = card;
 			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.CharaSecondEvolu, true);

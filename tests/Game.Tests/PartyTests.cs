@@ -336,7 +336,7 @@ namespace Game.Tests
 			SignInToArea();
 			Do("click Button (btn_bottom_simcity)", "wait 120", "click Building2", "wait 30", "click 20.EvolveBoxButton", "wait 30");
 			var item = Find<TownEvolMenu>("TownEvolMenu").Items[1];
-			UICamera.Click(item.transform.Find("Button Character").gameObject);
+			UICamera.Click(item.transform.Find("Button Item").gameObject);
 			Do("wait 120");
 			return Find<UI_CharaEvolu>("UI_CharaEvolu(Clone)").Acting;
 		}
