@@ -76,16 +76,42 @@ namespace Host
 					m_Out.WriteLine(go == null ? "no active object " + rest : rest.Substring(space + 1) + " = " + Get(go, rest.Substring(space + 1)));
 					break;
 				}
+				case "touch":
+				{
+					// touch X Y [X Y ...]: the fingers on the screen this frame (moved); touch alone lifts them
+					float[] xy = Numbers(line);
+					Input.Touches.Clear();
+					for (int i = 0; i + 1 < xy.Length; i += 2) Input.Touches.Add(new Touch { fingerId = i / 2, position = new Vector2(xy[i], xy[i + 1]), phase = TouchPhase.Moved });
+					FrameLoop.Run(1);
+					break;
+				}
+				case "gesture":
+				{
+					// gesture EVENT numbers: the touch-gesture plug-in's event (TouchDown X Y, Drag X Y, ShortTap X Y, Swipe X Y X Y, Pinch M ...)
+					MethodInfo raise = parts.Length > 1 ? typeof(Gesture).GetMethod(parts[1], BindingFlags.Public | BindingFlags.Static) : null;
+					float[] values = Numbers(line.Trim().Substring(7).Trim());
+					if (raise == null) { m_Out.WriteLine("no gesture " + (parts.Length > 1 ? parts[1] : "")); break; }
+					int next = 0;
+					raise.Invoke(null, raise.GetParameters().Select(p => p.ParameterType == typeof(Vector2) ? (object)new Vector2(values[next++], values[next++]) : values[next++]).ToArray());
+					FrameLoop.Run(1);
+					break;
+				}
 				case "echo":
 					// marks a point in the output, for a program that drives the host
 					m_Out.WriteLine(line.Trim().Substring(4).Trim());
 					m_Out.Flush();
 					break;
 				default:
-					m_Out.WriteLine("commands: click NAME, type NAME TEXT, wait N, screen, get NAME Type.member, echo TEXT, quit");
+					m_Out.WriteLine("commands: click NAME, type NAME TEXT, touch X Y ..., gesture EVENT X Y ..., wait N, screen, get NAME Type.member, echo TEXT, quit");
 					break;
 			}
 			return true;
+		}
+
+		/// <summary>The numbers among the words of a line.</summary>
+		static float[] Numbers(string line)
+		{
+			return line.Split(' ').Select(w => float.TryParse(w, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v) ? (float?)v : null).Where(v => v.HasValue).Select(v => v.Value).ToArray();
 		}
 
 		/// <summary>

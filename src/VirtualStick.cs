@@ -14,8 +14,12 @@ public class VirtualStick : MonoBehaviour
 
 	public PowerController powerController;
 
+	/// <summary>Screen pixels the finger drags for the stick's full length.</summary>
+	private const float DRAG_RADIUS = 100f;
+
 	private Vector2 m_Direction = Vector2.zero;
 	private bool m_IsDisp = true;
+	private Vector2 m_DragStartPos;
 
 	/// <summary>
 	/// Where the stick points; zero when it is not held.
@@ -87,10 +91,36 @@ public class VirtualStick : MonoBehaviour
 		OnTouchUpArrowAction();
 	}
 
+	/// <summary>A drag on the screen holds the stick: from where the finger went down to where it is.</summary>
+	private void OnEnable()
+	{
+		Gesture.onDraggingStartE += OnDraggingStart;
+		Gesture.onDraggingE += OnDragging;
+		Gesture.onDraggingEndE += OnDraggingEnd;
+	}
+
 	private void OnDisable()
 	{
+		Gesture.onDraggingStartE -= OnDraggingStart;
+		Gesture.onDraggingE -= OnDragging;
+		Gesture.onDraggingEndE -= OnDraggingEnd;
 		m_Direction = Vector2.zero;
 		IsTouching = false;
+	}
+
+	private void OnDraggingStart(DragInfo info)
+	{
+		m_DragStartPos = info.pos;
+	}
+
+	private void OnDragging(DragInfo info)
+	{
+		SetDirection((info.pos - m_DragStartPos) / DRAG_RADIUS);
+	}
+
+	private void OnDraggingEnd(DragInfo info)
+	{
+		OnTouchUpArrowAction();
 	}
 }
 

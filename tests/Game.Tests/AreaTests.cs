@@ -21,12 +21,10 @@ namespace Game.Tests
 			return label == null ? null : label.text;
 		}
 
-		/// <summary>Fingers on the screen for one frame, as the engine reports them.</summary>
-		static void Touch(params Vector2[] fingers)
+		/// <summary>Fingers on the screen for one frame, through the host's touch line (none: lifted).</summary>
+		void Touch(params Vector2[] fingers)
 		{
-			Input.Touches.Clear();
-			for (int i = 0; i < fingers.Length; i++) Input.Touches.Add(new Touch { fingerId = i, position = fingers[i], phase = TouchPhase.Moved });
-			FrameLoop.Run(1);
+			Do("touch" + string.Concat(fingers.Select(f => System.FormattableString.Invariant($" {f.x} {f.y}"))));
 		}
 
 		[Fact]

@@ -133,6 +133,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADragOnTheScreenRunsTheCharacterItsWayUntilTheFingerLifts()
+		{
+			StartQuest(101);
+			Vector3 start = Me.myTransform.position;
+
+			Do("gesture DragStart 300 300", "gesture Drag 400 300", "wait 15");
+			Assert.True(Me.myTransform.position.x > start.x + 1f);
+			Assert.Equal(start.z, Me.myTransform.position.z, 1);
+
+			Do("gesture DragEnd 400 300", "wait 1");
+			float stopped = Me.myTransform.position.x;
+			Do("wait 15");
+			Assert.Equal(stopped, Me.myTransform.position.x, 3);
+		}
+
+		[Fact]
 		public void ThePauseMenuStopsTheBattleAndClosingItResumes()
 		{
 			StartQuest(101);
