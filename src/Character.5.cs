@@ -1589,8 +1589,13 @@ public partial class Character : StageObject
 		return IsBossMonster;
 	}
 
+	/// <summary>Shows the "!" over the character as it notices an enemy.</summary>
 	public virtual void ShowExplamationMark()
 	{
+		if (Singleton<InGameManager>.IsValid() && Singleton<InGameManager>.I.InGameUI != null)
+		{
+			Singleton<InGameManager>.I.InGameUI.RequestExplamationMark(myTransform);
+		}
 	}
 
 	public virtual void SetupHpBar()

@@ -176,16 +176,20 @@ namespace Game.Tests
 
 			Do("click UI_AutoPlayButton(Clone)");
 			int shown = 0, hits = 0;
+			bool noticed = false;
 			for (int i = 0; i < 300 && hits == 0; i++)
 			{
 				Do("wait 1");
 				if (shown == 0 && Commands.Find("damageFontRoot/AggregateDamageFont") != null) shown = ShownNumber("AggregateDamageFont/NumbersParent");
 				if (Commands.Find("AggregateDamageFont/HitCounter") != null) hits = ShownNumber("AggregateDamageFont/HitCounter", true);
+				noticed |= Commands.Find("damageFontRoot/ExclamationIcon(Clone)") != null;
 			}
 
 			Assert.True(shown > 0);
 			Assert.Equal(2, hits);
 			Assert.True(ogre.MaxHp - ogre.Hp >= shown);
+			// the ogre noticed the party: its "!"
+			Assert.True(noticed);
 		}
 
 		[Fact]
