@@ -47,7 +47,8 @@ namespace Game.Tests
 				{""skillId"": 3000015, ""name"": ""Line slash"", ""atkId1"": 3000015},
 				{""skillId"": 3000016, ""name"": ""Penetrating shot"", ""atkId1"": 3000016},
 				{""skillId"": 5000001, ""name"": ""Bite"", ""atkId1"": 5000001},
-				{""skillId"": 5000003, ""name"": ""Mind leech"", ""atkId1"": 5000003}],
+				{""skillId"": 5000003, ""name"": ""Mind leech"", ""atkId1"": 5000003},
+				{""skillId"": 5000004, ""name"": ""Escape"", ""atkId1"": 5000004}],
 			""stageDatas"": [{""stageId"": 1, ""mapId"": 1,
 				""stageEnemies"": [{""id"": 1, ""spawnId"": 1, ""smonId"": 1}],
 				""stageEnemyParams"": [{""smonId"": 1, ""monsterId"": 1, ""hp"": 3000, ""atk"": 100, ""def"": 50, ""hit"": 100, ""agi"": 100, ""level"": 1}]}]}}";

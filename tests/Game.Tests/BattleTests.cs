@@ -278,9 +278,9 @@ namespace Game.Tests
 				""stageEnemies"": [{""id"": 5, ""spawnId"": 1, ""smonId"": 2}],
 				""stageEnemyParams"": [{""smonId"": 2, ""monsterId"": 2, ""hp"": 900}]}, "));
 
-			// the action event of its stage change
-			stage.Monster.gameObject.SendMessage("StageChange");
-			FrameLoop.Run(5);
+			// its escape, whose action event is the stage change
+			stage.Monster.Skill(5000004);
+			FrameLoop.Run(25);
 
 			Assert.Equal(2, stage.Manager.currentStageId);
 			var enemies = Singleton<CharacterManager>.I.GetEnemies(false);
