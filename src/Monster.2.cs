@@ -214,10 +214,6 @@ public partial class Monster : Character, ICatchable
 
 	public override void Death()
 	{
-		if (IsDead() && !IsPlaying())
-		{
-			base.Death();
-		}
 		base.Death();
 		DeadBehaviour();
 		DeadPlayEffect();

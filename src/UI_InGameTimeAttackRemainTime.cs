@@ -42,7 +42,7 @@ public class UI_InGameTimeAttackRemainTime : MonoBehaviour
 		m_WarningTime = time;
 	}
 
-	public void SetTime(float leastTime, float prevTime)
+	public virtual void SetTime(float leastTime, float prevTime)
 	{
 		m_Time = Mathf.Max(0f, leastTime);
 		m_LabelTime.text = FormatTime(m_Time);

@@ -73,21 +73,9 @@ public class UI_MutualFollow : MonoBehaviour
 		for (int i = 0; i < m_Param.lobbies.Count; i++)
 		{
 			var lobby = m_Param.lobbies[i];
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_MutualFollowRoomItem")) as GameObject;
-			obj.name = "Room" + i;
-			obj.transform.parent = m_ListRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = Vector3.down * ITEM_OFFSET_Y * i;
-			var label = obj.GetComponentInChildren<UILabel>();
-			if (label != null)
-			{
-				string quest = lobby.questInfo != null ? lobby.questInfo.name : string.Empty;
-				string location = lobby.locationInfo != null ? lobby.locationInfo.name : string.Empty;
-				label.text = location + "\n" + quest;
-			}
-			var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
-			message.target = gameObject;
-			message.functionName = "OnSelectRoom";
+			string quest = lobby.questInfo != null ? lobby.questInfo.name : string.Empty;
+			string location = lobby.locationInfo != null ? lobby.locationInfo.name : string.Empty;
+			var obj = UI_Util.CreateListRow("UI_MutualFollowRoomItem", m_ListRoot, i, ITEM_OFFSET_Y, "Room", location + "\n" + quest, gameObject, "OnSelectRoom");
 			m_Rows.Add(obj);
 		}
 	}
