@@ -1,5 +1,6 @@
 // Stand-in for the game's server: sign-in and the player's own data.
 using App.Network;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -33,7 +34,7 @@ namespace GameServer
 
 			server.Handle(UserUpdateNameModel.URL, request =>
 			{
-				string name = (request.Param<UserUpdateNameSendParam>().name ?? string.Empty).Trim();
+				string name = Unescaped(request.Param<UserUpdateNameSendParam>().name).Trim();
 				var reply = new UserUpdateNameModel();
 				if (name.Length == 0 || name.Length > NameLengthMax)
 				{
@@ -74,6 +75,12 @@ namespace GameServer
 				FillDeckData(reply.result, state);
 				return reply;
 			});
+		}
+
+		/// <summary>The text that a name sent through the game's JsonEscape.escape encodes (\uXXXX, \/).</summary>
+		static string Unescaped(string name)
+		{
+			return JsonConvert.DeserializeObject<string>("\"" + name + "\"");
 		}
 
 		/// <summary>The player's decks, cards, weapons, accessories and items.</summary>

@@ -34,10 +34,11 @@ namespace Game.Tests
 			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SYS_NAME_WARNING_OVER), DialogText());
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
 
-			EnterName("Hero");
+			// sent JSON-escaped (\uXXXX, \/), taken as typed
+			EnterName("하늘바람/별빛7");
 			Do("wait 120");
 
-			Assert.Equal("Hero", Singleton<GlobalDataManager>.I.m_Player.info.name);
+			Assert.Equal("하늘바람/별빛7", Singleton<GlobalDataManager>.I.m_Player.info.name);
 			Assert.True(Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName);
 			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
 		}
