@@ -31,6 +31,8 @@ public class UI_Portal : UIController
 	public override void Open(Action<bool> onComplete)
 	{
 		gameObject.SetActive(true);
+		Singleton<OutGameManager>.I.Menu.OpenTopMenu();
+		Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
 		m_ViewManager.m_OnViewEvent = OnViewEvent;
 		m_ViewManager.SetupView(m_QuestSelector);
 		m_PlayerInfoList.SetViewManager(m_ViewManager);

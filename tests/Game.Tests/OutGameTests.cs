@@ -49,15 +49,16 @@ namespace Game.Tests
 			Assert.Equal("Hero", Find<UILabel>("m_TopMenu/m_LabelName").text);
 			Assert.Equal("3,000", Find<UILabel>("m_TopMenu/m_LabelCrystal").text);
 
-			// each scene opens the bottom menu again when it is up, as the area did
-			var buttons = new[] { "deck", "gacha", "portal", "simcity", "quest" };
-			var scenes = new[] { OutGameManager.Scene.Inn, OutGameManager.Scene.Gacha, OutGameManager.Scene.Portal, OutGameManager.Scene.Town, OutGameManager.Scene.Area };
+			// each scene opens the bottom menu again, so the next button is there; the portal both menus
+			var buttons = new[] { "deck", "gacha", "simcity", "quest", "portal" };
+			var scenes = new[] { OutGameManager.Scene.Inn, OutGameManager.Scene.Gacha, OutGameManager.Scene.Town, OutGameManager.Scene.Area, OutGameManager.Scene.Portal };
 			for (int i = 0; i < buttons.Length; i++)
 			{
-				Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
 				Do("click Button (btn_bottom_" + buttons[i] + ")", "wait 60");
 				Assert.Equal(scenes[i], Singleton<OutGameManager>.I.GetCurrentScene());
 			}
+			Assert.True(Singleton<OutGameManager>.I.Menu.IsActiveTopMenu());
+			Assert.NotNull(Commands.Find("BottomMenu/Button (btn_bottom_quest)"));
 		}
 
 		[Fact]
