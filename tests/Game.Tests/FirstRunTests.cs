@@ -61,6 +61,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void NoToARefusedSignInGoesToTheFatalScreen()
+		{
+			// a device that signs in with no player id, which the server refuses
+			string device = UnityEngine.SystemInfo.deviceUniqueIdentifier;
+			System.Environment.SetEnvironmentVariable("SIGNIN_LOCAL_ID", null);
+			UnityEngine.SystemInfo.deviceUniqueIdentifier = string.Empty;
+			try
+			{
+				Game.Start();
+				Do("click Button (btn_start)", "wait 60", "click UI_Dialog(Clone)/Anchor/Button No", "wait 60");
+			}
+			finally { UnityEngine.SystemInfo.deviceUniqueIdentifier = device; }
+
+			Assert.Equal(OutGameManager.Scene.Fatal, Singleton<OutGameManager>.I.GetCurrentScene());
+			Assert.NotNull(Find<UIController>("UIParent/UI_Fatal(Clone)"));
+		}
+
+		[Fact]
 		public void WithoutTheTermsTickedTheNameIsNotSent()
 		{
 			Game.Start();
