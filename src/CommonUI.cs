@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The UI every screen shares, in layers above the screens: the common dialog and the in-game event
 /// dialog, the co-op continue dialogs, talks, the input-blocking frontal collider, the fade texture, the
-/// loading indicator and the touch effect. Dialog views are loaded the first time they are opened.
+/// loading indicator, the touch effect and the web view. Dialog views are loaded the first time they are opened.
 /// </summary>
 public class CommonUI : MonoBehaviour
 {
@@ -30,6 +30,7 @@ public class CommonUI : MonoBehaviour
 	private const string TUTORIAL_PRESENT_DIALOG_PATH = "UI/Prefabs/UI_TutorialPresentDialog";
 	private const string COOP_CONTINUE_DIALOG_PATH = "UI/Prefabs/UI_CoopContinueDialog";
 	private const string TALK_PATH = "UI/Prefabs/UI_Talk";
+	private const string NOTIFICATION_PATH = "UI/Prefabs/UI_Notification";
 	private const string DEFAULT_LOADING_SPRITE = "loading";
 
 	public GameObject[] m_ObjectLayer;
@@ -77,6 +78,9 @@ public class CommonUI : MonoBehaviour
 
 		m_TouchEffect = CreateChild("TouchEffect", m_ObjectLayer[(int)Layer.TouchEffect].transform);
 		m_TouchEffect.SetActive(false);
+
+		// the web view's frame and buttons (Singleton<NotificationManager> finds it here)
+		CreateView<NotificationManager>(NOTIFICATION_PATH, Layer.Notification);
 	}
 
 	#region Input and fade

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: serial codes and the birthday.
+// Stand-in for the game's server: serial codes, the birthday and the news.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -65,6 +65,8 @@ namespace GameServer
 				reply.result = user.ToObject<UserInfoModel.Param>();
 				return reply;
 			});
+
+			server.Handle(NotificationImportantNewsModel.URL, request => new NotificationImportantNewsModel { result = state.Data["news"].ToObject<NotificationImportantNewsModel.Param>() });
 		}
 	}
 }

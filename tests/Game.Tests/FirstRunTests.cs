@@ -61,6 +61,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTermsLinkOpensItsPageInTheWebViewAndBackClosesIt()
+		{
+			System.Environment.SetEnvironmentVariable("SIGNIN_LOCAL_ID", "terms-reader"); // a new player of its own
+			try
+			{
+				Game.Start();
+				Do("click Button (btn_start)", "wait 60", "click Label Agreement", "wait 10");
+			}
+			finally { System.Environment.SetEnvironmentVariable("SIGNIN_LOCAL_ID", null); }
+
+			Assert.StartsWith(GlobalDataManager.NotificationUrl_Agreement_Play, Find<WebViewObject>("UI_Notification(Clone)").LoadedUrls[0]);
+
+			Do("click Button (btn_back) Notification", "wait 5");
+			Assert.Null(Commands.Find("UI_Notification(Clone)/m_UIObject"));
+			Assert.Null(Find<WebViewObject>("UI_Notification(Clone)"));
+		}
+
+		[Fact]
 		public void NoToARefusedSignInGoesToTheFatalScreen()
 		{
 			// a device that signs in with no player id, which the server refuses

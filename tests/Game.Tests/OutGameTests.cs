@@ -62,6 +62,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheNewsButtonOpensTheNewsInTheWebView()
+		{
+			StartInArea();
+			Do("click Button Menu", "wait 5", "click Button (News) CommonMenu", "wait 10");
+
+			Assert.StartsWith(GlobalDataManager.NotificationUrl_News, Find<WebViewObject>("UI_Notification(Clone)").LoadedUrls[0]);
+			Assert.Equal("2024-04-01 12:00:00", Find<UILabel>("UI_Notification(Clone)/m_UIObject/Button (btn_open_important) Notification/importantTimeLabel").text);
+		}
+
+		[Fact]
 		public void BuyingCrystalsAsksForTheBirthdayFirstAndRegistersIt()
 		{
 			StartInArea();
