@@ -20,7 +20,6 @@ public class NetworkManager : Singleton<NetworkManager>
 	/// <summary>Server base URL, from the GAME_SERVER_URL setting.</summary>
 	public static string APP_HOST = ReadServerUrl();
 
-	private const string DEFAULT_SERVER_URL = "http://127.0.0.1:8080/";
 	private const string PT_COOKIE_NAME = "pt";
 	private const string TOKEN_HEADER = "X-Token";
 	private const string ACCOUNT_TOKEN_HEADER = "X-Account-Token";
@@ -59,11 +58,7 @@ public class NetworkManager : Singleton<NetworkManager>
 
 	private static string ReadServerUrl()
 	{
-		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-		if (string.IsNullOrEmpty(url))
-		{
-			url = DEFAULT_SERVER_URL;
-		}
+		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? string.Empty;
 		return url.EndsWith("/") ? url : url + "/";
 	}
 

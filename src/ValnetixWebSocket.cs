@@ -15,7 +15,6 @@ using UnityEngine;
 public class ValnetixWebSocket : Singleton<ValnetixWebSocket>
 {
 	public const string RelayUrlSetting = "GAME_RELAY_URL";
-	public const string DefaultRelayUrl = "ws://127.0.0.1:8080/relay";
 
 	private ClientWebSocket m_Socket;
 	private Task m_Sending = Task.CompletedTask;
@@ -23,11 +22,7 @@ public class ValnetixWebSocket : Singleton<ValnetixWebSocket>
 
 	public static string RelayUrl
 	{
-		get
-		{
-			string url = Environment.GetEnvironmentVariable(RelayUrlSetting);
-			return string.IsNullOrEmpty(url) ? DefaultRelayUrl : url;
-		}
+		get { return Environment.GetEnvironmentVariable(RelayUrlSetting); }
 	}
 
 	protected override void Awake()
