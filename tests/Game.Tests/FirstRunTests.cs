@@ -34,10 +34,11 @@ namespace Game.Tests
 			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SYS_NAME_WARNING_OVER), DialogText());
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
 
-			EnterName("Hero");
+			// sent JSON-escaped (\uXXXX, \/), taken as typed
+			EnterName("하늘바람/별빛7");
 			Do("wait 120");
 
-			Assert.Equal("Hero", Singleton<GlobalDataManager>.I.m_Player.info.name);
+			Assert.Equal("하늘바람/별빛7", Singleton<GlobalDataManager>.I.m_Player.info.name);
 			Assert.True(Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName);
 			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
 		}
@@ -57,6 +58,42 @@ namespace Game.Tests
 			Assert.Null(Commands.Find("UI_TutorialPresentDialog(Clone)"));
 			// the server's state: taken
 			Assert.Equal(2, Singleton<GlobalDataManager>.I.m_Player.tutorialPresent.updateUserName);
+		}
+
+		[Fact]
+		public void TheTermsLinkOpensItsPageInTheWebViewAndBackClosesIt()
+		{
+			System.Environment.SetEnvironmentVariable("SIGNIN_LOCAL_ID", "terms-reader"); // a new player of its own
+			try
+			{
+				Game.Start();
+				Do("click Button (btn_start)", "wait 60", "click Label Agreement", "wait 10");
+			}
+			finally { System.Environment.SetEnvironmentVariable("SIGNIN_LOCAL_ID", null); }
+
+			Assert.StartsWith(GlobalDataManager.NotificationUrl_Agreement_Play, Find<WebViewObject>("UI_Notification(Clone)").LoadedUrls[0]);
+
+			Do("click Button (btn_back) Notification", "wait 5");
+			Assert.Null(Commands.Find("UI_Notification(Clone)/m_UIObject"));
+			Assert.Null(Find<WebViewObject>("UI_Notification(Clone)"));
+		}
+
+		[Fact]
+		public void NoToARefusedSignInGoesToTheFatalScreen()
+		{
+			// a device that signs in with no player id, which the server refuses
+			string device = UnityEngine.SystemInfo.deviceUniqueIdentifier;
+			System.Environment.SetEnvironmentVariable("SIGNIN_LOCAL_ID", null);
+			UnityEngine.SystemInfo.deviceUniqueIdentifier = string.Empty;
+			try
+			{
+				Game.Start();
+				Do("click Button (btn_start)", "wait 60", "click UI_Dialog(Clone)/Anchor/Button No", "wait 60");
+			}
+			finally { UnityEngine.SystemInfo.deviceUniqueIdentifier = device; }
+
+			Assert.Equal(OutGameManager.Scene.Fatal, Singleton<OutGameManager>.I.GetCurrentScene());
+			Assert.NotNull(Find<UIController>("UIParent/UI_Fatal(Clone)"));
 		}
 
 		[Fact]
