@@ -197,21 +197,21 @@ namespace Game.Tests
 			// the building shop's order: a house on a free place
 			Singleton<TownManager>.I.RequestServerBuildBuilding(1, new Vector3(-300f, -300f, 0f));
 			Do("wait 30");
-			var house = Find<Building>("Building4");
+			var house = Find<Building>("Building5");
 			Assert.True(house.isStartup);
 			Assert.Equal(money - 500, Status.money);
 
-			CompleteNow("Building4");
+			CompleteNow("Building5");
 			Assert.False(house.isStartup);
 			Assert.Equal(1, house.Level);
 			Assert.Equal(crystal - 10, Status.crystal);
 
-			Do("click Building4", "wait 30", "click 08.LevelUpButton", "wait 5", "click BtnYes", "wait 30");
+			Do("click Building5", "wait 30", "click 08.LevelUpButton", "wait 5", "click BtnYes", "wait 30");
 			Assert.True(house.isStartup);
 			Assert.Equal(2, house.Level);
 			Assert.Equal(money - 1500, Status.money);
 
-			CompleteNow("Building4");
+			CompleteNow("Building5");
 			Assert.False(house.isStartup);
 			Assert.Equal("House Lv.2", house.GetLevelLabelName());
 			Assert.Equal(crystal - 30, Status.crystal);

@@ -190,12 +190,7 @@ namespace Game.Tests
 		public void TheGalleryOpensAnIllustration()
 		{
 			SignInToArea();
-			// as the town's gallery building opens it (TownManager.OpenIllustrationGallery)
-			var obj = Object.Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
-			obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
-			bool closed = false;
-			obj.GetComponent<IllustrationGallery.UI_DivaGallery>().Open(52, () => closed = true);
-			Do("wait 150");
+			Do("click Button (btn_bottom_simcity)", "wait 120", "click Building4", "wait 30", "click 16.GalleryButton", "wait 150");
 			Assert.Equal("Morning\nSong".Replace("\n", System.Environment.NewLine), Text("Description/Label Title"));
 
 			Do("click Illust1", "wait 2");
@@ -207,7 +202,7 @@ namespace Game.Tests
 			Assert.Null(Commands.Find("UIRoot/Header"));
 
 			Do("click Viewer", "click Header/Button Back", "wait 2");
-			Assert.True(closed);
+			Assert.Null(Commands.Find("UI_DivaGallery(Clone)"));
 		}
 	}
 
