@@ -200,10 +200,19 @@ public partial class UI_Area : UIController
 			{
 				m_locationNpcs[locationId] = obj;
 			}
-			m_MapInfo.m_AreaBalloon.AddBalloon(obj.transform, mp, null);
+			m_MapInfo.m_AreaBalloon.AddBalloon(obj.transform, mp, mp.type == "ShareHouse_Build" ? (Action)OpenShareHouse : null);
 		}
 
 		SetupAreaCamera();
+	}
+
+	/// <summary>
+	/// The share house building's balloon: its status is read, then its invite opens, the way on to the visitors and the renovation.
+	/// </summary>
+	private void OpenShareHouse()
+	{
+		ShareHouseStatusModel.RequestStatus(Singleton<GlobalDataManager>.I.SetSharehouseStatus);
+		Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
 	}
 
 	/// <summary>

@@ -237,23 +237,11 @@ namespace Game.Tests
 	{
 		public ShareHouseTests(ServerFixture fixture) : base(fixture) { }
 
-		/// <summary>The share house of the area: the map's balloons and buttons as the area scene holds them, and its status as the area reads it.</summary>
-		void OpenShareHouse()
-		{
-			SignInToArea();
-			var map = ((UI_Area)Singleton<OutGameManager>.I.CurrentGroup).m_MapInfo;
-			map.m_AreaBalloon = new GameObject("AreaBalloon").AddComponent<UI_AreaBalloonManager>();
-			map.m_Buttons = new GameObject("Buttons");
-			ShareHouseStatusModel.RequestStatus(Singleton<GlobalDataManager>.I.SetSharehouseStatus);
-			Do("wait 5");
-			Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
-			Do("wait 5");
-		}
-
 		[Fact]
 		public void AVisitorIsInvitedTheVisitorListInvitesAgainAndTheRoomIsRenovated()
 		{
-			OpenShareHouse();
+			SignInToArea();
+			Do("click UI_ShareHouseBuildingBalloon(Clone)", "wait 10");
 			Assert.Equal("3,000", Text("root/Label EventMoney"));
 			Do("click Button Random", "click invite_random/Button OK", "wait 120");
 			Assert.Equal("2,900", Text("root/Label EventMoney"));
@@ -266,9 +254,8 @@ namespace Game.Tests
 			Do("click Item(Clone)/unlocked/Button Invite", "click invite_free/Button OK", "wait 120");
 			Assert.NotNull(Commands.Find("UI_ShareHouseSns(Clone)/UIRoot/UI_ShareHouseVisitorList(Clone)"));
 
-			// a wall is bought, then the room is set with it
-			Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
-			Do("wait 5", "click Button Renovation", "wait 10");
+			// back on the map the balloon opens the invite again; a wall is bought, then the room is set with it
+			Do("click UI_ShareHouseSns(Clone)/Button Close", "wait 30", "click UI_ShareHouseBuildingBalloon(Clone)", "wait 10", "click Button Renovation", "wait 10");
 			Tap(RenovationItem("Wall 3"));
 			Do("click renovation_buy/Button OK", "wait 5", "click message/Button OK", "wait 5");
 			Assert.Equal(2300, Singleton<GlobalDataManager>.I.ShareHouseStatus.eventMoney);
