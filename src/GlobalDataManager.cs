@@ -121,7 +121,8 @@ public partial class GlobalDataManager : Singleton<GlobalDataManager>
 	public bool isEnableFollowMatch;
 	public bool isMA;
 	public bool isExploreOpen;
-	public bool isShowTownMissionShortCut;
+	/// <summary>The area's mission button shows while the player has a town mission (the event's bingo).</summary>
+	public bool isShowTownMissionShortCut { get { return m_Player.status.hasTownMission == 1; } }
 	public bool dummyOpen;
 	public bool hasNewRuneMemory;
 	public int crystalPerSecondsExplore = 60;

@@ -26,6 +26,8 @@ public class QuestEventListModel : BaseModel
 		public List<LocationCategoryData> categoryDataList = new List<LocationCategoryData>();
 		public string jetTravelStampAsset = string.Empty;
 		public int bannerLinkButton;
+		/// <summary>The event's bingo sheet (0 when it has none).</summary>
+		public int bingoId;
 
 		public bool IsEventBannerLinkButtonEnable()
 		{

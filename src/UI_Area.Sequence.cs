@@ -295,6 +295,9 @@ public partial class UI_Area : UIController
 		case UI_AreaMenu.CallbackType.Event:
 			RequestEventQuestList(TryResumeEventQuestList);
 			break;
+		case UI_AreaMenu.CallbackType.Mission:
+			RequestEventQuestList(OpenEventBingo);
+			break;
 		case UI_AreaMenu.CallbackType.Coop:
 			ChangePlace(Place.SearchNum);
 			break;
@@ -315,6 +318,17 @@ public partial class UI_Area : UIController
 			HidePlaceMapUI();
 			break;
 		}
+	}
+
+	/// <summary>
+	/// The event's bingo from the mission button: the squares cleared since the last look are stamped
+	/// (the lines they make send their rewards to the present box), then the card opens.
+	/// </summary>
+	private void OpenEventBingo()
+	{
+		int bingoId = Singleton<GlobalDataManager>.I.m_CurrentEvent.bingoId;
+		UI_Menu menu = Singleton<OutGameManager>.I.Menu;
+		menu.OpenUI<UI_EventBingoMissionResult>().Open(bingoId, () => menu.OpenUI<UI_EventBingoMission>().Open(bingoId, menu.CloseUI));
 	}
 
 	/// <summary>

@@ -18,6 +18,9 @@ namespace GameServer
 
 		static void RegisterBingo(Server server, PlayerState state)
 		{
+			// the running event, which names its bingo sheet
+			server.Handle(QuestEventListModel.URL, request => new QuestEventListModel { result = state.Data["event"].ToObject<QuestEventListModel.Param>() });
+
 			server.Handle(BingoInfoModel.INFO_URL, request =>
 			{
 				var sheet = BingoSheet(state, request.Param<BingoInfoSendParam>().bingoId);

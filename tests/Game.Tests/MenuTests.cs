@@ -214,20 +214,17 @@ namespace Game.Tests
 		public void ALineOfClearedSquaresGivesItsReward()
 		{
 			SignInToArea();
-			// the event's sheet, in the menu's window slot
-			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMission>().Open(1, null);
-			Do("wait 30");
-			var squares = Object.FindObjectsOfType<UI_BingoMissionSheetItem>().OrderBy(i => i.Square.position).ToList();
-			Assert.True(squares[2].Square.IsCurrentClear());
-			Assert.Equal("0", Text("Label Line"));
-
-			bool closed = false;
-			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMissionResult>().Open(1, () => closed = true);
-			Do("wait 90");
+			// the area's mission button: the square cleared since the last look is stamped and makes a line
+			Do("click Button Mission", "wait 90");
 			Assert.Equal("1", Text("Label Line"));
 			Assert.NotNull(Commands.Find("UI_ResultAreaScoreAchieveRewardListItem(Clone)"));
-			Do("click Button OK", "wait 40", "click CloseButton", "wait 2");
-			Assert.True(closed);
+			Do("click Button OK", "wait 40", "click CloseButton", "wait 30");
+
+			// then the event's card
+			var squares = Object.FindObjectsOfType<UI_BingoMissionSheetItem>().OrderBy(i => i.Square.position).ToList();
+			Assert.True(squares[2].Square.mission.IsAchieved);
+			Do("click UI_EventBingoMission(Clone)/CloseButton", "wait 2");
+			Assert.Null(Commands.Find("UI_EventBingoMission(Clone)"));
 			Assert.Contains("\"lineCurrentNum\":1", m_Server.State("bingo"));
 			Assert.Contains("\"num\":1000,\"message\":\"Bingo line 1\"", m_Server.State("presents"));
 		}
