@@ -140,15 +140,25 @@ namespace UnityEngine
 		public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
 	}
 
-	/// <summary>The Android bridge: there is no Java side here, so calls answer nothing and objects are blank.</summary>
+	/// <summary>
+	/// The Android bridge: there is no Java side here, so calls answer nothing and objects are blank, but for the
+	/// device's storage folder (Environment.getExternalStorageDirectory): a file object of the folder "storage" beside the prefs file.
+	/// </summary>
 	public partial class AndroidJavaObject : IDisposable
 	{
+		string m_Path;
+
 		public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
 		public string ClassName { get; private set; }
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public T Call<T>(string methodName, params object[] args) { return methodName == "toString" && m_Path != null ? (T)(object)m_Path : default(T); }
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			if (methodName != "getExternalStorageDirectory") return default(T);
+			string prefsFolder = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(PlayerPrefs.FilePath));
+			return (T)(object)new AndroidJavaObject("java.io.File") { m_Path = System.IO.Path.Combine(prefsFolder, "storage") };
+		}
 		public T Get<T>(string fieldName) { return default(T); }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public void Dispose() { }

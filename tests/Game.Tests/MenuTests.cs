@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -154,12 +155,10 @@ namespace Game.Tests
 		public MonsterBookTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndPhoto()
+		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndSavesAPhoto()
 		{
 			SignInToArea();
-			// as the area menu's monster book button does
-			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.MonsterBook, true);
-			Do("wait 60");
+			Do("click Button MonsterBook", "wait 60");
 			Assert.Equal("2/3", Text("List/Label Collection"));
 			Assert.Equal("Wolf", Text("Monster0/Label Name"));
 			Assert.Equal("?", Text("Monster2/Label Name"));
@@ -177,6 +176,14 @@ namespace Game.Tests
 
 			Do("click Button Photo", "wait 60");
 			Assert.NotNull(Commands.Find("Photo/Camera Texture"));
+
+			// the picture is saved in the device's storage folder, beside the prefs file
+			string folder = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.FilePath)), "storage", "jp.co.cname.app");
+			int saved = Directory.Exists(folder) ? Directory.GetFiles(folder).Length : 0;
+			Do("click Button Shutter", "wait 30", "click Confirm/Button OK", "wait 30");
+			Assert.Equal(saved + 1, Directory.GetFiles(folder, "*.png").Length);
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 5");
+			Assert.NotNull(Commands.Find("Bottom/Button Shutter"));
 			Do("click Photo/Button Return", "wait 60");
 			Assert.Null(Commands.Find("Photo/Camera Texture"));
 		}
