@@ -6,10 +6,24 @@ using UnityEngine;
 /// <summary>
 /// Filter dialog of the present box: which present types to hide, and the sort order. The
 /// choices are edited on a copy; OK keeps them and reports whether they changed, Cancel drops them.
-/// Filter toggle buttons carry the type's number at the end of their name ("Filter3").
+/// Filter toggle buttons under FilterButtons are named after their type ("Button Gold").
 /// </summary>
 public class UI_PresentFilter : MonoBehaviour
 {
+	private static readonly Dictionary<string, PresentModel.Param.TypeIndex> FILTER_TYPES = new Dictionary<string, PresentModel.Param.TypeIndex>
+	{
+		{ "Button Chara", PresentModel.Param.TypeIndex.Card },
+		{ "Button Gold", PresentModel.Param.TypeIndex.Money },
+		{ "Button Juel", PresentModel.Param.TypeIndex.Crystal },
+		{ "Button Weapon", PresentModel.Param.TypeIndex.Weapon },
+		{ "Button Building", PresentModel.Param.TypeIndex.Building },
+		{ "Button Soul", PresentModel.Param.TypeIndex.Soul },
+		{ "Button Accessory", PresentModel.Param.TypeIndex.Accessory },
+		{ "Button ExBord", PresentModel.Param.TypeIndex.ExBoard },
+		{ "Button Stamp", PresentModel.Param.TypeIndex.Stamp },
+		{ "Button AdvancedJobItem", PresentModel.Param.TypeIndex.AdvancedJobItem },
+	};
+
 	[SerializeField]
 	private UI_PresentSortButton[] m_SortButtons;
 
@@ -62,18 +76,11 @@ public class UI_PresentFilter : MonoBehaviour
 	/// </summary>
 	void OnButtonFilter(GameObject buttonObj)
 	{
-		string name = buttonObj.name;
-		int end = name.Length;
-		while (end > 0 && char.IsDigit(name[end - 1]))
-		{
-			end--;
-		}
-		int value;
-		if (!int.TryParse(name.Substring(end), out value))
+		PresentModel.Param.TypeIndex type;
+		if (!FILTER_TYPES.TryGetValue(buttonObj.name, out type))
 		{
 			return;
 		}
-		var type = (PresentModel.Param.TypeIndex)value;
 		if (!m_EditFilters.Remove(type))
 		{
 			m_EditFilters.Add(type);

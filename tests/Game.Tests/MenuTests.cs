@@ -35,7 +35,7 @@ namespace Game.Tests
 		public PresentTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void PresentsAreReceivedOneAndAllSortedAndPaged()
+		public void PresentsAreReceivedOneAndAllSortedFilteredAndPaged()
 		{
 			SignInToArea();
 			var player = Singleton<GlobalDataManager>.I.m_Player;
@@ -43,6 +43,12 @@ namespace Game.Tests
 			OpenMenu("Button (Present) CommonMenu");
 			Assert.Equal("13", Text("Label Count"));
 			Assert.Equal("2", Text("Label PageTotal"));
+
+			// the filter hides the three gold presents, then shows them again
+			Do("click Button Filter", "click FilterButtons/Button Gold", "click UI_PresentFilter/Button OK", "wait 5");
+			Assert.Equal("10", Text("Label Count"));
+			Do("click Button Filter", "click FilterButtons/Button Gold", "click UI_PresentFilter/Button OK", "wait 5");
+			Assert.Equal("13", Text("Label Count"));
 
 			// the last one of the first page, oldest first: 2000 gold
 			Do("click UI_PresentListItem(Clone)/Button Receive", "wait 5");
