@@ -200,10 +200,19 @@ public partial class UI_Area : UIController
 			{
 				m_locationNpcs[locationId] = obj;
 			}
-			m_MapInfo.m_AreaBalloon.AddBalloon(obj.transform, mp, null);
+			m_MapInfo.m_AreaBalloon.AddBalloon(obj.transform, mp, mp.type == "ShareHouse_Build" ? (Action)OpenShareHouse : null);
 		}
 
 		SetupAreaCamera();
+	}
+
+	/// <summary>
+	/// The share house building's balloon: its status is read, then its invite opens, the way on to the visitors and the renovation.
+	/// </summary>
+	private void OpenShareHouse()
+	{
+		ShareHouseStatusModel.RequestStatus(Singleton<GlobalDataManager>.I.SetSharehouseStatus);
+		Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
 	}
 
 	/// <summary>
@@ -286,6 +295,9 @@ public partial class UI_Area : UIController
 		case UI_AreaMenu.CallbackType.Event:
 			RequestEventQuestList(TryResumeEventQuestList);
 			break;
+		case UI_AreaMenu.CallbackType.Mission:
+			RequestEventQuestList(OpenEventBingo);
+			break;
 		case UI_AreaMenu.CallbackType.Coop:
 			ChangePlace(Place.SearchNum);
 			break;
@@ -306,6 +318,17 @@ public partial class UI_Area : UIController
 			HidePlaceMapUI();
 			break;
 		}
+	}
+
+	/// <summary>
+	/// The event's bingo from the mission button: the squares cleared since the last look are stamped
+	/// (the lines they make send their rewards to the present box), then the card opens.
+	/// </summary>
+	private void OpenEventBingo()
+	{
+		int bingoId = Singleton<GlobalDataManager>.I.m_CurrentEvent.bingoId;
+		UI_Menu menu = Singleton<OutGameManager>.I.Menu;
+		menu.OpenUI<UI_EventBingoMissionResult>().Open(bingoId, () => menu.OpenUI<UI_EventBingoMission>().Open(bingoId, menu.CloseUI));
 	}
 
 	/// <summary>

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -34,7 +35,7 @@ namespace Game.Tests
 		public PresentTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void PresentsAreReceivedOneAndAllSortedAndPaged()
+		public void PresentsAreReceivedOneAndAllSortedFilteredAndPaged()
 		{
 			SignInToArea();
 			var player = Singleton<GlobalDataManager>.I.m_Player;
@@ -42,6 +43,12 @@ namespace Game.Tests
 			OpenMenu("Button (Present) CommonMenu");
 			Assert.Equal("13", Text("Label Count"));
 			Assert.Equal("2", Text("Label PageTotal"));
+
+			// the filter hides the three gold presents, then shows them again
+			Do("click Button Filter", "click FilterButtons/Button Gold", "click UI_PresentFilter/Button OK", "wait 5");
+			Assert.Equal("10", Text("Label Count"));
+			Do("click Button Filter", "click FilterButtons/Button Gold", "click UI_PresentFilter/Button OK", "wait 5");
+			Assert.Equal("13", Text("Label Count"));
 
 			// the last one of the first page, oldest first: 2000 gold
 			Do("click UI_PresentListItem(Clone)/Button Receive", "wait 5");
@@ -154,12 +161,10 @@ namespace Game.Tests
 		public MonsterBookTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndPhoto()
+		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndSavesAPhoto()
 		{
 			SignInToArea();
-			// as the area menu's monster book button does
-			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.MonsterBook, true);
-			Do("wait 60");
+			Do("click Button MonsterBook", "wait 60");
 			Assert.Equal("2/3", Text("List/Label Collection"));
 			Assert.Equal("Wolf", Text("Monster0/Label Name"));
 			Assert.Equal("?", Text("Monster2/Label Name"));
@@ -177,6 +182,14 @@ namespace Game.Tests
 
 			Do("click Button Photo", "wait 60");
 			Assert.NotNull(Commands.Find("Photo/Camera Texture"));
+
+			// the picture is saved in the device's storage folder, beside the prefs file
+			string folder = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.FilePath)), "storage", "jp.co.cname.app");
+			int saved = Directory.Exists(folder) ? Directory.GetFiles(folder).Length : 0;
+			Do("click Button Shutter", "wait 30", "click Confirm/Button OK", "wait 30");
+			Assert.Equal(saved + 1, Directory.GetFiles(folder, "*.png").Length);
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 5");
+			Assert.NotNull(Commands.Find("Bottom/Button Shutter"));
 			Do("click Photo/Button Return", "wait 60");
 			Assert.Null(Commands.Find("Photo/Camera Texture"));
 		}
@@ -190,12 +203,7 @@ namespace Game.Tests
 		public void TheGalleryOpensAnIllustration()
 		{
 			SignInToArea();
-			// as the town's gallery building opens it (TownManager.OpenIllustrationGallery)
-			var obj = Object.Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
-			obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
-			bool closed = false;
-			obj.GetComponent<IllustrationGallery.UI_DivaGallery>().Open(52, () => closed = true);
-			Do("wait 150");
+			Do("click Button (btn_bottom_simcity)", "wait 120", "click Building4", "wait 30", "click 16.GalleryButton", "wait 150");
 			Assert.Equal("Morning\nSong".Replace("\n", System.Environment.NewLine), Text("Description/Label Title"));
 
 			Do("click Illust1", "wait 2");
@@ -207,7 +215,7 @@ namespace Game.Tests
 			Assert.Null(Commands.Find("UIRoot/Header"));
 
 			Do("click Viewer", "click Header/Button Back", "wait 2");
-			Assert.True(closed);
+			Assert.Null(Commands.Find("UI_DivaGallery(Clone)"));
 		}
 	}
 
@@ -219,20 +227,17 @@ namespace Game.Tests
 		public void ALineOfClearedSquaresGivesItsReward()
 		{
 			SignInToArea();
-			// the event's sheet, in the menu's window slot
-			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMission>().Open(1, null);
-			Do("wait 30");
-			var squares = Object.FindObjectsOfType<UI_BingoMissionSheetItem>().OrderBy(i => i.Square.position).ToList();
-			Assert.True(squares[2].Square.IsCurrentClear());
-			Assert.Equal("0", Text("Label Line"));
-
-			bool closed = false;
-			Singleton<OutGameManager>.I.Menu.OpenUI<UI_EventBingoMissionResult>().Open(1, () => closed = true);
-			Do("wait 90");
+			// the area's mission button: the square cleared since the last look is stamped and makes a line
+			Do("click Button Mission", "wait 90");
 			Assert.Equal("1", Text("Label Line"));
 			Assert.NotNull(Commands.Find("UI_ResultAreaScoreAchieveRewardListItem(Clone)"));
-			Do("click Button OK", "wait 40", "click CloseButton", "wait 2");
-			Assert.True(closed);
+			Do("click Button OK", "wait 40", "click CloseButton", "wait 30");
+
+			// then the event's card
+			var squares = Object.FindObjectsOfType<UI_BingoMissionSheetItem>().OrderBy(i => i.Square.position).ToList();
+			Assert.True(squares[2].Square.mission.IsAchieved);
+			Do("click UI_EventBingoMission(Clone)/CloseButton", "wait 2");
+			Assert.Null(Commands.Find("UI_EventBingoMission(Clone)"));
 			Assert.Contains("\"lineCurrentNum\":1", m_Server.State("bingo"));
 			Assert.Contains("\"num\":1000,\"message\":\"Bingo line 1\"", m_Server.State("presents"));
 		}
@@ -242,23 +247,11 @@ namespace Game.Tests
 	{
 		public ShareHouseTests(ServerFixture fixture) : base(fixture) { }
 
-		/// <summary>The share house of the area: the map's balloons and buttons as the area scene holds them, and its status as the area reads it.</summary>
-		void OpenShareHouse()
-		{
-			SignInToArea();
-			var map = ((UI_Area)Singleton<OutGameManager>.I.CurrentGroup).m_MapInfo;
-			map.m_AreaBalloon = new GameObject("AreaBalloon").AddComponent<UI_AreaBalloonManager>();
-			map.m_Buttons = new GameObject("Buttons");
-			ShareHouseStatusModel.RequestStatus(Singleton<GlobalDataManager>.I.SetSharehouseStatus);
-			Do("wait 5");
-			Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
-			Do("wait 5");
-		}
-
 		[Fact]
 		public void AVisitorIsInvitedTheVisitorListInvitesAgainAndTheRoomIsRenovated()
 		{
-			OpenShareHouse();
+			SignInToArea();
+			Do("click UI_ShareHouseBuildingBalloon(Clone)", "wait 10");
 			Assert.Equal("3,000", Text("root/Label EventMoney"));
 			Do("click Button Random", "click invite_random/Button OK", "wait 120");
 			Assert.Equal("2,900", Text("root/Label EventMoney"));
@@ -271,9 +264,8 @@ namespace Game.Tests
 			Do("click Item(Clone)/unlocked/Button Invite", "click invite_free/Button OK", "wait 120");
 			Assert.NotNull(Commands.Find("UI_ShareHouseSns(Clone)/UIRoot/UI_ShareHouseVisitorList(Clone)"));
 
-			// a wall is bought, then the room is set with it
-			Singleton<OutGameManager>.I.Menu.OpenUI<UI_ShareHouse2Invite>("UI/Prefabs/Area/ShareHouse2/UI_ShareHouseInvite").Open();
-			Do("wait 5", "click Button Renovation", "wait 10");
+			// back on the map the balloon opens the invite again; a wall is bought, then the room is set with it
+			Do("click UI_ShareHouseSns(Clone)/Button Close", "wait 30", "click UI_ShareHouseBuildingBalloon(Clone)", "wait 10", "click Button Renovation", "wait 10");
 			Tap(RenovationItem("Wall 3"));
 			Do("click renovation_buy/Button OK", "wait 5", "click message/Button OK", "wait 5");
 			Assert.Equal(2300, Singleton<GlobalDataManager>.I.ShareHouseStatus.eventMoney);
