@@ -22,6 +22,7 @@ public class TownManager : Singleton<TownManager>
 	public const string URL_EXPLORE_FINISH = "ajax/explore/finish";
 
 	private const string PREFAB_ROOT = "Town/Prefabs/";
+	private const float GRID_SPACE = 300f;
 
 	/// <summary>
 	/// The building that starts explorations.
@@ -176,6 +177,9 @@ public class TownManager : Singleton<TownManager>
 	{
 		Singleton<CameraManager>.I.root3D = MainCamera.camera;
 		yield return StartCoroutine(RequestTownInfo());
+		GameObject shop = Instantiate(Resources.Load(PREFAB_ROOT + "ShopTownBuildingList")) as GameObject;
+		shop.name = "ShopTownBuildingList";
+		shop.transform.SetParent(transform, false);
 		Singleton<OutGameManager>.I.Menu.OpenTopMenu();
 		Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
 		IsReady = true;
@@ -402,6 +406,22 @@ public class TownManager : Singleton<TownManager>
 		return num;
 	}
 
+	/// <summary>
+	/// The first place of the town's grid (GRID_SPACE apart, row by row from the top left) where no
+	/// building stands: where a building bought in the shop goes up.
+	/// </summary>
+	public Vector3 GetFreePlace()
+	{
+		for (int i = 0; ; i++)
+		{
+			Vector3 place = new Vector3((i % 5 - 2) * GRID_SPACE, (2 - i / 5) * GRID_SPACE, 0f);
+			if (!m_Buildings.Exists(b => b.transform.localPosition == place))
+			{
+				return place;
+			}
+		}
+	}
+
 	public int GetFreeCarpenterNum()
 	{
 		return Data.carpenterNum - GetWorkingCarpenterNum();
@@ -460,6 +480,7 @@ public class TownManager : Singleton<TownManager>
 		}
 		yield return StartCoroutine(ApplyTownData(ret.result));
 		Util.SafeInvoke(onSuccess);
+		Singleton<OutGameManager>.I.Menu.RefreshTopMenu();
 	}
 
 	/// <summary>
@@ -571,6 +592,7 @@ public class TownManager : Singleton<TownManager>
 		if (ret.result.userStatus != null)
 		{
 			Singleton<GlobalDataManager>.I.m_Player.status = ret.result.userStatus;
+			Singleton<OutGameManager>.I.Menu.RefreshTopMenu();
 		}
 		foreach (CardModel.Param card in ret.result.cards)
 		{

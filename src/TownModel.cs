@@ -72,6 +72,8 @@ public class TownModel : BaseModel
 	{
 		public List<BuiltBuildingInfo> userCityBuildingArr = new List<BuiltBuildingInfo>();
 		public List<KeepInfo> keepList = new List<KeepInfo>();
+		/// <summary>The buildings the town's shop sells.</summary>
+		public List<BuildingModel.Param> shopBuildingArr = new List<BuildingModel.Param>();
 		public int carpenterNum;
 		public int roomNo;
 		public int shipThemeOrder;

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the town and its explorations. Building work takes the level's gold and carpenters and
 // runs for the level's build time; finishing it early costs a crystal a started minute.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using App.Network;
@@ -178,6 +179,8 @@ namespace GameServer
 		static TownModel TownReply(PlayerState state)
 		{
 			var reply = new TownModel { result = state.Data["town"].ToObject<TownModel.Param>() };
+			// the shop sells the buildings of the shop's categories (the castle and such stand from the start)
+			reply.result.shopBuildingArr = state.Data["buildingMaster"].ToObject<List<BuildingModel.Param>>().FindAll(b => Enum.IsDefined(typeof(BuildingModel.Category), b.category));
 			reply.serverDate = DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture);
 			return reply;
 		}

@@ -194,9 +194,8 @@ namespace Game.Tests
 			OpenTown();
 			int money = Status.money, crystal = Status.crystal;
 
-			// the building shop's order: a house on a free place
-			Singleton<TownManager>.I.RequestServerBuildBuilding(1, new Vector3(-300f, -300f, 0f));
-			Do("wait 30");
+			// the town shop sells a house, which goes up on a free place
+			Do("click Button Shop", "wait 5", "click ShopBuilding0", "wait 5", "click BtnYes", "wait 30");
 			var house = Find<Building>("Building4");
 			Assert.True(house.isStartup);
 			Assert.Equal(money - 500, Status.money);
@@ -204,12 +203,12 @@ namespace Game.Tests
 			CompleteNow("Building4");
 			Assert.False(house.isStartup);
 			Assert.Equal(1, house.Level);
-			Assert.Equal(crystal - 10, Status.crystal);
+			Assert.Equal((crystal - 10).ToString("#,0"), Find<UILabel>("m_TopMenu/m_LabelCrystal").text);
 
 			Do("click Building4", "wait 30", "click 08.LevelUpButton", "wait 5", "click BtnYes", "wait 30");
 			Assert.True(house.isStartup);
 			Assert.Equal(2, house.Level);
-			Assert.Equal(money - 1500, Status.money);
+			Assert.Equal((money - 1500).ToString("#,0"), Find<UILabel>("m_TopMenu/m_LabelGold").text);
 
 			CompleteNow("Building4");
 			Assert.False(house.isStartup);
