@@ -195,6 +195,8 @@ public class CardModel : BaseModel
 		public EvolveStep evolveStep;
 		public int friendEvolDirection;
 		public bool favorite;
+		/// <summary>Money the card sells for.</summary>
+		public int sMoney;
 		public int inExplore;
 		public int eventStep;
 		public int eventStepActionType;

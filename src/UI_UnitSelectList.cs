@@ -345,10 +345,14 @@ public class UI_UnitSelectList : MonoBehaviour
 		}
 	}
 
+	/// <summary>Reports the choice; after OK the list stays open for its page to close or keep.</summary>
 	private void Finish(bool decided)
 	{
 		Action<bool, UnitModel.Param[]> onClose = m_OnClose;
-		m_OnClose = null;
+		if (!decided)
+		{
+			m_OnClose = null;
+		}
 		if (onClose != null)
 		{
 			onClose(decided, decided ? m_SelectUnits : null);

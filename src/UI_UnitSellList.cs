@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -10,4 +11,13 @@ public class UI_UnitSellList : UI_UnitSelectList {
     [SerializeField]
 
     protected UILabel m_LabelTotalPrice;
+
+    /// <summary>
+    /// The total shows what the picked units sell for.
+    /// </summary>
+    protected override void UpdateSelectItems()
+    {
+        base.UpdateSelectItems();
+        m_LabelTotalPrice.text = m_SelectUnits.Where(u => u != null).Sum(u => u.Card.sMoney).ToString("#,0");
+    }
 }

@@ -12,8 +12,6 @@ namespace GameServer
 {
 	public static partial class Handlers
 	{
-		/// <summary>Money a unit sells for, by rarity and level.</summary>
-		const int SellPricePerRarityLevel = 100;
 		/// <summary>Money one material costs in a weapon combine, and one step of weapon evolution.</summary>
 		const int CombineCostPerMaterial = 100;
 		const int EvolCostPerStep = 1000;
@@ -72,7 +70,7 @@ namespace GameServer
 					reply.Error = Error.ERR_CONNECT_FAILED;
 					return reply;
 				}
-				int money = sold.Sum(c => SellPricePerRarityLevel * (int)c["rarity"] * (int)c["level"]);
+				int money = sold.Sum(c => (int?)c["sMoney"] ?? 0);
 				foreach (var card in sold) card.Remove();
 				foreach (JObject deck in (JArray)state.Data["decks"])
 					foreach (var unit in ((JArray)deck["units"]).Where(u => send.ucIds.Contains((string)u["ucId"])).ToList()) unit.Remove();
@@ -135,7 +133,8 @@ namespace GameServer
 				var reply = new DeckCompoWeaponModel();
 				var weapon = Weapon(state, send.uwId);
 				int cost = EvolCostPerStep * send.up;
-				if (weapon == null || send.up <= 0 || (int?)weapon["evolStep"] + send.up > ((int?)weapon["evolMax"] ?? 0))
+				int step = (int?)weapon?["evolStep"] ?? 0;
+				if (weapon == null || send.up <= 0 || step + send.up > ((int?)weapon["evolMax"] ?? 0))
 				{
 					reply.Error = Error.ERR_CONNECT_FAILED;
 					return reply;
@@ -145,7 +144,7 @@ namespace GameServer
 					reply.Error = Error.ERR_GOLD_OUT_OF_PURCHASE_LIMIT;
 					return reply;
 				}
-				weapon["evolStep"] = (int)weapon["evolStep"] + send.up;
+				weapon["evolStep"] = step + send.up;
 				weapon["atk"] = (int)weapon["atk"] * (10 + send.up) / 10;
 				state.Data["status"]["money"] = (int)state.Data["status"]["money"] - cost;
 				reply.result.money = (int)state.Data["status"]["money"];

@@ -30,57 +30,35 @@ namespace Game.Tests
 		}
 	}
 
-	/// <summary>
-	/// A player further on than the new one: more units (in the first deck, after the battle members),
-	/// weapons and accessories, a leader that can be limit broken and classed up, and a warehouse.
-	/// </summary>
-	public sealed class PartyServerFixture : SeedServerFixture
+	/// <summary>A player who has drawn two new characters from the gacha: each joins every deck after the battle members, as a draw adds it.</summary>
+	public sealed class DrawnServerFixture : SeedServerFixture
 	{
-		const string Stock = """
-{
-  "cards": [
-    {"ucId": "104", "cId": 4, "cardId": 4, "name": "Archer", "level": 7, "rarity": 2, "cost": 8, "weaponType": 4, "elementType": 1, "hp": 1000, "sp": 120, "atk": 310, "def": 120, "hit": 120, "agi": 110},
-    {"ucId": "105", "cId": 5, "cardId": 5, "name": "Fighter", "level": 6, "rarity": 2, "cost": 8, "weaponType": 6, "elementType": 3, "hp": 1150, "sp": 90, "atk": 330, "def": 130, "hit": 90, "agi": 115},
-    {"ucId": "106", "cId": 6, "cardId": 6, "name": "Squire", "level": 2, "rarity": 1, "cost": 4, "weaponType": 1, "elementType": 2, "hp": 600, "sp": 60, "atk": 150, "def": 80, "hit": 80, "agi": 80}
-  ],
-  "units": [
-    {"ueId": "4", "ucId": "104", "uwId": "204", "uaIds": []},
-    {"ueId": "5", "ucId": "105", "uwId": "0", "uaIds": []},
-    {"ueId": "6", "ucId": "106", "uwId": "0", "uaIds": []}
-  ],
-  "weapons": [
-    {"uwId": "204", "weaponId": 40001, "wId": 40001, "name": "Short Bow", "rarity": 2, "level": 5, "levelMax": 30, "atk": 115, "def": 5, "hit": 15, "agi": 5},
-    {"uwId": "205", "weaponId": 10002, "wId": 10002, "name": "Knight Blade", "rarity": 3, "level": 10, "levelMax": 40, "evolStep": 0, "evolMax": 2, "atk": 200, "def": 20, "hit": 10, "agi": 5, "Combine": {"skillIds": [11, 12, 13], "skillNames": ["Edge", "Guard", "Swift"], "lockNo": []}},
-    {"uwId": "206", "weaponId": 10003, "wId": 10003, "name": "Old Sword", "rarity": 1, "level": 1, "levelMax": 20, "atk": 60, "def": 5, "hit": 5, "agi": 0, "Combine": {"skillIds": [21], "skillNames": ["Fury"], "lockNo": []}},
-    {"uwId": "207", "weaponId": 30002, "wId": 30002, "name": "Rusty Axe", "rarity": 1, "level": 1, "levelMax": 20, "atk": 70, "def": 5, "hit": 0, "agi": 0, "Combine": {"skillIds": [22, 23], "skillNames": ["Crush", "Stun"], "lockNo": []}}
-  ],
-  "accessories": [
-    {"uaId": "301", "aId": 1, "nameId": 1, "name": "Ring of Vigor", "rar": 2, "sMoney": 500},
-    {"uaId": "302", "aId": 2, "nameId": 2, "name": "Amulet", "rar": 1, "sMoney": 200}
-  ],
-  "cardRanks": {"101": {"exceedMaxCnt": 2, "advancedJobInfo": {"level": 0, "maxLevel": 1}}},
-  "maxWeaponWarehouse": [50]
-}
-""";
-
-		public PartyServerFixture() : base(seed =>
+		public DrawnServerFixture() : base(seed =>
 		{
-			var stock = JObject.Parse(Stock);
-			foreach (var key in new[] { "cards", "weapons", "accessories" })
-				foreach (var item in (JArray)stock[key]) ((JArray)seed[key]).Add(item);
-			foreach (var unit in (JArray)stock["units"]) ((JArray)seed["decks"][0]["units"]).Add(unit);
-			foreach (var rank in ((JObject)stock["cardRanks"]).Properties())
-				((JObject)((JArray)seed["cards"]).First(c => (string)c["ucId"] == rank.Name)).Merge(rank.Value);
-			seed["status"]["maxWeaponWarehouse"] = stock["maxWeaponWarehouse"];
+			var cards = (JArray)seed["cards"];
+			foreach (var picked in seed["gacha"]["pool"].Where(p => !cards.Any(c => (int)c["cId"] == (int)p["cId"])).Take(2).ToList())
+			{
+				var card = (JObject)picked.DeepClone();
+				string ucId = (cards.Max(c => (int)c["ucId"]) + 1).ToString();
+				card.Remove("weight");
+				card["ucId"] = ucId;
+				card["cardId"] = card["cId"];
+				card["level"] = 1;
+				cards.Add(card);
+				foreach (var deck in (JArray)seed["decks"]) ((JArray)deck["units"]).Add(new JObject { ["ueId"] = ucId, ["ucId"] = ucId, ["uwId"] = "0", ["uaIds"] = new JArray() });
+			}
 		}) { }
 	}
 
-	/// <summary>Starts the game, reaches the area and opens the inn from the footer, as the party's player.</summary>
-	public abstract class InnTest : GameTest, IClassFixture<PartyServerFixture>
+	/// <summary>Starts the game, reaches the area and opens the inn from the footer.</summary>
+	public abstract class InnTest : GameTest
 	{
-		protected InnTest(ServerFixture fixture, PartyServerFixture party) : base(fixture)
+		protected InnTest(ServerFixture fixture) : base(fixture) { }
+
+		/// <summary>As the player of a test class's own seed.</summary>
+		protected InnTest(ServerFixture fixture, SeedServerFixture seed) : base(fixture)
 		{
-			NetworkManager.APP_HOST = party.Server.Url;
+			NetworkManager.APP_HOST = seed.Server.Url;
 		}
 
 		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
@@ -89,6 +67,13 @@ namespace Game.Tests
 		{
 			SignInToArea();
 			Do("click Button (btn_bottom_deck)", "wait 90");
+		}
+
+		/// <summary>The inn's soul board of the party's leader.</summary>
+		protected void OpenSoulBoard()
+		{
+			OpenInn();
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
 		}
 
 		protected string DialogText()
@@ -103,72 +88,101 @@ namespace Game.Tests
 		}
 	}
 
-	public class DeckEditTests : InnTest
+	public class DeckEditTests : InnTest, IClassFixture<DrawnServerFixture>
 	{
-		public DeckEditTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+		public DeckEditTests(ServerFixture fixture, DrawnServerFixture drawn) : base(fixture, drawn) { }
 
 		[Fact]
 		public void ThePartyMenuSwapsABattleMemberForAUnitFromTheStock()
 		{
 			OpenInn();
+			var names = Player.stockCards.Select(c => c.name).ToArray();
 			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button DeckEdit", "wait 10");
 			var list = Find<UI_UnitEditList>("UI_UnitEditList(Clone)");
-			Assert.Equal(new[] { "Swordsman", "Mage", "Lancer", "Archer" }, list.SelectUnits.Select(u => u.Name));
+			Assert.Equal(names.Take(4), list.SelectUnits.Select(u => u.Name));
 
 			Do("click UI_UnitListItem1", "click UI_UnitListItem4", "click Button OK", "wait 10");
 
 			Assert.NotNull(Commands.Find("UI_UnitMenu(Clone)"));
-			Assert.Equal(new[] { "Swordsman", "Fighter", "Lancer", "Archer" }, Player.CurrentDeck.HandUnits.Select(u => u.Name));
+			Assert.Equal(new[] { names[0], names[4], names[2], names[3] }, Player.CurrentDeck.HandUnits.Select(u => u.Name));
 		}
 	}
 
-	public class UnitSaleTests : InnTest
+	public class UnitSaleTests : InnTest, IClassFixture<DrawnServerFixture>
 	{
-		public UnitSaleTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+		public UnitSaleTests(ServerFixture fixture, DrawnServerFixture drawn) : base(fixture, drawn) { }
 
 		[Fact]
-		public void AUnitOutsideTheBattleMembersIsSoldForMoney()
+		public void AUnitOutsideTheBattleMembersIsSoldForItsPriceAfterANoLeavesTheListWorking()
 		{
 			OpenInn();
 			int money = Player.status.money;
-			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Sell", "wait 10");
-			Do("click UI_UnitListItem5", "click Button OK");
-			Assert.Equal("Squire", DialogText());
+			var sold = Player.stockCards[4];
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Sell", "wait 10", "click UI_UnitListItem4");
+			Assert.Equal(sold.sMoney.ToString("#,0"), Find<UILabel>("UI_UnitSellList(Clone)/Label TotalPrice").text);
+
+			Do("click Button OK");
+			AnswerDialog("Button No");
+			Do("click Button OK");
+			Assert.Equal(sold.name, DialogText());
 			AnswerDialog("Button Yes");
 
-			Assert.DoesNotContain(Player.stockCards, c => c.name == "Squire");
-			Assert.Equal(money + 100 * 1 * 2, Player.status.money);
+			Assert.DoesNotContain(Player.stockCards, c => c.ucId == sold.ucId);
+			Assert.Equal(money + sold.sMoney, Player.status.money);
 			Assert.NotNull(Commands.Find("UI_UnitMenu(Clone)"));
 		}
+	}
+
+	public class UnitSaleRefusalTests : InnTest
+	{
+		public UnitSaleRefusalTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void ABattleMemberIsNotSold()
+		public void ABattleMemberIsNotSoldAndTheListStillCloses()
 		{
 			OpenInn();
 			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Sell", "wait 10");
 			Do("click UI_UnitListItem0", "click Button OK");
 
 			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.WEAPON_SELL_WARN_FAVARITE), DialogText());
+			AnswerDialog("Button OK");
 			Assert.Contains(Player.stockCards, c => c.name == "Swordsman");
+			Do("click Button Back", "wait 10");
+			Assert.Null(Commands.Find("UI_UnitSellList(Clone)"));
+			Assert.NotNull(Commands.Find("UI_UnitMenu(Clone)"));
 		}
 	}
 
-	public class WeaponCustomTests : InnTest
+	/// <summary>A player holding a weapon with custom skills and two old weapons to feed into it.</summary>
+	public sealed class CustomWeaponServerFixture : SeedServerFixture
 	{
-		public WeaponCustomTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+		const string Weapons = """
+[
+  {"uwId": "205", "weaponId": 10002, "wId": 10002, "name": "Knight Blade", "rarity": 3, "level": 10, "levelMax": 40, "atk": 200, "def": 20, "hit": 10, "agi": 5, "Combine": {"skillIds": [11, 12, 13], "skillNames": ["Edge", "Guard", "Swift"], "lockNo": []}},
+  {"uwId": "206", "weaponId": 10003, "wId": 10003, "name": "Old Sword", "rarity": 1, "level": 1, "levelMax": 20, "atk": 60, "def": 5, "hit": 5, "agi": 0, "Combine": {"skillIds": [21], "skillNames": ["Fury"], "lockNo": []}},
+  {"uwId": "207", "weaponId": 30002, "wId": 30002, "name": "Rusty Axe", "rarity": 1, "level": 1, "levelMax": 20, "atk": 70, "def": 5, "hit": 0, "agi": 0, "Combine": {"skillIds": [22, 23], "skillNames": ["Crush", "Stun"], "lockNo": []}}
+]
+""";
+
+		public CustomWeaponServerFixture() : base(seed => ((JArray)seed["weapons"]).Merge(JArray.Parse(Weapons))) { }
+	}
+
+	public class WeaponCustomTests : InnTest, IClassFixture<CustomWeaponServerFixture>
+	{
+		public WeaponCustomTests(ServerFixture fixture, CustomWeaponServerFixture weapons) : base(fixture, weapons) { }
 
 		[Fact]
 		public void ALockedSkillSlotKeepsItsSkillWhenMaterialsAreCombinedIn()
 		{
 			OpenInn();
 			Do("click TopMenu/Button Weapon", "wait 5", "click Button (Custom) WeaponTop", "wait 10");
-			Do("click UI_WeaponListItem4", "click Button OK", "wait 5");
+			Do("click UI_WeaponListItem3", "click Button OK", "wait 5");
 			var list = Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)");
 			Assert.Equal(UI_WeaponEditList.MODE.CUSTOM_MATERIAL, list.Mode);
 
 			Do("click Button Lock1", "wait 10");
 			Assert.True(Commands.Find("UI_WeaponEditList(Clone)/Lock1") != null);
-			Do("click UI_WeaponListItem5", "click UI_WeaponListItem6", "click Button OK", "wait 10");
+			Do("click UI_WeaponListItem4", "click UI_WeaponListItem5", "click Button OK", "wait 10");
 
 			var blade = Player.stockWeapons.Single(w => w.name == "Knight Blade");
 			Assert.Equal(new[] { "Edge", "Fury", "Crush" }, blade.Combine.skillNames);
@@ -179,7 +193,7 @@ namespace Game.Tests
 
 	public class WeaponEvolveTests : InnTest
 	{
-		public WeaponEvolveTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+		public WeaponEvolveTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
 		public void AWeaponEvolvesForMoneyUpToItsMaximum()
@@ -188,43 +202,40 @@ namespace Game.Tests
 			int money = Player.status.money;
 			Do("click TopMenu/Button Weapon", "wait 5", "click OriginalPos/Button Evolve", "wait 10");
 
-			Do("click UI_WeaponListItem4", "click Button OK", "wait 10");
-			var blade = Player.stockWeapons.Single(w => w.name == "Knight Blade");
-			Assert.Equal(1, blade.evolStep);
-			Assert.Equal(220, blade.atk);
+			Do("click UI_WeaponListItem0", "click Button OK", "wait 10");
+			var sword = Player.stockWeapons.Single(w => w.name == "Bronze Sword");
+			Assert.Equal(1, sword.evolStep);
+			Assert.Equal(132, sword.atk);
 			Assert.Equal(money - 1000, Player.status.money);
 
-			Do("click UI_WeaponListItem4", "click Button OK", "wait 10", "click UI_WeaponListItem4", "click Button OK", "wait 10");
-			Assert.Equal(2, Player.stockWeapons.Single(w => w.name == "Knight Blade").evolStep);
+			Do("click UI_WeaponListItem0", "click Button OK", "wait 10", "click UI_WeaponListItem0", "click Button OK", "wait 10");
+			Assert.Equal(2, Player.stockWeapons.Single(w => w.name == "Bronze Sword").evolStep);
 			Assert.Equal(money - 2000, Player.status.money);
 		}
 	}
 
 	public class WarehouseTests : InnTest
 	{
-		public WarehouseTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+		public WarehouseTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void WeaponsAndAccessoriesGoIntoTheWarehouseAndComeBack()
+		public void WeaponsAndAccessoriesComeOutOfTheWarehouseAndGoBack()
 		{
 			OpenInn();
 			Do("click TopMenu/Button Weapon", "wait 5", "click WeaponTop/Button Storage", "wait 10", "click Warehouse1", "wait 10");
-			Do("click UI_WeaponListItem4", "click Button OK", "wait 10");
-			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Knight Blade");
-			Do("click Button StorageTab");
 			var weapons = Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)");
-			Assert.Equal(new[] { "Stored Spear", "Knight Blade" }, weapons.StorageWeapons.Select(w => w.name));
-			Do("click UI_WeaponListItem0", "click Button OK", "wait 10");
+			Do("click Button StorageTab", "click UI_WeaponListItem0", "click Button OK", "wait 10");
 			Assert.Contains(Player.stockWeapons, w => w.name == "Stored Spear");
+			Assert.Empty(weapons.StorageWeapons);
+			Do("click Button StorageTab", "click UI_WeaponListItem3", "click Button OK", "wait 10");
+			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Stored Spear");
+			Assert.Equal(new[] { "Stored Spear" }, weapons.StorageWeapons.Select(w => w.name));
 
-			int held = Player.stockAccessories.Count;
-			string kept = Player.stockAccessories[1].name;
-			Do("click Button Back", "click Accessory1", "wait 10", "click UI_AccessoryListItem1", "click Button OK", "wait 10");
-			Assert.Equal(held - 1, Player.stockAccessories.Count);
-			Assert.DoesNotContain(Player.stockAccessories, a => a.name == kept);
+			Do("click Button Back", "click Accessory1", "wait 10", "click UI_AccessoryListItem0", "click Button OK", "wait 10");
+			Assert.DoesNotContain(Player.stockAccessories, a => a.name == "Lucky Charm");
 			Do("click Button StorageTab", "click UI_AccessoryListItem0", "click Button OK", "wait 10");
 			var accessories = Find<UI_AccessoryStorageList>("UI_AccessoryStorageList(Clone)");
-			Assert.Equal(new[] { kept }, accessories.StorageAccessories.Select(a => a.name));
+			Assert.Equal(new[] { "Lucky Charm" }, accessories.StorageAccessories.Select(a => a.name));
 			Assert.Contains(Player.stockAccessories, a => a.name == "Stored Charm");
 		}
 
@@ -242,15 +253,9 @@ namespace Game.Tests
 
 	public class SoulBoardTests : InnTest
 	{
-		public SoulBoardTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+		public SoulBoardTests(ServerFixture fixture) : base(fixture) { }
 
 		static CardModel.Param Leader { get { return Player.CurrentDeck.HandLeaderUnit.Card; } }
-
-		void OpenSoulBoard()
-		{
-			OpenInn();
-			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
-		}
 
 		[Fact]
 		public void ASkillIsLearnedForSoulAndTheNextOneWithoutItsMaterialsShowsTheDialog()
@@ -284,6 +289,7 @@ namespace Game.Tests
 			AnswerDialog("Button OK");
 
 			Do("click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
+			Assert.Equal(2, Leader.exceedMaxCnt);
 			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
 			Assert.Equal(1, Leader.exceedCnt);
 			Assert.Equal("icn_exceed_rainbow", Find<UISprite>("Button LimitBreak/Mark1").spriteName);
@@ -302,7 +308,7 @@ namespace Game.Tests
 
 	public class BrigadeTests : InnTest
 	{
-		public BrigadeTests(ServerFixture fixture, PartyServerFixture party) : base(fixture, party) { }
+		public BrigadeTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
 		public void TheBrigadeStatusListsItsLimitsAndTheBuildingBonusesInForce()
