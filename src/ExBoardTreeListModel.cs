@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>The battle core board of a card: what is set in each slot and what opening a slot costs.</summary>
+/// <summary>The battle core board of a card: what is set in each slot, its skills and what opening a slot costs.</summary>
 public class ExBoardTreeListModel : BaseModel
 {
 	public static string URL = "ajax/exboard/treelist";
@@ -29,6 +29,8 @@ public class ExBoardTreeListModel : BaseModel
 			public bool isOpen;
 			public ExBoardModel.Param userFragment;
 			public SlotOpenItem openItem;
+			/// <summary>The slot's skills, learned as the core set there has learned them.</summary>
+			public List<SkillTreeListModel.Skill> skills = new List<SkillTreeListModel.Skill>();
 		}
 
 		public string name = string.Empty;

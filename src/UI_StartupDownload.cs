@@ -52,6 +52,7 @@ public class UI_StartupDownload : UIController
 			player.stockWeapons = ret.result.weapons;
 			player.stockAccessories = ret.result.accessories;
 			player.stockItems = ret.result.items;
+			player.stockFragments = ret.result.fragments;
 			player.SetAdvancedJobItem(ret.result.advancedJobItemInfo);
 			player.SetDecks(ret.result.decks);
 			player.RefreshDecks();

@@ -84,7 +84,9 @@ public class UI_UnitEnhanceTree : MonoBehaviour
 					m_ExBoard = board.result.board;
 					Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
 					BuildTree();
+					OpenSoulBoard();
 					m_Menu = UI_UnitEnhanceTreeMenu.Create(transform);
+					m_Menu.EnableFullOpenExBoard(m_isAllSkillsOpen);
 					foreach (var item in m_UnitEnhanceTreeItems)
 					{
 						item.SetMenu(m_Menu);
@@ -107,7 +109,8 @@ public class UI_UnitEnhanceTree : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One item per skill, laid out by number, each linked to the skill before it (prevNo).
+	/// One item per skill, each linked to the skill before it (prevNo): the soul board's, then the
+	/// board slots'.
 	/// </summary>
 	private void BuildTree()
 	{
@@ -116,25 +119,55 @@ public class UI_UnitEnhanceTree : MonoBehaviour
 			Destroy(item.gameObject);
 		}
 		m_UnitEnhanceTreeItems.Clear();
-		var byNo = new Dictionary<int, UI_UnitEnhanceTreeItem>();
-		for (int i = 0; i < m_Skills.Count; i++)
+		AddItems(m_Skills, m_SoulBoardRoot, UI_UnitEnhanceTreeMenu.MenuType.Skill, -1);
+		m_StartItem = m_UnitEnhanceTreeItems.Find(i => i.m_PrevItem == null);
+		BuildExBoard();
+	}
+
+	/// <summary>
+	/// The board slots' items, made again from m_ExBoard: a row a slot, up and right of the board's
+	/// centre so that a tap edits the slot itself.
+	/// </summary>
+	private void BuildExBoard()
+	{
+		foreach (var item in m_UnitEnhanceTreeItems.FindAll(i => i.m_ExboardSlot >= 0))
 		{
-			var skill = m_Skills[i];
+			Destroy(item.gameObject);
+			m_UnitEnhanceTreeItems.Remove(item);
+		}
+		foreach (var slot in m_ExBoard.slots)
+		{
+			AddItems(slot.skills, m_ExBoardRoot, UI_UnitEnhanceTreeMenu.MenuType.ExBoard, slot.slotNo);
+		}
+	}
+
+	/// <summary>
+	/// Items of one board's skills under root, laid out by number (the soul board five a row) and
+	/// linked to the skill before them.
+	/// </summary>
+	private void AddItems(List<SkillTreeListModel.Skill> skills, Transform root, UI_UnitEnhanceTreeMenu.MenuType menuType, int exboardSlot)
+	{
+		var byNo = new Dictionary<int, UI_UnitEnhanceTreeItem>();
+		var items = new List<UI_UnitEnhanceTreeItem>();
+		for (int i = 0; i < skills.Count; i++)
+		{
+			var skill = skills[i];
 			var obj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
-			obj.transform.parent = m_SoulBoardRoot;
+			obj.transform.parent = root;
 			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = new Vector3((i % 5) * ITEM_SPACE, -(i / 5) * ITEM_SPACE, 0f);
+			obj.transform.localPosition = exboardSlot < 0 ? new Vector3((i % 5) * ITEM_SPACE, -(i / 5) * ITEM_SPACE, 0f) : new Vector3(i * ITEM_SPACE, exboardSlot * ITEM_SPACE, 0f);
 			var item = obj.GetComponent<UI_UnitEnhanceTreeItem>();
-			item.Setup(skill, UI_UnitEnhanceTreeMenu.MenuType.Skill, -1);
-			m_UnitEnhanceTreeItems.Add(item);
+			item.Setup(skill, menuType, exboardSlot);
+			item.SetMenu(m_Menu);
+			items.Add(item);
 			byNo[skill.no] = item;
 		}
-		foreach (var item in m_UnitEnhanceTreeItems)
+		foreach (var item in items)
 		{
 			UI_UnitEnhanceTreeItem prev;
 			item.m_PrevItem = byNo.TryGetValue(item.m_Skill.prevNo, out prev) && prev != item ? prev : null;
 		}
-		m_StartItem = m_UnitEnhanceTreeItems.Find(i => i.m_PrevItem == null);
+		m_UnitEnhanceTreeItems.AddRange(items);
 	}
 
 	/// <summary>
@@ -321,6 +354,7 @@ public class UI_UnitEnhanceTree : MonoBehaviour
 	public void EquipExBoard(int slotIndex, ExBoardModel.Param exboard, Action onComplete)
 	{
 		m_Unit.ExBoard.SetExBoard(slotIndex, exboard);
+		BuildExBoard();
 		Util.SafeInvoke(onComplete);
 	}
 

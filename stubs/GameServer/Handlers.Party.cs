@@ -1,8 +1,9 @@
 // Stand-in for the game's server: the party, units and weapons (deck change, unit sale, the soul
-// board's learns, limit break and class up, weapon combine, evolution and skill locks, warehouse
-// moves, and the town master's building bonuses that the brigade status lists). The seed's "party" key
-// holds what these menus read besides the player's stock: the warehouses, the soul board, the limit
-// break and class costs, and the building bonuses.
+// board's learns, limit break and class up, the battle cores set on a card and their board's learns,
+// weapon combine, evolution and skill locks, warehouse moves, and the town master's building bonuses
+// that the brigade status lists). The seed's "party" key holds what these menus read besides the
+// player's stock: the warehouses, the soul board, the core board's skills by slot, the limit break and
+// class costs, and the building bonuses.
 using System.Collections.Generic;
 using System.Linq;
 using App.Network;
@@ -227,6 +228,8 @@ namespace GameServer
 					return reply;
 				}
 				reply.result.cardDetail = CardDetail(card);
+				// a classed-up (awakened) card may open all its skills at once
+				reply.result.isAllSkillsOpen = ((int?)card["advancedJobInfo"]?["level"] ?? 0) > 0;
 				reply.result.exceedCosts = state.Data["party"]["exceed"]["costs"].ToObject<List<DeckExceedModel.ExceedCost>>();
 				reply.result.exceedAddParams = state.Data["party"]["exceed"]["addParams"].ToObject<List<DeckExceedModel.ExceedAddParam>>();
 				return reply;
@@ -241,70 +244,81 @@ namespace GameServer
 					reply.Error = Error.ERR_CONNECT_FAILED;
 					return reply;
 				}
-				reply.result.skills = SkillTree(state, ucId).ToObject<List<SkillTreeListModel.Skill>>();
+				reply.result.skills = SkillTree(state.Data["party"]["skillTree"], state.Data["party"]["learned"][ucId]).ToObject<List<SkillTreeListModel.Skill>>();
 				return reply;
 			});
 
-			server.Handle(ExBoardTreeListModel.URL, request => new ExBoardTreeListModel());
+			server.Handle(ExBoardTreeListModel.URL, request =>
+			{
+				var card = Card(state, (string)request.Body?["ucId"]);
+				var reply = new ExBoardTreeListModel();
+				if (card == null) reply.Error = Error.ERR_CONNECT_FAILED;
+				else reply.result.board = ExBoard(state, card).ToObject<ExBoardTreeListModel.Board>();
+				return reply;
+			});
 
 			server.Handle(SkillTreeLearnSkillModel.URL, request =>
 			{
-				var body = request.Body ?? new JObject();
-				string ucId = (string)body["ucId"];
-				var reply = new SkillTreeLearnSkillModel();
+				string ucId = (string)request.Body?["ucId"];
 				var card = Card(state, ucId);
-				var wanted = body["nos"] is JArray nos ? nos.Select(x => (int)x).ToList() : new List<int> { (int?)body["no"] ?? 0 };
-				var tree = SkillTree(state, ucId);
-				// each skill comes with the ones before it on its branch that are not learned yet
-				var learn = new List<JToken>();
-				foreach (int no in wanted)
-					for (var skill = tree.FirstOrDefault(x => (int)x["no"] == no); skill != null && (int)skill["learnStatus"] != 2 && !learn.Contains(skill);
-						skill = tree.FirstOrDefault(x => (int)x["no"] == (int)skill["prevNo"]))
-						learn.Add(skill);
-				if (card == null || learn.Count == 0)
+				var learned = (JObject)state.Data["party"]["learned"];
+				var reply = new SkillTreeLearnSkillModel();
+				reply.Error = card == null ? Error.ERR_CONNECT_FAILED
+					: Learn(state, request.Body, SkillTree(state.Data["party"]["skillTree"], learned[ucId]), (JArray)learned[ucId] ?? (JArray)(learned[ucId] = new JArray()), card);
+				if (reply.Error != Error.None) return reply;
+				reply.result.card = card.ToObject<CardModel.Param>();
+				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
+				reply.result.items = state.Data["items"].ToObject<List<ItemModel.Param>>();
+				return reply;
+			});
+
+			// a board's skills are learned by the core set in their slot, and add to the card it is set on
+			server.Handle(ExBoardLearnSkillModel.URL, request =>
+			{
+				string ufId = (string)request.Body?["ufId"];
+				var fragment = Fragment(state, ufId);
+				var card = Holder(state, ufId);
+				var reply = new ExBoardLearnSkillModel();
+				if (fragment == null || card == null)
 				{
 					reply.Error = Error.ERR_CONNECT_FAILED;
 					return reply;
 				}
-				var status = state.Data["status"];
-				var items = (JArray)state.Data["items"];
-				int soul = learn.Sum(x => (int?)x["learnCost"]["soul"] ?? 0);
-				var needItems = learn.SelectMany(x => (JArray)x["learnCost"]["items"] ?? new JArray()).GroupBy(i => (int)i["iId"]).ToDictionary(g => g.Key, g => g.Sum(i => (int)i["num"]));
-				bool useCrystal = (int?)body["useCrystalFlag"] == 1;
-				if (useCrystal)
-				{
-					int crystal = learn.Sum(x => (int?)x["learnCost"]["crystalNum"] ?? 0);
-					if ((int)status["crystal"] < crystal)
-					{
-						reply.Error = Error.ERR_CRYSTAL_NOT_ENOUGH;
-						return reply;
-					}
-					status["crystal"] = (int)status["crystal"] - crystal;
-				}
-				else
-				{
-					if ((int)status["soul"] < soul || needItems.Any(n => items.Where(i => (int)i["iId"] == n.Key).Sum(i => (int)i["num"]) < n.Value))
-					{
-						reply.Error = Error.ERR_CONNECT_FAILED;
-						return reply;
-					}
-					status["soul"] = (int)status["soul"] - soul;
-					foreach (var n in needItems)
-					{
-						var item = items.First(i => (int)i["iId"] == n.Key);
-						item["num"] = (int)item["num"] - n.Value;
-					}
-				}
-				var learned = (JObject)state.Data["party"]["learned"];
-				var list = (JArray)learned[ucId] ?? (JArray)(learned[ucId] = new JArray());
-				foreach (var skill in learn)
-				{
-					list.Add((int)skill["no"]);
-					AddStatus(card, (JObject)skill["add"]);
-				}
+				var skills = ExBoard(state, card)["slots"].First(s => (string)s["userFragment"]?["ufId"] == ufId)["skills"];
+				reply.Error = Learn(state, request.Body, (JArray)skills, (JArray)fragment["learned"] ?? (JArray)(fragment["learned"] = new JArray()), card);
+				if (reply.Error != Error.None) return reply;
+				reply.result.board = ExBoard(state, card).ToObject<ExBoardTreeListModel.Board>();
 				reply.result.card = card.ToObject<CardModel.Param>();
-				reply.result.userStatus = status.ToObject<UserStatusModel.Param>();
-				reply.result.items = items.ToObject<List<ItemModel.Param>>();
+				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
+				reply.result.items = state.Data["items"].ToObject<List<ItemModel.Param>>();
+				return reply;
+			});
+
+			// sets a core in a slot of a card ("0" takes it off); a core set elsewhere leaves that slot
+			server.Handle(DeckUpdateExBoardModel.URL, request =>
+			{
+				var send = request.Param<DeckUpdateFragmentSendParam>();
+				var card = Card(state, send.ucId);
+				var reply = new DeckUpdateExBoardModel();
+				int.TryParse(send.slot, out int slot);
+				if (card == null || slot < 1 || slot > UnitExBoardModel.SlotNum || (send.ufId != "0" && Fragment(state, send.ufId) == null))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				var changed = new List<JToken> { card };
+				var holder = send.ufId == "0" ? null : Holder(state, send.ufId);
+				if (holder != null)
+				{
+					foreach (var key in SlotKeys.Where(k => (string)holder[k] == send.ufId)) holder[key] = "0";
+					changed.Add(holder);
+				}
+				card["fSlot" + slot] = send.ufId;
+				reply.result.afterCards = changed.Distinct().Select(c => c.ToObject<CardModel.Param>()).ToList();
+				reply.result.afterItems = state.Data["items"].ToObject<List<ItemModel.Param>>();
+				reply.result.fragments = Fragments(state).ToObject<List<ExBoardModel.Param>>();
+				reply.result.board = ExBoard(state, card).ToObject<ExBoardTreeListModel.Board>();
+				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
 				return reply;
 			});
 
@@ -370,17 +384,93 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The soul board of a card, each skill with its learn status (2 learned, 1 learnable, 0 locked).</summary>
-		static JArray SkillTree(PlayerState state, string ucId)
+		/// <summary>A board's skills, each with its learn status (2 learned, 1 learnable, 0 locked) from the numbers learned.</summary>
+		static JArray SkillTree(IEnumerable<JToken> skills, JToken learnedNos)
 		{
-			var learned = ((JArray)state.Data["party"]["learned"]?[ucId] ?? new JArray()).Select(x => (int)x).ToList();
-			var tree = (JArray)state.Data["party"]["skillTree"].DeepClone();
+			var learned = (learnedNos ?? new JArray()).Select(x => (int)x).ToList();
+			var tree = new JArray(skills.Select(s => s.DeepClone()));
 			foreach (var skill in tree)
 			{
 				int prev = (int)skill["prevNo"];
 				skill["learnStatus"] = learned.Contains((int)skill["no"]) ? 2 : (prev == 0 || learned.Contains(prev) ? 1 : 0);
 			}
 			return tree;
+		}
+
+		/// <summary>
+		/// Learns the skills the request names (no or nos) with the ones before them on their branch that are not learned
+		/// yet, for their soul and items or, with useCrystalFlag, their crystals: their numbers go into learned and what
+		/// they add into the card.
+		/// </summary>
+		static Error Learn(PlayerState state, JObject body, JArray tree, JArray learned, JToken card)
+		{
+			body = body ?? new JObject();
+			var wanted = body["nos"] is JArray nos ? nos.Select(x => (int)x).ToList() : new List<int> { (int?)body["no"] ?? 0 };
+			var learn = new List<JToken>();
+			foreach (int no in wanted)
+				for (var skill = tree.FirstOrDefault(x => (int)x["no"] == no); skill != null && (int)skill["learnStatus"] != 2 && !learn.Contains(skill);
+					skill = tree.FirstOrDefault(x => (int)x["no"] == (int)skill["prevNo"]))
+					learn.Add(skill);
+			if (learn.Count == 0) return Error.ERR_CONNECT_FAILED;
+			var status = state.Data["status"];
+			var items = (JArray)state.Data["items"];
+			int soul = learn.Sum(x => (int?)x["learnCost"]["soul"] ?? 0);
+			var needItems = learn.SelectMany(x => (JArray)x["learnCost"]["items"] ?? new JArray()).GroupBy(i => (int)i["iId"]).ToDictionary(g => g.Key, g => g.Sum(i => (int)i["num"]));
+			if ((int?)body["useCrystalFlag"] == 1)
+			{
+				int crystal = learn.Sum(x => (int?)x["learnCost"]["crystalNum"] ?? 0);
+				if ((int)status["crystal"] < crystal) return Error.ERR_CRYSTAL_NOT_ENOUGH;
+				status["crystal"] = (int)status["crystal"] - crystal;
+			}
+			else
+			{
+				if ((int)status["soul"] < soul || needItems.Any(n => items.Where(i => (int)i["iId"] == n.Key).Sum(i => (int)i["num"]) < n.Value)) return Error.ERR_CONNECT_FAILED;
+				status["soul"] = (int)status["soul"] - soul;
+				foreach (var n in needItems)
+				{
+					var item = items.First(i => (int)i["iId"] == n.Key);
+					item["num"] = (int)item["num"] - n.Value;
+				}
+			}
+			foreach (var skill in learn)
+			{
+				learned.Add((int)skill["no"]);
+				AddStatus(card, (JObject)skill["add"]);
+			}
+			return Error.None;
+		}
+
+		static readonly string[] SlotKeys = Enumerable.Range(1, UnitExBoardModel.SlotNum).Select(i => "fSlot" + i).ToArray();
+
+		/// <summary>A card's battle core board: each slot with the core set there and the slot's skills as that core has learned them.</summary>
+		static JObject ExBoard(PlayerState state, JToken card)
+		{
+			var slots = new JArray();
+			for (int slot = 0; slot < UnitExBoardModel.SlotNum; slot++)
+			{
+				var fragment = Fragment(state, (string)card[SlotKeys[slot]]);
+				var skills = SkillTree(state.Data["party"]["exBoard"].Where(s => (int)s["slot"] == slot), fragment?["learned"]);
+				slots.Add(new JObject { ["slotNo"] = slot, ["isOpen"] = true, ["userFragment"] = fragment?.DeepClone(), ["skills"] = skills });
+			}
+			return new JObject { ["slots"] = slots };
+		}
+
+		/// <summary>The player's cores, each naming the card it is set on.</summary>
+		static JArray Fragments(PlayerState state)
+		{
+			foreach (var fragment in (JArray)state.Data["fragments"]) fragment["eqUcId"] = Holder(state, (string)fragment["ufId"])?["ucId"] ?? "0";
+			return (JArray)state.Data["fragments"];
+		}
+
+		static JToken Fragment(PlayerState state, string ufId)
+		{
+			return ((JArray)state.Data["fragments"]).FirstOrDefault(f => (string)f["ufId"] == ufId);
+		}
+
+		/// <summary>The card a core is set on.</summary>
+		static JToken Holder(PlayerState state, string ufId)
+		{
+			return ((JArray)state.Data["cards"]).FirstOrDefault(c => SlotKeys.Any(k => (string)c[k] == ufId));
 		}
 
 		static DeckUserCardDetailModel.CardDetail CardDetail(JToken card)

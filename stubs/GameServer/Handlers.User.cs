@@ -76,7 +76,7 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The player's decks, cards, weapons, accessories and items.</summary>
+		/// <summary>The player's decks, cards, weapons, accessories, items and battle cores.</summary>
 		static void FillDeckData(DeckAllListModel.Param result, PlayerState state)
 		{
 			result.decks = state.Data["decks"].ToObject<System.Collections.Generic.List<DeckModel.Param>>();
@@ -84,6 +84,7 @@ namespace GameServer
 			result.weapons = state.Data["weapons"].ToObject<System.Collections.Generic.List<WeaponModel.Param>>();
 			result.accessories = state.Data["accessories"].ToObject<System.Collections.Generic.List<AccessoryModel.Param>>();
 			result.items = state.Data["items"].ToObject<System.Collections.Generic.List<ItemModel.Param>>();
+			result.fragments = Fragments(state).ToObject<System.Collections.Generic.List<ExBoardModel.Param>>();
 		}
 	}
 }

@@ -279,6 +279,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ABattleCoreIsSetOnTheExBoardAndItsSkillIsLearnedForItsSoul()
+		{
+			OpenSoulBoard();
+			int soul = Player.status.soul;
+			int hp = Leader.hp;
+			Do("click Button ExBoard", "wait 30", "click SkillItem101", "wait 10", "click Button Change", "wait 10", "click UI_ExBoardListItem(Clone)");
+			AnswerDialog("Button Yes");
+			Assert.Equal("401", Leader.fSlot1);
+
+			Do("click SkillItem101", "wait 10", "click Button Skill", "wait 30", "click SkillItem101", "wait 10", "click Button Normal");
+			AnswerDialog("Button Yes");
+			Do("wait 150");
+
+			Assert.Equal(soul - 50, Player.status.soul);
+			Assert.Equal(hp + 30, Leader.hp);
+			Assert.Equal("frm_soul_learned", Find<UISprite>("SkillItem101/m_SpriteFrame").spriteName);
+			Assert.Equal("frm_soul_learnable", Find<UISprite>("SkillItem102/m_SpriteFrame").spriteName);
+		}
+
+		[Fact]
 		public void TheLeaderIsClassedUpOnceItsLimitBreaksAreDone()
 		{
 			OpenInn();
@@ -303,6 +323,36 @@ namespace Game.Tests
 			Assert.Equal(2, Player.advancedJobItem.GetData().num);
 			Do("wait 60");
 			Assert.Null(Commands.Find("UI_ClassUp(Clone)"));
+		}
+	}
+
+	/// <summary>A player whose leader has broken its limits and classed up, and wears the battle core, as the inn takes a player there.</summary>
+	public sealed class ClassedUpServerFixture : SeedServerFixture
+	{
+		public ClassedUpServerFixture() : base(seed =>
+		{
+			var leader = seed["cards"][0];
+			leader["exceedCnt"] = leader["exceedMaxCnt"];
+			leader["advancedJobInfo"]["level"] = leader["advancedJobInfo"]["maxLevel"];
+			leader["fSlot1"] = seed["fragments"][0]["ufId"];
+		}) { }
+	}
+
+	public class FullOpenTests : InnTest, IClassFixture<ClassedUpServerFixture>
+	{
+		public FullOpenTests(ServerFixture fixture, ClassedUpServerFixture classedUp) : base(fixture, classedUp) { }
+
+		[Fact]
+		public void AClassedUpLeadersFullOpenLearnsWhatTheBoardOffersForItsCrystals()
+		{
+			OpenSoulBoard();
+			int crystal = Player.status.crystal;
+			Do("click Button ExBoard", "wait 30", "click SkillItem101", "wait 10", "click Button Skill", "wait 30", "click Button FullOpen", "wait 10", "click Button Crystal");
+			AnswerDialog("Button Yes");
+			Do("wait 150");
+
+			Assert.Equal(crystal - 5, Player.status.crystal);
+			Assert.Equal("frm_soul_learned", Find<UISprite>("SkillItem101/m_SpriteFrame").spriteName);
 		}
 	}
 
