@@ -83,7 +83,7 @@ namespace GameServer
 			return JsonConvert.DeserializeObject<string>("\"" + name + "\"");
 		}
 
-		/// <summary>The player's decks, cards, weapons, accessories and items.</summary>
+		/// <summary>The player's decks, cards, weapons, accessories, items and battle cores.</summary>
 		static void FillDeckData(DeckAllListModel.Param result, PlayerState state)
 		{
 			result.decks = state.Data["decks"].ToObject<System.Collections.Generic.List<DeckModel.Param>>();
@@ -91,6 +91,7 @@ namespace GameServer
 			result.weapons = state.Data["weapons"].ToObject<System.Collections.Generic.List<WeaponModel.Param>>();
 			result.accessories = state.Data["accessories"].ToObject<System.Collections.Generic.List<AccessoryModel.Param>>();
 			result.items = state.Data["items"].ToObject<System.Collections.Generic.List<ItemModel.Param>>();
+			result.fragments = Fragments(state).ToObject<System.Collections.Generic.List<ExBoardModel.Param>>();
 		}
 	}
 }
