@@ -243,10 +243,9 @@ public class NetworkManager : Singleton<NetworkManager>
 
 	// ---- session ----
 
-	/// <summary>Ends the server session: the token and the session cookies are dropped.</summary>
+	/// <summary>Leaves the web session: its cookies are dropped. The sign-in token stays, so the player keeps their session across each out-game start.</summary>
 	public void LeaveSession()
 	{
-		m_Token = string.Empty;
 		foreach (Cookie cookie in s_Cookies.GetCookies(new Uri(APP_HOST)))
 		{
 			cookie.Expired = true;
