@@ -20,6 +20,7 @@ namespace GameServer
 					return reply;
 				}
 				reply.result = area.ToObject<AreaModel.Param>();
+				reply.result.questList.quests.RemoveAll(q => !Appeared(state, q.appear));
 				return reply;
 			});
 
@@ -38,25 +39,8 @@ namespace GameServer
 			{
 				var send = request.Param<GoNextBlockSendParam>();
 				var reply = new GoNextBlockModel();
-				var quest = FindOpenQuest(state, send.qid);
-				int appear = quest == null ? 0 : (int?)quest["appear"] ?? 0;
-				var before = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == appear);
-				reply.result.goNextable = quest != null && (before == null || (int)before["questStatus"] >= (int)QuestModel.Param.Status.ClearedHalfway);
+				reply.result.goNextable = FindOpenQuest(state, send.qid) != null;
 				if (reply.result.goNextable) state.Data["nextQuestId"] = send.qid;
-				return reply;
-			});
-
-			// the battle of an open quest
-			server.Handle(QuestGenerateModel.addres, request =>
-			{
-				var send = request.Param<QuestGenerateModel.RequestSendForm>();
-				var reply = new QuestGenerateModel();
-				if (FindOpenQuest(state, send.qid) == null)
-				{
-					reply.Error = Error.ERR_QUEST_NOT_OPEN;
-					return reply;
-				}
-				reply.result.qt = send.qt;
 				return reply;
 			});
 
@@ -82,13 +66,19 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The quest asked for, when the player may play it: its location is open.</summary>
+		/// <summary>The quest asked for, when the player may play it: it has appeared and its location is open.</summary>
 		static JObject FindOpenQuest(PlayerState state, int questId)
 		{
 			var quest = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == questId);
-			if (quest == null) return null;
+			if (quest == null || !Appeared(state, (int?)quest["appear"] ?? 0)) return null;
 			var location = AllLocations(state).First(l => (int)l["locationId"] == (int)quest["locationId"]);
 			return (bool?)location["isLock"] == true ? null : quest;
+		}
+
+		/// <summary>Whether a quest shows: it has no quest whose clear makes it appear, or that quest is cleared.</summary>
+		static bool Appeared(PlayerState state, int appear)
+		{
+			return appear == 0 || AllQuests(state).Any(q => (int)q["questId"] == appear && (int)q["questStatus"] >= (int)QuestModel.Param.Status.ClearedHalfway);
 		}
 
 		static IEnumerable<JObject> AllLocations(PlayerState state)

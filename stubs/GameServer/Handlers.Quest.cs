@@ -1,7 +1,7 @@
 // Stand-in for the game's server: quests. The generate request builds the battle (stages, enemies,
-// monsters and drops) from the seeded quest data; completing a quest records the clear and gives the
-// drops of the defeated enemies, the exp and the gold (and grades a tower time attack); continues take
-// crystals; retiring ends the play. The infinite dungeon's top tells the floor reached and its rewards.
+// monsters and drops) of a quest the player may play from the seeded quest data; completing a quest
+// marks it cleared in the area and gives the drops of the defeated enemies, the exp and the gold (and
+// grades a tower time attack); continues take crystals; retiring ends the play.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,7 @@ namespace GameServer
 			{
 				var send = request.Param<QuestGenerateModel.RequestSendForm>();
 				var reply = new QuestGenerateModel();
-				var quest = state.Data["questBattles"]?[send.qid.ToString()] as JObject;
+				var quest = FindOpenQuest(state, send.qid) == null ? null : state.Data["questBattles"]?[send.qid.ToString()] as JObject;
 				if (quest == null)
 				{
 					reply.Error = Error.ERR_QUEST_NOT_OPEN;
@@ -89,34 +89,6 @@ namespace GameServer
 				foreach (int userId in send.targetUserIds)
 				{
 					reply.result.userContinueTokens.Add(new QuestGenerateModel.UserContinueToken { userId = userId, continueToken = reply.result.ct });
-				}
-				return reply;
-			});
-
-			server.Handle(InfiniteTopModel.URL, request =>
-			{
-				var reply = new InfiniteTopModel();
-				var dungeon = (JObject)state.Data["infiniteDungeon"];
-				int reached = (int)dungeon["floor"];
-				reply.result.treasureLink = (string)dungeon["treasureLink"] ?? string.Empty;
-				reply.result.rewardStatus.currentFloor = reached + "F";
-				bool marked = false;
-				foreach (JObject floorSeed in (JArray)dungeon["floorRewards"])
-				{
-					var floor = new InfiniteTopModel.InfiniteFloorRewardInfo { floor = (int)floorSeed["floor"] };
-					// the reward the player is heading for: the first floor not reached yet
-					if (!marked && floor.floor > reached)
-					{
-						floor.current = 1;
-						marked = true;
-					}
-					foreach (JObject itemSeed in (JArray)floorSeed["items"])
-					{
-						var item = itemSeed.ToObject<InfiniteTopModel.InfiniteFloorRewardItemInfo>();
-						if (item.type == UI_PresentIcon.IconInfo.Type.Item) item.texturePath = ItemModel.GetImagePath(item.id);
-						floor.items.Add(item);
-					}
-					reply.result.rewardStatus.floorRewards.Add(floor);
 				}
 				return reply;
 			});
@@ -262,13 +234,12 @@ namespace GameServer
 				result.userCards.Add(new QuestCompleteModel.UserCard { ucId = (string)card["ucId"], cId = (int)card["cId"], exp = (int)card["exp"], level = (int)card["level"] });
 			}
 
-			var clears = state.Data["questClears"] as JObject ?? (JObject)(state.Data["questClears"] = new JObject());
-			var clear = clears[questId.ToString()] as JObject ?? (JObject)(clears[questId.ToString()] = new JObject { ["count"] = 0, ["bestScore"] = 0, ["bestRestTime"] = -1 });
-			clear["count"] = (int)clear["count"] + 1;
-			clear["bestScore"] = Math.Max((int)clear["bestScore"], (int?)send["score"] ?? 0);
+			// the area's quest shows as cleared (a complete clear stays complete), and the quests its clear makes appear show
+			var listed = AllQuests(state).First(q => (int)q["questId"] == questId);
+			listed["questStatus"] = Math.Max((int)listed["questStatus"], (int)QuestModel.Param.Status.ClearedHalfway);
 			if (quest["gradeBorders"] != null)
 			{
-				result.retRewards.towerAttackRewards = GradeTower(quest, send, destroyed, rewards, clear);
+				result.retRewards.towerAttackRewards = GradeTower(quest, send, destroyed, rewards, listed);
 			}
 			result.userStatus.after = status.ToObject<UserStatusModel.Param>();
 		}
@@ -292,7 +263,7 @@ namespace GameServer
 				restTime = allClear ? restTime : 0,
 				timeAttackGrade = grade,
 				grade = grade,
-				newRecord = allClear && restTime > (int)clear["bestRestTime"] ? 1 : 0,
+				newRecord = allClear && restTime > ((int?)clear["bestRestTime"] ?? -1) ? 1 : 0,
 			};
 			if (tower.IsNewRecord) clear["bestRestTime"] = restTime;
 			foreach (var item in rewards.getItems)

@@ -147,13 +147,11 @@ namespace Game.Tests
 		public void GoNextBlockAdvancesToTheNextLocationOfTheArea()
 		{
 			SignInToArea();
-			Do(				"click UI_AreaLocation(Clone)0", "wait 90", "click UI_QuestListItem0/Button BG", "wait 60",
-				"click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120");
+			Do(StartFromArea(0));
 			Assert.Equal(101, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
 			string token = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt;
 
-			// a player who goes on through the field on a clear (the server's setting): the closed result goes on to the next item
-			Singleton<GlobalDataManager>.I.m_Player.info.goNextQuestAreaFlag = true;
+			// the server's setting has the player go on through the field on a clear: the closed result goes on to the next item
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10", "click UI_AutoPlayButton(Clone)", "wait 300", "click UI_ResultGameTypeBase(Clone)/Button OK", "wait 90");
 			Assert.IsType<StageManagerStateStageGoNext>(Singleton<StageManager>.I.StateContext.CurrentState);
 

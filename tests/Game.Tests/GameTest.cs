@@ -41,6 +41,12 @@ namespace Game.Tests
 			return new[] { Title, "wait 60" }.Concat(Naming(name)).Concat(new[] { "wait 180", CloseStamp, "wait 60", CloseDialog, "wait 30" }).ToArray();
 		}
 
+		/// <summary>The host's commands that start a quest from the area: its place on the map, the top quest of the place's list, the first helper, the start.</summary>
+		public static string[] StartFromArea(int location)
+		{
+			return new[] { "click UI_AreaLocation(Clone)" + location, "wait 90", "click UI_QuestListItem0/Button BG", "wait 60", "click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120" };
+		}
+
 		/// <summary>
 		/// From the host's start to the area: a new player names themselves (a later run signs straight in);
 		/// the login stamp that the area shows on the day's first visit is closed, and any bonus dialog after it.

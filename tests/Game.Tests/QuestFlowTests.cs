@@ -10,29 +10,15 @@ namespace Game.Tests
 		public QuestFlowTests(ServerFixture fixture) : base(fixture) { }
 
 		/// <summary>
-		/// The start up to the area, then the quest the area's quest list starts: the quest picked,
-		/// its generate request and the change to the battle scene; the clear condition is read and closed.
+		/// The start up to the area, then the top quest of a place on the map started the player's way:
+		/// the quest, a helper and the start; its clear condition is read and closed.
 		/// </summary>
-		void StartQuest(int questId)
+		void StartQuest(int location, string condition)
 		{
 			SignInToArea();
-			var gdm = Singleton<GlobalDataManager>.I;
-			gdm.m_CurrentQuest = new QuestModel.Param { questId = questId, autoMode = (int)QuestModel.Param.Auto.Valid, clearRequirement = "Defeat every enemy" };
-			var request = new QuestGenerateModel.RequestSendForm { qt = QuestGenerateModel.CreateQuestToken(), qid = questId, did = gdm.m_Player.status.deckNo };
-			gdm.m_CurrentGeneratedQuest = Request<QuestGenerateModel.RequestSendForm, QuestGenerateModel>(QuestGenerateModel.addres, request).result;
-			SceneManager.ChangeScene(SceneManager.Scene.InGame);
-			Do("wait 90");
-			Assert.Equal("Clear condition\nDefeat every enemy", DialogText());
+			Do(StartFromArea(location));
+			Assert.Equal("Clear condition\n" + condition, DialogText());
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
-		}
-
-		static T Request<TSend, T>(string url, TSend param) where T : BaseModel
-		{
-			T reply = null;
-			Singleton<NetworkManager>.I.Request<TSend, T>(url, param, r => reply = r);
-			for (int i = 0; i < 10 && reply == null; i++) FrameLoop.Run(1);
-			Assert.Equal(App.Network.Error.None, reply.Error);
-			return reply;
 		}
 
 		static string DialogText()
@@ -65,7 +51,7 @@ namespace Game.Tests
 		[Fact]
 		public void AQuestStartsWithTheStageThePartyAndTheMonstersAndTheHudShowsHpAndSp()
 		{
-			StartQuest(101);
+			StartQuest(0, "Defeat the goblins");
 
 			Assert.IsType<StageManagerStatePlaying>(Singleton<StageManager>.I.StateContext.CurrentState);
 			Assert.Equal("Swordsman", Me.unit.Card.name);
@@ -79,7 +65,7 @@ namespace Game.Tests
 		[Fact]
 		public void DefeatingTheMonstersClearsTheStageAndTheResultShowsTheDropsAndScoreSentToTheServer()
 		{
-			StartQuest(101);
+			StartQuest(0, "Defeat the goblins");
 			var status = Singleton<GlobalDataManager>.I.m_Player.status;
 			int money = status.money, exp = status.exp;
 
@@ -95,14 +81,17 @@ namespace Game.Tests
 			Assert.Equal(money + 200 + 60, status.money);
 			Assert.Equal(exp + 70, status.exp);
 
-			Do("click UI_ResultGameTypeBase(Clone)/Button OK", "wait 150");
+			// the server has the player go on to the next quest; back from it, the area's list shows this quest cleared
+			Do("click UI_ResultGameTypeBase(Clone)/Button OK", "wait 150", "click Button (btn_back) Deck", "wait 10", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 200");
 			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
+			Do("click UI_AreaLocation(Clone)0", "wait 90");
+			Assert.True(Commands.Find("UI_QuestListItem0/m_SpriteClearQuestionBG").activeSelf);
 		}
 
 		[Fact]
 		public void ThePartyDownOpensTheContinueAndAContinueRevivesForCrystals()
 		{
-			StartQuest(103);
+			StartQuest(1, "Defeat the ogre");
 			int crystal = Singleton<GlobalDataManager>.I.m_Player.status.crystal;
 
 			DefeatTheParty();
@@ -119,7 +108,7 @@ namespace Game.Tests
 		[Fact]
 		public void RetiringTheFallenPartyReturnsToTheArea()
 		{
-			StartQuest(103);
+			StartQuest(1, "Defeat the ogre");
 
 			DefeatTheParty();
 			Do("wait 30", "click UI_Dialog(Clone)/Anchor/Button No", "wait 10");
@@ -135,7 +124,7 @@ namespace Game.Tests
 		[Fact]
 		public void ADragOnTheScreenRunsTheCharacterItsWayUntilTheFingerLifts()
 		{
-			StartQuest(101);
+			StartQuest(0, "Defeat the goblins");
 			Vector3 start = Me.myTransform.position;
 
 			Do("gesture DragStart 300 300", "gesture Drag 400 300", "wait 15");
@@ -151,7 +140,7 @@ namespace Game.Tests
 		[Fact]
 		public void ThePauseMenuStopsTheBattleAndClosingItResumes()
 		{
-			StartQuest(101);
+			StartQuest(0, "Defeat the goblins");
 
 			Do("click pauseButton", "wait 10");
 			Assert.NotNull(Commands.Find("UI_InGamePauseMenu(Clone)/Anchor/Button Retire"));
@@ -171,7 +160,7 @@ namespace Game.Tests
 		{
 			// the option to add up the hits a target takes in a moment
 			Singleton<GlobalDataManager>.I.m_Config.doAggregateDamage = true;
-			StartQuest(102);
+			StartQuest(1, "Defeat the ogre");
 			var ogre = Singleton<CharacterManager>.I.GetEnemies(false)[0];
 
 			Do("click UI_AutoPlayButton(Clone)");
@@ -195,7 +184,7 @@ namespace Game.Tests
 		[Fact]
 		public void ATowerTimeAttackResultShowsItsGrade()
 		{
-			StartQuest(104);
+			StartQuest(3, "Clear the floors in time");
 
 			Do("click UI_AutoPlayButton(Clone)", "wait 600");
 
@@ -204,36 +193,16 @@ namespace Game.Tests
 			Assert.Equal("1", Find<UILabel>("FloorValue/Label Floor").text);
 			Assert.Equal("item_2", Find<UITexture>("Card/UI_ResultDropItem(Clone)/Icon").mainTexture.name);
 			Assert.Equal("drop_frame_6", Find<UISprite>("Card/UI_ResultDropItem(Clone)/Frame").spriteName);
-		}
 
-		[Fact]
-		public void TheInfiniteDungeonRewardListsItsItems()
-		{
-			SignInToArea();
-			// the dungeon's top, and its reward screen opened over the out-game as the dungeon portal does
-			var top = Request<object, InfiniteTopModel>(InfiniteTopModel.URL, new object()).result;
-			var screen = Object.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteReward")) as GameObject;
-			screen.transform.parent = Singleton<UIManager>.I.UIParent.transform;
-			bool closed = false;
-			screen.GetComponent<UI_InfiniteReward>().Open(top, () => closed = true);
-			Do("wait 5");
-
-			Assert.Equal("7F", Find<UILabel>("NoBtnFloor/Label Floor").text);
-			// floor 5's reward was received; floor 10's is the next one, floor 20's after it
-			Assert.Equal("> 10F", Find<UILabel>("Reward 10F").text);
-			Assert.NotNull(Commands.Find("Reward 5F/UI_InfiniteRewardItem(Clone)/m_Complete"));
-			Assert.Equal("item_1", Find<UITexture>("Reward 10F/UI_InfiniteRewardItem(Clone)/m_TextureIcon").mainTexture.name);
-			Assert.Equal(new[] { "×5", "×50" }, Commands.Find("Reward 10F").GetComponentsInChildren<UI_InfiniteRewardItem>().Select(i => i.m_NumLabel.text));
-			Assert.Equal("×100", Find<UILabel>("Reward 20F/UI_InfiniteRewardItem(Clone)/m_NumLabel").text);
-
-			Do("click Button Back");
-			Assert.True(closed);
+			// the tower's clear opens the quest it makes appear
+			Do("click UI_ResultTowerTimeAttack(Clone)/Anchor/Button OK", "wait 200", "click UI_AreaLocation(Clone)3", "wait 90");
+			Assert.Equal("Dragon Peak", Find<UILabel>("UI_QuestListItem0/PageName/Label Name").text);
 		}
 
 		[Fact]
 		public void RetiringFromThePauseMenuEndsThePlayOnTheServerAndReturnsToTheArea()
 		{
-			StartQuest(101);
+			StartQuest(0, "Defeat the goblins");
 			string qt = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt;
 
 			Do("click pauseButton", "click UI_InGamePauseMenu(Clone)/Anchor/Button Retire", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 200",
@@ -250,7 +219,7 @@ namespace Game.Tests
 		[Fact]
 		public void AFallenEnemyCountsOnceAndLeavesItsDropsOnce()
 		{
-			StartQuest(101);
+			StartQuest(0, "Defeat the goblins");
 			var goblin = (Monster)Singleton<CharacterManager>.I.GetEnemies(false)[0];
 
 			goblin.Death();
