@@ -116,15 +116,18 @@ namespace Host
 
 		/// <summary>
 		/// The active object of that name, or whose path ends with that path ("Parent/Child"); the most
-		/// recently made one when several match.
+		/// recently made one when several match, or with "NAME#N" the Nth of them in the order they were made.
 		/// </summary>
 		public static GameObject Find(string name)
 		{
-			return UnityEngine.Object.FindObjectsOfType<Transform>()
+			int hash = name.LastIndexOf('#'), nth;
+			if (hash <= 0 || !int.TryParse(name.Substring(hash + 1), out nth)) nth = 0;
+			else name = name.Substring(0, hash);
+			var found = UnityEngine.Object.FindObjectsOfType<Transform>()
 				.Where(t => t.gameObject.activeInHierarchy && Matches(t, name))
 				.Select(t => t.gameObject)
-				.OrderByDescending(g => g.GetInstanceID())
-				.FirstOrDefault();
+				.OrderBy(g => g.GetInstanceID());
+			return nth > 0 ? found.ElementAtOrDefault(nth - 1) : found.LastOrDefault();
 		}
 
 		static bool Matches(Transform t, string path)

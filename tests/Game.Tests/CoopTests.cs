@@ -133,7 +133,8 @@ namespace Game.Tests
 				Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo != null && Coop.SlotList[1].clientInfo.userName == "Dan"));
 
 				Do("click Button QuestChange", "wait 5");
-				ClickQuest("Golem Gate");
+				// the list's rows share a name: the host's click takes the second
+				Do("click UI_QuestListItem(Clone)/Button BG#2", "wait 30");
 				Assert.True(second.WaitFor("[\"Golem Gate\"]"));
 
 				// the unit list: empty the slot, pick the third unit (the lancer, equipment set 3), OK
