@@ -790,6 +790,13 @@ public partial class Character : StageObject
 		{
 			return 0;
 		}
+		// A hit on the room owner's monster goes to the owner, whose monster takes it and hands it on.
+		if (CoopManager.IsSynchronize && IsPuppet && IsEnemy())
+		{
+			SendDamagePacket(damage, true);
+			DrawDamage(damage);
+			return 0;
+		}
 		if (IsNoDamage || (GetStatus(Refer.Status.Invincible) != null && !damage.IsAbsoluteDamage))
 		{
 			return 0;
@@ -832,9 +839,7 @@ public partial class Character : StageObject
 		// The owner's client decides its character's HP; the others show the same damage.
 		if (CoopManager.IsSynchronize && IsOriginal)
 		{
-			Coop_Model_Damage model = new Coop_Model_Damage(damage);
-			model.dest_object_id = Singleton<StageManager>.I.GetStageObjectId(this);
-			Singleton<CoopManager>.I.SendInGameEventPacketBroadcast<Coop_Model_Damage>(model, true);
+			SendDamagePacket(damage, false);
 		}
 		DrawDamage(damage);
 		AnyDamageProcess(damage);
@@ -843,6 +848,21 @@ public partial class Character : StageObject
 			DeathOnDamage();
 		}
 		return dealt;
+	}
+
+	/// <summary>Sends a damage of this character to the room, or to the room owner.</summary>
+	private void SendDamagePacket(DamageData damage, bool toHost)
+	{
+		Coop_Model_Damage model = new Coop_Model_Damage(damage);
+		model.dest_object_id = Singleton<StageManager>.I.GetStageObjectId(this);
+		if (toHost)
+		{
+			Singleton<CoopManager>.I.SendInGameEventPacketToHost<Coop_Model_Damage>(model, true);
+		}
+		else
+		{
+			Singleton<CoopManager>.I.SendInGameEventPacketBroadcast<Coop_Model_Damage>(model, true);
+		}
 	}
 
 	/// <summary>Takes the damage off HP; a hit an HP damage barrier met does the barrier's fixed damage.</summary>

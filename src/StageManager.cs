@@ -249,6 +249,11 @@ public class StageManager : Singleton<StageManager>
 		Vector3 pos = point != null ? point.GetSpawnPosition() : Vector3.zero;
 		Quaternion rot = point != null ? point.transform.rotation : Quaternion.identity;
 		Monster monster = Singleton<CharacterManager>.I.PopEnemy(enemy, pos, rot);
+		if (Singleton<CoopManager>.I.IsCoop)
+		{
+			// The room owner's monsters are the originals; the other members' follow them.
+			monster.CoopMode = Singleton<CoopManager>.I.IsRoomOwner() ? StageObject.CoopModeType.ORIGINAL : StageObject.CoopModeType.PUPPET;
+		}
 		enemy.isPopComplete = true;
 		AddStageObject(monster);
 		monster.OnDead += () => OnEnemyDead(monster, enemy);

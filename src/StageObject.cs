@@ -243,9 +243,9 @@ public class StageObject : MonoBehaviour
 			{
 				Damage(damage);
 			}
-			else
+			else if (EvaluateDamageData(damage) > 0 && IsDead())
 			{
-				EvaluateDamageData(damage);
+				Death();
 			}
 			return true;
 		}

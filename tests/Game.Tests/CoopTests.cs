@@ -65,10 +65,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>The first player's room, with the second in it, started by its owner: both play the quest.</summary>
-		SecondClient PlayTogether(string owner, string member)
+		SecondClient PlayTogether(string owner, string member, string quest = "Goblin Raid")
 		{
 			StartFirst(owner);
-			CreateRoom("Goblin Raid");
+			CreateRoom(quest);
 			var second = StartSecond(member);
 			second.Do("click RoomListItem(Clone)", "wait 30");
 			Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo != null && !string.IsNullOrEmpty(Coop.SlotList[1].clientInfo.accessId)));
@@ -208,6 +208,33 @@ namespace Game.Tests
 				Assert.Equal(position, GetWhen(second, "Player_Ivy Transform.position", v => v == position));
 				Assert.Contains("CharacterStatusBurning", GetWhen(second, "Player_Jon Character.statusList", v => v.Contains("CharacterStatusBurning")));
 				Assert.Null(jon.GetStatus(Refer.Status.Burning));
+			}
+		}
+
+		[Fact]
+		public void AHitByEitherPlayerOnTheOwnersMonsterShowsTheSameHpOnBothScreens()
+		{
+			using (var second = PlayTogether("Max", "Ned", "Golem Gate"))
+			{
+				Character ogre = Singleton<CharacterManager>.I.GetEnemies(false).Single();
+				Assert.Equal(StageObject.CoopModeType.ORIGINAL, ogre.CoopMode);
+				Assert.Equal("PUPPET", Get(second, "Monster_102 StageObject.CoopMode"));
+				// both read the clear condition
+				Assert.True(second.WaitFor("Clear condition"));
+				second.Do("click UI_Dialog(Clone)/Anchor/Button OK");
+				Assert.True(WaitUntil(() => Commands.Find("UI_Dialog(Clone)/Anchor/Button OK") != null));
+				Do("click UI_Dialog(Clone)/Anchor/Button OK");
+
+				// the member's flame slash lands on its copy: the owner's monster takes it and hands its HP back
+				second.Do("click UI_SkillButton00", "wait 30");
+				Assert.True(WaitUntil(() => ogre.Hp < ogre.MaxHp));
+				string hp = ogre.Hp.ToString();
+				Assert.Equal(hp, GetWhen(second, "Monster_102 StageObject.Hp", v => v == hp));
+
+				Do("click UI_SkillButton00", "wait 30");
+				Assert.True(ogre.Hp < int.Parse(hp));
+				hp = ogre.Hp.ToString();
+				Assert.Equal(hp, GetWhen(second, "Monster_102 StageObject.Hp", v => v == hp));
 			}
 		}
 
