@@ -1917,8 +1917,16 @@ public partial class Character : StageObject
 		ChaingeSubWeaponType(subWeaponType, isPlayEffect, level);
 	}
 
+	/// <summary>The cook's client took an old wave of its cooking buff away: the copy of it here goes too.</summary>
 	public bool HandleCoopEvent_PUMPKINBOM_CRUSH(Coop_Model_Base model)
 	{
+		int bodyId = ((Coop_Model_PumpkinBomCrush)model).bodyId;
+		GameObject wave = bullets.Find(b => b != null && b.GetComponent<KRCookingBuffBulletController>() != null && b.GetComponent<KRCookingBuffBulletController>().Id == bodyId);
+		if (wave != null)
+		{
+			bullets.Remove(wave);
+			Destroy(wave);
+		}
 		return true;
 	}
 

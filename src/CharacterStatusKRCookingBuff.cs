@@ -232,8 +232,7 @@ public class CharacterStatusKRCookingBuff : CharacterStatus
 							{
 								Coop_Model_PumpkinBomCrush reqMsg = new Coop_Model_PumpkinBomCrush();
 								reqMsg.bodyId = bulletController.Id;
-								// The receiver ignores this field for this message.
-								reqMsg.dest_object_id = 1001;	// 何でもよし
+								reqMsg.dest_object_id = Singleton<StageManager>.I.GetStageObjectId( owner );
 								reqMsg.shooterId = Singleton<StageManager>.I.GetStageObjectId( owner );
 								reqMsg.bulletId = bulletController.weaponData.burretId;
 								Singleton<CoopManager>.I.SendInGameEventPacketBroadcast( reqMsg );

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -113,6 +114,27 @@ namespace Game.Tests
 			Assert.NotNull(stage.Player.GetStatus(Refer.Status.AtkUp));
 			Assert.True(lunch == null);
 			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TheCooksCrushPacketTakesThatLunchAwayOnAnotherClient()
+		{
+			var stage = BattleStage.Open();
+			InvokeSkill(stage, 3000013);
+			FrameLoop.Run(30);
+			var cooking = (CharacterStatusKRCookingBuff)stage.Player.GetStatus(Refer.Status.KRCookingBuff);
+			cooking.CreateLunch(stage.Monster);
+			cooking.CreateLunch(stage.Monster);
+			FrameLoop.Run(2);
+			var lunches = Object.FindObjectsOfType<KRCookingBuffBulletController>();
+			var old = lunches.First(l => l.Id == 0);
+
+			// the cook's client replaced its first lunch: the packet takes it away here too
+			stage.Player.HandleCoopEvent(new Coop_Model_PumpkinBomCrush { bodyId = 0 });
+			FrameLoop.Run(1);
+			Assert.True(old == null);
+			Assert.Single(Object.FindObjectsOfType<KRCookingBuffBulletController>());
+			Assert.Single(stage.Player.bullets);
 		}
 
 		[Fact]
