@@ -83,7 +83,7 @@ public class InGameLeaderSkill
 
 	public int GetHpUpValue(Refer.WeaponType weaponType, CardModel.Param card)
 	{
-		return 0;
+		return (int)Sum(weaponType, card != null ? card.TribeTypes : null, d => d.hpUpValue);
 	}
 
 	public float GetSpUpRate(Refer.WeaponType weaponType, int[] tribes)
@@ -101,16 +101,15 @@ public class InGameLeaderSkill
 		return Sum(weaponType, tribes, d => d.defUpRate);
 	}
 
-	/// <summary>Raises the leader skill data has no number for give nothing.</summary>
-	public float GetSpRate(Refer.WeaponType weaponType, int[] tribes) { return 0f; }
-	public float GetHitUpRate(Refer.WeaponType weaponType, int[] tribes) { return 0f; }
-	public float GetAgiUpRate(Refer.WeaponType weaponType) { return 0f; }
-	public float GetAttackSpeedUpRate(Refer.WeaponType weaponType, int[] tribes) { return 0f; }
-	public float GetSpeedUpRate(Refer.WeaponType weaponType, int[] tribes) { return 0f; }
-	public float GetActionSkillUpRate(Refer.WeaponType weaponType, int[] tribes) { return 0f; }
-	public float GetBadStatusAddUpRate(Refer.WeaponType weaponType, int[] tribes) { return 0f; }
-	public float GetReduceChargeTimeRate(Player player) { return 0f; }
-	public float GetChargeDamageUpRate(Player player) { return 0f; }
+	public float GetSpRate(Refer.WeaponType weaponType, int[] tribes) { return Sum(weaponType, tribes, d => d.spRate); }
+	public float GetHitUpRate(Refer.WeaponType weaponType, int[] tribes) { return Sum(weaponType, tribes, d => d.hitUpRate); }
+	public float GetAgiUpRate(Refer.WeaponType weaponType) { return Sum(weaponType, null, d => d.agiUpRate); }
+	public float GetAttackSpeedUpRate(Refer.WeaponType weaponType, int[] tribes) { return Sum(weaponType, tribes, d => d.attackSpeedUpRate); }
+	public float GetSpeedUpRate(Refer.WeaponType weaponType, int[] tribes) { return Sum(weaponType, tribes, d => d.speedUpRate); }
+	public float GetActionSkillUpRate(Refer.WeaponType weaponType, int[] tribes) { return Sum(weaponType, tribes, d => d.actionSkillUpRate); }
+	public float GetBadStatusAddUpRate(Refer.WeaponType weaponType, int[] tribes) { return Sum(weaponType, tribes, d => d.badStatusAddUpRate); }
+	public float GetReduceChargeTimeRate(Player player) { return Sum(player.EquipWeapon.type, player.unit.Card.TribeTypes, d => d.reduceChargeTimeRate); }
+	public float GetChargeDamageUpRate(Player player) { return Sum(player.EquipWeapon.type, player.unit.Card.TribeTypes, d => d.chargeDamageUpRate); }
 
 	/// <summary>
 	/// A party skill's raise for the category: its value in percent once the party has at least

@@ -47,6 +47,16 @@ public class LeaderSkill
 		public float defUpRate;
 		public float goldUpRate;
 		public float soulUpRate;
+		public int hpUpValue;
+		public float spRate;
+		public float hitUpRate;
+		public float agiUpRate;
+		public float attackSpeedUpRate;
+		public float speedUpRate;
+		public float actionSkillUpRate;
+		public float badStatusAddUpRate;
+		public float reduceChargeTimeRate;
+		public float chargeDamageUpRate;
 	}
 
 	private static Dictionary<int, Data> s_Datas;

@@ -77,6 +77,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheLeadersSkillRaisesThePartyByItsData()
+		{
+			StartQuest(101);
+
+			// the swordsman leads the deck: his leader skill (5, for swords) raises hit 10% and agility 20% of card
+			// and sword (105 each), speed 10%, action skills 15%, bad status odds 10%, charge time 20% and damage 25%
+			Assert.Equal(115, Me.Hit);
+			Assert.Equal(126, Me.Agi);
+			Assert.Equal(new[] { 0.1f, 0.15f, 0.1f, 0.2f, 0.25f }, new[] { Me.AddSpeedRate, Me.ActionSkillBuffRate, Me.BadStatusAddUpRate, Me.reduceChargeTimeRate, Me.chargeDamageUpRate });
+		}
+
+		[Fact]
 		public void DefeatingTheMonstersClearsTheStageAndTheResultShowsTheDropsAndScoreSentToTheServer()
 		{
 			StartQuest(101);
