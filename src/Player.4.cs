@@ -789,6 +789,17 @@ public partial class Player : Character
 		return HealUpRate;
 	}
 
+	/// <summary>
+	/// What the passive skills enhance the time of this bad status by; the status is told by its class
+	/// (CharacterStatus + its name), as its id is set after it asks.
+	/// </summary>
+	public override float GetBadStatusTimeUpRate(CharacterStatus status)
+	{
+		Refer.Status id;
+		Enum.TryParse(status.GetType().Name.Substring("CharacterStatus".Length), out id);
+		return statusEffectEnhancer != null ? statusEffectEnhancer.GetTimeRate(id) : 0f;
+	}
+
 	public override int GetHealUpValue()
 	{
 		return HealUpValue;

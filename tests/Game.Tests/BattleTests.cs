@@ -169,6 +169,21 @@ namespace Game.Tests
 			Assert.Equal(2f, RunOneSecond(stage.Monster), 2);
 		}
 
+		[Fact]
+		public void ACharmThatEnhancesDarknessKeepsThePlayerBlindTwiceAsLong()
+		{
+			// the swordsman wears a charm whose passive skill (221) doubles the time of darkness (6) on him
+			string charm = @"""stockAccessories"": [{""uaId"": ""301"", ""sType1"": 1, ""sId1"": 1, ""sCategory1"": 221, ""sNum11"": 6, ""sNum21"": 100}], ""decks""";
+			var stage = BattleStage.Open(deck: BattleStage.Deck.Replace(@"""uwId"": ""201""}", @"""uwId"": ""201"", ""uaIds"": [""301""]}").Replace(@"""decks""", charm));
+			var spit = new AttackTable.HitData { stat = (int)Refer.AbnormalState.Dark, statGain = 1000, statVal2 = 3 };
+
+			stage.Player.Status(new StatusData(stage.Monster, spit, -1, false));
+			FrameLoop.Run(150);
+			Assert.NotNull(stage.Player.GetStatus(Refer.Status.Darkness));
+			FrameLoop.Run(40);
+			Assert.Null(stage.Player.GetStatus(Refer.Status.Darkness));
+		}
+
 		static void Bite(BattleStage stage)
 		{
 			stage.Monster.Skill(5000001);
