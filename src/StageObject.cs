@@ -237,7 +237,7 @@ public class StageObject : MonoBehaviour
 		switch (model.packet_type)
 		{
 		case PACKET_TYPE.DAMAGE:
-			// Damage another member's client worked out: the owner takes it, a copy shows it.
+			// Damage another member's client worked out: the owner takes it, a copy shows it (and falls with it).
 			DamageData damage = ((Coop_Model_Damage)model).ConvertToDamageData(this);
 			if (IsOriginal)
 			{
