@@ -13,6 +13,7 @@ namespace AISystem
 	/// <summary>
 	/// An AI parameter holding an object, such as the parent monster of a partial monster.
 	/// </summary>
+	[System.Serializable]
 	public class GameObjectParameter : Parameter
 	{
 		public GameObject Value;

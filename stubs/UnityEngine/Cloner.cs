@@ -15,7 +15,13 @@ namespace UnityEngine
 		{
 			if (ReferenceEquals(original, null)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
-			if (srcGo == null) return original.CloneAsset();
+			if (srcGo == null)
+			{
+				// a data asset's copy holds copies of its serialized data, as the engine's serializer gives
+				var asset = original.CloneAsset();
+				if (asset is ScriptableObject) CopySerialized(original, asset, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), 0);
+				return asset;
+			}
 
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject dst = CloneTree(srcGo, map, true);

@@ -93,6 +93,11 @@ namespace Game.Tests
 			stage.Player = Singleton<CharacterManager>.I.myChara as Player;
 			stage.Helper = Singleton<CharacterManager>.I.helpers[0] as Player;
 			stage.Monster = Singleton<CharacterManager>.I.GetEnemies(false).Find(c => c is Monster) as Monster;
+			// the rules' tests play the monster's skills themselves; the test of its AI lets it think
+			if (stage.Monster != null && stage.Monster.controller != null)
+			{
+				stage.Monster.controller.isStopThinking = true;
+			}
 			return stage;
 		}
 

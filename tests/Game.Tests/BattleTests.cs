@@ -25,6 +25,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMonsterBitesThePlayerInFrontOfItForTheDamageItsAttackComputes()
+		{
+			var stage = BattleStage.Open();
+			stage.Monster.controller.isStopThinking = false;
+
+			// idle for its AI's second, then the bite in its reach (the slime's range): one hit
+			FrameLoop.Run(60);
+
+			// bite (100%): the slime's attack 100 less half the player's defence 160
+			Assert.Equal(1200 - 20, stage.Player.Hp);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
 		public void ACriticalHitDealsHalfAgain()
 		{
 			var stage = BattleStage.Open();
