@@ -17,9 +17,14 @@ public class ControllerBase : MonoBehaviour
 	protected List<Character> insideCharacters = new List<Character>();
 	protected List<Character> friends = new List<Character>();
 
+	/// <summary>The controller added last to a character drives it (a helper's AI over the one it was popped with).</summary>
 	protected virtual void Awake()
 	{
 		owner = GetComponent<Character>();
+		if (owner != null)
+		{
+			owner.controller = this;
+		}
 	}
 
 	protected virtual void Update()

@@ -79,7 +79,13 @@ public partial class GlobalDataManager : Singleton<GlobalDataManager>
 	public QuestEventListModel.Param m_CurrentEvent = new QuestEventListModel.Param();
 	public QuestGenerateModel.Param m_CurrentGeneratedQuest;
 	public TownModel.BasementType m_CurrentBasementType = TownModel.BasementType.Unknown;
-	public HelperInfo m_HelperInfo;
+	/// <summary>The helper chosen for the quest; its unit is the helper that joins the battle (m_Helper).</summary>
+	public HelperInfo m_HelperInfo
+	{
+		get { return m_ChosenHelper; }
+		set { m_ChosenHelper = value; m_Helper = value != null ? value.Unit : null; }
+	}
+	private HelperInfo m_ChosenHelper;
 	public List<HelperInfo> m_HelperInfos = new List<HelperInfo>();
 	public UnitModel.Param m_Helper;
 	public HelperMonsterInfo m_HelperMonsterInfo;
