@@ -1279,9 +1279,16 @@ public partial class Player : Character
 		IsAppearing = false;
 	}
 
+	/// <summary>The member called in has appeared: its panel and the one of the member it took over from may change again.</summary>
 	public void OnCompleteCharaChangeApper(Character oldPlayer, bool isActive, bool isSpecialBehavior)
 	{
 		IsAppearing = false;
+		UI_InGame ui = Singleton<InGameManager>.I.InGameUI;
+		ui.playerInfos[ui.GetUISlotNo(PlayerSlotNo)].IsPlayerChangeable = true;
+		if (oldPlayer is Player)
+		{
+			ui.playerInfos[ui.GetUISlotNo(((Player)oldPlayer).PlayerSlotNo)].IsPlayerChangeable = true;
+		}
 		ForEachStatus(s => s.OnCompleteCharaChangeApper());
 		Idle(true);
 	}

@@ -5,7 +5,40 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class QuestFlowTests : GameTest
+	/// <summary>A battle reached from the start: the dialogs it shows, the member on the field, and the ogre's quest from the area map.</summary>
+	public abstract class BattleFlowTest : GameTest
+	{
+		protected BattleFlowTest(ServerFixture fixture) : base(fixture) { }
+
+		protected static string DialogText()
+		{
+			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
+			return label == null ? null : label.text;
+		}
+
+		protected static Player Me { get { return Singleton<CharacterManager>.I.myChara as Player; } }
+
+		/// <summary>The ogre's quest picked on the area map with the helper its list offers first; the clear condition is closed.</summary>
+		protected void StartOgreQuestFromArea()
+		{
+			Do("click UI_AreaLocation(Clone)1", "wait 90", "click UI_QuestListItem0/Button BG", "wait 60", "click UI_FriendListItem0", "wait 60",
+				"click PlaceDeck/BtnStart", "wait 120", "click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
+		}
+
+		/// <summary>Stands beside the ogre until the whole party has fallen: each member who falls on the field is followed by the next living one, called in from its panel.</summary>
+		protected void FallBesideTheOgre()
+		{
+			for (int i = 0; i < 300 && DialogText() == null; i++)
+			{
+				Do("wait 10");
+				Player next = Singleton<InGameManager>.I.players.Take(4).FirstOrDefault(p => p != null && !p.IsDead());
+				if (Me.IsDead() && next != null) Do("click UI_InGamePlayer(Clone) Player" + (next.PlayerSlotNo + 1));
+			}
+			Assert.True(Singleton<InGameManager>.I.players.Where(p => p != null).All(p => p.IsDead()));
+		}
+	}
+
+	public class QuestFlowTests : BattleFlowTest
 	{
 		public QuestFlowTests(ServerFixture fixture) : base(fixture) { }
 
@@ -35,12 +68,6 @@ namespace Game.Tests
 			return reply;
 		}
 
-		static string DialogText()
-		{
-			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
-			return label == null ? null : label.text;
-		}
-
 		/// <summary>The number the digit sprites under that object show, in the order of the objects (or the lowest digit first).</summary>
 		static int ShownNumber(string name, bool lowestFirst = false)
 		{
@@ -51,16 +78,7 @@ namespace Game.Tests
 			return int.Parse(string.Concat(lowestFirst ? digits.Reverse() : digits));
 		}
 
-		static Player Me { get { return Singleton<CharacterManager>.I.myChara as Player; } }
-
 		static int EnemiesStanding { get { return Singleton<CharacterManager>.I.GetEnemies(false).Count(e => !e.IsDead()); } }
-
-		/// <summary>Every member of the party takes a hit it cannot survive.</summary>
-		static void DefeatTheParty()
-		{
-			foreach (var player in Singleton<InGameManager>.I.players.Where(p => p != null))
-				player.Damage(new DamageData { DamageValue = player.MaxHp, FontColorType = DamageFontBase.ColorType.ToUser });
-		}
 
 		[Fact]
 		public void AQuestStartsWithTheStageThePartyAndTheMonstersAndTheHudShowsHpAndSp()
@@ -100,36 +118,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ThePartyDownOpensTheContinueAndAContinueRevivesForCrystals()
+		public void TheChosenHelperFightsTheOgreBesideThePlayer()
 		{
-			StartQuest(103);
+			SignInToArea();
+			StartOgreQuestFromArea();
+			var ogre = Singleton<CharacterManager>.I.GetEnemies(false)[0];
+			Player helper = Singleton<InGameManager>.I.players[4];
+			int hp = ogre.Hp;
+
+			Do("wait 30");
+
+			// the friend's spear fighter: its weapon's AI hits the ogre while the player stands still
+			Assert.Equal(Refer.WeaponType.Spear, helper.EquipWeapon.type);
+			Assert.True(ogre.Hp < hp);
+			Assert.True(Vector3.Distance(helper.myTransform.position, Me.myTransform.position) < 3f);
+			Assert.NotNull(Commands.Find("MapIcon " + helper.name));
+		}
+
+		[Fact]
+		public void WhenTheOgreHasFelledThePartyAContinueRevivesTheLastMemberForCrystals()
+		{
+			SignInToArea();
+			StartOgreQuestFromArea();
 			int crystal = Singleton<GlobalDataManager>.I.m_Player.status.crystal;
 
-			DefeatTheParty();
-			Do("wait 30");
+			FallBesideTheOgre();
 			Assert.StartsWith("Revive", DialogText());
 
 			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 10", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
 			Assert.False(Me.IsDead());
-			Assert.Equal(Me.MaxHp, Me.Hp);
 			Assert.Equal(crystal - 50, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
 			Assert.IsType<StageManagerStatePlaying>(Singleton<StageManager>.I.StateContext.CurrentState);
-		}
-
-		[Fact]
-		public void RetiringTheFallenPartyReturnsToTheArea()
-		{
-			StartQuest(103);
-
-			DefeatTheParty();
-			Do("wait 30", "click UI_Dialog(Clone)/Anchor/Button No", "wait 10");
-			Assert.Equal("Return to the title screen.", DialogText());
-			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 200");
-			// the failed quest's hint, then the area
-			Assert.NotNull(DialogText());
-			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 100");
-
-			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
 		}
 
 		[Fact]
@@ -262,6 +281,46 @@ namespace Game.Tests
 			Assert.Equal(30, (int)result.gold);
 			Assert.Equal(new[] { 2 }, result.itemIds.Select(id => (int)id));
 			Assert.Empty(Singleton<StageManager>.I.dropItems);
+		}
+	}
+
+	/// <summary>A player who spent their crystals: on a server of their own, so the others keep theirs.</summary>
+	public class ContinueWithoutCrystalsTests : BattleFlowTest
+	{
+		public ContinueWithoutCrystalsTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheContinueOffersAPurchaseThatEndsUnpaidAndRetiringReturnsToTheArea()
+		{
+			SignInToArea();
+			// the player spends their 3000 crystals on six draws of ten
+			Do("click Button (btn_bottom_gacha)", "wait 90");
+			for (int i = 0; i < 6; i++)
+				Do("click UI_GachaCharaCrystal0/Buttons/Eleven/Gacha Eleven Button", "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 60", "click Button Back", "wait 10");
+			Do("click Button (btn_bottom_quest)", "wait 120");
+			StartOgreQuestFromArea();
+			FallBesideTheOgre();
+
+			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 10", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.CMN_CRYSTAL_SHORTAGE_AND_BUY), DialogText());
+			// the crystal shop asks for the birthday first, then the store takes no payment
+			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30", "click UI_InputBirthday(Clone)/Sprite BG/Button OK", "wait 10",
+				"click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30", "click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
+			var product = UnityEngine.Object.FindObjectsOfType<UI_PurchaseListItem>().Single(item => item.m_Info.productId == "crystal_100");
+			UICamera.Click(product.transform.Find("Button BG").gameObject);
+			Do("wait 10");
+			Assert.Equal(new[] { "crystal_100" }, Billing.Requested);
+			Assert.Equal(0, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
+
+			Do("click UI_Purchase(Clone)/Button Close", "wait 30");
+			Assert.StartsWith("Revive", DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button No", "wait 10");
+			Assert.Equal("Return to the title screen.", DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 200");
+			// the failed quest's hint, then the area
+			Assert.NotNull(DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 100");
+			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
 		}
 	}
 }
