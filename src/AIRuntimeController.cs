@@ -63,13 +63,15 @@ public class AIRuntimeController : MonoBehaviour
 	/// <summary>
 	/// Once the idle character has stood its state's interval (idle time counts only while the stage
 	/// plays), the first command that runs ends the idle; when none does, it waits another interval.
+	/// While the stage holds for a character (a message or a stage change) the AI holds too.
 	/// A puppet of another player's character, or one whose controller stops thinking, does nothing.
 	/// </summary>
 	void Update()
 	{
 		AISystem.State state = controller != null ? controller.GetState(m_StateName) : null;
 		CharacterStateIdle idle = m_Owner != null && m_Owner.StateContext != null ? m_Owner.StateContext.CurrentState as CharacterStateIdle : null;
-		if (state == null || idle == null || idle.elapsedTime < state.interval || m_Owner.IsPuppet
+		StageManagerStatePlaying playing = Singleton<StageManager>.IsValid() ? Singleton<StageManager>.I.StateContext.CurrentState as StageManagerStatePlaying : null;
+		if (state == null || idle == null || idle.elapsedTime < state.interval || m_Owner.IsPuppet || (playing != null && playing.IsWaitCharacter)
 			|| m_Owner.controller == null || !m_Owner.controller.IsEnableAction(false, 0))
 		{
 			return;

@@ -37,6 +37,12 @@ public class StageManagerStatePlaying : StageManagerStateBase
 		m_IsWaitCharacter = isWait;
 	}
 
+	/// <summary>Whether the stage holds for a character (a message or a stage change).</summary>
+	public bool IsWaitCharacter
+	{
+		get { return m_IsWaitCharacter; }
+	}
+
 	public override IState Update()
 	{
 		if (m_NextState != null)
