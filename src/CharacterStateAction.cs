@@ -55,7 +55,6 @@ public class CharacterStateAction : CharacterState
 		Skill = skill;
 		SkillId = skill != null ? skill.skillId : -1;
 		SkillType = skillType;
-		actingMode = skillType == SKILL_TYPE.ACTION_SKILL ? Character.ActingActionMode.Skill : Character.ActingActionMode.Normal;
 		if (skill == null)
 		{
 			return;
@@ -139,10 +138,10 @@ public class CharacterStateAction : CharacterState
 			return Finish();
 		}
 		ActionObjectTable aot = actions[nowPlayingActionId].aot;
-		timer = aot.UpdateActionObject(owner, Skill, timer + owner.DeltaTime3D * GetSpeed());
+		timer = aot.UpdateActionObject(owner, Skill, timer);
 		if (tapActionObject != null)
 		{
-			tapTimer = tapActionObject.UpdateActionObject(owner, Skill, tapTimer + owner.DeltaTime3D);
+			tapTimer = tapActionObject.UpdateActionObject(owner, Skill, tapTimer);
 			if (tapTimer >= tapActionObject.GetActionTime())
 			{
 				EndTapActionObject();
@@ -157,11 +156,6 @@ public class CharacterStateAction : CharacterState
 			}
 		}
 		return this;
-	}
-
-	private float GetSpeed()
-	{
-		return owner.AttackSpeedRate > 0f ? owner.AttackSpeedRate : 1f;
 	}
 
 	private IState Finish()
@@ -186,10 +180,10 @@ public class CharacterStateAction : CharacterState
 		}
 	}
 
-	/// <summary>Goes to the action at index (past the end ends the state).</summary>
+	/// <summary>Goes to the action at index (past the end ends the state); the action already playing plays on.</summary>
 	public void SkipCurrentAction(int index)
 	{
-		if (index < 0)
+		if (index < 0 || index == nowPlayingActionId)
 		{
 			return;
 		}

@@ -4212,7 +4212,7 @@ public class UI_InGame : UIController
 			return;
 		}
 
-		controller.ControlInvokeSkill();
+		controller.ControlInvokeSkill( buttonObj.GetComponent<UI_SkillButtonEx2d>().SlotNo );
 	}
 
 	// ------------------------------------------------------------------------

@@ -54,6 +54,23 @@ public class UserController : UserControllerBase, IOnScreenController.UserContro
 		owner.TargetRotate = Quaternion.LookRotation(dir);
 	}
 
+	/// <summary>The touch-gesture plug-in's touches and taps reach the handlers while the controller is on.</summary>
+	private void OnEnable()
+	{
+		Gesture.onTouchDownE += OnTouchDown;
+		Gesture.onTouchUpE += OnTouchUp;
+		Gesture.onLongTapE += OnLongTap;
+		Gesture.onShortTapE += OnShortTap;
+	}
+
+	private void OnDisable()
+	{
+		Gesture.onTouchDownE -= OnTouchDown;
+		Gesture.onTouchUpE -= OnTouchUp;
+		Gesture.onLongTapE -= OnLongTap;
+		Gesture.onShortTapE -= OnShortTap;
+	}
+
 	public void OnTouchDown(Vector2 pos)
 	{
 		if (IsInvalidOnTouch())
@@ -101,7 +118,7 @@ public class UserController : UserControllerBase, IOnScreenController.UserContro
 			return;
 		}
 		Player player = owner as Player;
-		if (player == null || owner.ActingAction == Character.ActingActionMode.Skill)
+		if (player == null || player.IsActionSkill(player.GetCurrentSkillId()))
 		{
 			return;
 		}
@@ -132,14 +149,10 @@ public class UserController : UserControllerBase, IOnScreenController.UserContro
 		UpdatePunicon(true);
 	}
 
-	/// <summary>The skill button of the first slot was pressed.</summary>
-	public void ControlInvokeSkill()
+	/// <summary>The skill button of the slot was pressed: the in-game manager plays the slot's skill when the character is free, once however often it is pressed.</summary>
+	public void ControlInvokeSkill(int slotNo)
 	{
-		Player player = owner as Player;
-		if (player != null)
-		{
-			InvokeSkill(player.GetSlotActionSkillId(0), player.GetSkillType(0));
-		}
+		Singleton<InGameManager>.I.RequestSkill(slotNo);
 	}
 
 	public bool IsCharge()

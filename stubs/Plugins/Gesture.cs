@@ -25,7 +25,7 @@ public partial class SwipeInfo
 
 /// <summary>
 /// Gesture events. The game subscribes; the host program reports the player's input through the
-/// raising methods (TouchDown, Touch, TouchUp, ShortTap, DragStart, Drag, DragEnd, Swipe, Pinch).
+/// raising methods (TouchDown, Touch, TouchUp, ShortTap, LongTap, DragStart, Drag, DragEnd, Swipe, Pinch).
 /// </summary>
 public static partial class Gesture
 {
@@ -33,6 +33,7 @@ public static partial class Gesture
 	public delegate void TouchHandler(Vector2 pos);
 	public delegate void TouchUpHandler(Vector2 pos);
 	public delegate void ShortTapHandler(Vector2 pos);
+	public delegate void LongTapHandler(Vector2 pos);
 	public delegate void DraggingStartHandler(DragInfo dragInfo);
 	public delegate void DraggingHandler(DragInfo dragInfo);
 	public delegate void DraggingEndHandler(DragInfo dragInfo);
@@ -43,6 +44,7 @@ public static partial class Gesture
 	public static event TouchHandler onTouchE;
 	public static event TouchUpHandler onTouchUpE;
 	public static event ShortTapHandler onShortTapE;
+	public static event LongTapHandler onLongTapE;
 	public static event DraggingStartHandler onDraggingStartE;
 	public static event DraggingHandler onDraggingE;
 	public static event DraggingEndHandler onDraggingEndE;
@@ -57,6 +59,8 @@ public static partial class Gesture
 	public static void TouchUp(Vector2 pos) { if (onTouchUpE != null) onTouchUpE(pos); }
 	/// <summary>A quick tap at the screen position.</summary>
 	public static void ShortTap(Vector2 pos) { if (onShortTapE != null) onShortTapE(pos); }
+	/// <summary>A finger held still at the screen position.</summary>
+	public static void LongTap(Vector2 pos) { if (onLongTapE != null) onLongTapE(pos); }
 	/// <summary>A drag began at the screen position.</summary>
 	public static void DragStart(Vector2 pos) { if (onDraggingStartE != null) onDraggingStartE(new DragInfo(pos)); }
 	/// <summary>A drag moved to the screen position.</summary>

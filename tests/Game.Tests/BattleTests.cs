@@ -5,10 +5,10 @@ namespace Game.Tests
 {
 	public class BattleTests : FrameTest
 	{
-		/// <summary>The user taps the screen: the next normal attack of the combo.</summary>
+		/// <summary>The user taps the screen (the gesture plug-in's tap): the next normal attack of the combo.</summary>
 		static void Tap(BattleStage stage)
 		{
-			((UserController)stage.Player.controller).OnShortTap(Vector2.zero);
+			Gesture.ShortTap(Vector2.zero);
 			FrameLoop.Run(30);
 		}
 

@@ -149,6 +149,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATapOnTheFieldAttacksTheMonsterInFront()
+		{
+			StartQuest(102);
+			var ogre = Singleton<CharacterManager>.I.GetEnemies(false)[0];
+
+			Do("gesture ShortTap 568 320", "wait 30");
+
+			// sword attack 1 (100%) of 420 less the ogre's defence
+			Assert.Equal(3000 - 405, ogre.Hp);
+		}
+
+		[Fact]
 		public void ThePauseMenuStopsTheBattleAndClosingItResumes()
 		{
 			StartQuest(101);
