@@ -17,7 +17,7 @@ public class CharacterStatusShadowClone : CharacterStatus
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
 		DestroyAll();
-		base.Setup(owner, hit, -1);
+		base.Setup(owner, hit, -1, owner.GetCurrentSkillId());
 		statusId = (int)Refer.Status.ShadowClone;
 		int count = hit.num1 > 0 ? hit.num1 : 2;
 		float guaranteeTime = hit.statVal1 * 0.001f;

@@ -81,9 +81,13 @@ namespace Game.Tests
 			Assert.NotNull(stage.Player.GetStatus(Refer.Status.ShadowClone));
 			Assert.Equal(2, stage.Player.GetComponentsInChildren<ShadowClone>().Length);
 
-			// the player's cut lands; each clone shoots at the slime (50%: 210 less 25)
-			user.OnShortTap(Vector2.zero);
-			FrameLoop.Run(30);
+			// the player's cut lands; each clone shoots at the slime (50%: 210 less 25) a bullet of the clones' skill
+			Gesture.ShortTap(Vector2.zero);
+			FrameLoop.Run(8);
+			var bullets = Object.FindObjectsOfType<BulletController>();
+			Assert.Equal(2, bullets.Length);
+			Assert.All(bullets, b => Assert.Equal(3000014, b.SkillId));
+			FrameLoop.Run(22);
 			Assert.Equal(3000 - 395 - 2 * 185, stage.Monster.Hp);
 
 			// a bite reaches both clones
@@ -124,10 +128,8 @@ namespace Game.Tests
 			var line = stage.Player.GetComponent<DrawLineAttack>();
 			Assert.NotNull(line);
 
-			// the skill's camera looks down on the stage; the finger draws over the ground
+			// the field camera follows the player; the finger draws over the ground
 			Camera camera = Singleton<CameraManager>.I.root3D;
-			camera.transform.position = new Vector3(0f, 10f, 2.5f);
-			camera.transform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.forward);
 			System.Func<float, Vector2> over = z => camera.WorldToScreenPoint(new Vector3(0f, 0f, z));
 
 			// a stroke of 2 m is too short
@@ -168,6 +170,92 @@ namespace Game.Tests
 			FrameLoop.Run(40);
 
 			Assert.Equal(new StageObject[] { stage.Monster }, attackers);
+		}
+	}
+
+	/// <summary>A new player's own units lead into the Ogre Den with their skills on the battle's skill buttons.</summary>
+	public class SkillButtonTests : GameTest
+	{
+		public SkillButtonTests(ServerFixture fixture) : base(fixture) { }
+
+		static Player Me { get { return Singleton<CharacterManager>.I.myChara as Player; } }
+
+		static Character Ogre { get { return Singleton<CharacterManager>.I.GetEnemies(false)[0]; } }
+
+		/// <summary>
+		/// From the title: the inn's party edit puts the named unit first (the leader and the unit leave the
+		/// party, the unit comes back first), then the area's Ogre Den starts with the helper.
+		/// </summary>
+		static string Label(int row)
+		{
+			return Find<UILabel>("UI_UnitListItem" + row + "/m_LabelName").text;
+		}
+
+		void FightTheOgreLedBy(string name)
+		{
+			SignInToArea();
+			Do("click Button (btn_bottom_deck)", "wait 90", "click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button DeckEdit", "wait 10");
+			var rows = new List<string> { Label(0), Label(1), Label(2) };
+			string leader = "click UI_UnitListItem" + rows.IndexOf(Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandUnits[0].Name), unit = "click UI_UnitListItem" + rows.IndexOf(name);
+			if (leader != unit) Do(leader, unit, unit);
+			Do("click Button OK", "wait 10", "click Button (btn_bottom_quest)", "wait 120", "click UI_AreaLocation(Clone)1", "wait 90",
+				"click UI_QuestListItem0/Button BG", "wait 60", "click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120",
+				"click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
+			Assert.Equal(name, Me.unit.Card.name);
+		}
+
+		[Fact]
+		public void EachSkillButtonPlaysItsSlotsSkillOnceHoweverQuicklyItIsPressed()
+		{
+			// the Mage's homing shot (30 SP), penetrating shot (40) and cooking (40) in slots 1 to 3
+			FightTheOgreLedBy("Mage");
+
+			var played = new List<int>();
+			foreach (int button in new[] { 1, 2, 3 })
+			{
+				Do("click UI_SkillButton0" + button, "click UI_SkillButton0" + button);
+				played.Add(Me.GetCurrentSkillId());
+				Do("wait 30");
+			}
+
+			Assert.Equal(new[] { 3000011, 3000016, 3000013 }, played);
+			Assert.Equal(150 - 30 - 40 - 40, (int)Me.Sp);
+			Assert.NotNull(Me.GetStatus(Refer.Status.KRCookingBuff));
+		}
+
+		[Fact]
+		public void TheHookPullsOnceAndItsActionEndsAfterItsTime()
+		{
+			// the Lancer's hook (20 SP) in slot 1
+			FightTheOgreLedBy("Lancer");
+
+			Do("click UI_SkillButton01", "wait 60");
+			// hook (50%) of 470 less the ogre's defence; the 3 s action plays on
+			Assert.Equal(3000 - 210, Ogre.Hp);
+			Assert.True(Me.IsActingAction());
+
+			Do("wait 40");
+			Assert.False(Me.IsActingAction());
+			Assert.Equal(3000 - 210, Ogre.Hp);
+			Assert.Equal(110 - 20, (int)Me.Sp);
+		}
+
+		[Fact]
+		public void ALineDrawnOverTheMonsterCutsIt()
+		{
+			// the Lancer's line slash in slot 3
+			FightTheOgreLedBy("Lancer");
+			Do("click UI_SkillButton03", "wait 5");
+
+			// a stroke 6 m long through the ogre, where the field camera shows it
+			Camera camera = Singleton<CameraManager>.I.root3D;
+			System.Func<float, string> at = x => { Vector3 p = camera.WorldToScreenPoint(Ogre.myTransform.position + Vector3.right * x); return (int)p.x + " " + (int)p.y; };
+			Do("gesture TouchDown " + at(-3f), "gesture Touch " + at(0f), "gesture TouchUp " + at(3f), "wait 10");
+
+			// line slash (150%) of 470 less the ogre's defence; the line attack ends with the skill's action
+			Assert.Equal(3000 - 660, Ogre.Hp);
+			Do("wait 80");
+			Assert.Null(Me.GetComponent<DrawLineAttack>());
 		}
 	}
 }
