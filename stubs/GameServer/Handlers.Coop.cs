@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the co-op portal. Rooms are kept here, shared by all players: create,
 // join by invite code, leave (the owner's role goes to the next member), kick, change the quest, change
-// the unit brought, the public room list, the room's data, and the quest's start.
+// the unit brought, the public room list and the mutual followers' rooms, the room's data, and the quest's start.
 using System.Collections.Generic;
 using System.Linq;
 using App.Network;
@@ -192,10 +192,19 @@ namespace GameServer
 			});
 
 			// rooms others may join: open, not started, with a free slot, not the player's own
-			server.Handle(PublicRoomListModel.URL, request =>
+			server.Handle(PublicRoomListModel.URL, request => new PublicRoomListModel { result = Lobbies(r => true) });
+			// the rooms of those the player follows who follow back
+			server.Handle(MutualFollowerRoomListModel.URL, request =>
+			{
+				var friends = state.Data["friends"];
+				var lobbies = Lobbies(r => friends["follows"].Any(id => (int)id == r.HostUserId) && friends["followers"].Any(id => (int)id == r.HostUserId));
+				return new MutualFollowerRoomListModel { result = { lobbies = lobbies.lobbies, friends = lobbies.friends } };
+			});
+
+			PublicRoomListModel.Param Lobbies(System.Func<CoopRoom, bool> shown)
 			{
 				var reply = new PublicRoomListModel();
-				foreach (var room in rooms.Where(r => !r.Started && r.Members.Contains(null) && !r.Members.Contains(state.Account)))
+				foreach (var room in rooms.Where(r => !r.Started && r.Members.Contains(null) && !r.Members.Contains(state.Account) && shown(r)))
 				{
 					var ids = room.Members.Where(m => m != null).Select(UserId).ToList();
 					var guests = ids.Where(id => id != room.HostUserId).ToList();
@@ -223,8 +232,8 @@ namespace GameServer
 						reply.result.friends.Add(helper);
 					}
 				}
-				return reply;
-			});
+				return reply.result;
+			}
 		}
 	}
 }

@@ -1,5 +1,8 @@
-// Stand-in for the game's server: serial codes and the birthday.
+// Stand-in for the game's server: the start (service status, asset versions, home icons, default weapons,
+// the inn's banners), serial codes, the birthday, the profile comment, the town option, the opinion box and
+// the news page's logs.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using App.Network;
@@ -13,6 +16,54 @@ namespace GameServer
 
 		static void RegisterOutGame(Server server, PlayerState state)
 		{
+			// the service is running and open to new players
+			server.Handle(KoreaStatusModel.URL, request => new KoreaStatusModel());
+			// every asset ships with the game: there is no bundle to download
+			server.Handle(AssetBundleVersionModel.URL, request => new AssetBundleVersionModel { assetVersion = new List<BaseModel.AssetVersionInfo>() });
+			// no home icon, weapon shop or login slot is on offer; the messages sent to the player are unread
+			server.Handle(HomeIconBalloonModel.URL, request =>
+			{
+				var reply = new HomeIconBalloonModel();
+				reply.result.noReadNum = state.Data["friends"]["messages"].Count(m => (int)m["to"] == (int)state.Data["user"]["id"]);
+				return reply;
+			});
+			// the inn shows no banner; the units without a weapon of the player's hold the game's own default
+			server.Handle(DeckInfoModel.URL, request => new DeckInfoModel());
+			server.Handle(DefaultWeaponModel.URL, request => new DefaultWeaponModel());
+
+			// whether kept buildings add their status: the player's flag, status and cards after it
+			server.Handle(TownChangeAddStatusModel.URL, request =>
+			{
+				int add = request.Param<TownChangeAddStatusModel.Post>().isAddStatusKeepBuilding;
+				state.Data["user"]["isAddStatusKeepBuilding"] = add;
+				var reply = new TownChangeAddStatusModel();
+				reply.result.isAddStatusKeepBuilding = add;
+				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
+				reply.result.cards = state.Data["cards"].ToObject<List<CardModel.Param>>();
+				return reply;
+			});
+
+			server.Handle(UserUpadateCommentModel.URL, request =>
+			{
+				var user = (JObject)state.Data["user"];
+				user["comment"] = request.Param<UserUpadateCommentSendParam>().comment;
+				return new UserUpadateCommentModel { result = user.ToObject<UserUpadateCommentModel.Param>() };
+			});
+
+			// what the player wrote in the opinion box, and the news page's opening times, kept for the server's staff
+			server.Handle(OpinionPostModel.Request.URL, request =>
+			{
+				Log(state, "opinions", request.Body);
+				return new OpinionPostModel { result = { success = 1 } };
+			});
+			server.Handle(NotificationOperationModel.URL, request =>
+			{
+				Log(state, "newsLog", request.Body);
+				return new NotificationOperationModel();
+			});
+			// the important news were last updated when the news were
+			server.Handle(NotificationImportantNewsModel.URL, request => new NotificationImportantNewsModel { result = new NotificationImportantNewsModel.Param { importantLastUpdate = (string)state.Data["newsUpdatedAt"] ?? string.Empty } });
+
 			server.Handle(SerialListModel.URL, request =>
 			{
 				var reply = new SerialListModel();
@@ -65,6 +116,13 @@ namespace GameServer
 				reply.result = user.ToObject<UserInfoModel.Param>();
 				return reply;
 			});
+		}
+
+		/// <summary>Adds what the game reported to a list of the player's data.</summary>
+		static void Log(PlayerState state, string key, JObject entry)
+		{
+			if (!(state.Data[key] is JArray log)) state.Data[key] = log = new JArray();
+			log.Add(entry ?? new JObject());
 		}
 	}
 }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.WebSockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -28,25 +27,18 @@ namespace GameServer
 
 	public class Server
 	{
-		/// <summary>The error code of a reply to a URL that no model declares.</summary>
+		/// <summary>The error code of a reply to a URL that no handler answers.</summary>
 		public const int UnknownUrlError = 404;
 
 		readonly HttpListener m_Listener = new HttpListener();
 		readonly PlayerState m_State;
 		readonly Dictionary<string, Func<Request, object>> m_Handlers = new Dictionary<string, Func<Request, object>>();
-		readonly Dictionary<string, Type> m_Models = new Dictionary<string, Type>();
 		readonly Relay m_Relay = new Relay();
 
 		public Server(int port, PlayerState state)
 		{
 			m_State = state;
 			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			foreach (var t in typeof(BaseModel).Assembly.GetTypes())
-			{
-				if (!typeof(BaseModel).IsAssignableFrom(t) || t.IsAbstract) continue;
-				var f = t.GetField("URL", BindingFlags.Public | BindingFlags.Static);
-				if (f != null && f.GetValue(null) is string url && !string.IsNullOrEmpty(url)) m_Models[url.Trim('/')] = t;
-			}
 			Handlers.Register(this, state);
 		}
 
@@ -103,7 +95,7 @@ namespace GameServer
 			ctx.Response.Close();
 		}
 
-		/// <summary>Answers a request: its handler's reply, else the model's own reply with error 0, else an error for an unknown URL.</summary>
+		/// <summary>Answers a request: its handler's reply, else an error for a URL that no handler answers.</summary>
 		public string Answer(string url, string body, string session, out string token)
 		{
 			var request = new Request { Url = url, Body = string.IsNullOrWhiteSpace(body) ? null : JObject.Parse(body), Token = session ?? string.Empty };
@@ -112,7 +104,6 @@ namespace GameServer
 			{
 				m_State.Account = request.Token;
 				if (m_Handlers.TryGetValue(url, out var handler)) reply = handler(request);
-				else if (m_Models.TryGetValue(url, out var model)) reply = Activator.CreateInstance(model);
 				else reply = new { error = UnknownUrlError, errorMsg = "unknown URL " + url };
 			}
 			token = request.ReplyToken;

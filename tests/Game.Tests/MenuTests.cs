@@ -101,6 +101,21 @@ namespace Game.Tests
 			Assert.Equal(0.25f, Find<UISlider>("BGM/Slider").value);
 			Assert.Equal(ConfigModel.Param.GraphicsModeType.Performance, Singleton<GlobalDataManager>.I.m_Config.graphicsMode);
 		}
+
+		[Fact]
+		public void TheTownOptionTellsTheServerWhetherKeptBuildingsAddStatusAndKeepsThePlayersStatus()
+		{
+			SignInToArea();
+			var player = Singleton<GlobalDataManager>.I.m_Player;
+			int crystal = player.status.crystal;
+			OpenMenu("Button (Option) CommonMenu");
+
+			Do("click Button Town", "click Button ValidStoredBuilding ON", "wait 20");
+
+			Assert.Contains("\"isAddStatusKeepBuilding\":1", m_Server.State("user"));
+			Assert.True(player.info.IsAddStatusKeepBuilding);
+			Assert.Equal(crystal, player.status.crystal);
+		}
 	}
 	public class LoginStampTests : MenuTest
 	{
