@@ -96,13 +96,22 @@ namespace Host
 					FrameLoop.Run(1);
 					break;
 				}
+				case "page":
+				{
+					// page MESSAGE: the open web page's script sends MESSAGE to the game (a tap on the page)
+					var view = UnityEngine.Object.FindObjectsOfType<WebViewObject>().Where(v => v.Visible).LastOrDefault();
+					if (view == null) { m_Out.WriteLine("no web page open"); break; }
+					view.CallFromJS(line.Trim().Substring(4).Trim());
+					FrameLoop.Run(1);
+					break;
+				}
 				case "echo":
 					// marks a point in the output, for a program that drives the host
 					m_Out.WriteLine(line.Trim().Substring(4).Trim());
 					m_Out.Flush();
 					break;
 				default:
-					m_Out.WriteLine("commands: click NAME, type NAME TEXT, touch X Y ..., gesture EVENT X Y ..., wait N, screen, get NAME Type.member, echo TEXT, quit");
+					m_Out.WriteLine("commands: click NAME, type NAME TEXT, touch X Y ..., gesture EVENT X Y ..., page MESSAGE, wait N, screen, get NAME Type.member, echo TEXT, quit");
 					break;
 			}
 			return true;

@@ -698,6 +698,13 @@ public partial class Player : Character
 	//-------------------------------------------------------------------------------------
 	// Update
 
+	/// <summary>Starts as every character does, then runs what the one who placed it left in OnStart.</summary>
+	protected override void Start()
+	{
+		base.Start();
+		Util.SafeInvoke(OnStart);
+	}
+
 	protected override void Update()
 	{
 		base.Update();

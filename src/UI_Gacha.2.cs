@@ -40,6 +40,8 @@ public partial class UI_Gacha : UIController
 	private readonly string pathGachaEffectRarity = "OutGame/CharacterGacha/Prefabs/CharacterGacha_Rarity.prefab";
 	private readonly string pathGachaEffectCut01 = "OutGame/CharacterGacha/Prefabs/CharacterGacha_eleven_Cut01.prefab";
 	private readonly string pathGachaEffectCut02 = "OutGame/CharacterGacha/Prefabs/CharacterGacha_eleven_Cut02.prefab";
+	private readonly string pathGachaEffectCut03 = "OutGame/CharacterGacha/Prefabs/CharacterGacha_eleven_Cut03.prefab";
+	private readonly string pathGachaEffectCut03Legend = "OutGame/CharacterGacha/Prefabs/CharacterGacha_eleven_Cut03_Redcarpet.prefab";
 
 	private MainGachaType m_mainGachaType = MainGachaType.Chara;
 	private int selectGachaId;
@@ -131,20 +133,21 @@ public partial class UI_Gacha : UIController
 	}
 
 	/// <summary>
-	/// Loads the button and balloon images the panels show.
+	/// Loads the button and balloon images the panels show, the once-purchase offer's banner and
+	/// button, and the draw scene's cuts and rarity logo.
 	/// </summary>
 	private void LoadPanelAssets(Action onComplete)
 	{
-		var paths = new List<string>();
+		var paths = new List<string> { pathGachaEffectCut01, pathGachaEffectCut02, pathGachaEffectCut03, pathGachaEffectCut03Legend, pathGachaEffectRarity };
 		foreach (var master in m_GachaMasters)
 		{
 			if (!string.IsNullOrEmpty(master.PathButtonImg)) paths.Add(master.PathButtonImg);
 			if (!string.IsNullOrEmpty(master.PathBalloonImg)) paths.Add(master.PathBalloonImg);
 		}
-		if (paths.Count == 0)
+		if (oncePurchaseInfoKr != null)
 		{
-			Util.SafeInvoke(onComplete);
-			return;
+			paths.Add(oncePurchaseInfoKr.bannerImg);
+			paths.Add(oncePurchaseInfoKr.buttonImg);
 		}
 		StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(paths, this, (AssetsModel assets) =>
 		{
@@ -194,6 +197,12 @@ public partial class UI_Gacha : UIController
 			var panel = obj.GetComponent<UI_GachaCharaCrystal>();
 			panel.Setup(config);
 			panel.m_OnButton = OnSelectGacha;
+			panel.m_OnButtonStampDetail = p => Singleton<NotificationManager>.I.Open(GlobalDataManager.GetNotificationUrl(p.m_GachaStampModel.newsUrl), null, true);
+			var head = config.gm1 ?? config.gm11;
+			if (oncePurchaseInfoKr != null && head.id == oncePurchaseInfoKr.gachaId)
+			{
+				panel.SetupOncePurchaseInfoKr(oncePurchaseInfoKr, m_assets.results[oncePurchaseInfoKr.bannerImg], m_assets.results[oncePurchaseInfoKr.buttonImg]);
+			}
 			m_Panels.Add(panel);
 			y -= panel.GetHeight() + PANEL_SPACE;
 		}
@@ -248,10 +257,11 @@ public partial class UI_Gacha : UIController
 	}
 
 	/// <summary>
-	/// Draws from master: with its tickets when it takes tickets, else with crystals (or free).
-	/// Without enough crystals the player is offered the crystal shop first (m_PurchasedCallback
-	/// hears whether a purchase was made). On success the player's data is updated and the draw
-	/// scene starts; onComplete gets (success, whether the gacha list should be reloaded).
+	/// Draws from master: with its tickets when it takes tickets, with a store purchase when a
+	/// product pays for it, else with crystals (or free). Without enough crystals the player is
+	/// offered the crystal shop first (m_PurchasedCallback hears whether a purchase was made). On
+	/// success the player's data is updated and the draw scene starts; onComplete gets (success,
+	/// whether the gacha list should be reloaded).
 	/// </summary>
 	private void RequestCharaGacha(GachaMaster master, Action<bool, bool> onComplete)
 	{
@@ -274,6 +284,20 @@ public partial class UI_Gacha : UIController
 			return;
 		}
 
+		onExeGachaCompleteKr = () =>
+		{
+			Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
+			ApplyGachaResult(m_GachaResult);
+			onComplete(true, false);
+			StartCoroutine("OpenGachaMultiEffectPage_Impl");
+		};
+		if (!string.IsNullOrEmpty(master.productId))
+		{
+			// a draw that a product pays for: the store's answer goes to OnBuyOncePurchaseItemKr, which draws
+			Singleton<ShopReceiver>.I.m_OnBuyOncePurchaseItemKr = OnBuyOncePurchaseItemKr;
+			SendCanPurchaseOncePurchaseKr();
+			return;
+		}
 		Action<GachaExeModel> onReply = (GachaExeModel ret) =>
 		{
 			Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
@@ -283,9 +307,7 @@ public partial class UI_Gacha : UIController
 				return;
 			}
 			m_GachaResult = ret.result;
-			ApplyGachaResult(ret.result);
-			onComplete(true, false);
-			StartCoroutine("OpenGachaMultiEffectPage_Impl");
+			onExeGachaCompleteKr();
 		};
 		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
 		if (master.costItem != null)

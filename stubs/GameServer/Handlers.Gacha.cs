@@ -1,8 +1,9 @@
 // Stand-in for the game's server: the gacha and the shop. The seed's "gacha" key holds the gachas on
-// offer, the pool they draw from (by weight), the stamp cards, the tickets the player holds and the
-// shop's products. A draw takes its price (crystals, tickets or the day's free draw) and adds the drawn
-// cards; a card the player already has comes as a rune in the presents. Purchases are never paid here:
-// the server only says whether a product may be bought (on sale, and within its limit).
+// offer, the pool they draw from (by weight; a gacha's chance slots only from its chance rarity up), the
+// stamp cards, the tickets the player holds and the shop's products. A draw takes its price (crystals,
+// tickets or the day's free draw) and adds the drawn cards; a card the player already has comes as a rune
+// in the presents, and so does a full stamp card's reward. Purchases are never paid here: the server only
+// says whether a product may be bought (on sale, and within its limit), and gives nothing a product pays for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +29,16 @@ namespace GameServer
 				var reply = new GachaInfoModel();
 				reply.result.gachaList = OpenGachas(state).Select(g => g.ToObject<GachaMaster>()).ToList();
 				reply.result.gachaStamps = ((JArray)state.Data["gacha"]?["stamps"] ?? new JArray()).ToObject<List<GachaStampModel>>();
+				// the once-purchase offer: a gacha that a product pays for, once
+				var once = OpenGachas(state).FirstOrDefault(g => g["oncePurchase"] is JObject);
+				if (once != null)
+				{
+					reply.result.oncePurchaseInfoKr = once["oncePurchase"].ToObject<OncePurchaseInfoKr>();
+					reply.result.oncePurchaseInfoKr.gachaId = (int)once["id"];
+					reply.result.oncePurchaseInfoKr.num = (int)once["num"];
+					reply.result.oncePurchaseInfoKr.productId = (string)once["productId"];
+					reply.result.oncePurchaseInfoKr.productName = (string)once["name"];
+				}
 				return reply;
 			});
 
@@ -41,6 +52,12 @@ namespace GameServer
 					reply.Error = Error.ERR_CONNECT_FAILED;
 					return reply;
 				}
+				// a draw that a product pays for needs the product paid, which this server never sees
+				if (master["productId"] != null)
+				{
+					reply.Error = Error.ERR_GOLD_CHARGE_IS_NOT_ENABLED;
+					return reply;
+				}
 				var status = state.Data["status"];
 				int price = master["freeGachaInfo"] is JObject ? 0 : (int?)master["crystalNum"] ?? 0;
 				if ((int)status["crystal"] < price)
@@ -49,7 +66,7 @@ namespace GameServer
 					return reply;
 				}
 				status["crystal"] = (int)status["crystal"] - price;
-				if (master["freeGachaInfo"] is JObject) state.Data["gacha"]["freeDrawn"] = true;
+				if (master["freeGachaInfo"] is JObject) state.Data["gacha"]["freeDrawnDay"] = DateTime.Now.ToString("yyyy-MM-dd");
 				Draw(state, master, reply.result);
 				return reply;
 			});
@@ -70,7 +87,7 @@ namespace GameServer
 				int need = (int)cost["num"];
 				if (tickets.Sum(t => (int)t["num"]) < need)
 				{
-					reply.Error = Error.ERR_CRYSTAL_NOT_ENOUGH;
+					reply.Error = Error.ERR_TICKET_NOT_ENOUGH;
 					return reply;
 				}
 				foreach (var ticket in tickets)
@@ -95,8 +112,7 @@ namespace GameServer
 			{
 				var send = request.Param<UserCanPurchaseSendParam>();
 				var reply = new UserCanPurchaseModel();
-				var products = ((JArray)state.Data["gacha"]?["products"] ?? new JArray()).Concat((JArray)state.Data["gacha"]?["directBuys"] ?? new JArray());
-				var product = products.FirstOrDefault(p => (string)p["productId"] == send.productId);
+				var product = Products(state).FirstOrDefault(p => (string)p["productId"] == send.productId);
 				if (product == null)
 				{
 					reply.Error = Error.ERR_GOLD_OUTSIDE_THE_SPECIFIED_PERIOD;
@@ -114,20 +130,46 @@ namespace GameServer
 				reply.result.directBuyInfos = ((JArray)state.Data["gacha"]?["directBuys"] ?? new JArray()).ToObject<List<DirectBuyListModel.PurchaseInfo>>();
 				return reply;
 			});
+
+			// a product that a web page sells directly: what the store is asked for
+			server.Handle(DirectBuyInfoModel.URL, request =>
+			{
+				string productId = request.Param<DirectBuyInfoModel.Request>().productId;
+				var product = ((JArray)state.Data["gacha"]?["directBuys"] ?? new JArray()).FirstOrDefault(p => (string)p["productId"] == productId);
+				var reply = new DirectBuyInfoModel();
+				if (product == null) reply.Error = Error.ERR_GOLD_OUTSIDE_THE_SPECIFIED_PERIOD;
+				else reply.result.info = product.ToObject<UserPurchaseItemListModel.Param.Info>();
+				return reply;
+			});
+
+			server.Handle(DirectBuyAfterStatusModel.URL, request =>
+			{
+				var reply = new DirectBuyAfterStatusModel();
+				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
+				return reply;
+			});
 		}
 
-		/// <summary>The gachas on offer: all of the seed's but the free draw once it has been taken.</summary>
+		/// <summary>What a player may buy: the shop's products, the web pages' direct buys and the gachas that a product pays for.</summary>
+		static IEnumerable<JToken> Products(PlayerState state)
+		{
+			var gacha = state.Data["gacha"];
+			return ((JArray)gacha?["products"] ?? new JArray()).Concat((JArray)gacha?["directBuys"] ?? new JArray()).Concat(OpenGachas(state).Where(g => g["productId"] != null));
+		}
+
+		/// <summary>The gachas on offer: all of the seed's but the free draw once it has been taken today.</summary>
 		static List<JObject> OpenGachas(PlayerState state)
 		{
 			var gacha = state.Data["gacha"];
-			bool freeDrawn = (bool?)gacha?["freeDrawn"] ?? false;
+			bool freeDrawn = (string)gacha?["freeDrawnDay"] == DateTime.Now.ToString("yyyy-MM-dd");
 			return ((JArray)gacha?["list"] ?? new JArray()).Cast<JObject>().Where(g => !(freeDrawn && g["freeGachaInfo"] is JObject)).ToList();
 		}
 
 		/// <summary>
-		/// Draws the master's number of cards from the pool by weight; each new character's card joins
-		/// the player (with a unit in every deck), a duplicate becomes a rune present. The gacha's stamp
-		/// card, if it has one, gets its next stamp.
+		/// Draws the master's number of cards from the pool by weight, its first chanceNum from the cards of
+		/// its chanceRarity or more; each new character's card joins the player (with a unit in every deck),
+		/// a duplicate becomes a rune present. The gacha's stamp card, if it has one, gets its next stamp,
+		/// and a card that is full puts its reward in the present box.
 		/// </summary>
 		static void Draw(PlayerState state, JObject master, GachaExeModel.Param result)
 		{
@@ -138,11 +180,12 @@ namespace GameServer
 			gacha["draws"] = draws + 1;
 			var cards = (JArray)state.Data["cards"];
 			var status = state.Data["status"];
-			int total = pool.Sum(p => (int)p["weight"]);
+			var chancePool = pool.Where(p => (int)p["rarity"] >= ((int?)master["chanceRarity"] ?? 0)).ToList();
 			for (int n = 0; n < ((int?)master["num"] ?? 1); n++)
 			{
-				int roll = random.Next(total);
-				var picked = pool.First(p => (roll -= (int)p["weight"]) < 0);
+				var slot = n < ((int?)master["chanceNum"] ?? 0) ? chancePool : pool;
+				int roll = random.Next(slot.Sum(p => (int)p["weight"]));
+				var picked = slot.First(p => (roll -= (int)p["weight"]) < 0);
 				int cId = (int)picked["cId"];
 				var card = (JObject)picked.DeepClone();
 				card.Remove("weight");
@@ -180,6 +223,11 @@ namespace GameServer
 					next["isNew"] = 1;
 				}
 				result.gachaStampResult = new GachaStampResult { gachaStamp = stamp.ToObject<GachaStampModel>(), getPresent = new List<PresentModel.Param>() };
+				if (next != null && sections.All(s => (int)s["isComp"] == 1) && stamp["reward"] is JObject reward)
+				{
+					AddPresent(state, reward, (string)stamp["description"]);
+					result.gachaStampResult.getPresent.Add(((JArray)state.Data["presents"]).Last.ToObject<PresentModel.Param>());
+				}
 			}
 			result.crystal = (int)status["crystal"];
 			result.presentNum = (int)status["presentNum"];

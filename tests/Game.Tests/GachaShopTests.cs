@@ -7,7 +7,9 @@ namespace Game.Tests
 	/// <summary>Starts the game, reaches the area and opens the gacha from the footer.</summary>
 	public abstract class GachaTest : GameTest
 	{
-		protected GachaTest(ServerFixture fixture) : base(fixture) { }
+		protected readonly ServerProcess Server;
+
+		protected GachaTest(ServerFixture fixture) : base(fixture) { Server = fixture.Server; }
 
 		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
 
@@ -25,11 +27,24 @@ namespace Game.Tests
 			Do("click Button (btn_bottom_gacha)", "wait 90");
 		}
 
-		/// <summary>Presses a draw button of a panel and says yes to the price.</summary>
-		protected void DrawFrom(int panel, string button)
+		/// <summary>
+		/// Presses a draw button of a panel, says yes to the price and runs frames until the result page
+		/// opens; gives the draw scene's last cut and the id of the character it showed there.
+		/// </summary>
+		protected string DrawFrom(int panel, string button)
 		{
-			Do("click UI_GachaCharaCrystal" + panel + "/Buttons/" + button, "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 60");
+			Do("click UI_GachaCharaCrystal" + panel + "/Buttons/" + button, "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes");
+			string shown = null;
+			for (int frame = 0; frame < 90 && Result == null; frame++)
+			{
+				var player = UnityEngine.Object.FindObjectsOfType<Player>().FirstOrDefault(p => p.transform.parent != null && p.transform.parent.name.StartsWith("CharacterGacha_eleven_Cut03"));
+				if (player != null) shown = player.transform.parent.name + " " + player.unit.Card.cId;
+				Do("wait 1");
+			}
+			return shown;
 		}
+
+		protected string LastDrawnInScene(string cut) { return cut + "(Clone) " + Gacha.GachaResult.order.Last().cId; }
 
 		protected UI_GachaCharaResultMulti Result { get { return Find<UI_GachaCharaResultMulti>("UI_GachaCharaResultMulti(Clone)"); } }
 
@@ -55,7 +70,8 @@ namespace Game.Tests
 			Do("click Button Back", "wait 10");
 			int cards = Player.stockCards.Count;
 
-			DrawFrom(0, "Eleven/Gacha Eleven Button");
+			string shown = DrawFrom(0, "Eleven/Gacha Eleven Button");
+			Assert.Equal(LastDrawnInScene("CharacterGacha_eleven_Cut03"), shown);
 			var names = DrawnNames();
 			Assert.Equal(10, names.Length);
 			Assert.Equal(crystal - 550, Player.status.crystal);
@@ -69,11 +85,47 @@ namespace Game.Tests
 			Assert.Equal("icn_stamp_on", Find<UISprite>("UI_GachaCharaCrystal0/Stamp/Stamp1").spriteName);
 			Assert.Equal("icn_stamp_off", Find<UISprite>("UI_GachaCharaCrystal0/Stamp/Stamp2").spriteName);
 		}
+	}
+
+	public class StampCardTests : GachaTest
+	{
+		public StampCardTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void WithoutEnoughCrystalsTheShortageDialogOpensAndNothingIsDrawn()
+		public void AFullStampCardPutsItsRewardInThePresentBox()
 		{
 			OpenGacha();
+			for (int card = 0; card < 5; card++)
+			{
+				DrawFrom(0, "Eleven/Gacha Eleven Button");
+				Do("click Button Back", "wait 10");
+			}
+
+			Assert.Equal(5, Find<UI_GachaStampDetail>("UI_GachaCharaCrystal0/Stamp").Model.CurrentGetStampPerSheet);
+			Assert.Contains("\"name\":\"Crystal\",\"num\":500,\"message\":\"A stamp for every ten draws.\"", Server.State("presents"));
+		}
+
+		[Fact(Skip = "the web page opens once NotificationManager has its view (issue 20)")]
+		public void TheStampButtonOpensTheStampCardsPage()
+		{
+			OpenGacha();
+			Do("click UI_GachaCharaCrystal0/Stamp/Gacha Stamp Button", "wait 5");
+			Assert.Contains("notification/news/gachastamp", UnityEngine.Object.FindObjectOfType<WebViewObject>().LoadedUrls.Last());
+		}
+	}
+
+	public class LegendGachaTests : GachaTest
+	{
+		public LegendGachaTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheLegendGachaDrawsOnlyLegendsOnTheRedCarpetAndAShortageOfCrystalsDrawsNothing()
+		{
+			OpenGacha();
+			string shown = DrawFrom(1, "Eleven/Gacha Eleven Button");
+			Assert.Equal(LastDrawnInScene("CharacterGacha_eleven_Cut03_Redcarpet"), shown);
+			Assert.All(Gacha.GachaResult.order, o => Assert.Equal(5, o.card.rarity));
+			Do("click Button Back", "wait 10");
 			int crystal = Player.status.crystal;
 
 			Do("click UI_GachaCharaCrystal1/Buttons/Eleven/Gacha Eleven Button", "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
@@ -91,7 +143,7 @@ namespace Game.Tests
 		static int Tickets { get { return Player.stockItems.Where(i => i.iId == 50).Sum(i => i.num); } }
 
 		[Fact]
-		public void ATicketDrawTakesATicketAndTheFreeDrawIsGoneOnceTaken()
+		public void ATicketDrawTakesATicketTheFreeDrawIsGoneOnceTakenTodayAndNoTicketIsTheTicketsShortage()
 		{
 			OpenGacha();
 			int crystal = Player.status.crystal;
@@ -109,7 +161,12 @@ namespace Game.Tests
 
 			Assert.Equal(crystal, Player.status.crystal);
 			Assert.DoesNotContain(Gacha.GachaMasters, m => m.freeGachaInfo != null);
-			Assert.Null(Commands.Find("UI_GachaCharaCrystal3"));
+
+			// the second ticket goes, then the shortage is the ticket's
+			DrawFrom(2, "Single/Gacha Single Button");
+			Do("click Button Back", "wait 10", "click UI_GachaCharaCrystal2/Buttons/Single/Gacha Single Button", "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
+			Assert.Equal(0, Tickets);
+			Assert.Equal(Singleton<MessageManager>.I.GetErrorMessage(App.Network.Error.ERR_TICKET_NOT_ENOUGH), DialogText());
 		}
 	}
 
@@ -168,6 +225,34 @@ namespace Game.Tests
 
 			Assert.Equal(Singleton<MessageManager>.I.GetErrorMessage(App.Network.Error.ERR_GOLD_OUT_OF_PURCHASE_LIMIT), DialogText());
 			Assert.Empty(Billing.Requested);
+		}
+
+		[Fact]
+		public void TheOncePurchaseGachaGoesToTheStoreAndEndsUnpaidWithNothingDrawn()
+		{
+			OpenGacha();
+			int crystal = Player.status.crystal, cards = Player.stockCards.Count;
+			Assert.Equal("1,200", Find<UILabel>("UI_GachaCharaCrystal4/Buttons/Button_OncePurchase(Clone)/Button/Price").text);
+
+			Do("click UI_GachaCharaCrystal4/Buttons/Button_OncePurchase(Clone)/Button", "wait 30");
+
+			Assert.Equal(new[] { "starter_gacha" }, Billing.Requested);
+			Assert.Null(Result);
+			Assert.Equal(crystal, Player.status.crystal);
+			Assert.Equal(cards, Player.stockCards.Count);
+		}
+
+		[Fact(Skip = "the web page opens once NotificationManager has its view (issue 20)")]
+		public void AWebPagesDirectBuyReachesTheStoreAndEndsUnpaidWithNothingGiven()
+		{
+			SignInToArea();
+			int crystal = Player.status.crystal;
+
+			Do("click Button (btn_bottom_shop)", "wait 10", "click Button Purchase1", "wait 10", "page purchase_buy:starter_pack", "wait 10");
+
+			Assert.Equal(new[] { "starter_pack" }, Billing.Requested);
+			Assert.Null(Commands.Find("UI_Purchase(Clone)"));
+			Assert.Equal(crystal, Player.status.crystal);
 		}
 	}
 }
