@@ -85,6 +85,18 @@ namespace Game.Tests
 			Assert.Equal("icn_stamp_on", Find<UISprite>("UI_GachaCharaCrystal0/Stamp/Stamp1").spriteName);
 			Assert.Equal("icn_stamp_off", Find<UISprite>("UI_GachaCharaCrystal0/Stamp/Stamp2").spriteName);
 		}
+
+		[Fact]
+		public void TheModeButtonTurnsTheCharacterPanelBetween3DAnd2D()
+		{
+			OpenGacha();
+			var info = Find<UI_GachaCharaInformation>("UI_GachaCharaCrystal0/Information");
+
+			Do("click UI_GachaCharaCrystal0/Information/Button ModeChange");
+			Assert.Equal(6, info.bastup.depth);
+			Do("click UI_GachaCharaCrystal0/Information/Button ModeChange");
+			Assert.Equal(6, info.modelView.depth);
+		}
 	}
 
 	public class StampCardTests : GachaTest
