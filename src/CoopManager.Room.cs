@@ -1005,6 +1005,11 @@ public partial class CoopManager
 
 		case PACKET_TYPE.PLAYER_AUTO_SUPPORT:
 			return Singleton<InGameManager>.I.AutoSupportPacketProcess(model);
+
+		case PACKET_TYPE.STAMP_INGAME:
+			// players stand in their room slots, and the sender's client id is its slot plus one
+			Singleton<StampManager>.I.ShowStampPlayer(((Coop_Model_Integer)model).itv, Singleton<InGameManager>.I.players[model.ClientId - 1], false);
+			return true;
 		}
 		StageObject target = Singleton<StageManager>.I.GetStageObject(model.dest_object_id);
 		return target != null && target.HandleCoopEvent(model);

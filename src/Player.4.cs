@@ -1005,9 +1005,14 @@ public partial class Player : Character
 		}
 	}
 
-	/// <summary>A line drawn by the player on its owner's client bursts here too.</summary>
+	/// <summary>A line drawn by the player on its owner's client bursts here too, and its emotion plays here too.</summary>
 	public override bool HandleCoopEvent(Coop_Model_Base model)
 	{
+		if (model.packet_type == PACKET_TYPE.INTEGER)
+		{
+			PlayEmotion((Refer.EmotionType)((Coop_Model_Integer)model).itv, false);
+			return true;
+		}
 		if (model.packet_type != PACKET_TYPE.DRAW_LINE_ATTACK)
 		{
 			return base.HandleCoopEvent(model);
@@ -1399,9 +1404,17 @@ public partial class Player : Character
 		}
 	}
 
+	/// <summary>Plays the emotion; with isSend, in co-op the player's copies on the other clients play it too.</summary>
 	public void PlayEmotion(Refer.EmotionType emotionType, bool isSend)
 	{
 		PlayMotion("emotion_" + emotionType.ToString().ToLower());
+		if (isSend && CoopManager.IsSynchronize)
+		{
+			Coop_Model_Integer model = new Coop_Model_Integer();
+			model.itv = (int)emotionType;
+			model.dest_object_id = Singleton<StageManager>.I.GetStageObjectId(this);
+			Singleton<CoopManager>.I.SendInGameEventPacketBroadcast(model);
+		}
 	}
 
 	public void PlayMotionWeaponIdle(WeaponModel.Param weapon) { PlayMotion("weapon_idle"); }

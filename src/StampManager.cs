@@ -46,9 +46,18 @@ public class StampManager : Singleton<StampManager>
 		return texture;
 	}
 
-	/// <summary>Shows the stamp over the character for a while, in place of one it shows already.</summary>
+	/// <summary>
+	/// Shows the stamp over the character for a while, in place of one it shows already; the player's
+	/// own (isMine) goes to the other clients in a co-op battle.
+	/// </summary>
 	public void ShowStampPlayer(int stampId, Character chara, bool isMine)
 	{
+		if (isMine && CoopManager.IsSynchronize)
+		{
+			Coop_Model_StampInGame packet = new Coop_Model_StampInGame();
+			packet.itv = stampId;
+			Singleton<CoopManager>.I.SendInGameEventPacketBroadcast(packet);
+		}
 		CloseStampByPlayer(chara);
 		var obj = new GameObject("Stamp" + stampId);
 		if (Singleton<UIManager>.IsValid())
@@ -154,5 +163,16 @@ public class StampManager : Singleton<StampManager>
 	private static string GetTexturePath(int stampId)
 	{
 		return string.Format(TEXTURE_PATH, stampId);
+	}
+}
+
+/// <summary>A stamp sent in a battle (itv, its id), for the stamp manager to show over the sender's character.</summary>
+[System.Serializable]
+public class Coop_Model_StampInGame : Coop_Model_Integer
+{
+	public Coop_Model_StampInGame()
+	{
+		packet_type = PACKET_TYPE.STAMP_INGAME;
+		dest_object_id = (int)DEST_OBJECT_ID.STAMP_MANAGER_ID;
 	}
 }

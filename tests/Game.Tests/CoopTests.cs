@@ -212,6 +212,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnEmotionAndAStampSentFromTheBattleMenuShowOnTheOtherClient()
+		{
+			using (var second = PlayTogether("Mia", "Ned"))
+			{
+				Do("click menuButton", "wait 10", "click Emotion2", "wait 10");
+				Assert.Equal("emotion_banzai", GetWhen(second, "Player_Mia Character.currentAnimationName", v => v == "emotion_banzai"));
+
+				// the switch shows the stamps in place of the emotions; the second stamp of the battle deck is stamp 2
+				Do("click menuButton", "wait 10", "click switchButton", "click Stamp1", "wait 5");
+				Assert.True(second.WaitFor("Stamp2 <stamp_0002>"));
+			}
+		}
+
+		[Fact]
 		public void JoiningARoomThatIsGoneShowsTheErrorAndStaysInThePortal()
 		{
 			using (var second = StartSecond("Kim"))
