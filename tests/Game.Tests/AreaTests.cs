@@ -41,6 +41,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheAreaMenuButtonOpensAndClosesTheMenu()
+		{
+			OpenArea();
+			var row = Find<UI_AreaMenuRow>("UI_AreaMenuKr(Clone)/Row");
+
+			Do("click Button Menu", "wait 30");
+			Assert.Equal(UI_AreaMenuRow.ViewState.Open, row.CurrentViewState);
+			Assert.Equal(0f, row.transform.localPosition.x);
+
+			Do("click Button Menu", "wait 30");
+			Assert.Equal(UI_AreaMenuRow.ViewState.Close, row.CurrentViewState);
+			Assert.True(row.transform.localPosition.x > 0f);
+		}
+
+		[Fact]
 		public void TheCameraFollowsTouchDragAndRotate()
 		{
 			OpenArea();
