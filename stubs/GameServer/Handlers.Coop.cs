@@ -106,6 +106,13 @@ namespace GameServer
 				reply.result = q.ToObject<QuestModel.Param>();
 				reply.result.locationId = (int)q["listId"];
 				reply.result.hard = (int)q["difficulty"];
+				// the monsters of the quest's battle, each once, for the monster info list
+				var enemies = state.Data["questBattles"][(string)q["battle"]]["stages"].SelectMany(s => s["enemies"]);
+				foreach (var enemy in enemies.GroupBy(e => (string)e["monsterId"]).Select(g => g.First()))
+				{
+					var monster = state.Data["monsterMaster"][(string)enemy["monsterId"]];
+					reply.result.monsterData.Add(new QuestModel.Param.MonsterInfo { id = (int)monster["id"], name = (string)monster["name"], level = (int)monster["level"], isBoss = (int?)enemy["boss"] == 1 });
+				}
 				return reply;
 			});
 

@@ -122,6 +122,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheRoomsMonsterInfoButtonListsTheQuestsMonsters()
+		{
+			StartFirst("Ora");
+			CreateRoom("Goblin Raid");
+
+			Do("click Button MonsterInfo", "wait 10");
+			Assert.Equal("Goblin", Find<UILabel>("UI_MonsterInfoListItem(Clone)/m_LabelName").text);
+			Do("click Button Close", "wait 10");
+			Assert.Null(Commands.Find("UI_MonsterInfoList(Clone)"));
+		}
+
+		[Fact]
 		public void AMemberJoinsSeesTheQuestChangeChangesTheirUnitLeavesAndIsKicked()
 		{
 			StartFirst("Cat");
