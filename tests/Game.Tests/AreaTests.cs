@@ -46,11 +46,11 @@ namespace Game.Tests
 			OpenArea();
 			var row = Find<UI_AreaMenuRow>("UI_AreaMenuKr(Clone)/Row");
 
-			Do("click Button Menu", "wait 30");
+			Do("click Button AreaMenu", "wait 30");
 			Assert.Equal(UI_AreaMenuRow.ViewState.Open, row.CurrentViewState);
 			Assert.Equal(0f, row.transform.localPosition.x);
 
-			Do("click Button Menu", "wait 30");
+			Do("click Button AreaMenu", "wait 30");
 			Assert.Equal(UI_AreaMenuRow.ViewState.Close, row.CurrentViewState);
 			Assert.True(row.transform.localPosition.x > 0f);
 		}

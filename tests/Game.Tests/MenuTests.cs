@@ -157,9 +157,7 @@ namespace Game.Tests
 		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndPhoto()
 		{
 			SignInToArea();
-			// as the area menu's monster book button does
-			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.MonsterBook, true);
-			Do("wait 60");
+			Do("click Button AreaMenu", "wait 30", "click Button MonsterBook", "wait 60");
 			Assert.Equal("2/3", Text("List/Label Collection"));
 			Assert.Equal("Wolf", Text("Monster0/Label Name"));
 			Assert.Equal("?", Text("Monster2/Label Name"));
