@@ -62,13 +62,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheNewsButtonOpensTheNewsInTheWebView()
+		public void TheCommonMenuOpensTheNewsAndHelpAndGoesBackToTheTitleWhoseBackButtonQuits()
 		{
 			StartInArea();
 			Do("click Button Menu", "wait 5", "click Button (News) CommonMenu", "wait 10");
 
 			Assert.StartsWith(GlobalDataManager.NotificationUrl_News, Find<WebViewObject>("UI_Notification(Clone)").LoadedUrls[0]);
 			Assert.Equal("2024-04-01 12:00:00", Find<UILabel>("UI_Notification(Clone)/m_UIObject/Button (btn_open_important) Notification/importantTimeLabel").text);
+
+			Do("click Button (btn_back) Notification", "wait 10", "click Button (Help) CommonMenu", "wait 10");
+			Assert.StartsWith(GlobalDataManager.NotificationUrl_Help, Find<WebViewObject>("UI_Notification(Clone)").LoadedUrls[0]);
+
+			Do("click Button (btn_back) Notification", "wait 10", "click Button (Title) CommonMenu", "wait 5");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SYS_CONFIRM_BACK_TO_TITLE), DialogText());
+			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 120");
+			Assert.NotNull(Commands.Find("UI_Title(Clone)/Button (btn_start)"));
+			Do("click UI_Title(Clone)/Button Back");
+			Assert.True(Application.QuitRequested);
 		}
 
 		[Fact]
