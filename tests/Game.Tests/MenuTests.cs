@@ -83,13 +83,18 @@ namespace Game.Tests
 		public OptionTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void OptionsKeepTheVolumeAndGraphicsAndReportTheGraphicsToTheServer()
+		public void OptionsKeepTheVolumeHandednessAndGraphicsAndReportTheGraphicsToTheServer()
 		{
 			SignInToArea();
 			OpenMenu("Button (Option) CommonMenu");
 			Do("click Button Sound");
 			Find<UISlider>("BGM/Slider").value = 0.25f;
-			Do("click Button Back Sound", "click Button Quality", "click Button Graphics Mode Performance", "click Button Back Quality", "wait 10", "click Button Back", "wait 2");
+			// letting go of the voice slider plays the check voices in turn
+			Do("click Slider Voice Thumb");
+			Assert.Equal("vo_1_Appear", Find<AudioSource>("SoundManager/Voice").clip.name);
+			Do("click Slider Voice Thumb");
+			Assert.Equal("vo_1_Return", Find<AudioSource>("SoundManager/Voice").clip.name);
+			Do("click Button Back Sound", "click Button Screen", "click Button Handedness L", "click Button Back Screen", "click Button Quality", "click Button Graphics Mode Performance", "click Button Back Quality", "wait 10", "click Button Back", "wait 2");
 
 			Assert.Contains("\"simple\":1", m_Server.State("graphicOptionLog"));
 			Assert.Null(Commands.Find("UI_Option(Clone)"));
@@ -100,6 +105,9 @@ namespace Game.Tests
 			Do("click Button Sound");
 			Assert.Equal(0.25f, Find<UISlider>("BGM/Slider").value);
 			Assert.Equal(ConfigModel.Param.GraphicsModeType.Performance, Singleton<GlobalDataManager>.I.m_Config.graphicsMode);
+			// the left hand puts the mini map and friend icons left, the skill buttons right
+			Assert.Equal(ConfigModel.Param.MiniMapPos.L, Singleton<GlobalDataManager>.I.m_Config.miniMap);
+			Assert.Equal(ConfigModel.Param.SkillButtonPos.R, Singleton<GlobalDataManager>.I.m_Config.skillButtonPos);
 		}
 	}
 	public class LoginStampTests : MenuTest
