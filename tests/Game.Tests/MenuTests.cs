@@ -288,6 +288,25 @@ namespace Game.Tests
 			Assert.Contains("\"name\":\"Wall 3\",\"icon\":\"TexturesDL/ShareHouse/Renovation/wall_3.png\",\"model\":\"\",\"modelId\":903,\"money\":600,\"have\":true,\"show\":true", m_Server.State("shareHouse"));
 		}
 
+		[Fact]
+		public void TheRenovationsVisitorButtonOpensTheVisitorListWhoseSortPanelSortsAndFilters()
+		{
+			OpenShareHouse();
+			Do("click Button Renovation", "wait 10", "click Button Visitor", "wait 10");
+			// the list starts sorted by favourite wall
+			Assert.Equal(new[] { "Leo", "Mia", "Kai", "Nana" }, VisitorNames());
+
+			// the rarest first, the rarity 1 visitors hidden
+			Do("click Button Sort", "click Button (sort_rarity)", "click Button (order_desc)", "click Filter Rarity1/Off", "click Sort/Button OK", "wait 5");
+			Assert.Equal(new[] { "Kai", "Leo" }, VisitorNames());
+		}
+
+		static string[] VisitorNames()
+		{
+			return Object.FindObjectsOfType<UI_ShareHouseVisitorItem>().Where(i => i.gameObject.activeInHierarchy).OrderByDescending(i => i.transform.localPosition.y)
+				.Select(i => i.GetComponentsInChildren<UILabel>().First(l => l.name == "Label Name").text).ToArray();
+		}
+
 		static GameObject RenovationItem(string name)
 		{
 			return Object.FindObjectsOfType<UI_ShareHouse2RenovationItem>().First(i => i.gameObject.activeInHierarchy && i.Model.name == name).gameObject;
