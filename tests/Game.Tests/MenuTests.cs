@@ -299,6 +299,10 @@ namespace Game.Tests
 			// the rarest first, the rarity 1 visitors hidden
 			Do("click Button Sort", "click Button (sort_rarity)", "click Button (order_desc)", "click Filter Rarity1/Off", "click Sort/Button OK", "wait 5");
 			Assert.Equal(new[] { "Kai", "Leo" }, VisitorNames());
+
+			// the sort is kept for the session: back as it was
+			Do("click Button Sort", "click Filter Rarity1/On", "click Button (sort_wall)", "click Button (order_asc)", "click Sort/Button OK", "wait 5");
+			Assert.Equal(new[] { "Leo", "Mia", "Kai", "Nana" }, VisitorNames());
 		}
 
 		static string[] VisitorNames()
