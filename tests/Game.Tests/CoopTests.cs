@@ -122,6 +122,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheRoomsMonsterInfoButtonListsTheQuestsMonsters()
+		{
+			StartFirst("Ora");
+			CreateRoom("Goblin Raid");
+
+			Do("click Button MonsterInfo", "wait 10");
+			Assert.Equal("Goblin", Find<UILabel>("UI_MonsterInfoListItem(Clone)/m_LabelName").text);
+			Do("click Button Close", "wait 10");
+			Assert.Null(Commands.Find("UI_MonsterInfoList(Clone)"));
+		}
+
+		[Fact]
 		public void AMemberJoinsSeesTheQuestChangeChangesTheirUnitLeavesAndIsKicked()
 		{
 			StartFirst("Cat");
@@ -236,6 +248,20 @@ namespace Game.Tests
 				Assert.True(ogre.Hp < int.Parse(hp));
 				hp = ogre.Hp.ToString();
 				Assert.Equal(hp, GetWhen(second, "Monster_102 StageObject.Hp", v => v == hp));
+			}
+		}
+
+		[Fact]
+		public void AnEmotionAndAStampSentFromTheBattleMenuShowOnTheOtherClient()
+		{
+			using (var second = PlayTogether("Mia", "Ned"))
+			{
+				Do("click menuButton", "wait 10", "click Emotion2", "wait 10");
+				Assert.Equal("emotion_banzai", GetWhen(second, "Player_Mia Character.currentAnimationName", v => v == "emotion_banzai"));
+
+				// the switch shows the stamps in place of the emotions; the second stamp of the battle deck is stamp 2
+				Do("click menuButton", "wait 10", "click switchButton", "click Stamp1", "wait 5");
+				Assert.True(second.WaitFor("Stamp2 <stamp_0002>"));
 			}
 		}
 

@@ -90,13 +90,18 @@ namespace Game.Tests
 		public OptionTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void OptionsKeepTheVolumeAndGraphicsAndReportTheGraphicsToTheServer()
+		public void OptionsKeepTheVolumeHandednessAndGraphicsAndReportTheGraphicsToTheServer()
 		{
 			SignInToArea();
 			OpenMenu("Button (Option) CommonMenu");
 			Do("click Button Sound");
 			Find<UISlider>("BGM/Slider").value = 0.25f;
-			Do("click Button Back Sound", "click Button Quality", "click Button Graphics Mode Performance", "click Button Back Quality", "wait 10", "click Button Back", "wait 2");
+			// letting go of the voice slider plays the check voices in turn
+			Do("click Slider Voice Thumb");
+			Assert.Equal("vo_1_Appear", Find<AudioSource>("SoundManager/Voice").clip.name);
+			Do("click Slider Voice Thumb");
+			Assert.Equal("vo_1_Return", Find<AudioSource>("SoundManager/Voice").clip.name);
+			Do("click Button Back Sound", "click Button Screen", "click Button Handedness L", "click Button Back Screen", "click Button Quality", "click Button Graphics Mode Performance", "click Button Back Quality", "wait 10", "click Button Back", "wait 2");
 
 			Assert.Contains("\"simple\":1", m_Server.State("graphicOptionLog"));
 			Assert.Null(Commands.Find("UI_Option(Clone)"));
@@ -107,6 +112,9 @@ namespace Game.Tests
 			Do("click Button Sound");
 			Assert.Equal(0.25f, Find<UISlider>("BGM/Slider").value);
 			Assert.Equal(ConfigModel.Param.GraphicsModeType.Performance, Singleton<GlobalDataManager>.I.m_Config.graphicsMode);
+			// the left hand puts the mini map and friend icons left, the skill buttons right
+			Assert.Equal(ConfigModel.Param.MiniMapPos.L, Singleton<GlobalDataManager>.I.m_Config.miniMap);
+			Assert.Equal(ConfigModel.Param.SkillButtonPos.R, Singleton<GlobalDataManager>.I.m_Config.skillButtonPos);
 		}
 
 		[Fact]
@@ -179,7 +187,7 @@ namespace Game.Tests
 		public void TheBookListsTheMetMonstersAndShowsOnesDetailViewAndSavesAPhoto()
 		{
 			SignInToArea();
-			Do("click Button MonsterBook", "wait 60");
+			Do("click Button AreaMenu", "wait 30", "click Button MonsterBook", "wait 60");
 			Assert.Equal("2/3", Text("List/Label Collection"));
 			Assert.Equal("Wolf", Text("Monster0/Label Name"));
 			Assert.Equal("?", Text("Monster2/Label Name"));
@@ -287,6 +295,29 @@ namespace Game.Tests
 			Tap(RenovationItem("Wall 3"));
 			Do("click Button Set", "wait 5");
 			Assert.Contains("\"name\":\"Wall 3\",\"icon\":\"TexturesDL/ShareHouse/Renovation/wall_3.png\",\"model\":\"\",\"modelId\":903,\"money\":600,\"have\":true,\"show\":true", m_Server.State("shareHouse"));
+		}
+
+		[Fact]
+		public void TheRenovationsVisitorButtonOpensTheVisitorListWhoseSortPanelSortsAndFilters()
+		{
+			OpenShareHouse();
+			Do("click Button Renovation", "wait 10", "click Button Visitor", "wait 10");
+			// the list starts sorted by favourite wall
+			Assert.Equal(new[] { "Leo", "Mia", "Kai", "Nana" }, VisitorNames());
+
+			// the rarest first, the rarity 1 visitors hidden
+			Do("click Button Sort", "click Button (sort_rarity)", "click Button (order_desc)", "click Filter Rarity1/Off", "click Sort/Button OK", "wait 5");
+			Assert.Equal(new[] { "Kai", "Leo" }, VisitorNames());
+
+			// the sort is kept for the session: back as it was
+			Do("click Button Sort", "click Filter Rarity1/On", "click Button (sort_wall)", "click Button (order_asc)", "click Sort/Button OK", "wait 5");
+			Assert.Equal(new[] { "Leo", "Mia", "Kai", "Nana" }, VisitorNames());
+		}
+
+		static string[] VisitorNames()
+		{
+			return Object.FindObjectsOfType<UI_ShareHouseVisitorItem>().Where(i => i.gameObject.activeInHierarchy).OrderByDescending(i => i.transform.localPosition.y)
+				.Select(i => i.GetComponentsInChildren<UILabel>().First(l => l.name == "Label Name").text).ToArray();
 		}
 
 		static GameObject RenovationItem(string name)
