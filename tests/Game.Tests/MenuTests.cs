@@ -300,8 +300,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheRenovationsVisitorButtonOpensTheVisitorListWhoseSortPanelSortsAndFilters()
 		{
-			OpenShareHouse();
-			Do("click Button Renovation", "wait 10", "click Button Visitor", "wait 10");
+			SignInToArea();
+			Do("click UI_ShareHouseBuildingBalloon(Clone)", "wait 10", "click Button Renovation", "wait 10", "click Button Visitor", "wait 10");
 			// the list starts sorted by favourite wall
 			Assert.Equal(new[] { "Leo", "Mia", "Kai", "Nana" }, VisitorNames());
 

@@ -181,7 +181,7 @@ namespace Game.Tests
 		[Fact]
 		public void ATapOnTheFieldAttacksTheMonsterInFront()
 		{
-			StartQuest(102);
+			StartQuest(1, "Defeat the ogre");
 			var ogre = Singleton<CharacterManager>.I.GetEnemies(false)[0];
 
 			Do("gesture ShortTap 568 320", "wait 30");
