@@ -85,6 +85,33 @@ namespace Game.Tests
 
 	}
 
+	public class CommonMenuTests : MenuTest
+	{
+		public CommonMenuTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ThePouchListsTheItemsTheStatusKeepsTheCommentAndAchievementsAskToSignIn()
+		{
+			SignInToArea();
+			var player = Singleton<GlobalDataManager>.I.m_Player;
+			Do("click Button Pouch", "wait 10");
+			Assert.Equal(player.stockItems.Count(i => i.num > 0), Commands.Find("UI_ItemList_v2(Clone)/List").transform.childCount);
+			Do("click UI_ItemList_v2(Clone)/Button Close", "wait 5");
+			Assert.Null(Commands.Find("UI_ItemList_v2(Clone)"));
+
+			Do("click m_TopMenu/Button Status", "wait 5", "type Input Comment Hello there", "click Button Comment", "wait 10");
+			Assert.Contains("\"comment\":\"Hello there\"", m_Server.State("user"));
+			Do("click UI_UserStatus(Clone)/Button Close", "wait 5");
+			Assert.Null(Commands.Find("UI_UserStatus(Clone)"));
+
+			// the game services' sign-in is refused: the dialog closes and no list shows
+			OpenMenu("Button (Achievement) CommonMenu");
+			Assert.NotNull(Commands.Find("UI_GoogleAchievementDialog(Clone)"));
+			Do("click UI_GoogleAchievementDialog(Clone)/Button OK", "wait 5");
+			Assert.Null(Commands.Find("UI_GoogleAchievementDialog(Clone)"));
+		}
+	}
+
 	public class OptionTests : MenuTest
 	{
 		public OptionTests(ServerFixture fixture) : base(fixture) { }
