@@ -26,7 +26,7 @@ public class UI_UnitEnhanceTree : MonoBehaviour
 	[SerializeField]
 	private GameObject m_FadeObject;
 	[SerializeField]
-	private string m_DescriptionUrl = string.Empty;
+	private string m_DescriptionUrl = "help/exsoulboard";
 
 	public UnitModel.Param m_Unit;
 	public DeckUserCardDetailModel.CardDetail m_CardDetail;

@@ -299,6 +299,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBoardsArrowsTurnItsPagesAndItsButtonsReachTheItemDialogTheExBoardsHelpAndThePouch()
+		{
+			OpenSoulBoard();
+			Do("click Button Left", "wait 30");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SOULBOARD_MENU_SKILL), Find<UILabel>("UnitEnhanceTree(Clone)/m_Caption").text);
+			Do("click Button Right", "wait 30");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SOULBOARD_MENU_STATUS), Find<UILabel>("UnitEnhanceTree(Clone)/m_Caption").text);
+
+			// the open-all item's button, gray: this character cannot use it
+			Do("click Lv100 Gray/Button Lv100", "wait 10");
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SOULBOARD_CONFIRM_LV100_ITEM_CANNOTUSE_CHARA), DialogText());
+			AnswerDialog("Button OK");
+			Do("click Button LimitBreak", "wait 10", "click LimitBreakView(Clone)/Button Cancel", "wait 10");
+			Assert.Null(Commands.Find("LimitBreakView(Clone)"));
+
+			Do("click Button ExBoard", "wait 30", "click Description Tap", "wait 10");
+			Assert.StartsWith(GlobalDataManager.NotificationUrl_ExSoulBoardHelp, Find<WebViewObject>("UI_Notification(Clone)").LoadedUrls[0]);
+			Do("click Button (btn_back) Notification", "wait 10", "click Button SoulBoard", "wait 30");
+			Assert.NotNull(Commands.Find("UnitEnhanceTree(Clone)/Button ExBoard"));
+			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SOULBOARD_MENU_STATUS), Find<UILabel>("UnitEnhanceTree(Clone)/m_Caption").text);
+
+			Do("click Button Item", "wait 10");
+			Assert.Equal(Player.stockItems.Count(i => i.num > 0), Commands.Find("UI_ItemList_v2(Clone)/List").transform.childCount);
+		}
+
+		[Fact]
 		public void TheLeaderIsClassedUpOnceItsLimitBreaksAreDone()
 		{
 			OpenInn();
