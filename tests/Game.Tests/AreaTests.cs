@@ -176,6 +176,16 @@ namespace Game.Tests
 
 			Assert.Equal(102, Singleton<GlobalDataManager>.I.m_CurrentQuest.questId);
 
+			// the quest's info turns to its detail and back; the helper list opens, turns its rows' pages, closes, and a helper is chosen from it
+			Do("click DeckSelect QuestInfo", "wait 2");
+			Assert.NotNull(Commands.Find("DeckSelect QuestInfo Detail"));
+			Do("click DeckSelect QuestInfo Detail", "click Button (btn_friend) Deck", "wait 30", "click Button Change Friend Info", "wait 2");
+			Assert.NotNull(Commands.Find("UI_FriendListItemQuest(Clone)/m_PageUnit"));
+			Do("click Button (btn_back) Friend", "wait 2");
+			Assert.NotNull(Commands.Find("DeckSelect QuestInfo"));
+			Do("click Button (btn_friend) Deck", "wait 30", "click UI_FriendListItemQuest(Clone)", "wait 10");
+			Assert.Null(Commands.Find("UI_AreaGoNext/Friend"));
+
 			// the challenge generates the next quest's battle and goes in again
 			Do("click Button (btn_challenge) Deck", "wait 120");
 			Assert.NotEqual(token, Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.qt);
