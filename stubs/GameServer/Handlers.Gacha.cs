@@ -104,7 +104,7 @@ namespace GameServer
 			{
 				var reply = new UserPurchaseItemListModel();
 				reply.result.shopList = ((JArray)state.Data["gacha"]?["products"] ?? new JArray()).ToObject<List<UserPurchaseItemListModel.Param.Info>>();
-				reply.result.newsBanner.title = (string)state.Data["gacha"]?["shopNews"] ?? string.Empty;
+				reply.result.newsBanner = state.Data["gacha"]?["shopNews"]?.ToObject<UserPurchaseItemListModel.Param.NewsBanner>() ?? reply.result.newsBanner;
 				return reply;
 			});
 

@@ -217,6 +217,9 @@ namespace Game.Tests
 			int crystal = Player.status.crystal;
 			var names = UnityEngine.Object.FindObjectsOfType<UI_PurchaseListItem>().Select(i => i.m_Info.name);
 			Assert.Equal(new[] { "100 Crystals", "550 Crystals", "First-time 300 Crystals" }, names.OrderBy(n => n));
+			Do("click Button (News)", "wait 10");
+			Assert.Contains("notification/news/crystalsale", Find<WebViewObject>("UI_Notification(Clone)").LoadedUrls[0]);
+			Do("click Button (btn_back) Notification", "wait 10");
 
 			UICamera.Click(Product("crystal_100").transform.Find("Button BG").gameObject);
 			Do("wait 10");

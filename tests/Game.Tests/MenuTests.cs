@@ -75,6 +75,9 @@ namespace Game.Tests
 			Assert.Equal("0", Text("Label Count"));
 			Assert.NotNull(Commands.Find("Label NotFound"));
 			Assert.Equal(potions + 3 + 1 + 5, player.stockItems.Find(i => i.iId == 1).num);
+
+			Do("click Button Warning", "wait 10");
+			Assert.StartsWith(GlobalDataManager.NotificationUrl_Agreement_Present, Find<WebViewObject>("UI_Notification(Clone)").LoadedUrls[0]);
 		}
 
 		/// <summary>The present in the top row.</summary>
