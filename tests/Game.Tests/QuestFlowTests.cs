@@ -239,11 +239,15 @@ namespace Game.Tests
 		{
 			StartQuest(3, "Clear the floors in time");
 
-			Do("click UI_AutoPlayButton(Clone)", "wait 600");
+			Do("click UI_AutoPlayButton(Clone)");
+			for (int i = 0; i < 600 && Commands.Find("UI_ResultTowerTimeAttack(Clone)/Anchor") == null; i++) Do("wait 1");
+			// a tap on the background as the result slides in skips the count of the time left and the slides
+			Do("click UI_ResultTowerTimeAttack(Clone)/Button (BG)", "wait 50");
 
 			// cleared with more than 50 of its 60 seconds left: the top grade of the tower's six
 			Assert.NotNull(Commands.Find("UI_ResultTowerTimeAttack(Clone)/Anchor/Grade/Texture Grade 6"));
 			Assert.Equal("1", Find<UILabel>("FloorValue/Label Floor").text);
+			Do("wait 300");
 			Assert.Equal("item_2", Find<UITexture>("Card/UI_ResultDropItem(Clone)/Icon").mainTexture.name);
 			Assert.Equal("drop_frame_6", Find<UISprite>("Card/UI_ResultDropItem(Clone)/Frame").spriteName);
 
