@@ -32,9 +32,5 @@ public class UI_IllustViewer : MonoBehaviour {
     private void OnClick() {
         Close();
     }
-
-    private void OnClickClose( GameObject obj ) {
-        Close();
-    }
 }
 }
