@@ -790,8 +790,9 @@ public partial class Character : StageObject
 		{
 			return 0;
 		}
-		// A hit on the room owner's monster goes to the owner, whose monster takes it and hands it on.
-		if (CoopManager.IsSynchronize && IsPuppet && IsEnemy())
+		// A hit on another client's character goes to that client (a monster's to the room owner, a
+		// member's character's to the member), whose character takes it and hands it on.
+		if (CoopManager.IsSynchronize && IsPuppet)
 		{
 			SendDamagePacket(damage, true);
 			DrawDamage(damage);
@@ -850,14 +851,14 @@ public partial class Character : StageObject
 		return dealt;
 	}
 
-	/// <summary>Sends a damage of this character to the room, or to the room owner.</summary>
-	private void SendDamagePacket(DamageData damage, bool toHost)
+	/// <summary>Sends a damage of this character to the room, or to the client that owns the character.</summary>
+	private void SendDamagePacket(DamageData damage, bool toOwner)
 	{
 		Coop_Model_Damage model = new Coop_Model_Damage(damage);
 		model.dest_object_id = Singleton<StageManager>.I.GetStageObjectId(this);
-		if (toHost)
+		if (toOwner)
 		{
-			Singleton<CoopManager>.I.SendInGameEventPacketToHost<Coop_Model_Damage>(model, true);
+			Singleton<CoopManager>.I.SendInGameEventPacketToOwner<Coop_Model_Damage>(this, model, true);
 		}
 		else
 		{

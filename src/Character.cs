@@ -551,7 +551,7 @@ public partial class Character : StageObject
 	public void Heal(HealData healData, bool healReserves, bool coopReserves = true)
 	{
 		// In synchronized play the original or standalone object heals locally and broadcasts the
-		// heal. A mirror only forwards the heal to the host and does not apply it itself.
+		// heal. A mirror or a copy only forwards the heal to the client that owns it and does not apply it itself.
 		if(CoopManager.IsSynchronize)
 		{
 			// 送るパケット作る
@@ -565,7 +565,7 @@ public partial class Character : StageObject
 				EvaluateHeal(healData.HealValue, healData.IsDrawFont, healData.IsForceHeal, healData.IsOverFlowHeal, healData.IsTargetOfHpOverflow, healData.HitData, healData.Healer, healData.isStopRecoveryLimiter);
 			}
 			// ミラーだったらミラーの回復属性を処理する
-			else if(IsMirror)
+			else if(IsMirror || IsPuppet)
 			{
 				SendHealPacket(model, true);
 			}
@@ -793,7 +793,7 @@ public partial class Character : StageObject
 
 		// パケット送る
 		if(toHost){
-			Singleton<CoopManager>.I.SendInGameEventPacketToHost<Coop_Model_Heal>(model, true);
+			Singleton<CoopManager>.I.SendInGameEventPacketToOwner<Coop_Model_Heal>(this, model, true);
 		}
 		else{
 			Singleton<CoopManager>.I.SendInGameEventPacketBroadcast<Coop_Model_Heal>(model, true);

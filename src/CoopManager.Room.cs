@@ -684,6 +684,17 @@ public partial class CoopManager
 		return Send(model, model.GetType(), GetHostAccessId(), promise, null);
 	}
 
+	/// <summary>
+	/// Sends a stage object's event to the client that owns the object: a member's character to that
+	/// member, a monster to the room owner.
+	/// </summary>
+	public int SendInGameEventPacketToOwner<T>(StageObject owned, T model, bool promise) where T : Coop_Model_Base
+	{
+		Player player = owned as Player;
+		ClientInfo client = player != null ? SlotList[player.PlayerSlotNo].clientInfo : null;
+		return Send(model, model.GetType(), client != null ? client.accessId : GetHostAccessId(), promise, null);
+	}
+
 	public int SendInGamePacketBroadcast(Coop_Model_Base model, bool promise, Func<Coop_Model_ACK, bool> onAck)
 	{
 		return Send(model, model.GetType(), null, promise, onAck);

@@ -64,14 +64,25 @@ namespace Game.Tests
 			ClickQuest(quest);
 		}
 
-		/// <summary>The first player's room, with the second in it, started by its owner: both play the quest.</summary>
-		SecondClient PlayTogether(string owner, string member, string quest = "Goblin Raid")
+		/// <summary>The member's unit list in the room: the slot emptied, the unit of that equipment set (1 the first) picked, OK.</summary>
+		static string[] PickUnit(int set)
+		{
+			return new[] { "click Button Deck", "wait 5", "click Slot0/UI_UnitListItem(Clone)", "click UI_UnitListItem" + (set - 1), "click Button OK", "wait 30" };
+		}
+
+		/// <summary>The first player's room, with the second in it (with the unit of that equipment set when given), started by its owner: both play the quest.</summary>
+		SecondClient PlayTogether(string owner, string member, string quest = "Goblin Raid", int memberSet = 0)
 		{
 			StartFirst(owner);
 			CreateRoom(quest);
 			var second = StartSecond(member);
 			second.Do("click RoomListItem(Clone)", "wait 30");
 			Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo != null && !string.IsNullOrEmpty(Coop.SlotList[1].clientInfo.accessId)));
+			if (memberSet > 0)
+			{
+				second.Do(PickUnit(memberSet));
+				Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo.equipment.eid == memberSet.ToString()));
+			}
 			Do("click Button Start");
 			// the owner's confirm goes out, the member accepts, then the match starts on both
 			for (int i = 0; i < 20 && !Coop.IsInGame(); i++)
@@ -82,6 +93,26 @@ namespace Game.Tests
 			Assert.True(second.WaitFor("MapIcon Player_" + member));
 			Assert.True(WaitUntil(() => Singleton<InGameManager>.IsValid() && Singleton<InGameManager>.I.players != null && Singleton<InGameManager>.I.players[1] != null));
 			return second;
+		}
+
+		/// <summary>Both players read the quest's clear condition and close it.</summary>
+		void CloseClearCondition(SecondClient second)
+		{
+			Assert.True(second.WaitFor("Clear condition"));
+			second.Do("click UI_Dialog(Clone)/Anchor/Button OK");
+			Assert.True(WaitUntil(() => Commands.Find("UI_Dialog(Clone)/Anchor/Button OK") != null));
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
+		}
+
+		/// <summary>Both clients run frames until the condition holds on this one (what one sends, the other takes in its frames).</summary>
+		static bool PlayUntil(SecondClient second, Func<bool> condition)
+		{
+			for (int i = 0; i < 60 && !condition(); i++)
+			{
+				FrameLoop.Run(10);
+				second.Do("wait 10");
+			}
+			return condition();
 		}
 
 		/// <summary>A value the second client prints for "get NAME Type.member".</summary>
@@ -150,7 +181,7 @@ namespace Game.Tests
 				Assert.True(second.WaitFor("[\"Golem Gate\"]"));
 
 				// the unit list: empty the slot, pick the third unit (the lancer, equipment set 3), OK
-				second.Do("click Button Deck", "wait 5", "click Slot0/UI_UnitListItem(Clone)", "click UI_UnitListItem2", "click Button OK", "wait 30");
+				second.Do(PickUnit(3));
 				Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo.equipment.eid == "3"));
 
 				second.Do("click Button Leave", "wait 30");
@@ -232,11 +263,7 @@ namespace Game.Tests
 				Character ogre = Singleton<CharacterManager>.I.GetEnemies(false).Single();
 				Assert.Equal(StageObject.CoopModeType.ORIGINAL, ogre.CoopMode);
 				Assert.Equal("PUPPET", Get(second, "Monster_102 StageObject.CoopMode"));
-				// both read the clear condition
-				Assert.True(second.WaitFor("Clear condition"));
-				second.Do("click UI_Dialog(Clone)/Anchor/Button OK");
-				Assert.True(WaitUntil(() => Commands.Find("UI_Dialog(Clone)/Anchor/Button OK") != null));
-				Do("click UI_Dialog(Clone)/Anchor/Button OK");
+				CloseClearCondition(second);
 
 				// the member's flame slash lands on its copy: the owner's monster takes it and hands its HP back
 				second.Do("click UI_SkillButton00", "wait 30");
@@ -248,6 +275,29 @@ namespace Game.Tests
 				Assert.True(ogre.Hp < int.Parse(hp));
 				hp = ogre.Hp.ToString();
 				Assert.Equal(hp, GetWhen(second, "Monster_102 StageObject.Hp", v => v == hp));
+			}
+		}
+
+		[Fact]
+		public void TheOwnersMonsterHitsBothPlayersAndTheMembersHealReachesTheOwnerWithTheSameHpOnBothScreens()
+		{
+			// the member brings the Mage, whose first skill heals the party around her
+			using (var second = PlayTogether("Oli", "Pam", "Golem Gate", 2))
+			{
+				Player oli = Singleton<InGameManager>.I.players[0], pam = Singleton<InGameManager>.I.players[1];
+				CloseClearCondition(second);
+
+				// the ogre bites the owner first; the member's healing light lands on the owner's copy on the member's screen
+				Assert.True(PlayUntil(second, () => oli.Hp < oli.MaxHp));
+				int bitten = oli.Hp;
+				second.Do("click UI_SkillButton00");
+				Assert.True(PlayUntil(second, () => oli.Hp > bitten));
+				string hp = oli.Hp.ToString();
+				Assert.Equal(hp, GetWhen(second, "Player_Oli StageObject.Hp", v => v == hp));
+
+				// the ogre bites the member's copy on the owner's screen: the member's client takes the hit and hands its HP back
+				Assert.True(PlayUntil(second, () => pam.Hp < pam.MaxHp));
+				Assert.Equal(pam.Hp.ToString(), Get(second, "Player_Pam StageObject.Hp"));
 			}
 		}
 
