@@ -161,6 +161,11 @@ public partial class CoopManager
 				client.isOwner = client.userId == RoomInfo.userLobby.hostUserId;
 			}
 		}
+		// Mid-quest the new owner's copies of the monsters become the originals (StageManager.SpawnEnemy).
+		if (IsHostPlayer() && Singleton<CharacterManager>.IsValid())
+		{
+			Singleton<CharacterManager>.I.GetEnemies(false).ForEach(enemy => enemy.CoopMode = StageObject.CoopModeType.ORIGINAL);
+		}
 		NotifyRoomChanged();
 	}
 }

@@ -302,6 +302,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WhenTheOwnerRetiresMidQuestTheNewOwnersMonsterFightsOn()
+		{
+			using (var second = PlayTogether("Quin", "Rex", "Golem Gate"))
+			{
+				CloseClearCondition(second);
+				Do("click pauseButton", "click UI_InGamePauseMenu(Clone)/Anchor/Button Retire", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
+
+				// the member owns the room now: its ogre thinks, and bites the character the owner left on the field
+				Assert.Equal("ORIGINAL", GetWhen(second, "Monster_102 StageObject.CoopMode", v => v == "ORIGINAL"));
+				Assert.NotEqual("1200", GetWhen(second, "Player_Quin StageObject.Hp", v => v != "1200"));
+			}
+		}
+
+		[Fact]
 		public void AnEmotionAndAStampSentFromTheBattleMenuShowOnTheOtherClient()
 		{
 			using (var second = PlayTogether("Mia", "Ned"))
