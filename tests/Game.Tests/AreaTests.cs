@@ -271,6 +271,28 @@ namespace Game.Tests
 		}
 	}
 
+	public class TradePostTests : GameTest
+	{
+		readonly ServerProcess m_Server;
+
+		public TradePostTests(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
+
+		[Fact]
+		public void ATradePostBuiltFromTheShopTradesPotionsForASoulStoneSentToThePresentBox()
+		{
+			SignInToArea();
+			Do("click Button (btn_bottom_simcity)", "wait 120", "click Button Shop", "wait 5", "click ShopBuilding1", "wait 5", "click BtnYes", "wait 30");
+			Do("click Building5", "wait 30", "click 07.CompleteButton", "wait 5", "click BuildingSkipMenu/Button Action", "wait 60");
+			Do("click Building5", "wait 30", "click 12.TradeShopButton", "wait 30");
+			Assert.Equal("2", Find<UILabel>("TradeItem0/m_LabelRest").text);
+
+			Do("click TradeItem0", "wait 5", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30", "click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
+			Assert.Equal(7, Singleton<GlobalDataManager>.I.m_Player.stockItems.Single(i => i.iId == 1).num);
+			Assert.Contains("\"name\":\"Soul Stone\",\"num\":1,", m_Server.State("presents"));
+			Assert.Equal("1", Find<UILabel>("TradeItem0/m_LabelRest").text);
+		}
+	}
+
 	public class InnTests : GameTest
 	{
 		public InnTests(ServerFixture fixture) : base(fixture) { }
