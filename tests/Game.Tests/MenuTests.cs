@@ -132,6 +132,25 @@ namespace Game.Tests
 			Assert.Equal(crystal, player.status.crystal);
 		}
 	}
+	public class ProfileTests : MenuTest
+	{
+		public ProfileTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheProfileCommentIsKeptAndShownAtTheNextSignIn()
+		{
+			SignInToArea();
+			OpenMenu("Button (Profile) CommonMenu");
+			Do("type Input Comment Looking for a party", "click Button Comment", "wait 20");
+			Assert.Equal("Looking for a party", Text("UI_UserStatus(Clone)/Label Comment"));
+
+			FrameLoop.Reset();
+			SignInToArea();
+			OpenMenu("Button (Profile) CommonMenu");
+			Assert.Equal("Looking for a party", Text("UI_UserStatus(Clone)/Label Comment"));
+		}
+	}
+
 	public class LoginStampTests : MenuTest
 	{
 		public LoginStampTests(ServerFixture fixture) : base(fixture) { }
