@@ -326,6 +326,29 @@ namespace Game.Tests
 		}
 	}
 
+	public class CostumeTests : InnTest
+	{
+		readonly ServerProcess m_Server;
+
+		public CostumeTests(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
+
+		[Fact]
+		public void AClassedUpLeaderChangesCostumeFromThePartysUnitDetail()
+		{
+			OpenInn();
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
+			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30", "click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
+			Do("click Button Back", "wait 10", "click UI_UnitMenu(Clone)/Button ClassUp", "wait 90");
+			Do("click UI_UnitMenu(Clone)/Button DeckEdit", "wait 10", "click Button Detail", "wait 10", "click Button Costume", "wait 10");
+			Do("click Style1", "wait 20", "click UI_ChangeCostumeMenu(Clone)/Button Close", "wait 10");
+
+			var leader = Player.CurrentDeck.HandLeaderUnit.Card;
+			Assert.Equal(1, leader.advancedJobInfo.styleLevel);
+			Assert.Same(leader, Find<UI_UnitDetail>("UI_UnitDetail_v3(Clone)").Unit.Card);
+			Assert.Contains("\"styleLevel\":1", m_Server.State("cards"));
+		}
+	}
+
 	/// <summary>A player whose leader has broken its limits and classed up, and wears the battle core, as the inn takes a player there.</summary>
 	public sealed class ClassedUpServerFixture : SeedServerFixture
 	{
