@@ -113,8 +113,14 @@ public class Building : StageObject
 		TeamID = -1;
 		name = "Building" + info.ubId;
 
+		// the look chosen in the model change menu, else the level's model
+		TownModel.ChangeModel chosen = info.models.Find(m => m.modelChangeNo == info.currentModelNo);
 		BuildingModel.BuildingInfo levelInfo = GetBuildingInfo();
-		if (levelInfo != null)
+		if (chosen != null)
+		{
+			StartCoroutine(CoroutineCreateModelObject(BuildingModel.BuildingInfo.GetModelId(chosen.modelId, chosen.themeTimeIds, Singleton<TownManager>.I.Data.shipThemeOrder), false));
+		}
+		else if (levelInfo != null)
 		{
 			StartCoroutine(CoroutineCreateModelObject(levelInfo.GetModelId(info.currentModelNo), false));
 		}

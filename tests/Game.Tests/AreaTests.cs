@@ -185,7 +185,9 @@ namespace Game.Tests
 
 	public class TownTests : GameTest
 	{
-		public TownTests(ServerFixture fixture) : base(fixture) { }
+		readonly ServerProcess m_Server;
+
+		public TownTests(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
 
 		void OpenTown()
 		{
@@ -228,6 +230,18 @@ namespace Game.Tests
 			Assert.Equal("House Lv.2", house.GetLevelLabelName());
 			Assert.Equal(crystal - 30, Status.crystal);
 			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AHouseTakesItsOtherLookWhichStaysWhenTheTownOpensAgain()
+		{
+			OpenTown();
+			Do("click Building3", "wait 30", "click 15.ChangeModelButton", "wait 10", "click ModelButton(Clone)#2", "click Dialog/Button", "wait 30");
+			Assert.Equal("1011(Clone)", Find<Building>("Building3").ModelObject.name);
+
+			Do("click Button (btn_bottom_quest)", "wait 120", "click Button (btn_bottom_simcity)", "wait 120");
+			Assert.Equal("1011(Clone)", Find<Building>("Building3").ModelObject.name);
+			Assert.Contains("\"currentModelNo\":2", m_Server.State("town"));
 		}
 
 		[Fact]
