@@ -88,7 +88,8 @@ public class ModelImageButton : MonoBehaviour
 		{
 			return;
 		}
-		if (m_changeModel != null)
+		// a building's button has its model's name (m_changeModel is never null, as the engine serializes it)
+		if (m_buildingModelName.Length > 0)
 		{
 			m_Owner.ChangeButton(m_buildingModelName);
 		}

@@ -330,7 +330,7 @@ public partial class UI_WeaponEditList : MonoBehaviour
 	{
 		if (m_ButtonStatusChange != null)
 		{
-			m_ButtonStatusChange.gameObject.SetActive(m_TempWeapon != null && m_TempWeapon.appearanceCnt > 0 && mMode == MODE.EQUIPMENT);
+			m_ButtonStatusChange.gameObject.SetActive(m_TempWeapon != null && m_TempWeapon.appearanceCnt > 0);
 		}
 	}
 

@@ -214,6 +214,25 @@ namespace Game.Tests
 		}
 	}
 
+	public class WeaponAppearanceTests : InnTest
+	{
+		readonly ServerProcess m_Server;
+
+		public WeaponAppearanceTests(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
+
+		[Fact]
+		public void AWeaponTakesItsOtherLookFromTheWeaponList()
+		{
+			OpenInn();
+			Do("click TopMenu/Button Weapon", "wait 5", "click Button Enhance", "wait 10", "click UI_WeaponListItem0", "wait 10");
+			Do("click Button StatusChange", "wait 10", "click ModelButton(Clone)#2", "click Dialog/Button", "wait 30");
+
+			Assert.Equal(11, Player.stockWeapons.Single(w => w.name == "Bronze Sword").appearanceId);
+			Assert.NotNull(Commands.Find("m_WeaponObjectParent/wp11(Clone)"));
+			Assert.Contains("\"appearanceId\":11,", m_Server.State("weapons"));
+		}
+	}
+
 	public class WarehouseTests : InnTest
 	{
 		public WarehouseTests(ServerFixture fixture) : base(fixture) { }
