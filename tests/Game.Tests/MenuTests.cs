@@ -93,7 +93,7 @@ namespace Game.Tests
 		public CommonMenuTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void ThePouchListsTheItemsTheStatusKeepsTheCommentAndAchievementsAskToSignIn()
+		public void ThePouchListsTheItemsTheStatusOpensTheProfileAndAchievementsAskToSignIn()
 		{
 			SignInToArea();
 			var player = Singleton<GlobalDataManager>.I.m_Player;
@@ -102,8 +102,9 @@ namespace Game.Tests
 			Do("click UI_ItemList_v2(Clone)/Button Close", "wait 5");
 			Assert.Null(Commands.Find("UI_ItemList_v2(Clone)"));
 
-			Do("click m_TopMenu/Button Status", "wait 5", "type Input Comment Hello there", "click Button Comment", "wait 10");
-			Assert.Contains("\"comment\":\"Hello there\"", m_Server.State("user"));
+			// the top menu's status button opens the profile too
+			Do("click m_TopMenu/Button Status", "wait 5");
+			Assert.NotNull(Commands.Find("UI_UserStatus(Clone)/Button Comment"));
 			Do("click UI_UserStatus(Clone)/Button Close", "wait 5");
 			Assert.Null(Commands.Find("UI_UserStatus(Clone)"));
 
@@ -162,6 +163,25 @@ namespace Game.Tests
 			Assert.Equal(crystal, player.status.crystal);
 		}
 	}
+	public class ProfileTests : MenuTest
+	{
+		public ProfileTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void TheProfileCommentIsKeptAndShownAtTheNextSignIn()
+		{
+			SignInToArea();
+			OpenMenu("Button (Profile) CommonMenu");
+			Do("type Input Comment Looking for a party", "click Button Comment", "wait 20");
+			Assert.Equal("Looking for a party", Text("UI_UserStatus(Clone)/Label Comment"));
+
+			FrameLoop.Reset();
+			SignInToArea();
+			OpenMenu("Button (Profile) CommonMenu");
+			Assert.Equal("Looking for a party", Text("UI_UserStatus(Clone)/Label Comment"));
+		}
+	}
+
 	public class LoginStampTests : MenuTest
 	{
 		public LoginStampTests(ServerFixture fixture) : base(fixture) { }

@@ -214,6 +214,25 @@ namespace Game.Tests
 		}
 	}
 
+	public class WeaponAppearanceTests : InnTest
+	{
+		readonly ServerProcess m_Server;
+
+		public WeaponAppearanceTests(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
+
+		[Fact]
+		public void AWeaponTakesItsOtherLookFromTheWeaponList()
+		{
+			OpenInn();
+			Do("click TopMenu/Button Weapon", "wait 5", "click Button Enhance", "wait 10", "click UI_WeaponListItem0", "wait 10");
+			Do("click Button StatusChange", "wait 10", "click ModelButton(Clone)#2", "click Dialog/Button", "wait 30");
+
+			Assert.Equal(11, Player.stockWeapons.Single(w => w.name == "Bronze Sword").appearanceId);
+			Assert.NotNull(Commands.Find("m_WeaponObjectParent/wp11(Clone)"));
+			Assert.Contains("\"appearanceId\":11,", m_Server.State("weapons"));
+		}
+	}
+
 	public class WarehouseTests : InnTest
 	{
 		public WarehouseTests(ServerFixture fixture) : base(fixture) { }
@@ -349,6 +368,29 @@ namespace Game.Tests
 			Assert.Equal(2, Player.advancedJobItem.GetData().num);
 			Do("wait 60");
 			Assert.Null(Commands.Find("UI_ClassUp(Clone)"));
+		}
+	}
+
+	public class CostumeTests : InnTest
+	{
+		readonly ServerProcess m_Server;
+
+		public CostumeTests(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
+
+		[Fact]
+		public void AClassedUpLeaderChangesCostumeFromThePartysUnitDetail()
+		{
+			OpenInn();
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
+			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30", "click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
+			Do("click Button Back", "wait 10", "click UI_UnitMenu(Clone)/Button ClassUp", "wait 90");
+			Do("click UI_UnitMenu(Clone)/Button DeckEdit", "wait 10", "click Button Detail", "wait 10", "click Button Costume", "wait 10");
+			Do("click Style1", "wait 20", "click UI_ChangeCostumeMenu(Clone)/Button Close", "wait 10");
+
+			var leader = Player.CurrentDeck.HandLeaderUnit.Card;
+			Assert.Equal(1, leader.advancedJobInfo.styleLevel);
+			Assert.Same(leader, Find<UI_UnitDetail>("UI_UnitDetail_v3(Clone)").Unit.Card);
+			Assert.Contains("\"styleLevel\":1", m_Server.State("cards"));
 		}
 	}
 
