@@ -41,10 +41,13 @@ namespace Game.Tests
 			return new[] { Title, "wait 60" }.Concat(Naming(name)).Concat(new[] { "wait 180", CloseStamp, "wait 60", CloseDialog, "wait 30" }).ToArray();
 		}
 
-		/// <summary>The host's commands that start a quest from the area: its place on the map, the top quest of the place's list, the first helper, the start.</summary>
-		public static string[] StartFromArea(int location)
+		/// <summary>
+		/// The host's commands that start a quest from the area: its place on the map, the top quest of the place's list, the first helper
+		/// (or, alone, the row after the seed's one helper: "no helper", which the seed's first quests offer), the start.
+		/// </summary>
+		public static string[] StartFromArea(int location, bool alone = false)
 		{
-			return new[] { "click UI_AreaLocation(Clone)" + location, "wait 90", "click UI_QuestListItem0/Button BG", "wait 60", "click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120" };
+			return new[] { "click UI_AreaLocation(Clone)" + location, "wait 90", "click UI_QuestListItem0/Button BG", "wait 60", "click UI_FriendListItem" + (alone ? 1 : 0), "wait 60", "click PlaceDeck/BtnStart", "wait 120" };
 		}
 
 		/// <summary>

@@ -44,12 +44,12 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The start up to the area, then the top quest of a place on the map started the player's way:
-		/// the quest, a helper and the start; its clear condition is read and closed.
+		/// the quest, a helper (or none, alone, for a field where only the player fights) and the start; its clear condition is read and closed.
 		/// </summary>
-		void StartQuest(int location, string condition)
+		void StartQuest(int location, string condition, bool alone = false)
 		{
 			SignInToArea();
-			Do(StartFromArea(location));
+			Do(StartFromArea(location, alone));
 			Assert.Equal("Clear condition\n" + condition, DialogText());
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
 		}
@@ -165,7 +165,7 @@ namespace Game.Tests
 		[Fact]
 		public void ADragOnTheScreenRunsTheCharacterItsWayUntilTheFingerLifts()
 		{
-			StartQuest(0, "Defeat the goblins");
+			StartQuest(0, "Defeat the goblins", true);
 			Vector3 start = Me.myTransform.position;
 
 			Do("gesture DragStart 300 300", "gesture Drag 400 300", "wait 15");
@@ -181,19 +181,19 @@ namespace Game.Tests
 		[Fact]
 		public void ATapOnTheFieldAttacksTheMonsterInFront()
 		{
-			StartQuest(1, "Defeat the ogre");
+			StartQuest(1, "Defeat the ogre", true);
 			var ogre = Singleton<CharacterManager>.I.GetEnemies(false)[0];
 
 			Do("gesture ShortTap 568 320", "wait 30");
 
 			// sword attack 1 (100%) of 420 less the ogre's defence
-			Assert.Equal(3000 - 405, ogre.Hp);
+			Assert.Equal(12000 - 405, ogre.Hp);
 		}
 
 		[Fact]
 		public void ThePauseMenuStopsTheBattleAndClosingItResumes()
 		{
-			StartQuest(0, "Defeat the goblins");
+			StartQuest(0, "Defeat the goblins", true);
 
 			Do("click pauseButton", "wait 10");
 			Assert.NotNull(Commands.Find("UI_InGamePauseMenu(Clone)/Anchor/Button Retire"));
@@ -213,7 +213,7 @@ namespace Game.Tests
 		{
 			// the option to add up the hits a target takes in a moment
 			Singleton<GlobalDataManager>.I.m_Config.doAggregateDamage = true;
-			StartQuest(1, "Defeat the ogre");
+			StartQuest(1, "Defeat the ogre", true);
 			var ogre = Singleton<CharacterManager>.I.GetEnemies(false)[0];
 
 			Do("click UI_AutoPlayButton(Clone)");
@@ -272,7 +272,7 @@ namespace Game.Tests
 		[Fact]
 		public void AFallenEnemyCountsOnceAndLeavesItsDropsOnce()
 		{
-			StartQuest(0, "Defeat the goblins");
+			StartQuest(0, "Defeat the goblins", true);
 			var goblin = (Monster)Singleton<CharacterManager>.I.GetEnemies(false)[0];
 
 			goblin.Death();

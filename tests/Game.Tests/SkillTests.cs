@@ -206,7 +206,7 @@ namespace Game.Tests
 
 		/// <summary>
 		/// From the title: the inn's party edit puts the named unit first (the leader and the unit leave the
-		/// party, the unit comes back first), then the area's Ogre Den starts with the helper.
+		/// party, the unit comes back first), then the area's Ogre Den starts without a helper, so only the player hits the ogre.
 		/// </summary>
 		static string Label(int row)
 		{
@@ -220,9 +220,9 @@ namespace Game.Tests
 			var rows = new List<string> { Label(0), Label(1), Label(2) };
 			string leader = "click UI_UnitListItem" + rows.IndexOf(Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandUnits[0].Name), unit = "click UI_UnitListItem" + rows.IndexOf(name);
 			if (leader != unit) Do(leader, unit, unit);
-			Do("click Button OK", "wait 10", "click Button (btn_bottom_quest)", "wait 120", "click UI_AreaLocation(Clone)1", "wait 90",
-				"click UI_QuestListItem0/Button BG", "wait 60", "click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120",
-				"click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
+			Do("click Button OK", "wait 10", "click Button (btn_bottom_quest)", "wait 120");
+			Do(StartFromArea(1, true));
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
 			Assert.Equal(name, Me.unit.Card.name);
 		}
 
@@ -248,18 +248,18 @@ namespace Game.Tests
 		[Fact]
 		public void TheHookPullsOnceAndItsActionEndsAfterItsTime()
 		{
-			// the Lancer's hook (20 SP) in slot 1
+			// the Lancer's hook (20 SP, a tenth less by his own leader skill) in slot 1
 			FightTheOgreLedBy("Lancer");
 
 			Do("click UI_SkillButton01", "wait 60");
 			// hook (50%) of 470 less the ogre's defence; the 3 s action plays on
-			Assert.Equal(3000 - 210, Ogre.Hp);
+			Assert.Equal(12000 - 210, Ogre.Hp);
 			Assert.True(Me.IsActingAction());
 
 			Do("wait 40");
 			Assert.False(Me.IsActingAction());
-			Assert.Equal(3000 - 210, Ogre.Hp);
-			Assert.Equal(110 - 20, (int)Me.Sp);
+			Assert.Equal(12000 - 210, Ogre.Hp);
+			Assert.Equal(110 - 18, (int)Me.Sp);
 		}
 
 		[Fact]
@@ -275,7 +275,7 @@ namespace Game.Tests
 			Do("gesture TouchDown " + at(-3f), "gesture Touch " + at(0f), "gesture TouchUp " + at(3f), "wait 10");
 
 			// line slash (150%) of 470 less the ogre's defence; the line attack ends with the skill's action
-			Assert.Equal(3000 - 660, Ogre.Hp);
+			Assert.Equal(12000 - 660, Ogre.Hp);
 			Do("wait 80");
 			Assert.Null(Me.GetComponent<DrawLineAttack>());
 		}
