@@ -193,7 +193,6 @@ namespace Game.Tests
 		public ShopTests(ServerFixture fixture, BirthdayServerFixture shop) : base(fixture)
 		{
 			NetworkManager.APP_HOST = shop.Server.Url;
-			Billing.Reset();
 		}
 
 		static UI_PurchaseListItem Product(string productId)

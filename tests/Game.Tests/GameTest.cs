@@ -24,6 +24,7 @@ namespace Game.Tests
 		{
 			NetworkManager.APP_HOST = fixture.Server.Url;
 			PlayerPrefs.DeleteAll();
+			Billing.Reset();
 			Game = new Commands(Output);
 		}
 

@@ -309,9 +309,8 @@ namespace Game.Tests
 			// the crystal shop asks for the birthday first, then the store takes no payment
 			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30", "click UI_InputBirthday(Clone)/Sprite BG/Button OK", "wait 10",
 				"click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30", "click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
-			var product = UnityEngine.Object.FindObjectsOfType<UI_PurchaseListItem>().Single(item => item.m_Info.productId == "crystal_100");
-			UICamera.Click(product.transform.Find("Button BG").gameObject);
-			Do("wait 10");
+			// the list's first row: 100 crystals
+			Do("click UI_PurchaseList(Clone)/Button BG#1", "wait 10");
 			Assert.Equal(new[] { "crystal_100" }, Billing.Requested);
 			Assert.Equal(0, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
 
@@ -320,8 +319,8 @@ namespace Game.Tests
 			Do("click UI_Dialog(Clone)/Anchor/Button No", "wait 10");
 			Assert.Equal("Return to the title screen.", DialogText());
 			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 200");
-			// the failed quest's hint, then the area
-			Assert.NotNull(DialogText());
+			// the failed quest's first hint, then the area
+			Assert.Equal("Hint: level up your characters at the inn to make them stronger.", DialogText());
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 100");
 			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
 		}
