@@ -189,8 +189,9 @@ namespace GameServer
 				if (room == null) return Error(App.Network.Error.ERR_COOP_SEARCH_NOT_FOUND_LOBBY);
 				room.Started = true;
 				var reply = new QuestGenerateModel();
-				var battle = (JObject)state.Data["questBattles"][(string)FindQuest(room.QuestId)["battle"]];
-				reply.result = GenerateQuest(state, battle, new QuestGenerateModel.RequestSendForm { qt = room.LobbyId + "-" + room.QuestId, qid = room.QuestId });
+				string battleId = (string)FindQuest(room.QuestId)["battle"];
+				reply.result = GenerateQuest(state, (JObject)state.Data["questBattles"][battleId], new QuestGenerateModel.RequestSendForm { qt = room.LobbyId + "-" + room.QuestId, qid = room.QuestId });
+				StartPlay(state, reply.result.qt, room.QuestId, battleId);
 				foreach (string member in room.Members.Where(m => m != null))
 				{
 					reply.result.userContinueTokens.Add(new QuestGenerateModel.UserContinueToken { userId = UserId(member), continueToken = room.LobbyId + "-" + UserId(member) });

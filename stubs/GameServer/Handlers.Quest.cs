@@ -28,7 +28,7 @@ namespace GameServer
 					return reply;
 				}
 				reply.result = GenerateQuest(state, quest, send);
-				state.Data["playing"] = new JObject { ["qt"] = send.qt, ["ct"] = send.qt, ["qid"] = send.qid, ["continues"] = 0 };
+				StartPlay(state, send.qt, send.qid, send.qid.ToString());
 				return reply;
 			});
 
@@ -41,7 +41,7 @@ namespace GameServer
 					reply.Error = Error.ERR_QUEST_NOT_OPEN;
 					return reply;
 				}
-				var quest = (JObject)state.Data["questBattles"][(string)playing["qid"]];
+				var quest = (JObject)state.Data["questBattles"][(string)playing["battle"]];
 				CompleteQuest(state, quest, (int)playing["qid"], request.Body, reply.result);
 				state.Data.Remove("playing");
 				return reply;
@@ -108,6 +108,12 @@ namespace GameServer
 				reply.result.items = state.Data["items"].ToObject<List<ItemModel.Param>>();
 				return reply;
 			});
+		}
+
+		/// <summary>A play of a quest's battle begins: the quest complete, its continues and the retire take its token.</summary>
+		static void StartPlay(PlayerState state, string qt, int questId, string battle)
+		{
+			state.Data["playing"] = new JObject { ["qt"] = qt, ["ct"] = qt, ["qid"] = questId, ["battle"] = battle, ["continues"] = 0 };
 		}
 
 		/// <summary>
@@ -234,9 +240,9 @@ namespace GameServer
 				result.userCards.Add(new QuestCompleteModel.UserCard { ucId = (string)card["ucId"], cId = (int)card["cId"], exp = (int)card["exp"], level = (int)card["level"] });
 			}
 
-			// the area's quest shows as cleared (a complete clear stays complete), and the quests its clear makes appear show
-			var listed = AllQuests(state).First(q => (int)q["questId"] == questId);
-			listed["questStatus"] = Math.Max((int)listed["questStatus"], (int)QuestModel.Param.Status.ClearedHalfway);
+			// the area's quest shows as cleared (a complete clear stays complete), and the quests its clear makes appear show; a co-op quest is in no area
+			var listed = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == questId);
+			if (listed != null) listed["questStatus"] = Math.Max((int)listed["questStatus"], (int)QuestModel.Param.Status.ClearedHalfway);
 			if (quest["gradeBorders"] != null)
 			{
 				result.retRewards.towerAttackRewards = GradeTower(quest, send, destroyed, rewards, listed);

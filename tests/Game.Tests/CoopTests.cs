@@ -224,6 +224,32 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Both players read the clear condition and close it.</summary>
+		void ReadTheClearCondition(SecondClient second)
+		{
+			Assert.True(second.WaitFor("Clear condition"));
+			second.Do("click UI_Dialog(Clone)/Anchor/Button OK");
+			Assert.True(WaitUntil(() => Commands.Find("UI_Dialog(Clone)/Anchor/Button OK") != null));
+			Do("click UI_Dialog(Clone)/Anchor/Button OK");
+		}
+
+		[Fact]
+		public void ACoopClearIsTakenByTheServerAndBothPlayersSeeTheirResult()
+		{
+			using (var second = PlayTogether("Oli", "Pia"))
+			{
+				ReadTheClearCondition(second);
+				int money = Singleton<GlobalDataManager>.I.m_Player.status.money;
+
+				// the owner's taps fell the goblins as they come
+				for (int i = 0; i < 60 && Commands.Find("UI_ResultGameTypeBase(Clone)/Button OK") == null; i++) Do("gesture ShortTap 568 320", "wait 10");
+				Assert.NotNull(Commands.Find("UI_ResultGameTypeBase(Clone)/Button OK"));
+				Assert.True(second.WaitFor("UI_ResultGameTypeBase(Clone)"));
+				// the battle's gold (Goblin Raid is the Forest Path's battle) and the goblins' picked up
+				Assert.Equal(money + 200 + 60, Singleton<GlobalDataManager>.I.m_Player.status.money);
+			}
+		}
+
 		[Fact]
 		public void AHitByEitherPlayerOnTheOwnersMonsterShowsTheSameHpOnBothScreens()
 		{
@@ -232,11 +258,7 @@ namespace Game.Tests
 				Character ogre = Singleton<CharacterManager>.I.GetEnemies(false).Single();
 				Assert.Equal(StageObject.CoopModeType.ORIGINAL, ogre.CoopMode);
 				Assert.Equal("PUPPET", Get(second, "Monster_102 StageObject.CoopMode"));
-				// both read the clear condition
-				Assert.True(second.WaitFor("Clear condition"));
-				second.Do("click UI_Dialog(Clone)/Anchor/Button OK");
-				Assert.True(WaitUntil(() => Commands.Find("UI_Dialog(Clone)/Anchor/Button OK") != null));
-				Do("click UI_Dialog(Clone)/Anchor/Button OK");
+				ReadTheClearCondition(second);
 
 				// the member's flame slash lands on its copy: the owner's monster takes it and hands its HP back
 				second.Do("click UI_SkillButton00", "wait 30");
