@@ -118,8 +118,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The battle of a seeded quest: each stage's enemies with the parameters of their monsters and
-		/// their drops, the monster table, and the skills and attacks of the deck's cards (their weapons'
-		/// normal attacks and their action skills) and of the monsters.
+		/// their drops, the monster table, and the skills and attacks of the deck's and the chosen helper's cards
+		/// (their weapons' normal attacks and their action skills) and of the monsters.
 		/// </summary>
 		static QuestGenerateModel.Param GenerateQuest(PlayerState state, JObject quest, QuestGenerateModel.RequestSendForm send)
 		{
@@ -176,9 +176,11 @@ namespace GameServer
 				param.stageDatas.Add(stage);
 			}
 			var deck = state.Data["decks"].FirstOrDefault(d => (int)d["deckNo"] == send.did) ?? state.Data["decks"].First();
-			foreach (var unit in deck["units"])
+			var cards = deck["units"].Select(unit => state.Data["cards"].FirstOrDefault(c => (string)c["ucId"] == (string)unit["ucId"])).ToList();
+			// the chosen helper fights too, with its own weapon's attacks
+			cards.Add(state.Data["helpers"].FirstOrDefault(h => (int)h["userInfo"]["id"] == send.fid)?["unit"]["Card"]);
+			foreach (var card in cards)
 			{
-				var card = state.Data["cards"].FirstOrDefault(c => (string)c["ucId"] == (string)unit["ucId"]);
 				if (card == null) continue;
 				for (int i = 0; i < 3; i++) skillIds.Add(InGameUtility.NORMAL_ATTACK_BASE + (int)card["weaponType"] * 100 + i);
 				foreach (string slot in new[] { "asId1", "asId2", "asExtId1", "asExtId2" }) skillIds.Add((int?)card[slot] ?? 0);
