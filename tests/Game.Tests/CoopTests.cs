@@ -19,10 +19,10 @@ namespace Game.Tests
 
 		static CoopManager Coop { get { return Singleton<CoopManager>.I; } }
 
-		/// <summary>A new player names themselves and opens the co-op portal.</summary>
+		/// <summary>A new player names themselves, takes the name's present and opens the co-op portal.</summary>
 		static string[] ToPortal(string name)
 		{
-			return NewPlayerToArea(name).Concat(new[] { "click Button (btn_bottom_portal)", "wait 60" }).ToArray();
+			return NewPlayerToArea(name).Concat(new[] { ClosePresent, "wait 30", "click Button (btn_bottom_portal)", "wait 60" }).ToArray();
 		}
 
 		void StartFirst(string name)

@@ -29,6 +29,8 @@ namespace Game.Tests
 		}
 
 		const string Title = "click Button (btn_start)", CloseStamp = "click UI_LoginStamp(Clone)/Button Close", CloseDialog = "click UI_Dialog(Clone)/Anchor/Button OK";
+		/// <summary>The OK of the present that a new player's name earned, which the area shows after the day's bonus.</summary>
+		protected const string ClosePresent = "click UI_TutorialPresentDialog(Clone)/Anchor/Button OK";
 
 		/// <summary>A new player's name entry, terms ticked.</summary>
 		static string[] Naming(string name)
@@ -53,7 +55,7 @@ namespace Game.Tests
 
 		/// <summary>
 		/// From the host's start to the area: a new player names themselves (a later run signs straight in);
-		/// the login stamp that the area shows on the day's first visit is closed, and any bonus dialog after it.
+		/// the login stamp that the area shows on the day's first visit is closed, and any bonus dialog and present after it.
 		/// </summary>
 		protected void SignInToArea()
 		{
@@ -63,6 +65,7 @@ namespace Game.Tests
 			Do("wait 180");
 			if (Commands.Find(CloseStamp.Substring(6)) != null) Do(CloseStamp, "wait 60");
 			if (Commands.Find(CloseDialog.Substring(6)) != null) Do(CloseDialog, "wait 30");
+			if (Commands.Find(ClosePresent.Substring(6)) != null) Do(ClosePresent, "wait 30");
 		}
 
 		/// <summary>Runs host commands, one per line.</summary>
