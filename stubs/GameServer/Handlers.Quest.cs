@@ -28,7 +28,7 @@ namespace GameServer
 					return reply;
 				}
 				reply.result = GenerateQuest(state, quest, send);
-				state.Data["playing"] = new JObject { ["qt"] = send.qt, ["ct"] = send.qt, ["qid"] = send.qid, ["continues"] = 0 };
+				StartPlay(state, send.qt, send.qid, send.qid.ToString());
 				return reply;
 			});
 
@@ -41,7 +41,7 @@ namespace GameServer
 					reply.Error = Error.ERR_QUEST_NOT_OPEN;
 					return reply;
 				}
-				var quest = (JObject)state.Data["questBattles"][(string)playing["qid"]];
+				var quest = (JObject)state.Data["questBattles"][(string)playing["battle"]];
 				CompleteQuest(state, quest, (int)playing["qid"], request.Body, reply.result);
 				state.Data.Remove("playing");
 				return reply;
@@ -110,10 +110,16 @@ namespace GameServer
 			});
 		}
 
+		/// <summary>A play of a quest's battle begins: the quest complete, its continues and the retire take its token.</summary>
+		static void StartPlay(PlayerState state, string qt, int questId, string battle)
+		{
+			state.Data["playing"] = new JObject { ["qt"] = qt, ["ct"] = qt, ["qid"] = questId, ["battle"] = battle, ["continues"] = 0 };
+		}
+
 		/// <summary>
 		/// The battle of a seeded quest: each stage's enemies with the parameters of their monsters and
-		/// their drops, the monster table, and the skills and attacks of the deck's cards (their weapons'
-		/// normal attacks and their action skills) and of the monsters.
+		/// their drops, the monster table, and the skills and attacks of the deck's and the chosen helper's cards
+		/// (their weapons' normal attacks and their action skills) and of the monsters.
 		/// </summary>
 		static QuestGenerateModel.Param GenerateQuest(PlayerState state, JObject quest, QuestGenerateModel.RequestSendForm send)
 		{
@@ -170,9 +176,11 @@ namespace GameServer
 				param.stageDatas.Add(stage);
 			}
 			var deck = state.Data["decks"].FirstOrDefault(d => (int)d["deckNo"] == send.did) ?? state.Data["decks"].First();
-			foreach (var unit in deck["units"])
+			var cards = deck["units"].Select(unit => state.Data["cards"].FirstOrDefault(c => (string)c["ucId"] == (string)unit["ucId"])).ToList();
+			// the chosen helper fights too, with its own weapon's attacks
+			cards.Add(state.Data["helpers"].FirstOrDefault(h => (int)h["userInfo"]["id"] == send.fid)?["unit"]["Card"]);
+			foreach (var card in cards)
 			{
-				var card = state.Data["cards"].FirstOrDefault(c => (string)c["ucId"] == (string)unit["ucId"]);
 				if (card == null) continue;
 				for (int i = 0; i < 3; i++) skillIds.Add(InGameUtility.NORMAL_ATTACK_BASE + (int)card["weaponType"] * 100 + i);
 				foreach (string slot in new[] { "asId1", "asId2", "asExtId1", "asExtId2" }) skillIds.Add((int?)card[slot] ?? 0);
@@ -234,9 +242,9 @@ namespace GameServer
 				result.userCards.Add(new QuestCompleteModel.UserCard { ucId = (string)card["ucId"], cId = (int)card["cId"], exp = (int)card["exp"], level = (int)card["level"] });
 			}
 
-			// the area's quest shows as cleared (a complete clear stays complete), and the quests its clear makes appear show
-			var listed = AllQuests(state).First(q => (int)q["questId"] == questId);
-			listed["questStatus"] = Math.Max((int)listed["questStatus"], (int)QuestModel.Param.Status.ClearedHalfway);
+			// the area's quest shows as cleared (a complete clear stays complete), and the quests its clear makes appear show; a co-op quest is in no area
+			var listed = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == questId);
+			if (listed != null) listed["questStatus"] = Math.Max((int)listed["questStatus"], (int)QuestModel.Param.Status.ClearedHalfway);
 			if (quest["gradeBorders"] != null)
 			{
 				result.retRewards.towerAttackRewards = GradeTower(quest, send, destroyed, rewards, listed);

@@ -19,10 +19,10 @@ namespace Game.Tests
 
 		static CoopManager Coop { get { return Singleton<CoopManager>.I; } }
 
-		/// <summary>A new player names themselves and opens the co-op portal.</summary>
+		/// <summary>A new player names themselves, takes the name's present and opens the co-op portal.</summary>
 		static string[] ToPortal(string name)
 		{
-			return NewPlayerToArea(name).Concat(new[] { "click Button (btn_bottom_portal)", "wait 60" }).ToArray();
+			return NewPlayerToArea(name).Concat(new[] { ClosePresent, "wait 30", "click Button (btn_bottom_portal)", "wait 60" }).ToArray();
 		}
 
 		void StartFirst(string name)
@@ -252,6 +252,23 @@ namespace Game.Tests
 				Assert.Equal(position, GetWhen(second, "Player_Ivy Transform.position", v => v == position));
 				Assert.Contains("CharacterStatusBurning", GetWhen(second, "Player_Jon Character.statusList", v => v.Contains("CharacterStatusBurning")));
 				Assert.Null(jon.GetStatus(Refer.Status.Burning));
+			}
+		}
+
+		[Fact]
+		public void ACoopClearIsTakenByTheServerAndBothPlayersSeeTheirResult()
+		{
+			using (var second = PlayTogether("Oli", "Pia"))
+			{
+				CloseClearCondition(second);
+				int money = Singleton<GlobalDataManager>.I.m_Player.status.money;
+
+				// the owner's taps fell the goblins as they come
+				for (int i = 0; i < 60 && Commands.Find("UI_ResultGameTypeBase(Clone)/Button OK") == null; i++) Do("gesture ShortTap 568 320", "wait 10");
+				Assert.NotNull(Commands.Find("UI_ResultGameTypeBase(Clone)/Button OK"));
+				Assert.True(second.WaitFor("UI_ResultGameTypeBase(Clone)"));
+				// the battle's gold (Goblin Raid is the Forest Path's battle) and the goblins' picked up
+				Assert.Equal(money + 200 + 60, Singleton<GlobalDataManager>.I.m_Player.status.money);
 			}
 		}
 

@@ -24,10 +24,13 @@ namespace Game.Tests
 		{
 			NetworkManager.APP_HOST = fixture.Server.Url;
 			PlayerPrefs.DeleteAll();
+			Billing.Reset();
 			Game = new Commands(Output);
 		}
 
 		const string Title = "click Button (btn_start)", CloseStamp = "click UI_LoginStamp(Clone)/Button Close", CloseDialog = "click UI_Dialog(Clone)/Anchor/Button OK";
+		/// <summary>The OK of the present that a new player's name earned, which the area shows after the day's bonus.</summary>
+		protected const string ClosePresent = "click UI_TutorialPresentDialog(Clone)/Anchor/Button OK";
 
 		/// <summary>A new player's name entry, terms ticked.</summary>
 		static string[] Naming(string name)
@@ -41,15 +44,18 @@ namespace Game.Tests
 			return new[] { Title, "wait 60" }.Concat(Naming(name)).Concat(new[] { "wait 180", CloseStamp, "wait 60", CloseDialog, "wait 30" }).ToArray();
 		}
 
-		/// <summary>The host's commands that start a quest from the area: its place on the map, the top quest of the place's list, the first helper, the start.</summary>
-		public static string[] StartFromArea(int location)
+		/// <summary>
+		/// The host's commands that start a quest from the area: its place on the map, the top quest of the place's list, the first helper
+		/// (or, alone, the row after the seed's one helper: "no helper", which the seed's first quests offer), the start.
+		/// </summary>
+		public static string[] StartFromArea(int location, bool alone = false)
 		{
-			return new[] { "click UI_AreaLocation(Clone)" + location, "wait 90", "click UI_QuestListItem0/Button BG", "wait 60", "click UI_FriendListItem0", "wait 60", "click PlaceDeck/BtnStart", "wait 120" };
+			return new[] { "click UI_AreaLocation(Clone)" + location, "wait 90", "click UI_QuestListItem0/Button BG", "wait 60", "click UI_FriendListItem" + (alone ? 1 : 0), "wait 60", "click PlaceDeck/BtnStart", "wait 120" };
 		}
 
 		/// <summary>
 		/// From the host's start to the area: a new player names themselves (a later run signs straight in);
-		/// the login stamp that the area shows on the day's first visit is closed, and any bonus dialog after it.
+		/// the login stamp that the area shows on the day's first visit is closed, and any bonus dialog and present after it.
 		/// </summary>
 		protected void SignInToArea()
 		{
@@ -59,6 +65,7 @@ namespace Game.Tests
 			Do("wait 180");
 			if (Commands.Find(CloseStamp.Substring(6)) != null) Do(CloseStamp, "wait 60");
 			if (Commands.Find(CloseDialog.Substring(6)) != null) Do(CloseDialog, "wait 30");
+			if (Commands.Find(ClosePresent.Substring(6)) != null) Do(ClosePresent, "wait 30");
 		}
 
 		/// <summary>Runs host commands, one per line.</summary>
