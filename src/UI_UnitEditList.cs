@@ -99,6 +99,10 @@ public class UI_UnitEditList : UI_UnitSelectList
 				param.ucId = after.ucId;
 				param.cId = before != null ? before.Card.cId.ToString() : "0";
 				changes.Add(param);
+				// the server swaps a member that moves with the one it replaces: the next slots compare with the party as it then stands
+				int from = hand.IndexOf(after);
+				if (from >= 0) hand[from] = before;
+				if (before != null) hand[i] = after;
 			}
 		}
 		SendChanges(changes, 0, null, decks =>

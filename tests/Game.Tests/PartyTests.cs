@@ -108,6 +108,23 @@ namespace Game.Tests
 		}
 	}
 
+	public class PartySwapTests : InnTest
+	{
+		public PartySwapTests(ServerFixture fixture) : base(fixture) { }
+
+		[Fact]
+		public void ThePartyMenuSwapsTheLeaderWithTheThirdMember()
+		{
+			OpenInn();
+			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button DeckEdit", "wait 10");
+
+			// both out of their slots, then each into the other's
+			Do("click UI_UnitListItem0", "click UI_UnitListItem2", "click UI_UnitListItem2", "click UI_UnitListItem0", "click Button OK", "wait 10");
+
+			Assert.Equal(new[] { "Lancer", "Mage", "Swordsman" }, Player.CurrentDeck.HandUnits.Select(u => u.Name));
+		}
+	}
+
 	public class UnitSaleTests : InnTest, IClassFixture<DrawnServerFixture>
 	{
 		public UnitSaleTests(ServerFixture fixture, DrawnServerFixture drawn) : base(fixture, drawn) { }
