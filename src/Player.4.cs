@@ -1302,10 +1302,14 @@ public partial class Player : Character
 		IsAppearing = false;
 	}
 
-	/// <summary>The member called in has appeared: its panel and the one of the member it took over from may change again.</summary>
+	/// <summary>
+	/// The member called in has appeared: the user's touch drives it (the change took its controller away while it
+	/// showed itself), and its panel and the one of the member it took over from may change again.
+	/// </summary>
 	public void OnCompleteCharaChangeApper(Character oldPlayer, bool isActive, bool isSpecialBehavior)
 	{
 		IsAppearing = false;
+		gameObject.AddComponent<UserController>().virtualStick = Singleton<InGameManager>.I.virtualStick;
 		UI_InGame ui = Singleton<InGameManager>.I.InGameUI;
 		ui.playerInfos[ui.GetUISlotNo(PlayerSlotNo)].IsPlayerChangeable = true;
 		if (oldPlayer is Player)
@@ -1321,6 +1325,7 @@ public partial class Player : Character
 		IsReturning = true;
 	}
 
+	/// <summary>The member has gone back: it leaves the field, unless every member plays on as the AI.</summary>
 	public void OnCompleteCharaChangeReturn(bool isIdle)
 	{
 		IsReturning = false;
@@ -1328,6 +1333,10 @@ public partial class Player : Character
 		if (isIdle)
 		{
 			Idle(true);
+		}
+		if (!Singleton<InGameManager>.I.IsAllPlayableModeAI())
+		{
+			gameObject.SetActive(false);
 		}
 	}
 

@@ -163,6 +163,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMemberCalledInFromItsPanelIsTheOneTheUserDrivesAndTheOneLeavingLeavesTheField()
+		{
+			SignInToArea();
+			StartOgreQuestFromArea();
+			Player leader = Me;
+
+			Do("click UI_InGamePlayer(Clone) Player2", "wait 90");
+			Assert.Equal("Mage", Me.unit.Card.name);
+			Assert.False(leader.gameObject.activeSelf);
+
+			Vector3 start = Me.myTransform.position;
+			Do("gesture DragStart 300 300", "gesture Drag 400 300", "wait 15", "gesture DragEnd 400 300");
+			Assert.True(Me.myTransform.position.x > start.x + 1f);
+			// the Mage's homing shot in slot 1
+			Do("click UI_SkillButton01", "wait 5");
+			Assert.Equal(3000011, Me.GetCurrentSkillId());
+		}
+
+		[Fact]
 		public void ADragOnTheScreenRunsTheCharacterItsWayUntilTheFingerLifts()
 		{
 			StartQuest(0, "Defeat the goblins");
