@@ -279,5 +279,21 @@ namespace Game.Tests
 			Do("wait 80");
 			Assert.Null(Me.GetComponent<DrawLineAttack>());
 		}
+
+		[Fact]
+		public void ALineCutOffByItsMembersFallEndsWithIt()
+		{
+			// the ogre's blows through a first line slash leave the Lancer one blow from falling in the second
+			FightTheOgreLedBy("Lancer");
+			Do("click UI_SkillButton03", "wait 90", "click UI_SkillButton03", "wait 5");
+			var line = Me.GetComponent<DrawLineAttack>();
+			Assert.NotNull(line);
+			// the Lancer falls before the 3 s action is over
+			for (int i = 0; i < 16 && !Me.IsDead(); i++) Do("wait 5");
+
+			// its fall ends the action, and the line with it: it lets go of the touches and leaves
+			Assert.True(Me.IsDead());
+			Assert.True(line == null);
+		}
 	}
 }
