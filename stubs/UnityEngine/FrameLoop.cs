@@ -43,8 +43,9 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears the clock, so that a test can start the game afresh.</summary>
 		public static void Reset()
 		{
-			foreach (var go in s_Objects.ToArray())
-				if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
+			// by index, so that an object made by an OnDestroy on the way (a manager asked for after its own went) goes too
+			for (int i = 0; i < s_Objects.Count; i++)
+				if (!s_Objects[i].m_Destroyed && s_Objects[i].m_Transform.m_Parent == null) DestroyNow(s_Objects[i]);
 			s_Objects.Clear();
 			s_Behaviours.Clear();
 			s_Coroutines.Clear();

@@ -283,9 +283,9 @@ namespace Game.Tests
 		[Fact]
 		public void ALineCutOffByItsMembersFallEndsWithIt()
 		{
-			// the ogre's blows through a first line slash leave the Lancer one blow from falling in the second
+			// the ogre's blows, one each 2 s, through a first line slash and a while after it leave the Lancer one blow from falling in the second
 			FightTheOgreLedBy("Lancer");
-			Do("click UI_SkillButton03", "wait 90", "click UI_SkillButton03", "wait 5");
+			Do("click UI_SkillButton03", "wait 150", "click UI_SkillButton03", "wait 5");
 			var line = Me.GetComponent<DrawLineAttack>();
 			Assert.NotNull(line);
 			// the Lancer falls before the 3 s action is over
