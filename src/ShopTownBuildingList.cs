@@ -54,7 +54,7 @@ public class ShopTownBuildingList : MonoBehaviour, ShopMenuInterface
 			BuildingModel.BuildingInfo first = param.cityBuildlingLevelMasterArr.Find(o => o.bLevel == 1);
 			string text = param.name + "\n" + (first != null ? first.money : 0).ToString("#,0");
 			m_RowObjects.Add(UI_Util.CreateListRow("Town/ShopTownBuildingListItem", m_ListRoot, m_Rows.Count, ITEM_OFFSET_Y, "ShopBuilding", text, gameObject, "OnSelectBuilding"));
-			m_Rows.Add(new BuildingData { param = param, info = new TownModel.BuiltBuildingInfo { bId = param.bId } });
+			m_Rows.Add(new BuildingData { param = param });
 		}
 	}
 
@@ -68,7 +68,7 @@ public class ShopTownBuildingList : MonoBehaviour, ShopMenuInterface
 		{
 			if (result)
 			{
-				town.RequestServerBuildBuilding(data.info.bId, town.GetFreePlace());
+				town.RequestServerBuildBuilding(data.param.bId, town.GetFreePlace());
 			}
 		});
 	}
