@@ -170,41 +170,27 @@ namespace Game.Tests
 		}
 	}
 
-	/// <summary>A player holding a weapon with custom skills and two old weapons to feed into it.</summary>
-	public sealed class CustomWeaponServerFixture : SeedServerFixture
+	public class WeaponCustomTests : InnTest
 	{
-		const string Weapons = """
-[
-  {"uwId": "205", "weaponId": 10002, "wId": 10002, "name": "Knight Blade", "rarity": 3, "level": 10, "levelMax": 40, "atk": 200, "def": 20, "hit": 10, "agi": 5, "Combine": {"skillIds": [11, 12, 13], "skillNames": ["Edge", "Guard", "Swift"], "lockNo": []}},
-  {"uwId": "206", "weaponId": 10003, "wId": 10003, "name": "Old Sword", "rarity": 1, "level": 1, "levelMax": 20, "atk": 60, "def": 5, "hit": 5, "agi": 0, "Combine": {"skillIds": [21], "skillNames": ["Fury"], "lockNo": []}},
-  {"uwId": "207", "weaponId": 30002, "wId": 30002, "name": "Rusty Axe", "rarity": 1, "level": 1, "levelMax": 20, "atk": 70, "def": 5, "hit": 0, "agi": 0, "Combine": {"skillIds": [22, 23], "skillNames": ["Crush", "Stun"], "lockNo": []}}
-]
-""";
-
-		public CustomWeaponServerFixture() : base(seed => ((JArray)seed["weapons"]).Merge(JArray.Parse(Weapons))) { }
-	}
-
-	public class WeaponCustomTests : InnTest, IClassFixture<CustomWeaponServerFixture>
-	{
-		public WeaponCustomTests(ServerFixture fixture, CustomWeaponServerFixture weapons) : base(fixture, weapons) { }
+		public WeaponCustomTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void ALockedSkillSlotKeepsItsSkillWhenMaterialsAreCombinedIn()
+		public void ALockedSkillSlotKeepsItsSkillWhenAMaterialIsCombinedIn()
 		{
 			OpenInn();
-			Do("click TopMenu/Button Weapon", "wait 5", "click Button (Custom) WeaponTop", "wait 10");
-			Do("click UI_WeaponListItem3", "click Button OK", "wait 5");
-			var list = Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)");
-			Assert.Equal(UI_WeaponEditList.MODE.CUSTOM_MATERIAL, list.Mode);
+			Do("click TopMenu/Button Weapon", "wait 5", "click WeaponTop/Button Storage", "wait 10", "click Warehouse1", "wait 10");
+			Do("click Button StorageTab", "click UI_WeaponListItem0", "click Button OK", "wait 10", "click Button Back", "click Button Back", "wait 10");
+			Do("click Button (Custom) WeaponTop", "wait 10", "click UI_WeaponListItem0", "click Button OK", "wait 5");
+			Assert.Equal(UI_WeaponEditList.MODE.CUSTOM_MATERIAL, Find<UI_WeaponEditList>("UI_WeaponEditList(Clone)").Mode);
 
 			Do("click Button Lock1", "wait 10");
 			Assert.True(Commands.Find("UI_WeaponEditList(Clone)/Lock1") != null);
-			Do("click UI_WeaponListItem4", "click UI_WeaponListItem5", "click Button OK", "wait 10");
+			Do("click UI_WeaponListItem3", "click Button OK", "wait 10");
 
-			var blade = Player.stockWeapons.Single(w => w.name == "Knight Blade");
-			Assert.Equal(new[] { "Edge", "Fury", "Crush" }, blade.Combine.skillNames);
-			Assert.Equal(12, blade.level);
-			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Old Sword" || w.name == "Rusty Axe");
+			var sword = Player.stockWeapons.Single(w => w.name == "Bronze Sword");
+			Assert.Equal(new[] { "Edge", "Fury" }, sword.Combine.skillNames);
+			Assert.Equal(7, sword.level);
+			Assert.DoesNotContain(Player.stockWeapons, w => w.name == "Stored Spear");
 		}
 	}
 
