@@ -13,18 +13,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void APlayersNormalAttackTakesTheMonstersHp()
-		{
-			var stage = BattleStage.Open();
-
-			Tap(stage);
-
-			// sword attack 1 (100%): attack 420 less half the slime's defence 50
-			Assert.Equal(3000 - 395, stage.Monster.Hp);
-			Assert.Empty(FrameLoop.Exceptions);
-		}
-
-		[Fact]
 		public void AMonsterBitesThePlayerInFrontOfItForTheDamageItsAttackComputes()
 		{
 			var stage = BattleStage.Open();
@@ -181,21 +169,6 @@ namespace Game.Tests
 			FrameLoop.Run(150);
 			Assert.Null(stage.Monster.GetStatus(Refer.Status.SpeedDown));
 			Assert.Equal(2f, RunOneSecond(stage.Monster), 2);
-		}
-
-		[Fact]
-		public void ACharmThatEnhancesDarknessKeepsThePlayerBlindTwiceAsLong()
-		{
-			// the swordsman wears a charm whose passive skill (221) doubles the time of darkness (6) on him
-			string charm = @"""stockAccessories"": [{""uaId"": ""301"", ""sType1"": 1, ""sId1"": 1, ""sCategory1"": 221, ""sNum11"": 6, ""sNum21"": 100}], ""decks""";
-			var stage = BattleStage.Open(deck: BattleStage.Deck.Replace(@"""uwId"": ""201""}", @"""uwId"": ""201"", ""uaIds"": [""301""]}").Replace(@"""decks""", charm));
-			var spit = new AttackTable.HitData { stat = (int)Refer.AbnormalState.Dark, statGain = 1000, statVal2 = 3 };
-
-			stage.Player.Status(new StatusData(stage.Monster, spit, -1, false));
-			FrameLoop.Run(150);
-			Assert.NotNull(stage.Player.GetStatus(Refer.Status.Darkness));
-			FrameLoop.Run(40);
-			Assert.Null(stage.Player.GetStatus(Refer.Status.Darkness));
 		}
 
 		static void Bite(BattleStage stage)

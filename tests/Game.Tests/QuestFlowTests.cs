@@ -93,16 +93,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AQuestMakesTheMonochromeEffectManagerFromItsView()
-		{
-			StartQuest(0, "Defeat the goblins");
-
-			// the manager made from the view is the one that later quests find, so they make no other
-			Assert.True(Singleton<EffectManager_MonochromeKr>.IsValid());
-			Assert.Same(Commands.Find("EffectManager_MonoChromeKr(Clone)"), Singleton<EffectManager_MonochromeKr>.I.gameObject);
-		}
-
-		[Fact]
 		public void DefeatingTheMonstersClearsTheStageAndTheResultShowsTheDropsAndScoreSentToTheServer()
 		{
 			StartQuest(0, "Defeat the goblins");

@@ -142,38 +142,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ALineDrawnOnTheStageBurstsAlongItsLength()
-		{
-			var stage = BattleStage.Open();
-			// the skill starts the line attack: bullet 15, width 50% of the length, no tutorial effect, 0.2 s between lines, hit 0
-			InvokeSkill(stage, 3000015);
-			var line = stage.Player.GetComponent<DrawLineAttack>();
-			Assert.NotNull(line);
-
-			// the field camera follows the player; the finger draws over the ground
-			Camera camera = Singleton<CameraManager>.I.root3D;
-			System.Func<float, Vector2> over = z => camera.WorldToScreenPoint(new Vector3(0f, 0f, z));
-
-			// a stroke of 2 m is too short
-			Gesture.TouchDown(over(0f));
-			Gesture.TouchUp(over(2f));
-			FrameLoop.Run(10);
-			Assert.Equal(3000, stage.Monster.Hp);
-
-			// a stroke of 5 m through the slime: line slash (150%) 630 less 25
-			Gesture.TouchDown(over(0f));
-			Gesture.Touch(over(3f));
-			Gesture.TouchUp(over(5f));
-			FrameLoop.Run(10);
-			Assert.Equal(3000 - 605, stage.Monster.Hp);
-
-			// the line attack ends with the skill's action (3 s)
-			FrameLoop.Run(90);
-			Assert.True(line == null);
-			Assert.Empty(FrameLoop.Exceptions);
-		}
-
-		[Fact]
 		public void AJustDodgeColliderTellsOfTheAttackThatComesIntoIt()
 		{
 			var stage = BattleStage.Open();
@@ -269,9 +237,11 @@ namespace Game.Tests
 			FightTheOgreLedBy("Lancer");
 			Do("click UI_SkillButton03", "wait 5");
 
-			// a stroke 6 m long through the ogre, where the field camera shows it
+			// a stroke 2 m long is too short; one 6 m long cuts through the ogre, where the field camera shows it
 			Camera camera = Singleton<CameraManager>.I.root3D;
 			System.Func<float, string> at = x => { Vector3 p = camera.WorldToScreenPoint(Ogre.myTransform.position + Vector3.right * x); return (int)p.x + " " + (int)p.y; };
+			Do("gesture TouchDown " + at(-1f), "gesture TouchUp " + at(1f), "wait 10");
+			Assert.Equal(12000, Ogre.Hp);
 			Do("gesture TouchDown " + at(-3f), "gesture Touch " + at(0f), "gesture TouchUp " + at(3f), "wait 10");
 
 			// line slash (150%) of 470 less the ogre's defence; the line attack ends with the skill's action
