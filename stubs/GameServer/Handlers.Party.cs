@@ -284,7 +284,7 @@ namespace GameServer
 					reply.Error = Error.ERR_CONNECT_FAILED;
 					return reply;
 				}
-				var skills = ExBoard(state, card)["slots"].First(s => (string)s["userFragment"]?["ufId"] == ufId)["skills"];
+				var skills = ExBoard(state, card)["slots"].First(s => (string)(s["userFragment"] as JObject)?["ufId"] == ufId)["skills"];
 				reply.Error = Learn(state, request.Body, (JArray)skills, (JArray)fragment["learned"] ?? (JArray)(fragment["learned"] = new JArray()), card);
 				if (reply.Error != Error.None) return reply;
 				reply.result.board = ExBoard(state, card).ToObject<ExBoardTreeListModel.Board>();
@@ -294,7 +294,8 @@ namespace GameServer
 				return reply;
 			});
 
-			// sets a core in a slot of a card ("0" takes it off); a core set elsewhere leaves that slot
+			// sets a core in a slot of a card ("0" takes it off); a core set elsewhere leaves that slot, and what
+			// its learned skills add goes with it: off the card it leaves, onto the card it is set on
 			server.Handle(DeckUpdateExBoardModel.URL, request =>
 			{
 				var send = request.Param<DeckUpdateFragmentSendParam>();
@@ -311,9 +312,12 @@ namespace GameServer
 				if (holder != null)
 				{
 					foreach (var key in SlotKeys.Where(k => (string)holder[k] == send.ufId)) holder[key] = "0";
+					CoreAdds(state, send.ufId, holder, -1);
 					changed.Add(holder);
 				}
+				CoreAdds(state, (string)card["fSlot" + slot], card, -1);
 				card["fSlot" + slot] = send.ufId;
+				CoreAdds(state, send.ufId, card, 1);
 				reply.result.afterCards = changed.Distinct().Select(c => c.ToObject<CardModel.Param>()).ToList();
 				reply.result.afterItems = state.Data["items"].ToObject<List<ItemModel.Param>>();
 				reply.result.fragments = Fragments(state).ToObject<List<ExBoardModel.Param>>();
@@ -480,10 +484,17 @@ namespace GameServer
 			return detail.ToObject<DeckUserCardDetailModel.CardDetail>();
 		}
 
-		static void AddStatus(JToken card, JObject add)
+		static void AddStatus(JToken card, JObject add, int sign = 1)
 		{
 			foreach (var p in add?.Properties() ?? Enumerable.Empty<JProperty>())
-				if (p.Name != "exceedCnt") card[p.Name] = ((int?)card[p.Name] ?? 0) + (int)p.Value;
+				if (p.Name != "exceedCnt") card[p.Name] = ((int?)card[p.Name] ?? 0) + sign * (int)p.Value;
+		}
+
+		/// <summary>Puts on a card (sign 1) or takes off it (-1) what a core's learned board skills add.</summary>
+		static void CoreAdds(PlayerState state, string ufId, JToken card, int sign)
+		{
+			var learned = (Fragment(state, ufId)?["learned"] ?? new JArray()).Select(x => (int)x).ToList();
+			foreach (var skill in state.Data["party"]["exBoard"].Where(s => learned.Contains((int)s["no"]))) AddStatus(card, (JObject)skill["add"], sign);
 		}
 
 		static AdvancedJobItemModel.Param AdvancedJobItems(PlayerState state)

@@ -335,6 +335,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACoreInTheSecondSlotLearnsThatSlotsSkillAndItsAddLeavesTheCardWithIt()
+		{
+			OpenSoulBoard();
+			int def = Leader.def;
+			Do("click Button ExBoard", "wait 30", "click SkillItem111", "wait 10", "click Button Change", "wait 10", "click UI_ExBoardListItem(Clone)");
+			AnswerDialog("Button Yes");
+			Do("click SkillItem111", "wait 10", "click Button Skill", "wait 30", "click SkillItem111", "wait 10", "click Button Normal");
+			AnswerDialog("Button Yes");
+			Do("wait 150");
+			Assert.Equal(def + 15, Leader.def);
+
+			Do("click SkillItem111", "wait 30", "click Button Remove", "wait 60");
+			Assert.Equal("0", Leader.fSlot2);
+			Assert.Equal(def, Leader.def);
+		}
+
+		[Fact]
 		public void TheBoardsArrowsTurnItsPagesAndItsButtonsReachTheItemDialogTheExBoardsHelpAndThePouch()
 		{
 			OpenSoulBoard();
