@@ -56,7 +56,7 @@ namespace GameServer
 					reply.Error = Error.ERR_QUEST_NOT_OPEN;
 					return reply;
 				}
-				var quests = AllQuests(state).Where(q => (int)q["locationId"] == (int)location["locationId"]).ToList();
+				var quests = AllQuests(state).Where(q => (int)q["locationId"] == (int)location["locationId"] && Appeared(state, (int?)q["appear"] ?? 0)).ToList();
 				var quest = state.Data["nextQuestId"] != null ? FindOpenQuest(state, (int)state.Data["nextQuestId"])
 					: quests.FirstOrDefault(q => (int)q["questStatus"] != (int)QuestModel.Param.Status.ClearedComplete) ?? quests.LastOrDefault();
 				state.Data.Remove("nextQuestId");

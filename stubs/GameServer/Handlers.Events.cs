@@ -12,7 +12,7 @@ namespace GameServer
 			server.Handle(EventTowerModel.URL, request =>
 			{
 				int locationId = request.Param<EventTowerModel.SendParam>().locationId;
-				var quests = state.Data["areas"].SelectMany(a => a["questList"]["quests"]).Where(q => (int)q["locationId"] == locationId).Select(q => q.ToObject<QuestModel.Param>()).ToList();
+				var quests = AllQuests(state).Where(q => (int)q["locationId"] == locationId).Select(q => q.ToObject<QuestModel.Param>()).ToList();
 				var reply = new EventTowerModel();
 				reply.result.questIds = quests.Select(q => q.questId).ToList();
 				reply.result.maxFloor = quests.Count;

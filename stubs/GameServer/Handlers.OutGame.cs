@@ -20,13 +20,8 @@ namespace GameServer
 			server.Handle(KoreaStatusModel.URL, request => new KoreaStatusModel());
 			// every asset ships with the game: there is no bundle to download
 			server.Handle(AssetBundleVersionModel.URL, request => new AssetBundleVersionModel { assetVersion = new List<BaseModel.AssetVersionInfo>() });
-			// no home icon, weapon shop or login slot is on offer; the messages sent to the player are unread
-			server.Handle(HomeIconBalloonModel.URL, request =>
-			{
-				var reply = new HomeIconBalloonModel();
-				reply.result.noReadNum = state.Data["friends"]["messages"].Count(m => (int)m["to"] == (int)state.Data["user"]["id"]);
-				return reply;
-			});
+			// no home icon, weapon shop or login slot is on offer
+			server.Handle(HomeIconBalloonModel.URL, request => new HomeIconBalloonModel());
 			// the inn shows no banner; the units without a weapon of the player's hold the game's own default
 			server.Handle(DeckInfoModel.URL, request => new DeckInfoModel());
 			server.Handle(DefaultWeaponModel.URL, request => new DefaultWeaponModel());

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the exchange shops. The seed's "tradeShops" (if it has any) holds each
-// building's (bId) or event's (groupId) shop: its title, time, and goods, each with how many are left, the
+// building's (bId) shop: its title, time, and goods, each with how many are left, the
 // items it costs and the reward it puts in the present box.
 using System.Collections.Generic;
 using System.Linq;
@@ -12,8 +12,7 @@ namespace GameServer
 	{
 		static void RegisterTrade(Server server, PlayerState state)
 		{
-			IEnumerable<JObject> Shops() { return ((JArray)state.Data["tradeShops"] ?? new JArray()).Cast<JObject>(); }
-			JObject Shop(int bId, int groupId) { return Shops().FirstOrDefault(s => (int)s["bId"] == bId && (int)s["groupId"] == groupId); }
+			JObject Shop(int bId, int groupId) { return ((JArray)state.Data["tradeShops"] ?? new JArray()).Cast<JObject>().FirstOrDefault(s => (int)s["bId"] == bId && (int)s["groupId"] == groupId); }
 
 			server.Handle(TradeShopListModel.URL, request =>
 			{
@@ -21,13 +20,6 @@ namespace GameServer
 				var reply = new TradeShopListModel();
 				var shop = Shop(send.bId, send.groupId);
 				if (shop != null) reply.result = shop.ToObject<TradeShopListModel.Param>();
-				return reply;
-			});
-
-			server.Handle(TradeShopEventListModel.URL, request =>
-			{
-				var reply = new TradeShopEventListModel();
-				reply.result.tradeShopList = Shops().Where(s => (int)s["groupId"] > 0).Select(s => new TradeShopEventListModel.TradeShopInfo { rareItemInfo = (string)s["title"], img = (string)s["img"], timeInfo = (string)s["timeInfo"], groupId = (int)s["groupId"] }).ToList();
 				return reply;
 			});
 
