@@ -182,6 +182,12 @@ public class CharacterStatusKRCookingBuff : CharacterStatus
 		base.OnDestroy();
 	}
 
+	/// <summary>The cook's hit on a monster makes a lunch for it.</summary>
+	public override void OnHitAttack(StageObject other, DamageData damage)
+	{
+		CreateLunch(other as Character);
+	}
+
 	public void CreateLunch(Character target)
 	{
 		if (target == null)

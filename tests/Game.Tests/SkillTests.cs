@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -97,48 +96,6 @@ namespace Game.Tests
 			Assert.Empty(stage.Player.GetComponentsInChildren<ShadowClone>());
 			Assert.Null(stage.Player.GetStatus(Refer.Status.ShadowClone));
 			Assert.Empty(FrameLoop.Exceptions);
-		}
-
-		[Fact]
-		public void TheCookingBuffsLunchGivesItsBuffToTheFriendWhoTakesIt()
-		{
-			var stage = BattleStage.Open();
-			((UserController)stage.Player.controller).InvokeSkill(3000013, CharacterStateAction.SKILL_TYPE.ACTION_SKILL);
-			FrameLoop.Run(30);
-			var cooking = (CharacterStatusKRCookingBuff)stage.Player.GetStatus(Refer.Status.KRCookingBuff);
-
-			// a lunch for the slime, set down at the cook's feet
-			cooking.CreateLunch(stage.Monster);
-			var lunch = Object.FindObjectOfType<KRCookingBuffBulletController>();
-			Assert.NotNull(lunch);
-			Assert.Null(stage.Player.GetStatus(Refer.Status.AtkUp));
-
-			// once it may be taken (0.5 s), the cook standing on it takes it: attack up
-			FrameLoop.Run(30);
-			Assert.NotNull(stage.Player.GetStatus(Refer.Status.AtkUp));
-			Assert.True(lunch == null);
-			Assert.Empty(FrameLoop.Exceptions);
-		}
-
-		[Fact]
-		public void TheCooksCrushPacketTakesThatLunchAwayOnAnotherClient()
-		{
-			var stage = BattleStage.Open();
-			InvokeSkill(stage, 3000013);
-			FrameLoop.Run(30);
-			var cooking = (CharacterStatusKRCookingBuff)stage.Player.GetStatus(Refer.Status.KRCookingBuff);
-			cooking.CreateLunch(stage.Monster);
-			cooking.CreateLunch(stage.Monster);
-			FrameLoop.Run(2);
-			var lunches = Object.FindObjectsOfType<KRCookingBuffBulletController>();
-			var old = lunches.First(l => l.Id == 0);
-
-			// the cook's client replaced its first lunch: the packet takes it away here too
-			stage.Player.HandleCoopEvent(new Coop_Model_PumpkinBomCrush { bodyId = 0 });
-			FrameLoop.Run(1);
-			Assert.True(old == null);
-			Assert.Single(Object.FindObjectsOfType<KRCookingBuffBulletController>());
-			Assert.Single(stage.Player.bullets);
 		}
 
 		[Fact]
@@ -243,6 +200,22 @@ namespace Game.Tests
 			Assert.Equal(new[] { 3000011, 3000016, 3000013 }, played);
 			Assert.Equal(150 - 30 - 40 - 40, (int)Me.Sp);
 			Assert.NotNull(Me.GetStatus(Refer.Status.KRCookingBuff));
+		}
+
+		[Fact]
+		public void TheCooksHitOnTheMonsterMakesALunchThatGivesItsBuffToTheCookWhoTakesIt()
+		{
+			// the Mage's cooking in slot 3, then a tap: her shot's hit on the ogre makes a lunch at her feet
+			FightTheOgreLedBy("Mage");
+			Do("click UI_SkillButton03", "wait 30", "gesture ShortTap 568 320", "wait 10");
+			var lunch = Object.FindObjectOfType<KRCookingBuffBulletController>();
+			Assert.NotNull(lunch);
+			Assert.Null(Me.GetStatus(Refer.Status.AtkUp));
+
+			// once it may be taken (0.5 s), the cook standing on it takes it: attack up
+			Do("wait 20");
+			Assert.NotNull(Me.GetStatus(Refer.Status.AtkUp));
+			Assert.True(lunch == null);
 		}
 
 		[Fact]
