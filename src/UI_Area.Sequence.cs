@@ -317,6 +317,13 @@ public partial class UI_Area : UIController
 		case UI_AreaMenu.CallbackType.UIOff:
 			HidePlaceMapUI();
 			break;
+		case UI_AreaMenu.CallbackType.LoginBonusKr:
+			Singleton<OutGameManager>.I.Menu.OpenLoginStampKr();
+			break;
+		case UI_AreaMenu.CallbackType.CommunityKr:
+			// the area's community is the friend screen's message page, which its close destroys
+			Singleton<OutGameManager>.I.Menu.OpenUI<UI_Friend>().OpenCommunityKr(null);
+			break;
 		}
 	}
 

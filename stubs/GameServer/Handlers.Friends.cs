@@ -28,17 +28,22 @@ namespace GameServer
 				reply.result.followMaxNum = max;
 				reply.result.followerNum = ids("followers").Count;
 				reply.result.followerMaxNum = max;
+				reply.result.sortEnable = (int)Friends()["sortEnable"];
 				return reply;
 			});
 
 			server.Handle("ajax/friend/followlist", request => FriendPage(state, request, p => ids("follows").Contains(p)));
 			server.Handle("ajax/friend/followerlist", request => FriendPage(state, request, p => ids("followers").Contains(p)));
-			server.Handle("ajax/friend/messagelist", request => FriendPage(state, request, p => ids("follows").Contains(p) || ids("followers").Contains(p)));
-			server.Handle("ajax/friend/searchbyname", request =>
+			Func<int, bool> messaged = p => ids("follows").Contains(p) || ids("followers").Contains(p);
+			Func<Request, Func<int, bool>> named = request =>
 			{
 				string name = (request.Param<UI_Friend.ListPost>().name ?? string.Empty).Trim();
-				return FriendPage(state, request, p => Player(state, p)["name"].ToString().IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0);
-			});
+				return p => Player(state, p)["name"].ToString().IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0;
+			};
+			server.Handle("ajax/friend/messagelist", request => FriendPage(state, request, messaged));
+			server.Handle("ajax/friend/searchbyname", request => FriendPage(state, request, named(request)));
+			// the community's search: the players of the message list with that name
+			server.Handle("ajax/korea/communitysearchfriend", request => FriendPage(state, request, p => messaged(p) && named(request)(p)));
 			server.Handle("ajax/friend/searchbylevel", request =>
 			{
 				int level = request.Param<UI_Friend.ListPost>().level;

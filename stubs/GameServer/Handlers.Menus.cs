@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the menus (presents, login stamps, bingo missions, friends and messages,
+// Stand-in for the game's server: the menus (presents, login stamps and the hourly login slot, bingo missions, friends and messages,
 // share house, monster book, gallery and the options' log).
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,9 @@ namespace GameServer
 
 		/// <summary>Presents on one page of the present box.</summary>
 		const int PresentPageSize = 10;
+
+		/// <summary>Seconds from one login slot to the next.</summary>
+		const int LoginSlotWaitSeconds = 60 * 60;
 
 		static void RegisterMenus(Server server, PlayerState state)
 		{
@@ -70,6 +73,29 @@ namespace GameServer
 			{
 				var reply = new LoginStampModel();
 				reply.result = LoginStampCard(state);
+				reply.result.slotStatus = LoginSlotStatus(state);
+				return reply;
+			});
+
+			// the slot open now sends its reward to the present box; the next one opens an hour later
+			server.Handle(LoginSlotKrModel.URL, request =>
+			{
+				int id = request.Param<LoginSlotKrSendParam>().sId;
+				var reply = new LoginSlotKrModel();
+				var status = LoginSlotStatus(state);
+				var slot = (JObject)state.Data["loginSlot"];
+				if (id != status.slotId || id > status.certainSum.Count || status.avaiableAt > status.stkr)
+				{
+					reply.Error = Error.ERR_USER_LOGINBONUS;
+					return reply;
+				}
+				var reward = slot["rewards"][id - 1];
+				AddPresent(state, StampPresent(reward), "Login slot");
+				slot["slotId"] = id + 1;
+				slot["avaiableAt"] = status.stkr + LoginSlotWaitSeconds;
+				reply.result.slotItem = reward.ToObject<LoginStampModel.LoginStampInfo>();
+				reply.result.desc = reward["name"] + " is in the present box.";
+				reply.result.slotStatus = LoginSlotStatus(state);
 				return reply;
 			});
 
@@ -196,15 +222,7 @@ namespace GameServer
 			if ((string)card["lastDay"] != today && given < stamps.Count)
 			{
 				var stamp = stamps[given];
-				var stampType = (LoginStampModel.LoginStampInfo.TypeIndex)(int)stamp["type"];
-				var presentType = stampType == LoginStampModel.LoginStampInfo.TypeIndex.Gold ? PresentModel.Param.TypeIndex.Money
-					: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Crystal ? PresentModel.Param.TypeIndex.Crystal
-					: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Soul ? PresentModel.Param.TypeIndex.Soul
-					: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Weapon ? PresentModel.Param.TypeIndex.Weapon
-					: PresentModel.Param.TypeIndex.Item;
-				var info = stamp.ToObject<LoginStampModel.LoginStampInfo>();
-				string val = presentType == PresentModel.Param.TypeIndex.Item ? info.iId.ToString() : presentType == PresentModel.Param.TypeIndex.Weapon ? info.wId.ToString() : "0";
-				AddPresent(state, new JObject { ["type"] = (int)presentType, ["val"] = val, ["name"] = stamp["name"], ["num"] = info.Num }, "Login stamp");
+				AddPresent(state, StampPresent(stamp), "Login stamp");
 				card["given"] = ++given;
 				card["lastDay"] = today;
 				result.getLoginBonus.name = (string)stamp["name"];
@@ -218,6 +236,40 @@ namespace GameServer
 			}
 			result.totalLoginCount = given;
 			return result;
+		}
+
+		/// <summary>The present (type, val, name, num) that a login stamp's or login slot's reward makes.</summary>
+		static JObject StampPresent(JToken stamp)
+		{
+			var stampType = (LoginStampModel.LoginStampInfo.TypeIndex)(int)stamp["type"];
+			var presentType = stampType == LoginStampModel.LoginStampInfo.TypeIndex.Gold ? PresentModel.Param.TypeIndex.Money
+				: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Crystal ? PresentModel.Param.TypeIndex.Crystal
+				: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Soul ? PresentModel.Param.TypeIndex.Soul
+				: stampType == LoginStampModel.LoginStampInfo.TypeIndex.Weapon ? PresentModel.Param.TypeIndex.Weapon
+				: PresentModel.Param.TypeIndex.Item;
+			var info = stamp.ToObject<LoginStampModel.LoginStampInfo>();
+			string val = presentType == PresentModel.Param.TypeIndex.Item ? info.iId.ToString() : presentType == PresentModel.Param.TypeIndex.Weapon ? info.wId.ToString() : "0";
+			return new JObject { ["type"] = (int)presentType, ["val"] = val, ["name"] = stamp["name"], ["num"] = info.Num };
+		}
+
+		/// <summary>
+		/// The hourly login slot: its rewards' counts, and the slot to take and when it opens; the first look
+		/// of a new day starts the slots again, the first one open since midnight.
+		/// </summary>
+		static LoginSlotDataKr LoginSlotStatus(PlayerState state)
+		{
+			var slot = (JObject)state.Data["loginSlot"];
+			int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			if (now >= (int)slot["resetAt"])
+			{
+				slot["slotId"] = 1;
+				slot["avaiableAt"] = slot["resetAt"];
+				slot["resetAt"] = (int)new System.DateTimeOffset(System.DateTime.Today.AddDays(1)).ToUnixTimeSeconds();
+			}
+			var status = slot.ToObject<LoginSlotDataKr>();
+			status.stkr = now;
+			status.certainSum = slot["rewards"].Select(r => r.ToObject<LoginStampModel.LoginStampInfo>().Num).ToList();
+			return status;
 		}
 
 		/// <summary>Which of the book's filters a monster falls under: not met, met, or defeated.</summary>

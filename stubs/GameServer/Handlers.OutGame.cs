@@ -20,8 +20,8 @@ namespace GameServer
 			server.Handle(KoreaStatusModel.URL, request => new KoreaStatusModel());
 			// every asset ships with the game: there is no bundle to download
 			server.Handle(AssetBundleVersionModel.URL, request => new AssetBundleVersionModel { assetVersion = new List<BaseModel.AssetVersionInfo>() });
-			// no home icon, weapon shop or login slot is on offer
-			server.Handle(HomeIconBalloonModel.URL, request => new HomeIconBalloonModel());
+			// no home icon or weapon shop is on offer; the hourly login slot's state
+			server.Handle(HomeIconBalloonModel.URL, request => new HomeIconBalloonModel { result = { slotStatus = LoginSlotStatus(state) } });
 			// the inn shows no banner; the units without a weapon of the player's hold the game's own default
 			server.Handle(DeckInfoModel.URL, request => new DeckInfoModel());
 			server.Handle(DefaultWeaponModel.URL, request => new DefaultWeaponModel());
