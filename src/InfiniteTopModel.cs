@@ -48,6 +48,9 @@ public class InfiniteTopModel : BaseModel
 	[Serializable]
 	public class Param
 	{
+		/// <summary>The dungeon's location, and the quest of the floor the player is at (null once no floor is left).</summary>
+		public LocationModel.Param location = new LocationModel.Param();
+		public QuestModel.Param quest;
 		public RewardStatus rewardStatus = new RewardStatus();
 		public string treasureLink = string.Empty;
 		public List<InfiniteTalkInfo> talks = new List<InfiniteTalkInfo>();

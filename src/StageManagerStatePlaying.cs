@@ -82,8 +82,8 @@ public class StageManagerStatePlaying : StageManagerStateBase
 	}
 
 	/// <summary>
-	/// Counts the quest's time limit down and draws the timer. Returns true when the time has run
-	/// out.
+	/// Counts the quest's time limit down and draws the timer (and an infinite dungeon's floor).
+	/// Returns true when the time has run out.
 	/// </summary>
 	private bool UpdateRestTime(InGameManager igm, float deltaTime)
 	{
@@ -95,7 +95,7 @@ public class StageManagerStatePlaying : StageManagerStateBase
 		{
 			igm.QuestGameRestTime = Mathf.Max(0f, igm.QuestGameRestTime - deltaTime);
 		}
-		if (hasLimit || isTower || igm.IsRacing)
+		if (hasLimit || isTower || igm.IsRacing || igm.IsInfinite)
 		{
 			igm.DrawRemainingTime(0f, igm.QuestGameRestTime);
 		}

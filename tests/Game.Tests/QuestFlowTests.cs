@@ -25,10 +25,10 @@ namespace Game.Tests
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
 		}
 
-		/// <summary>Stands beside the ogre until the whole party has fallen: each member who falls on the field is followed by the next living one, called in from its panel.</summary>
+		/// <summary>Stands beside the ogre until the whole party has fallen (a dialog asks, or the quest fails): each member who falls on the field is followed by the next living one, called in from its panel.</summary>
 		protected void FallBesideTheOgre()
 		{
-			for (int i = 0; i < 300 && DialogText() == null; i++)
+			for (int i = 0; i < 300 && DialogText() == null && !(Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStateStageFail); i++)
 			{
 				Do("wait 10");
 				Player next = Singleton<InGameManager>.I.players.Take(4).FirstOrDefault(p => p != null && !p.IsDead());
