@@ -11,7 +11,6 @@ public class UI_InfinitePortal : UIController
 {
 	public const string RewardPrefabPath = "UI/Prefabs/InfiniteDungeon/UI_InfiniteReward";
 
-	[SerializeField] private UILabel m_LabelName;
 	[SerializeField] private UILabel m_LabelFloor;
 	[SerializeField] private GameObject m_ButtonStart;
 
@@ -34,7 +33,6 @@ public class UI_InfinitePortal : UIController
 			// the floor's quest is played in the dungeon, whose scene the battle comes back to
 			data.m_CurrentLocation = m_Top.location;
 			data.m_CurrentQuest = m_Top.quest;
-			m_LabelName.text = m_Top.location.name;
 			m_LabelFloor.text = m_Top.rewardStatus.currentFloor;
 			m_ButtonStart.SetActive(m_Top.quest != null);
 			Util.SafeInvoke(onComplete, true);
