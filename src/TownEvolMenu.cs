@@ -42,14 +42,14 @@ public class TownEvolMenu : MonoBehaviour
 		{
 		case TownEvolMenuItem.Mode.Memory:
 			Singleton<TownManager>.I.MemoryEventCardParam = card;
-			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.CharaMemoryEvent, true);
+			Play(OutGameManager.Scene.CharaMemoryEvent);
 			break;
 		case TownEvolMenuItem.Mode.FriendEvol:
 			OnClickCharacter(card);
 			break;
 		default:
 			Singleton<TownManager>.I.EvolutionCardBefore = card;
-			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.CharaSecondEvolu, true);
+			Play(OutGameManager.Scene.CharaSecondEvolu);
 			break;
 		}
 	}
@@ -57,7 +57,14 @@ public class TownEvolMenu : MonoBehaviour
 	private void OnClickCharacter(CardModel.Param card)
 	{
 		Singleton<TownManager>.I.EvolutionCardBefore = card;
-		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.CharaEvolu, true);
+		Play(OutGameManager.Scene.CharaEvolu);
+	}
+
+	/// <summary>The menu closes as the scene that plays the card's evolution or memory opens.</summary>
+	private void Play(OutGameManager.Scene scene)
+	{
+		Util.SafeInvoke(m_OnClose);
+		Singleton<OutGameManager>.I.ChangeScene(scene, true);
 	}
 
 	private void OnButton(GameObject buttonObj)
