@@ -456,7 +456,23 @@ public partial class UI_Area : UIController
 			SwitchEventsSortType(m_EventSortType + 1);
 			SortEvents();
 			break;
+		case "BtnSearch":
+			Singleton<CoopManager>.I.JoinRoom(m_SearchNumInfo.m_Input.value, OnJoinRoomByNumber);
+			break;
 		}
+	}
+
+	/// <summary>
+	/// The room of the number typed in is entered: the co-op portal shows it; a number of no open room is told.
+	/// </summary>
+	private void OnJoinRoomByNumber(App.Network.Error error)
+	{
+		if (error != App.Network.Error.None)
+		{
+			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, error, null);
+			return;
+		}
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Portal, true);
 	}
 
 	private void OnBack()

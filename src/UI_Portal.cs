@@ -90,7 +90,10 @@ public class UI_Portal : UIController
 		}
 	}
 
-	private void RequestRoomList()
+	/// <summary>
+	/// The public rooms, listed, or handed to onList when given.
+	/// </summary>
+	private void RequestRoomList(Action<PublicRoomModel[]> onList = null)
 	{
 		var send = new PublicRoomListModel.SendData();
 		Singleton<NetworkManager>.I.Request<PublicRoomListModel.SendData, PublicRoomListModel>(PublicRoomListModel.URL, send, (PublicRoomListModel ret) =>
@@ -104,8 +107,26 @@ public class UI_Portal : UIController
 			{
 				rooms.Add(new PublicRoomModel(lobby, ret.result.friends));
 			}
+			if (onList != null)
+			{
+				onList(rooms.ToArray());
+				return;
+			}
 			m_RoomList.Open(rooms.ToArray(), JoinRoom);
 		});
+	}
+
+	/// <summary>
+	/// One of the public rooms, at random; with none open, the search finds no room.
+	/// </summary>
+	private void JoinRandomRoom(PublicRoomModel[] rooms)
+	{
+		if (rooms.Length == 0)
+		{
+			OnEnterRoom(Error.ERR_COOP_SEARCH_NOT_FOUND_LOBBY);
+			return;
+		}
+		JoinRoom(rooms[UnityEngine.Random.Range(0, rooms.Length)].InviteCode);
 	}
 
 	/// <summary>
@@ -142,6 +163,12 @@ public class UI_Portal : UIController
 		else if (ev is KickMemberViewEvent)
 		{
 			Singleton<CoopManager>.I.KickMember(((KickMemberViewEvent)ev).UserId, null);
+		}
+		else if (ev is SelectJoinModeViewEvent)
+		{
+			// the selector's random match: a room of any quest
+			StartCoroutine(m_QuestSelector.Hide());
+			RequestRoomList(JoinRandomRoom);
 		}
 	}
 

@@ -95,6 +95,7 @@ namespace GameServer
 				var reply = new CoopQuestModel();
 				reply.result.coopLists = state.Data["coop"]["locations"].ToObject<List<CoopQuestModel.Mission>>();
 				reply.result.coopQuests = CoopQuests().ToObject<List<CoopQuestModel.Quest>>();
+				reply.result.isAutoMultiEnabled = (bool?)state.Data["coop"]["isAutoMultiEnabled"] ?? false;
 				return reply;
 			});
 
