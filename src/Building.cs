@@ -286,7 +286,7 @@ public class Building : StageObject
 	}
 
 	/// <summary>
-	/// Starts dragging the building over the town; the next tap on the ground places it.
+	/// Starts moving the building: a drag over the town moves it (TownCamera) until it is unselected, which sends its place.
 	/// </summary>
 	public void OnMoving(MoveMode mode)
 	{

@@ -56,7 +56,7 @@ public class PlayerModel : BaseModel
 		}
 
 		/// <summary>Item id of the ticket that shortens a building's construction.</summary>
-		public const int BUILD_TIME_SHORTEN_TICKET_ID = 9001;
+		public const int BUILD_TIME_SHORTEN_TICKET_ID = TownManager.BUILD_TIME_SHORTEN_TICKET_ID;
 
 		public bool HasBuildTimeShortenTicket()
 		{

@@ -7,4 +7,6 @@ public class SkillTreeLearnSkillsSendParam
 	public string ucId;
 	public int useCrystalFlag;
 	public int nowCrystal;
+	/// <summary>1 when one open-all item pays for the skills.</summary>
+	public int useAllSkillOpenItem;
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The town's camera: glides over posLerpTime seconds to look at the selected building and back.
+/// A drag on the screen moves the selected building while it is moving, over the ground under the finger.
 /// </summary>
 public class TownCamera : MonoBehaviour
 {
@@ -14,10 +15,46 @@ public class TownCamera : MonoBehaviour
 	private Vector3 m_To;
 	private float m_Time = -1f;
 	private Vector3 m_Home;
+	private Vector2 m_DragPos;
 
 	private void Awake()
 	{
 		m_Home = transform.position;
+	}
+
+	private void OnEnable()
+	{
+		Gesture.onDraggingStartE += OnDraggingStart;
+		Gesture.onDraggingE += OnDragging;
+	}
+
+	private void OnDisable()
+	{
+		Gesture.onDraggingStartE -= OnDraggingStart;
+		Gesture.onDraggingE -= OnDragging;
+	}
+
+	private void OnDraggingStart(DragInfo info)
+	{
+		m_DragPos = info.pos;
+	}
+
+	private void OnDragging(DragInfo info)
+	{
+		Building building = Singleton<TownManager>.I.GetTargetBuilding();
+		if (building != null)
+		{
+			building.MoveRelative(ScreenToGround(info.pos) - ScreenToGround(m_DragPos));
+		}
+		m_DragPos = info.pos;
+	}
+
+	/// <summary>
+	/// The point of the town's ground (z = 0, which the camera looks at along +z) under a screen position.
+	/// </summary>
+	private Vector3 ScreenToGround(Vector2 pos)
+	{
+		return camera.ScreenToWorldPoint(new Vector3(pos.x, pos.y, -transform.position.z));
 	}
 
 	public void LookAt(Transform target)

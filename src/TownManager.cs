@@ -56,6 +56,8 @@ public class TownManager : Singleton<TownManager>
 		public int bId;
 		public List<string> ucIds = new List<string>();
 		public int useCrystal;
+		/// <summary>1 when a guild ticket calls the party back in place of crystals.</summary>
+		public int useGuildTicket;
 	}
 
 	private readonly List<Building> m_Buildings = new List<Building>();
@@ -553,17 +555,30 @@ public class TownManager : Singleton<TownManager>
 		StartCoroutine(RequestTownChange(URL_DESTROY, CreateSendParam(building.Info), null));
 	}
 
+	/// <summary>
+	/// Stops the work; the gold of the level being built comes back.
+	/// </summary>
 	public void RequestServerCancelBuilding(Building building)
 	{
-		StartCoroutine(RequestTownChange(URL_CANCEL, CreateSendParam(building.Info), null));
+		BuildingModel.BuildingInfo work = building.GetBuildingInfo();
+		StartCoroutine(RequestTownChange(URL_CANCEL, CreateSendParam(building.Info), () =>
+		{
+			Singleton<GlobalDataManager>.I.m_Player.status.gold += work.money;
+		}));
 	}
 
+	/// <summary>
+	/// Shortens the work with one of the player's tickets.
+	/// </summary>
 	public void RequestServerUseShortenTicket(Building building)
 	{
 		BuildingSendParam param = CreateSendParam(building.Info);
 		param.useTicket = 1;
 		building.IsUsedShortenTicket = true;
-		StartCoroutine(RequestTownChange(URL_SHORTEN, param, null));
+		StartCoroutine(RequestTownChange(URL_SHORTEN, param, () =>
+		{
+			Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(i => i.iId == BUILD_TIME_SHORTEN_TICKET_ID).num--;
+		}));
 	}
 
 	/// <summary>
@@ -612,18 +627,23 @@ public class TownManager : Singleton<TownManager>
 	}
 
 	/// <summary>
-	/// Joins the selected building's association with target.
+	/// Joins the building whose menu chose target (the menu's building) to target: the two combine
+	/// into the building target unites into.
 	/// </summary>
 	public void ComposeBuilding(Building target)
 	{
-		StartCoroutine(RequestCompose(target));
+		StartCoroutine(RequestCompose(target, BuildingMenu.targetBuilding));
 	}
 
-	private IEnumerator RequestCompose(Building target)
+	private IEnumerator RequestCompose(Building target, Building material)
 	{
-		BuildingSendParam param = CreateSendParam(target.Info);
+		BuildingComposeModel.RequestBuildingCompose param = new BuildingComposeModel.RequestBuildingCompose();
+		param.buildingId = target.Data.bId;
+		param.baseId = target.Info.ubId;
+		param.materialIds.Add(material.Info.ubId);
+		param.basement = (int)Singleton<GlobalDataManager>.I.m_CurrentBasementType;
 		BuildingComposeModel ret = null;
-		yield return StartCoroutine(Singleton<NetworkManager>.I.Request<BuildingSendParam, BuildingComposeModel>(BuildingComposeModel.path, param, r => ret = r));
+		yield return StartCoroutine(Singleton<NetworkManager>.I.Request<BuildingComposeModel.RequestBuildingCompose, BuildingComposeModel>(BuildingComposeModel.path, param, r => ret = r));
 		if (ret.Error != App.Network.Error.NONE)
 		{
 			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
@@ -742,7 +762,8 @@ public class TownManager : Singleton<TownManager>
 	}
 
 	/// <summary>
-	/// Offers to end the running exploration for crystals.
+	/// Offers to end the running exploration for crystals, or (behind the user's guild encounter
+	/// flag) for a guild ticket that calls a monster.
 	/// </summary>
 	public void OpenExploreSkipMenu()
 	{
@@ -753,14 +774,22 @@ public class TownManager : Singleton<TownManager>
 				StartCoroutine(RequestExploreFinish(crystal));
 			}
 			CancelSelectBuilding(null, true);
+		}, (bool result) =>
+		{
+			if (result)
+			{
+				StartCoroutine(RequestExploreFinish(0, ExploreSkipMenu.GetGuildTicketKrId));
+			}
+			CancelSelectBuilding(null, true);
 		});
 	}
 
-	private IEnumerator RequestExploreFinish(int crystal)
+	private IEnumerator RequestExploreFinish(int crystal, int guildTicketId = 0)
 	{
 		ExploreSendParam param = new ExploreSendParam();
 		param.bId = EXPLORE_BUILDING_ID;
 		param.useCrystal = crystal;
+		param.useGuildTicket = guildTicketId != 0 ? 1 : 0;
 		UserExploreModel ret = null;
 		yield return StartCoroutine(Singleton<NetworkManager>.I.Request<ExploreSendParam, UserExploreModel>(URL_EXPLORE_FINISH, param, r => ret = r));
 		if (ret.Error != App.Network.Error.NONE)
@@ -769,6 +798,10 @@ public class TownManager : Singleton<TownManager>
 			yield break;
 		}
 		Singleton<GlobalDataManager>.I.m_Player.status.crystal -= crystal;
+		if (guildTicketId != 0)
+		{
+			Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(i => i.iId == guildTicketId).num--;
+		}
 		m_UserExplore = null;
 		if (m_ExploreBalloon != null)
 		{

@@ -47,10 +47,12 @@ public class UI_UnitEnhanceDetailAllSkill : MonoBehaviour
 			param.ucId = m_Unit.ucId;
 			param.useCrystalFlag = 0;
 			param.nowCrystal = Singleton<GlobalDataManager>.I.m_Player.status.crystal;
+			param.useAllSkillOpenItem = 1;
 			m_Parent.RequestLearnSkills(param, learned =>
 			{
 				if (learned)
 				{
+					m_Parent.m_UnitEnhanceTreeItems.FindAll(i => i.m_ExboardSlot < 0 && m_SkillNos.Contains(i.m_Skill.no)).ForEach(i => i.m_Skill.LearnStatus = SkillTreeListModel.Skill.LearnStatusIndex.Learned);
 					m_Parent.UpdateViewAll();
 				}
 			});

@@ -230,6 +230,10 @@ namespace GameServer
 				reply.result.cardDetail = CardDetail(card);
 				// a classed-up (awakened) card may open all its skills at once
 				reply.result.isAllSkillsOpen = ((int?)card["advancedJobInfo"]?["level"] ?? 0) > 0;
+				// the open-all item, and whether this character may use it
+				var open = state.Data["party"]["allSkillOpen"];
+				reply.result.allSkillOpenItemId = (int)open["itemId"];
+				reply.result.canUseAllSkillOpenItem = open["cIds"].Any(c => (int)c == (int)card["cId"]);
 				reply.result.exceedCosts = state.Data["party"]["exceed"]["costs"].ToObject<List<DeckExceedModel.ExceedCost>>();
 				reply.result.exceedAddParams = state.Data["party"]["exceed"]["addParams"].ToObject<List<DeckExceedModel.ExceedAddParam>>();
 				return reply;
@@ -263,8 +267,12 @@ namespace GameServer
 				var card = Card(state, ucId);
 				var learned = (JObject)state.Data["party"]["learned"];
 				var reply = new SkillTreeLearnSkillModel();
+				var tree = SkillTree(state.Data["party"]["skillTree"], learned[ucId]);
+				// the board's full open learns those of the skills it names that are learnable now (the open-all item, them all)
+				if (request.Body?["nos"] is JArray nos && (int?)request.Body["useAllSkillOpenItem"] != 1)
+					request.Body["nos"] = new JArray(nos.Where(no => tree.Any(s => (int)s["no"] == (int)no && (int)s["learnStatus"] == 1)));
 				reply.Error = card == null ? Error.ERR_CONNECT_FAILED
-					: Learn(state, request.Body, SkillTree(state.Data["party"]["skillTree"], learned[ucId]), (JArray)learned[ucId] ?? (JArray)(learned[ucId] = new JArray()), card);
+					: Learn(state, request.Body, tree, (JArray)learned[ucId] ?? (JArray)(learned[ucId] = new JArray()), card);
 				if (reply.Error != Error.None) return reply;
 				reply.result.card = card.ToObject<CardModel.Param>();
 				reply.result.userStatus = state.Data["status"].ToObject<UserStatusModel.Param>();
@@ -403,8 +411,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Learns the skills the request names (no or nos) with the ones before them on their branch that are not learned
-		/// yet, for their soul and items or, with useCrystalFlag, their crystals: their numbers go into learned and what
-		/// they add into the card.
+		/// yet, for their soul and items or, with useCrystalFlag, their crystals (with useAllSkillOpenItem, one open-all item that
+		/// the card may use): their numbers go into learned and what they add into the card.
 		/// </summary>
 		static Error Learn(PlayerState state, JObject body, JArray tree, JArray learned, JToken card)
 		{
@@ -420,7 +428,14 @@ namespace GameServer
 			var items = (JArray)state.Data["items"];
 			int soul = learn.Sum(x => (int?)x["learnCost"]["soul"] ?? 0);
 			var needItems = learn.SelectMany(x => (JArray)x["learnCost"]["items"] ?? new JArray()).GroupBy(i => (int)i["iId"]).ToDictionary(g => g.Key, g => g.Sum(i => (int)i["num"]));
-			if ((int?)body["useCrystalFlag"] == 1)
+			var open = state.Data["party"]["allSkillOpen"];
+			var openItem = items.FirstOrDefault(i => (int)i["iId"] == (int)open["itemId"]);
+			if ((int?)body["useAllSkillOpenItem"] == 1)
+			{
+				if (openItem == null || (int)openItem["num"] < 1 || !open["cIds"].Any(c => (int)c == (int)card["cId"])) return Error.ERR_CONNECT_FAILED;
+				openItem["num"] = (int)openItem["num"] - 1;
+			}
+			else if ((int?)body["useCrystalFlag"] == 1)
 			{
 				int crystal = learn.Sum(x => (int?)x["learnCost"]["crystalNum"] ?? 0);
 				if ((int)status["crystal"] < crystal) return Error.ERR_CRYSTAL_NOT_ENOUGH;

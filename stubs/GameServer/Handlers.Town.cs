@@ -16,6 +16,10 @@ namespace GameServer
 		const string DateFormat = "yyyy-MM-dd HH:mm:ss";
 		/// <summary>How long a party explores.</summary>
 		const int ExploreSeconds = 3600;
+		/// <summary>Seconds of work a build time ticket takes off.</summary>
+		const int TicketSeconds = 300;
+		/// <summary>The item that calls an exploring party back (the explore skip menu's guild ticket).</summary>
+		const int GuildTicketId = 20300010;
 
 		static void RegisterTown(Server server, PlayerState state)
 		{
@@ -91,6 +95,44 @@ namespace GameServer
 				return true;
 			}));
 
+			// a ticket of the player's takes time off a running work
+			server.Handle(TownManager.URL_SHORTEN, request => ChangeBuilding(state, request, (built, send) =>
+			{
+				var ticket = ((JArray)state.Data["items"]).FirstOrDefault(i => (int)i["iId"] == TownManager.BUILD_TIME_SHORTEN_TICKET_ID);
+				if (send.useTicket != 1 || !IsWorking(built) || ticket == null || (int)ticket["num"] < 1) return false;
+				ticket["num"] = (int)ticket["num"] - 1;
+				built["endDate"] = DateTime.ParseExact((string)built["endDate"], DateFormat, CultureInfo.InvariantCulture).AddSeconds(-TicketSeconds).ToString(DateFormat, CultureInfo.InvariantCulture);
+				return true;
+			}));
+
+			// finished top-level city buildings combine: the base and its materials leave, and the building the base's
+			// master unites into stands at the base's place
+			server.Handle(BuildingComposeModel.path, request =>
+			{
+				var send = request.Param<BuildingComposeModel.RequestBuildingCompose>();
+				var reply = new BuildingComposeModel();
+				var town = (JObject)state.Data["town"];
+				var used = send.materialIds.Prepend(send.baseId).Distinct().Select(id => BuiltBuilding(state, id)).ToList();
+				var master = BuildingMaster(state, send.buildingId);
+				if ((int)town["isOpenUnion"] != 1 || master?["unionBId"] == null || (int?)used[0]?["bId"] != send.buildingId || used.Count < 2 || used.Any(b => b == null || !IsComposable(state, b)))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
+				int ubId = (int)town["nextUbId"];
+				town["nextUbId"] = ubId + 1;
+				var union = new JObject { ["ubId"] = ubId, ["bId"] = master["unionBId"], ["bLevel"] = 1, ["posX"] = used[0]["posX"], ["posY"] = used[0]["posY"], ["direction"] = (int?)used[0]["direction"] ?? 0 };
+				used.ForEach(b => b.Remove());
+				((JArray)town["userCityBuildingArr"]).Add(union);
+				reply.result = new BuildingComposeModel.Param
+				{
+					materialIds = used.Select(b => (int)b["ubId"]).ToList(),
+					addUserCityBuilding = new List<TownModel.BuiltBuildingInfo> { union.ToObject<TownModel.BuiltBuildingInfo>() },
+					userStatus = state.Data["status"].ToObject<UserStatusModel.Param>()
+				};
+				return reply;
+			});
+
 			server.Handle(BuildingCompleteModel.RequestCompleteBuilding.path, request =>
 			{
 				var send = request.Param<BuildingCompleteModel.RequestCompleteBuilding>();
@@ -142,7 +184,7 @@ namespace GameServer
 				return reply;
 			});
 
-			// the party comes back: at its time, or earlier for a crystal a started minute
+			// the party comes back: at its time, or earlier for a crystal a started minute or for a guild ticket
 			server.Handle(TownManager.URL_EXPLORE_FINISH, request =>
 			{
 				var send = request.Param<TownManager.ExploreSendParam>();
@@ -155,12 +197,19 @@ namespace GameServer
 					return reply;
 				}
 				double remain = (DateTime.ParseExact((string)explore["endDate"], DateFormat, CultureInfo.InvariantCulture) - DateTime.UtcNow).TotalSeconds;
-				int crystal = remain > 0 ? (int)Math.Ceiling(remain / SecondsPerCrystal) : 0;
+				int crystal = remain > 0 && send.useGuildTicket != 1 ? (int)Math.Ceiling(remain / SecondsPerCrystal) : 0;
+				var ticket = ((JArray)state.Data["items"]).FirstOrDefault(i => (int)i["iId"] == GuildTicketId);
+				if (send.useGuildTicket == 1 && (ticket == null || (int)ticket["num"] < 1))
+				{
+					reply.Error = Error.ERR_CONNECT_FAILED;
+					return reply;
+				}
 				if (send.useCrystal < crystal || (int)status["crystal"] < crystal)
 				{
 					reply.Error = Error.ERR_CRYSTAL_NOT_ENOUGH;
 					return reply;
 				}
+				if (send.useGuildTicket == 1) ticket["num"] = (int)ticket["num"] - 1;
 				status["crystal"] = (int)status["crystal"] - crystal;
 				state.Data.Remove("exploring");
 				return reply;
@@ -210,6 +259,13 @@ namespace GameServer
 			return !string.IsNullOrEmpty((string)built["endDate"]);
 		}
 
+		/// <summary>A finished city building at its master's top level.</summary>
+		static bool IsComposable(PlayerState state, JObject built)
+		{
+			var master = BuildingMaster(state, (int)built["bId"]);
+			return !IsWorking(built) && (int)master["category"] == (int)BuildingModel.Category.CITY && Level(master, (int)built["bLevel"] + 1) == null && Level(master, 2) != null;
+		}
+
 		/// <summary>Takes the level's gold when the player has it and enough carpenters are free.</summary>
 		static bool PayForWork(PlayerState state, JObject level, int carpenters)
 		{
@@ -221,9 +277,10 @@ namespace GameServer
 			return true;
 		}
 
+		/// <summary>When the level's work ends; a level with no build time stands at once.</summary>
 		static string WorkEnd(JObject level)
 		{
-			return DateTime.Now.AddSeconds((int)level["buildTime"]).ToString(DateFormat, CultureInfo.InvariantCulture);
+			return (int)level["buildTime"] == 0 ? string.Empty : DateTime.Now.AddSeconds((int)level["buildTime"]).ToString(DateFormat, CultureInfo.InvariantCulture);
 		}
 	}
 }
