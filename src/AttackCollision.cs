@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A hit box opened by an attack: it carries the attacker's attack and one hit of the attack
-/// table, stays for its life time, and every frame hands itself to each character whose weak
-/// point it reaches (once per character) through Character.BeHurt, which applies the hit.
+/// table, stays for its life time, and each fixed step (the engine's physics, which stop with time) hands itself to
+/// each character whose weak point it reaches (once per character) through Character.BeHurt, which applies the hit.
 /// </summary>
 public class AttackCollision : MonoBehaviour
 {
@@ -270,7 +270,7 @@ public class AttackCollision : MonoBehaviour
 		return (closest - position).sqrMagnitude <= radius * radius;
 	}
 
-	private void Update()
+	private void FixedUpdate()
 	{
 		if (Attacker == null || hit == null)
 		{

@@ -69,9 +69,13 @@ namespace UnityEngine
 				var result = CallLifecycle(mb, "Start");
 				if (result is IEnumerator routine && Ready(mb)) mb.StartCoroutine(routine);
 			}
-			foreach (var mb in s_Behaviours.ToArray())
-				if (mb.m_Started && Ready(mb)) CallLifecycle(mb, "FixedUpdate");
-			RunTriggers();
+			// while time stands still the engine runs no fixed step and no physics
+			if (Time.timeScale > 0f)
+			{
+				foreach (var mb in s_Behaviours.ToArray())
+					if (mb.m_Started && Ready(mb)) CallLifecycle(mb, "FixedUpdate");
+				RunTriggers();
+			}
 			foreach (var mb in s_Behaviours.ToArray())
 				if (mb.m_Started && Ready(mb)) CallLifecycle(mb, "Update");
 			RunInvokes();
