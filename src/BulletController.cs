@@ -66,6 +66,11 @@ public class BulletController : MonoBehaviour
 	/// </summary>
 	protected int hitCount;
 
+	/// <summary>
+	/// The characters hurt so far: a bullet hurts each once.
+	/// </summary>
+	readonly List<Character> hitCharacters = new List<Character>();
+
 	bool isBursted;
 	int skillId;
 
@@ -322,11 +327,12 @@ public class BulletController : MonoBehaviour
 		{
 			return;
 		}
-		Character target = FindCharacter(colliHitOther);
-		if (target == null || target.IsDead() || !IsApplyTarget(target))
+		Character target = colliHitOther.GetComponent<Character>();
+		if (target == null || target.IsDead() || !IsApplyTarget(target) || hitCharacters.Contains(target))
 		{
 			return;
 		}
+		hitCharacters.Add(target);
 		hitCount++;
 		ApplyCollision(colliHitOther);
 	}
@@ -348,7 +354,7 @@ public class BulletController : MonoBehaviour
 		{
 			return;
 		}
-		Character target = FindCharacter(colliHitOther);
+		Character target = colliHitOther.GetComponent<Character>();
 		if (target == null || target.IsDead())
 		{
 			return;
@@ -473,16 +479,6 @@ public class BulletController : MonoBehaviour
 		return shooter == null || target.TeamID != shooter.TeamID;
 	}
 
-	static Character FindCharacter(Collider collider)
-	{
-		Character chara = collider.GetComponent<Character>();
-		if (chara == null)
-		{
-			chara = collider.GetComponentInParent<Character>();
-		}
-		return chara;
-	}
-
 	/// <summary>
 	/// Whether the collider stops or hurts the bullet: the stage does, and so does a live opponent
 	/// of the shooter that can be targeted.
@@ -498,10 +494,6 @@ public class BulletController : MonoBehaviour
 			return true;
 		}
 		StageObject target = collider.GetComponent<StageObject>();
-		if (target == null)
-		{
-			target = collider.GetComponentInParent<StageObject>();
-		}
 		if (target == null || target == shooter || target.IsDead())
 		{
 			return false;
