@@ -515,6 +515,13 @@ public partial class Character : StageObject
 		return Mathf.Max(0f, rate);
 	}
 
+	/// <summary>The attack the attack statuses leave (attack up's rate is an offset from 1: 0.3).</summary>
+	public float GetStatusAttackRate()
+	{
+		CharacterStatus up = GetStatus(Refer.Status.AtkUp);
+		return up != null ? 1f + up.GetRate() : 1f;
+	}
+
 	/// <summary>Moves along MoveDirection at MoveSpeed (as the speed statuses leave it) and turns towards TargetRotate.</summary>
 	public virtual void UpdatePosition()
 	{

@@ -107,8 +107,8 @@ public class DamageData
 
 	/// <summary>
 	/// Works out the damage of an attack against a defence.
-	/// The physical value is the attack value times the hit's rate (hit.value in percent; no hit
-	/// is 100%), raised by the attack's skill rates, by CRITICAL_RATE on a critical (rolled from
+	/// The physical value is the attack value (as the attacker's attack statuses leave it) times the hit's rate
+	/// (hit.value in percent; no hit is 100%), raised by the attack's skill rates, by CRITICAL_RATE on a critical (rolled from
 	/// the attack's critical rate) and by BACK_ATTACK_RATE from behind, less DEFENCE_RATE of the
 	/// defence value, then cut by the defence's block for the attack's weapon attribute (percent).
 	/// A hit that does damage does at least 1. Slip damage (poison, burning ...) is the attack
@@ -158,7 +158,8 @@ public class DamageData
 
 		float rate = hit != null ? hit.value * 0.01f : 1f;
 		float upRate = 1f + attack.SkillDamageUpRate + attack.SoulBoostDamageUpRate + attack.RejectBurstDamageUpRate + attack.ActionUpRateToTheEnd;
-		float damage = attack.AttackValue * rate * upRate;
+		Character attackerChara = attacker as Character;
+		float damage = attack.AttackValue * (attackerChara != null ? attackerChara.GetStatusAttackRate() : 1f) * rate * upRate;
 
 		IsCritical = attack.CriticalRate > 0f && Random.value < attack.CriticalRate;
 		if (IsCritical)
