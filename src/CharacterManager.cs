@@ -40,7 +40,7 @@ public class CharacterManager : Singleton<CharacterManager>
 		{
 			if (friendRoot == null)
 			{
-				friendRoot = new GameObject("FriendRoot");
+				friendRoot = CreateRoot("FriendRoot");
 			}
 			return friendRoot;
 		}
@@ -52,10 +52,21 @@ public class CharacterManager : Singleton<CharacterManager>
 		{
 			if (enemyRoot == null)
 			{
-				enemyRoot = new GameObject("EnemyRoot");
+				enemyRoot = CreateRoot("EnemyRoot");
 			}
 			return enemyRoot;
 		}
+	}
+
+	/// <summary>A parent of characters made in the current scene (under its root), so that it goes with the scene, as the engine's scene objects do.</summary>
+	private static GameObject CreateRoot(string name)
+	{
+		GameObject root = new GameObject(name);
+		if (Singleton<SceneManager>.IsValid())
+		{
+			root.transform.parent = Singleton<SceneManager>.I.SceneRoot;
+		}
+		return root;
 	}
 
 	public void AddCharacter(Character chara)

@@ -20,6 +20,12 @@ public class SceneManager : Singleton<SceneManager>
 	private GameObject m_SceneRoot;
 	private Scene m_NextScene = Scene.None;
 
+	/// <summary>The current scene's root object: what is made under it goes with the scene.</summary>
+	public Transform SceneRoot
+	{
+		get { return m_SceneRoot != null ? m_SceneRoot.transform : null; }
+	}
+
 	/// <summary>The scene before the current one; None until the first change.</summary>
 	public static Scene OldScene
 	{
