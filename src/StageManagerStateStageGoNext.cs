@@ -137,6 +137,7 @@ public class StageManagerStateStageGoNext : StageManagerStateBase
 				// The current quest is set before the UI shows, so the lost-boost and restrict
 				// paths read this quest.
 				Singleton<GlobalDataManager>.I.m_CurrentQuest = nextItem;
+				UpdateCurrentLocation();
 
 				UI_AreaGoNext uiAreaGoNext = m_goNextGO.GetComponent<UI_AreaGoNext>();
 
@@ -157,7 +158,6 @@ public class StageManagerStateStageGoNext : StageManagerStateBase
 						GoNextQuest(nextItem);
 					});
 				});
-				UpdateCurrentLocation();
 			});
 		}
 	}
