@@ -242,9 +242,10 @@ namespace GameServer
 				result.userCards.Add(new QuestCompleteModel.UserCard { ucId = (string)card["ucId"], cId = (int)card["cId"], exp = (int)card["exp"], level = (int)card["level"] });
 			}
 
-			// the area's quest shows as cleared (a complete clear stays complete), and the quests its clear makes appear show; a co-op quest is in no area
+			// the area's quest shows as cleared (a complete clear stays complete), the quests its clear makes appear show and the locations it opens (openedBy) open; a co-op quest is in no area
 			var listed = AllQuests(state).FirstOrDefault(q => (int)q["questId"] == questId);
 			if (listed != null) listed["questStatus"] = Math.Max((int)listed["questStatus"], (int)QuestModel.Param.Status.ClearedHalfway);
+			foreach (var location in AllLocations(state).Where(l => (int?)l["openedBy"] == questId)) location["isLock"] = false;
 			if (quest["gradeBorders"] != null)
 			{
 				result.retRewards.towerAttackRewards = GradeTower(quest, send, destroyed, rewards, listed);

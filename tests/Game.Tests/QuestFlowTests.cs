@@ -18,10 +18,10 @@ namespace Game.Tests
 
 		protected static Player Me { get { return Singleton<CharacterManager>.I.myChara as Player; } }
 
-		/// <summary>The ogre's quest picked on the area map with the helper its list offers first; the clear condition is closed.</summary>
-		protected void StartOgreQuestFromArea()
+		/// <summary>The ogre's quest picked on the area map with the helper its list offers first (or alone); the clear condition is closed.</summary>
+		protected void StartOgreQuestFromArea(bool alone = false)
 		{
-			Do(StartFromArea(1));
+			Do(StartFromArea(1, alone));
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
 		}
 
@@ -314,7 +314,8 @@ namespace Game.Tests
 			for (int i = 0; i < 6; i++)
 				Do("click UI_GachaCharaCrystal0/Buttons/Eleven/Gacha Eleven Button", "wait 30", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 60", "click Button Back", "wait 10");
 			Do("click Button (btn_bottom_quest)", "wait 120");
-			StartOgreQuestFromArea();
+			// alone: the helper's whole chain of attacks fells the ogre before a party grown by the draws has fallen
+			StartOgreQuestFromArea(true);
 			FallBesideTheOgre();
 
 			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 10", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
