@@ -550,9 +550,16 @@ public class TownManager : Singleton<TownManager>
 		StartCoroutine(RequestTownChange(URL_MOVE, CreateSendParam(building.Info), null));
 	}
 
+	/// <summary>
+	/// Takes the building away; the gold of its level, which its destroy button shows, is spent.
+	/// </summary>
 	public void RequestServerDestroyBuilding(Building building)
 	{
-		StartCoroutine(RequestTownChange(URL_DESTROY, CreateSendParam(building.Info), null));
+		BuildingModel.BuildingInfo level = building.GetBuildingInfo();
+		StartCoroutine(RequestTownChange(URL_DESTROY, CreateSendParam(building.Info), () =>
+		{
+			Singleton<GlobalDataManager>.I.m_Player.status.gold -= level.money;
+		}));
 	}
 
 	/// <summary>

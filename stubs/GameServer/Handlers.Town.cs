@@ -75,9 +75,13 @@ namespace GameServer
 				return true;
 			}));
 
+			// a decoration is taken away for its level's gold, as its destroy button shows
 			server.Handle(TownManager.URL_DESTROY, request => ChangeBuilding(state, request, (built, send) =>
 			{
-				if (IsWorking(built)) return false;
+				var status = (JObject)state.Data["status"];
+				int money = (int)Level(BuildingMaster(state, (int)built["bId"]), (int)built["bLevel"])["money"];
+				if (IsWorking(built) || (int)status["money"] < money) return false;
+				status["money"] = (int)status["money"] - money;
 				built.Remove();
 				return true;
 			}));
