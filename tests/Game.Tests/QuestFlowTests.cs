@@ -140,7 +140,8 @@ namespace Game.Tests
 		public void WhenTheOgreHasFelledThePartyAContinueRevivesTheLastMemberForCrystals()
 		{
 			SignInToArea();
-			StartOgreQuestFromArea();
+			// alone: the helper's whole chain of attacks can fell the ogre before the party has fallen
+			StartOgreQuestFromArea(true);
 			int crystal = Singleton<GlobalDataManager>.I.m_Player.status.crystal;
 
 			FallBesideTheOgre();
