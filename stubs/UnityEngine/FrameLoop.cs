@@ -40,7 +40,7 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Step();
 		}
 
-		/// <summary>Destroys every object and clears the clock, so that a test can start the game afresh.</summary>
+		/// <summary>Destroys every object and clears the clock and the random numbers, so that a test can start the game afresh.</summary>
 		public static void Reset()
 		{
 			// by index, so that an object made by an OnDestroy on the way (a manager asked for after its own went) goes too
@@ -56,6 +56,7 @@ namespace UnityEngine
 			s_Touching.Clear();
 			Resources.ClearCache();
 			Time.Reset();
+			Random.InitState(0);
 		}
 
 		static void Step()
