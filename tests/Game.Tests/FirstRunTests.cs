@@ -7,12 +7,6 @@ namespace Game.Tests
 	{
 		public FirstRunTests(ServerFixture fixture) : base(fixture) { }
 
-		string DialogText()
-		{
-			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
-			return label == null ? null : label.text;
-		}
-
 		void EnterName(string name)
 		{
 			Do("type Input Name " + name, "click Sprite BG/Button OK", "wait 5");

@@ -11,14 +11,6 @@ namespace Game.Tests
 
 		protected GachaTest(ServerFixture fixture) : base(fixture) { Server = fixture.Server; }
 
-		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
-
-		protected string DialogText()
-		{
-			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
-			return label == null ? null : label.text;
-		}
-
 		protected UI_Gacha Gacha { get { return Find<UI_Gacha>("UI_Gacha(Clone)"); } }
 
 		protected void OpenGacha()

@@ -28,6 +28,16 @@ namespace Game.Tests
 			Game = new Commands(Output);
 		}
 
+		/// <summary>The player the client holds.</summary>
+		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
+
+		/// <summary>The common dialog's text, or null when none shows.</summary>
+		protected static string DialogText()
+		{
+			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
+			return label == null ? null : label.text;
+		}
+
 		const string Title = "click Button (btn_start)", CloseStamp = "click UI_LoginStamp(Clone)/Button Close", CloseDialog = "click UI_Dialog(Clone)/Anchor/Button OK";
 		/// <summary>The OK of the present that a new player's name earned, which the area shows after the day's bonus.</summary>
 		protected const string ClosePresent = "click UI_TutorialPresentDialog(Clone)/Anchor/Button OK";

@@ -16,12 +16,6 @@ namespace Game.Tests
 			Singleton<OutGameManager>.I.Menu.OpenBottomMenu();
 		}
 
-		string DialogText()
-		{
-			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
-			return label == null ? null : label.text;
-		}
-
 		[Fact]
 		public void ASerialCodeFromTheListIsSentAndTheListCloses()
 		{

@@ -61,8 +61,6 @@ namespace Game.Tests
 			NetworkManager.APP_HOST = seed.Server.Url;
 		}
 
-		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
-
 		protected void OpenInn()
 		{
 			SignInToArea();
@@ -74,12 +72,6 @@ namespace Game.Tests
 		{
 			OpenInn();
 			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
-		}
-
-		protected string DialogText()
-		{
-			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
-			return label == null ? null : label.text;
 		}
 
 		protected void AnswerDialog(string button)

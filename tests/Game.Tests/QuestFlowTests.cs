@@ -10,12 +10,6 @@ namespace Game.Tests
 	{
 		protected BattleFlowTest(ServerFixture fixture) : base(fixture) { }
 
-		protected static string DialogText()
-		{
-			var label = Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body");
-			return label == null ? null : label.text;
-		}
-
 		protected static Player Me { get { return Singleton<CharacterManager>.I.myChara as Player; } }
 
 		/// <summary>The ogre's quest picked on the area map with the helper its list offers first (or alone); the clear condition is closed.</summary>

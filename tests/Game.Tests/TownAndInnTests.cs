@@ -15,8 +15,6 @@ namespace Game.Tests
 
 		protected TownButtonTest(ServerFixture fixture) : base(fixture) { m_Server = fixture.Server; }
 
-		protected static PlayerModel.Param Player { get { return Singleton<GlobalDataManager>.I.m_Player; } }
-
 		protected void OpenTown()
 		{
 			SignInToArea();
