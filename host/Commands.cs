@@ -42,7 +42,7 @@ namespace Host
 				{
 					var go = parts.Length > 1 ? Find(line.Trim().Substring(6).Trim()) : null;
 					if (go == null) { m_Out.WriteLine("no active object " + (parts.Length > 1 ? line.Trim().Substring(6).Trim() : "")); break; }
-					UICamera.Click(go);
+					if (!UICamera.Click(go)) m_Out.WriteLine("the tap reached nothing: " + go.name + " has no enabled collider");
 					FrameLoop.Run(1);
 					break;
 				}

@@ -267,9 +267,13 @@ public class Building : StageObject
 		}
 		ModelObject = asset != null && asset.asset != null ? Instantiate(asset.asset) as GameObject : new GameObject(modelId);
 		ModelObject.transform.SetParent(transform, false);
-		if (ModelObject.GetComponent<BoxCollider>() == null)
+		// the model's box places the completion banner (CompleteLogo); the building's own takes the taps
+		foreach (GameObject obj in new[] { ModelObject, gameObject })
 		{
-			ModelObject.AddComponent<BoxCollider>();
+			if (obj.GetComponent<BoxCollider>() == null)
+			{
+				obj.AddComponent<BoxCollider>();
+			}
 		}
 		RotateModelObject();
 	}

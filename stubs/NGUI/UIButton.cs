@@ -177,17 +177,21 @@ public partial class UICamera : MonoBehaviour
 		go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>A tap on an object: press, release and click, as the kit raises them for a touch that does not move.</summary>
-	public static void Click(GameObject go)
+	/// <summary>
+	/// A tap on an object: press, release and click, as the kit raises them for a touch that does not move.
+	/// Like the kit's ray, it reaches only an active object whose collider is enabled; it says whether it did.
+	/// </summary>
+	public static bool Click(GameObject go)
 	{
-		if (go == null) return;
-		var col = go.GetComponent<Collider>();
+		var col = go == null || !go.activeInHierarchy ? null : go.GetComponent<Collider>();
+		if (col == null || !col.enabled) return false;
 		lastHit = new RaycastHit { collider = col, point = go.transform.position, normal = Vector3.back };
 		hoveredObject = go;
 		Notify(go, "OnPress", true);
 		Notify(go, "OnPress", false);
 		Notify(go, "OnClick", null);
 		selectedObject = go;
+		return true;
 	}
 }
 

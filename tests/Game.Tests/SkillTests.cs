@@ -161,6 +161,7 @@ namespace Game.Tests
 			foreach (int button in new[] { 1, 2, 3 })
 			{
 				Do("click UI_SkillButton0" + button, "click UI_SkillButton0" + button);
+				Assert.Contains("the tap reached nothing: UI_SkillButton0" + button, Output.ToString());
 				played.Add(Me.GetCurrentSkillId());
 				Do("wait 30");
 			}
