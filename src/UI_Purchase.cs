@@ -123,6 +123,9 @@ public class UI_Purchase : MonoBehaviour {
         Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
         RequestUserPurchaseItemList( () => {
             ShowNews ();
+            // a refresh (after a refused purchase) lists each product once: the rows before it go
+            foreach ( var old in itemList ) Destroy( old.gameObject );
+            itemList.Clear ();
             var index = 0;
             // Only PRODUCT entries are kept, so the BONUS branch below is never reached from this
             // filter.

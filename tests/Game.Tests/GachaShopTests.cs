@@ -231,6 +231,10 @@ namespace Game.Tests
 
 			Assert.Equal(Singleton<MessageManager>.I.GetErrorMessage(App.Network.Error.ERR_GOLD_OUT_OF_PURCHASE_LIMIT), DialogText());
 			Assert.Empty(Billing.Requested);
+
+			// the list that the refusal refreshes holds each of the three products once
+			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 10");
+			Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<UI_PurchaseListItem>().Length);
 		}
 
 		[Fact]
