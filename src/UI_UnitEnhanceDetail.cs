@@ -68,7 +68,7 @@ public class UI_UnitEnhanceDetail : MonoBehaviour
 		var skills = new List<SkillTreeListModel.Skill>();
 		foreach (var skill in parent.m_Skills)
 		{
-			if (skill != null && skill.learnStatus != 2)
+			if (skill != null && skill.learnStatus == 1)
 			{
 				skills.Add(skill);
 				skillNos.Add(skill.no);

@@ -1224,11 +1224,10 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 
 					Singleton<OutGameManager>.I.RequestCardUpdateFavorite(()=>
 					{
-						// useCrystalFlag is always 0 here, so bulk open never spends crystals.
 						SkillTreeLearnSkillsSendParam paramData = new SkillTreeLearnSkillsSendParam();
 						paramData.nos = skillNos.ToArray();
 						paramData.ucId = m_Unit.ucId;
-						paramData.useCrystalFlag = 0;
+						paramData.useCrystalFlag = (type == UI_UnitEnhanceDetail.ResultType.Crystal) ? 1 : 0;
 						paramData.nowCrystal = Singleton<GlobalDataManager>.I.m_Player.status.crystal;
 						// The card is saved before the request so that
 						// ShouldOpenRarityAndCostUpDialog can compare it with the card returned

@@ -236,13 +236,15 @@ namespace Game.Tests
 			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
 			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30", "click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
 			Do("click Button Back", "wait 10", "click UI_UnitMenu(Clone)/Button ClassUp", "wait 90", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
-			int soul = Player.status.soul;
+			int soul = Player.status.soul, crystal = Player.status.crystal;
 
-			Do("click Button FullOpen", "wait 10", "click Button Crystal");
+			Do("click Button FullOpen", "wait 10", "click Button Crystal", "wait 30");
+			Assert.Equal("Learn HP Up, Star Up?", DialogText());
 			AnswerDialog("Button Yes");
 			Do("wait 60");
 			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SOULBOARD_RARITY_AND_COST_UP), DialogText());
-			Assert.Equal(soul - 600, Player.status.soul);
+			Assert.Equal(soul, Player.status.soul);
+			Assert.Equal(crystal - 40, Player.status.crystal);
 			Assert.Equal(4, Player.CurrentDeck.HandLeaderUnit.Card.rarity);
 			Assert.Equal("frm_soul_learnable", Find<UISprite>("SkillItem2/m_SpriteFrame").spriteName);
 		}
