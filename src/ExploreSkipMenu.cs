@@ -271,6 +271,8 @@ public class ExploreSkipMenu : MonoBehaviour
 	private void SetupCallMonsterButtonKr(Action<bool> onCompleteCallMonsterKr = null)
 	{
 		completeCallMonsterKr = onCompleteCallMonsterKr;
+		if (callMonsterKrButton != null)
+			Destroy(callMonsterKrButton.gameObject);
 		var orginActionButtonPosition = actionButton.transform.localPosition;
 		var miniumScale = new Vector3(0.7f, 0.7f, 0.7f);
 		// 設置・・はリソースを生成して行う

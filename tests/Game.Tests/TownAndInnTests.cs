@@ -145,7 +145,7 @@ namespace Game.Tests
 		public TownExploreTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void TheDepartureIsTappedAwayItsBalloonSelectsTheCastleAndAGuildTicketCallsThePartyBack()
+		public void TheDepartureIsTappedAwayItsBalloonSelectsTheCastleAGuildTicketCallsThePartyBackAndTheNextSkipMenuHoldsOneCallButton()
 		{
 			OpenTown();
 			Do("click Building1", "wait 30", "click 11.ExploreButton", "wait 10", "click BtnYes", "wait 30");
@@ -160,6 +160,9 @@ namespace Game.Tests
 			Assert.False(Singleton<TownManager>.I.IsExploring());
 			Assert.Equal(crystal, Player.status.crystal);
 			Assert.Equal(0, Player.stockItems.Single(i => i.iId == 20300010).num);
+
+			Do("click Building1", "wait 30", "click 11.ExploreButton", "wait 10", "click BtnYes", "wait 30", "click ExploreCutSceneDeparture(Clone)/Button (BG)", "wait 5", "click Building1", "wait 30", "click 11.ExploreButton", "wait 30");
+			Assert.False(Assert.Single(Commands.Find("ExploreSkipMenu/Dialog").GetComponentsInChildren<UIButton>(), b => b.name == "Button CallMonster").isEnabled);
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 	}
