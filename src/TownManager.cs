@@ -347,6 +347,10 @@ public class TownManager : Singleton<TownManager>
 		{
 			return;
 		}
+		if (m_TargetBuilding != null && m_TargetBuilding != building)
+		{
+			m_TargetBuilding.OnUnselect();
+		}
 		m_TargetBuilding = building;
 		building.OnSelect();
 		MainCamera.LookAt(building.transform);

@@ -44,7 +44,7 @@ namespace Game.Tests
 		public TownMoveAndInfoTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void ADragMovesTheHouseInMoveAndItsNewPlaceIsKept()
+		public void ADragMovesTheHouseInMoveAndItsNewPlaceIsSentOnLeavingOrOnTappingAnotherBuilding()
 		{
 			OpenTown();
 			Do("click Building3", "wait 30", "click 04.MoveButton", "wait 10");
@@ -55,6 +55,9 @@ namespace Game.Tests
 			Do("click Button (btn_bottom_quest)", "wait 120", "click Button (btn_bottom_simcity)", "wait 120");
 			Assert.Equal(Mathf.Round(x), Find<Building>("Building3").transform.localPosition.x);
 			Assert.Contains("\"posX\":" + Mathf.RoundToInt(x), m_Server.State("town"));
+
+			Do("click Building3", "wait 30", "click 04.MoveButton", "wait 10", "gesture DragStart 400 300", "gesture Drag 500 300", "wait 5", "gesture DragEnd 500 300", "click Building2", "wait 30");
+			Assert.Contains("\"posX\":" + Mathf.RoundToInt(Find<Building>("Building3").transform.localPosition.x), m_Server.State("town"));
 		}
 
 		[Fact]
