@@ -585,9 +585,9 @@ public class TownManager : Singleton<TownManager>
 	{
 		BuildingSendParam param = CreateSendParam(building.Info);
 		param.useTicket = 1;
-		building.IsUsedShortenTicket = true;
 		StartCoroutine(RequestTownChange(URL_SHORTEN, param, () =>
 		{
+			building.IsUsedShortenTicket = true;
 			Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(i => i.iId == BUILD_TIME_SHORTEN_TICKET_ID).num--;
 		}));
 	}

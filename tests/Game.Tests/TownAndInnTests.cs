@@ -78,7 +78,7 @@ namespace Game.Tests
 		public TownCancelAndTicketTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void ACancelledWorkGivesItsGoldBackAndATicketShortensAnother()
+		public void ACancelledWorkGivesItsGoldBackATicketShortensAnotherAndARefusedTicketIsOfferedAgain()
 		{
 			OpenTown();
 			int gold = Player.status.gold;
@@ -94,6 +94,11 @@ namespace Game.Tests
 			Do("click UI_BuildTimeShortenTicketDialog/BtnYes", "wait 30");
 			Assert.True(house.GetConstructionRemainingTime().TotalSeconds <= 300);
 			Assert.Equal(0, Player.stockItems.Single(i => i.iId == TownManager.BUILD_TIME_SHORTEN_TICKET_ID).num);
+
+			Buy(0);
+			Do("click Building7", "wait 30", "click 25.BuildTimeTicketButton", "wait 10", "click UI_BuildTimeShortenTicketDialog/BtnYes", "wait 30", "click UI_Dialog(Clone)/Anchor/Button OK");
+			Do("click Building7", "wait 30", "click 25.BuildTimeTicketButton", "wait 10");
+			Assert.Equal("0", Find<UILabel>("UI_BuildTimeShortenTicketDialog/Label TicketNum").text);
 		}
 	}
 
