@@ -347,6 +347,10 @@ public class TownManager : Singleton<TownManager>
 		{
 			return;
 		}
+		if (m_TargetBuilding != null && m_TargetBuilding != building)
+		{
+			m_TargetBuilding.OnUnselect();
+		}
 		m_TargetBuilding = building;
 		building.OnSelect();
 		MainCamera.LookAt(building.transform);
@@ -581,9 +585,9 @@ public class TownManager : Singleton<TownManager>
 	{
 		BuildingSendParam param = CreateSendParam(building.Info);
 		param.useTicket = 1;
-		building.IsUsedShortenTicket = true;
 		StartCoroutine(RequestTownChange(URL_SHORTEN, param, () =>
 		{
+			building.IsUsedShortenTicket = true;
 			Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(i => i.iId == BUILD_TIME_SHORTEN_TICKET_ID).num--;
 		}));
 	}

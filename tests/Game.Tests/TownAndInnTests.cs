@@ -44,7 +44,7 @@ namespace Game.Tests
 		public TownMoveAndInfoTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void ADragMovesTheHouseInMoveAndItsNewPlaceIsKept()
+		public void ADragMovesTheHouseInMoveAndItsNewPlaceIsSentOnLeavingOrOnTappingAnotherBuilding()
 		{
 			OpenTown();
 			Do("click Building3", "wait 30", "click 04.MoveButton", "wait 10");
@@ -55,6 +55,9 @@ namespace Game.Tests
 			Do("click Button (btn_bottom_quest)", "wait 120", "click Button (btn_bottom_simcity)", "wait 120");
 			Assert.Equal(Mathf.Round(x), Find<Building>("Building3").transform.localPosition.x);
 			Assert.Contains("\"posX\":" + Mathf.RoundToInt(x), m_Server.State("town"));
+
+			Do("click Building3", "wait 30", "click 04.MoveButton", "wait 10", "gesture DragStart 400 300", "gesture Drag 500 300", "wait 5", "gesture DragEnd 500 300", "click Building2", "wait 30");
+			Assert.Contains("\"posX\":" + Mathf.RoundToInt(Find<Building>("Building3").transform.localPosition.x), m_Server.State("town"));
 		}
 
 		[Fact]
@@ -75,7 +78,7 @@ namespace Game.Tests
 		public TownCancelAndTicketTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void ACancelledWorkGivesItsGoldBackAndATicketShortensAnother()
+		public void ACancelledWorkGivesItsGoldBackATicketShortensAnotherAndARefusedTicketIsOfferedAgain()
 		{
 			OpenTown();
 			int gold = Player.status.gold;
@@ -91,6 +94,11 @@ namespace Game.Tests
 			Do("click UI_BuildTimeShortenTicketDialog/BtnYes", "wait 30");
 			Assert.True(house.GetConstructionRemainingTime().TotalSeconds <= 300);
 			Assert.Equal(0, Player.stockItems.Single(i => i.iId == TownManager.BUILD_TIME_SHORTEN_TICKET_ID).num);
+
+			Buy(0);
+			Do("click Building7", "wait 30", "click 25.BuildTimeTicketButton", "wait 10", "click UI_BuildTimeShortenTicketDialog/BtnYes", "wait 30", "click UI_Dialog(Clone)/Anchor/Button OK");
+			Do("click Building7", "wait 30", "click 25.BuildTimeTicketButton", "wait 10");
+			Assert.Equal("0", Find<UILabel>("UI_BuildTimeShortenTicketDialog/Label TicketNum").text);
 		}
 	}
 
@@ -145,7 +153,7 @@ namespace Game.Tests
 		public TownExploreTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void TheDepartureIsTappedAwayItsBalloonSelectsTheCastleAndAGuildTicketCallsThePartyBack()
+		public void TheDepartureIsTappedAwayItsBalloonSelectsTheCastleAGuildTicketCallsThePartyBackAndTheNextSkipMenuHoldsOneCallButton()
 		{
 			OpenTown();
 			Do("click Building1", "wait 30", "click 11.ExploreButton", "wait 10", "click BtnYes", "wait 30");
@@ -160,6 +168,9 @@ namespace Game.Tests
 			Assert.False(Singleton<TownManager>.I.IsExploring());
 			Assert.Equal(crystal, Player.status.crystal);
 			Assert.Equal(0, Player.stockItems.Single(i => i.iId == 20300010).num);
+
+			Do("click Building1", "wait 30", "click 11.ExploreButton", "wait 10", "click BtnYes", "wait 30", "click ExploreCutSceneDeparture(Clone)/Button (BG)", "wait 5", "click Building1", "wait 30", "click 11.ExploreButton", "wait 30");
+			Assert.False(Assert.Single(Commands.Find("ExploreSkipMenu/Dialog").GetComponentsInChildren<UIButton>(), b => b.name == "Button CallMonster").isEnabled);
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 	}
@@ -236,13 +247,15 @@ namespace Game.Tests
 			Do("click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
 			Do("click Button LimitBreak", "wait 5", "click Button OK", "wait 30", "click Button LimitBreak", "wait 5", "click Button OK", "wait 30");
 			Do("click Button Back", "wait 10", "click UI_UnitMenu(Clone)/Button ClassUp", "wait 90", "click UI_UnitMenu(Clone)/Button Enhance", "wait 30");
-			int soul = Player.status.soul;
+			int soul = Player.status.soul, crystal = Player.status.crystal;
 
-			Do("click Button FullOpen", "wait 10", "click Button Crystal");
+			Do("click Button FullOpen", "wait 10", "click Button Crystal", "wait 30");
+			Assert.Equal("Learn HP Up, Star Up?", DialogText());
 			AnswerDialog("Button Yes");
 			Do("wait 60");
 			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SOULBOARD_RARITY_AND_COST_UP), DialogText());
-			Assert.Equal(soul - 600, Player.status.soul);
+			Assert.Equal(soul, Player.status.soul);
+			Assert.Equal(crystal - 40, Player.status.crystal);
 			Assert.Equal(4, Player.CurrentDeck.HandLeaderUnit.Card.rarity);
 			Assert.Equal("frm_soul_learnable", Find<UISprite>("SkillItem2/m_SpriteFrame").spriteName);
 		}
