@@ -68,7 +68,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheAreaMenusCommunitySearchesTheMessageListAndCloses()
+		public void TheAreaMenusCommunitySearchesTheMessageListSaysWhenNoneIsFoundAndCloses()
 		{
 			SignInToArea();
 			Do("click Button AreaMenu", "wait 30", "click Button Community", "wait 30");
@@ -76,9 +76,13 @@ namespace Game.Tests
 			Assert.Equal("Bob", Text("UI_FriendListItem0/Label Name"));
 
 			Do("type UI_CommunityInput(Clone)/Input bo", "click Button (btn_search_mutual_friend)", "wait 30");
-			Assert.Equal("Bob", Text("CommunitySearchFriendResult/m_ItemRoot/UI_FriendListItem0/Label Name"));
+			Assert.Equal("Bob", Text("CommunitySearchFriendResult/Items/UI_FriendListItem0/Label Name"));
 			Do("click Message/Button (btn_back)", "wait 5");
 			Assert.Null(Commands.Find("CommunitySearchFriendResult"));
+
+			Do("type UI_CommunityInput(Clone)/Input zz", "click Button (btn_search_mutual_friend)", "wait 30");
+			Assert.Equal("No player found.", Text("CommunitySearchFriendResult/Label NotFound"));
+			Do("click Message/Button (btn_back)", "wait 5");
 
 			Do("click CommunityCloseButton", "wait 5");
 			Assert.Null(Commands.Find("UI_Friend(Clone)"));
