@@ -19,6 +19,9 @@ namespace GameServer
 			JObject Friends() { return (JObject)state.Data["friends"]; }
 			Func<string, List<int>> ids = key => Friends()[key].Select(x => (int)x).ToList();
 			Func<int> me = () => (int)state.Data["user"]["id"];
+			// a signed-in player's lists change with the other's follow, unfollow and remove
+			Func<int, JObject> theirs = id => (JObject)state.SignedIn.FirstOrDefault(d => (int)d["user"]["id"] == id)?["friends"];
+			Action<JObject, string, int> drop = (friends, key, id) => { if (friends != null) friends[key] = new JArray(friends[key].Where(x => (int)x != id)); };
 
 			server.Handle(FriendTopModel.URL, request =>
 			{
@@ -58,19 +61,25 @@ namespace GameServer
 				else if (ids("follows").Contains(id)) reply.Error = Error.ERR_FRIEND_FOLLOW_ALREADY;
 				else if (ids("follows").Count >= (int)state.Data["status"]["maxFollow"]) reply.Error = Error.ERR_FRIEND_FOLLOW_MAX;
 				else if (Player(state, id) == null) reply.Error = Error.ERR_USER_CODE_NOT_FOUND;
-				else ((JArray)Friends()["follows"]).Add(id);
+				else
+				{
+					((JArray)Friends()["follows"]).Add(id);
+					((JArray)theirs(id)?["followers"])?.Add(me());
+				}
 				return reply;
 			});
 			server.Handle(FriendUnfollowModel.URL, request =>
 			{
 				int id = request.Param<FriendUnfollowSendParam>().friendUserId;
-				Friends()["follows"] = new JArray(ids("follows").Where(x => x != id));
+				drop(Friends(), "follows", id);
+				drop(theirs(id), "followers", me());
 				return new FriendUnfollowModel();
 			});
 			server.Handle(FriendDeleteFollowModel.URL, request =>
 			{
 				int id = request.Param<FriendDeleteFollowSendParam>().friendUserId;
-				Friends()["followers"] = new JArray(ids("followers").Where(x => x != id));
+				drop(Friends(), "followers", id);
+				drop(theirs(id), "follows", me());
 				return new FriendDeleteFollowModel();
 			});
 
@@ -105,7 +114,13 @@ namespace GameServer
 
 		static JObject Player(PlayerState state, int id)
 		{
-			return (JObject)state.Data["friends"]["players"].FirstOrDefault(p => (int)p["id"] == id);
+			return Players(state).FirstOrDefault(p => (int)p["id"] == id);
+		}
+
+		/// <summary>The other players: the seed's and the server's signed-in ones.</summary>
+		static IEnumerable<JObject> Players(PlayerState state)
+		{
+			return state.Data["friends"]["players"].Cast<JObject>().Concat(state.SignedIn.Where(d => d != state.Data).Select(d => (JObject)d["user"]));
 		}
 
 		/// <summary>A page of the other players that pass the filter, with the player's relation to each.</summary>
@@ -113,7 +128,7 @@ namespace GameServer
 		{
 			var friends = state.Data["friends"];
 			int page = request.Param<UI_Friend.ListPost>().page;
-			var found = friends["players"].Where(p => filter((int)p["id"])).ToList();
+			var found = Players(state).Where(p => filter((int)p["id"])).ToList();
 			var reply = new FriendModel();
 			reply.result.page = page;
 			reply.result.maxPage = (found.Count + FriendPageSize - 1) / FriendPageSize;

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -45,6 +46,9 @@ namespace GameServer
 			}
 			return data;
 		}
+
+		/// <summary>The data of each signed-in player.</summary>
+		public IEnumerable<JObject> SignedIn { get { return m_Accounts.Where(a => a.Key.Length > 0).Select(a => a.Value); } }
 
 		public static PlayerState Load()
 		{

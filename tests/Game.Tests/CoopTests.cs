@@ -153,6 +153,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TwoPlayersFindAndFollowEachOtherAndOneSeesTheOthersRoomOnTheMutualFollowScreen()
+		{
+			using (var second = new SecondClient("coop-b" + (++s_Players)))
+			{
+				second.Do(NewPlayerToArea("Dee").Concat(new[] { ClosePresent, "wait 30" }).ToArray());
+				Environment.SetEnvironmentVariable("SIGNIN_LOCAL_ID", "coop-a" + (++s_Players));
+				Game.Start();
+				Do(NewPlayerToArea("Eli").Concat(new[] { ClosePresent, "wait 30", "click Button Menu", "click Button (Friend) CommonMenu", "wait 50", "click Top/Button Search", "click Button Search Name", "wait 20" }).ToArray());
+				Do("type SearchPanel/Dialog/Input Dee", "click SearchPanel/Dialog/Button Search", "wait 30", "click UI_FriendListItem0/Button Follow", "wait 5");
+				// Dee's followers: the seed's Bob, then Eli, followed back
+				second.Do("click Button Menu", "click Button (Friend) CommonMenu", "wait 50", "click Top/Button Follower", "wait 30", "click UI_FriendListItem1/Button Follow", "wait 5");
+
+				Do("click Search/Button Back", "click Button Top Back", "wait 30", "click Button (btn_bottom_portal)", "wait 60");
+				CreateRoom("Goblin Raid");
+				second.Do("click Follower/Button Back", "click Button Top Back", "wait 30", "click Button Menu", "click Button (News) CommonMenu", "wait 10", "page goto:mutual_follow", "wait 10");
+				string screen = second.Screen();
+				Assert.Contains("Room0", screen);
+				Assert.Contains("\\nGoblin Raid\"]", screen);
+			}
+		}
+
+		[Fact]
 		public void TheRoomsMonsterInfoButtonListsTheQuestsMonsters()
 		{
 			StartFirst("Ora");
