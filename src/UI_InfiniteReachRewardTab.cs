@@ -30,6 +30,8 @@ public class UI_InfiniteReachRewardTab : MonoBehaviour
 		}
 		List<InfiniteTopModel.InfiniteFloorRewardInfo> rewards = param.rewardStatus.floorRewards;
 		int current = rewards.FindIndex(r => r.current != 0);
+		// Past the last floor none is marked: every floor is below the player's.
+		if (current < 0) current = rewards.Count;
 		for (int i = 0; i < rewards.Count; i++)
 		{
 			InfiniteTopModel.InfiniteFloorRewardInfo reward = rewards[i];
@@ -47,7 +49,7 @@ public class UI_InfiniteReachRewardTab : MonoBehaviour
 				obj.transform.localPosition = Vector3.right * ItemWidth * (j + 1);
 				obj.transform.localScale = Vector3.one;
 				// The rewards of the floors before the marked one have been received.
-				obj.GetComponent<UI_InfiniteRewardItem>().Open(reward.items[j], current >= 0 && i < current);
+				obj.GetComponent<UI_InfiniteRewardItem>().Open(reward.items[j], i < current);
 			}
 			m_Lines.Add(line);
 		}

@@ -43,8 +43,7 @@ namespace GameServer
 				}
 				var quest = (JObject)state.Data["questBattles"][(string)playing["battle"]];
 				CompleteQuest(state, quest, (int)playing["qid"], request.Body, reply.result);
-				// a dungeon floor's clear takes the player a floor up
-				if (playing["floor"] != null) state.Data["dungeon"]["floor"] = (int)playing["floor"] + 1;
+				if (playing["floor"] != null) ClearFloor(state, (int)playing["floor"], reply.result);
 				state.Data.Remove("playing");
 				return reply;
 			});
