@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the area map, its locations and quests.
+// Stand-in for the game's server: the area map, its locations and quests, and the running event's.
 using System.Collections.Generic;
 using System.Linq;
 using App.Network;
@@ -83,12 +83,12 @@ namespace GameServer
 
 		static IEnumerable<JObject> AllLocations(PlayerState state)
 		{
-			return state.Data["areas"].SelectMany(a => a["questList"]["locations"]).Cast<JObject>();
+			return state.Data["areas"].SelectMany(a => a["questList"]["locations"]).Concat(state.Data["event"]["events"]).Cast<JObject>();
 		}
 
 		static IEnumerable<JObject> AllQuests(PlayerState state)
 		{
-			return state.Data["areas"].SelectMany(a => a["questList"]["quests"]).Cast<JObject>();
+			return state.Data["areas"].SelectMany(a => a["questList"]["quests"]).Concat(state.Data["event"]["quests"]).Cast<JObject>();
 		}
 
 		static JObject FindArea(PlayerState state, int areaId)

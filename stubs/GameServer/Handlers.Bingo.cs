@@ -18,7 +18,7 @@ namespace GameServer
 
 		static void RegisterBingo(Server server, PlayerState state)
 		{
-			// the running event, which names its bingo sheet
+			// the running event: its bingo sheet, its locations and their quests
 			server.Handle(QuestEventListModel.URL, request => new QuestEventListModel { result = state.Data["event"].ToObject<QuestEventListModel.Param>() });
 
 			server.Handle(BingoInfoModel.INFO_URL, request =>

@@ -21,14 +21,16 @@ namespace GameServer
 			{
 				var send = request.Param<QuestGenerateModel.RequestSendForm>();
 				var reply = new QuestGenerateModel();
-				var quest = FindOpenQuest(state, send.qid) == null ? null : state.Data["questBattles"]?[send.qid.ToString()] as JObject;
+				var listed = FindOpenQuest(state, send.qid);
+				string battle = (string)listed?["battle"] ?? send.qid.ToString();
+				var quest = listed == null ? null : state.Data["questBattles"]?[battle] as JObject;
 				if (quest == null)
 				{
 					reply.Error = Error.ERR_QUEST_NOT_OPEN;
 					return reply;
 				}
 				reply.result = GenerateQuest(state, quest, send);
-				StartPlay(state, send.qt, send.qid, send.qid.ToString());
+				StartPlay(state, send.qt, send.qid, battle);
 				return reply;
 			});
 

@@ -117,16 +117,22 @@ namespace Game.Tests
 		public AreaEventTabAndRoomNumberTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void TheEventPlacesTabsSwitchAndTheCoopButtonsRoomNumberFindsNoRoomForAnUnknownNumber()
+		public void TheEventPlacesTabsSwitchToTheEventLocationWhoseQuestsOpenAndTheCoopButtonsRoomNumberFindsNoRoomForAnUnknownNumber()
 		{
 			SignInToArea();
 			Do("click Button AreaMenu", "wait 30", "click Button Event", "wait 60");
 			Assert.NotNull(Commands.Find("Tabs/Tab1/On"));
 			Assert.NotNull(Commands.Find("Tabs/Tab2/Off"));
+			Assert.Null(Commands.Find("UI_EventLocationListItem(Clone)"));
 			Do("click Tab2", "wait 5");
 			Assert.NotNull(Commands.Find("Tabs/Tab1/Off"));
 			Assert.NotNull(Commands.Find("Tabs/Tab2/On"));
-			Do("click PlaceEventSelect/BtnBack", "wait 60");
+
+			// the seed's event location is in tab 2; its row opens its location with the event's quest
+			Do("click UI_EventLocationListItem(Clone)", "wait 90");
+			Assert.Equal("Harvest Fair", Find<UILabel>("PlaceLocation/LocationName/Label").text);
+			Assert.Equal("Fair Goblins", Find<UILabel>("UI_QuestListItem0/PageName/Label Name").text);
+			Do("click PlaceLocation/BtnBack", "wait 90");
 
 			Do("click Button AreaMenu", "wait 30", "click Button Coop", "wait 60", "type PlaceSearchNum/Root/Input R9999", "click BtnSearch", "wait 30");
 			Assert.Contains("ERR_COOP_SEARCH_NOT_FOUND_LOBBY", Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body").text);
