@@ -21,14 +21,16 @@ namespace GameServer
 			{
 				var send = request.Param<QuestGenerateModel.RequestSendForm>();
 				var reply = new QuestGenerateModel();
-				var quest = FindOpenQuest(state, send.qid) == null ? null : state.Data["questBattles"]?[send.qid.ToString()] as JObject;
+				var listed = FindOpenQuest(state, send.qid);
+				string battle = (string)listed?["battle"] ?? send.qid.ToString();
+				var quest = listed == null ? null : state.Data["questBattles"]?[battle] as JObject;
 				if (quest == null)
 				{
 					reply.Error = Error.ERR_QUEST_NOT_OPEN;
 					return reply;
 				}
 				reply.result = GenerateQuest(state, quest, send);
-				StartPlay(state, send.qt, send.qid, send.qid.ToString());
+				StartPlay(state, send.qt, send.qid, battle);
 				return reply;
 			});
 
@@ -43,8 +45,7 @@ namespace GameServer
 				}
 				var quest = (JObject)state.Data["questBattles"][(string)playing["battle"]];
 				CompleteQuest(state, quest, (int)playing["qid"], request.Body, reply.result);
-				// a dungeon floor's clear takes the player a floor up
-				if (playing["floor"] != null) state.Data["dungeon"]["floor"] = (int)playing["floor"] + 1;
+				if (playing["floor"] != null) ClearFloor(state, (int)playing["floor"], reply.result);
 				state.Data.Remove("playing");
 				return reply;
 			});
