@@ -20,9 +20,6 @@ public class UI_MutualFollow : MonoBehaviour
 	private List<GameObject> m_Rows = new List<GameObject>();
 	private float m_RefreshTimer;
 
-	public MutualFollowerRoomListModel.Param Param { get { return m_Param; } }
-	public string SelectedInviteCode { get; private set; }
-
 	public void Open(Action onClose)
 	{
 		m_OnClose = onClose;
@@ -75,23 +72,9 @@ public class UI_MutualFollow : MonoBehaviour
 			var lobby = m_Param.lobbies[i];
 			string quest = lobby.questInfo != null ? lobby.questInfo.name : string.Empty;
 			string location = lobby.locationInfo != null ? lobby.locationInfo.name : string.Empty;
-			var obj = UI_Util.CreateListRow("UI_MutualFollowRoomItem", m_ListRoot, i, ITEM_OFFSET_Y, "Room", location + "\n" + quest, gameObject, "OnSelectRoom");
+			var obj = UI_Util.CreateListRow("UI_MutualFollowRoomItem", m_ListRoot, i, ITEM_OFFSET_Y, "Room", location + "\n" + quest, gameObject, "OnButton");
 			m_Rows.Add(obj);
 		}
-	}
-
-	/// <summary>
-	/// Remembers the tapped room's invite code for the co-op portal and closes.
-	/// </summary>
-	void OnSelectRoom(GameObject rowObj)
-	{
-		int index = m_Rows.IndexOf(rowObj);
-		if (index < 0 || m_Param == null)
-		{
-			return;
-		}
-		SelectedInviteCode = m_Param.lobbies[index].inviteCode;
-		Close();
 	}
 
 	void OnButton(GameObject buttonObj)
