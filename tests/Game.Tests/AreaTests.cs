@@ -205,7 +205,7 @@ namespace Game.Tests
 			Do(				"click Button (btn_bottom_simcity)", "wait 120");
 		}
 
-		static UserStatusModel.Param Status { get { return Singleton<GlobalDataManager>.I.m_Player.status; } }
+		static UserStatusModel.Param Status { get { return Player.status; } }
 
 		/// <summary>Finishes the selected building's work at once, paying its crystals.</summary>
 		void CompleteNow(string building)
@@ -261,7 +261,7 @@ namespace Game.Tests
 			Do("click Building2", "wait 30", "click 20.EvolveBoxButton", "wait 30");
 
 			var menu = Find<TownEvolMenu>("TownEvolMenu");
-			var cards = Singleton<GlobalDataManager>.I.m_Player.stockCards;
+			var cards = Player.stockCards;
 			Assert.Equal(cards.Count, menu.Items.Count);
 			var stars = menu.Items[0].transform.Find("Status/Stars").GetComponentsInChildren<UISprite>().Where(s => s.gameObject.activeSelf);
 			Assert.Equal(cards[0].rarity, stars.Count());
@@ -311,7 +311,7 @@ namespace Game.Tests
 			Assert.Equal("2", Find<UILabel>("TradeItem0/m_LabelRest").text);
 
 			Do("click TradeItem0", "wait 5", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30", "click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
-			Assert.Equal(7, Singleton<GlobalDataManager>.I.m_Player.stockItems.Single(i => i.iId == 1).num);
+			Assert.Equal(7, Player.stockItems.Single(i => i.iId == 1).num);
 			Assert.Contains("\"name\":\"Soul Stone\",\"num\":1,", m_Server.State("presents"));
 			Assert.Equal("1", Find<UILabel>("TradeItem0/m_LabelRest").text);
 		}
@@ -331,7 +331,7 @@ namespace Game.Tests
 		{
 			SignInToArea();
 			Do(				"click Button (btn_bottom_deck)", "wait 120");
-			var player = Singleton<GlobalDataManager>.I.m_Player;
+			var player = Player;
 
 			Do("click TopMenu/Button Weapon", "wait 10");
 			Assert.Equal(player.stockWeapons.Select(w => w.name), Rows("UI_Inn(Clone)/WeaponList"));

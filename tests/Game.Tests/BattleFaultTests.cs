@@ -37,7 +37,7 @@ namespace Game.Tests
 		{
 			SignInToArea();
 			Do(StartFromArea(0));
-			var status = Singleton<GlobalDataManager>.I.m_Player.status;
+			var status = Player.status;
 			int money = status.money;
 
 			// the helper's blow fells both goblins in the 12th frame after the clear condition closes: the pause comes in that frame,
@@ -49,7 +49,7 @@ namespace Game.Tests
 			Do("click UI_InGamePauseMenu(Clone)/Anchor/Button Close", "wait 300");
 			Assert.Equal("60", Find<UILabel>("UI_ResultGameTypeBase(Clone)/Label Gold").text);
 			Assert.Equal("item_2", Find<UITexture>("Drops/UI_ResultDropItem(Clone)/Icon").mainTexture.name);
-			Assert.Equal(money + 200 + 60, Singleton<GlobalDataManager>.I.m_Player.status.money);
+			Assert.Equal(money + 200 + 60, Player.status.money);
 		}
 
 		[Fact]

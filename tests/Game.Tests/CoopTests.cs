@@ -283,14 +283,14 @@ namespace Game.Tests
 			using (var second = PlayTogether("Oli", "Pia"))
 			{
 				CloseClearCondition(second);
-				int money = Singleton<GlobalDataManager>.I.m_Player.status.money;
+				int money = Player.status.money;
 
 				// the owner's taps fell the goblins as they come
 				for (int i = 0; i < 60 && Commands.Find("UI_ResultGameTypeBase(Clone)/Button OK") == null; i++) Do("gesture ShortTap 568 320", "wait 10");
 				Assert.NotNull(Commands.Find("UI_ResultGameTypeBase(Clone)/Button OK"));
 				Assert.True(second.WaitFor("UI_ResultGameTypeBase(Clone)"));
 				// the battle's gold (Goblin Raid is the Forest Path's battle) and the goblins' picked up
-				Assert.Equal(money + 200 + 60, Singleton<GlobalDataManager>.I.m_Player.status.money);
+				Assert.Equal(money + 200 + 60, Player.status.money);
 			}
 		}
 

@@ -32,8 +32,8 @@ namespace Game.Tests
 			EnterName("하늘바람/별빛7");
 			Do("wait 120");
 
-			Assert.Equal("하늘바람/별빛7", Singleton<GlobalDataManager>.I.m_Player.info.name);
-			Assert.True(Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName);
+			Assert.Equal("하늘바람/별빛7", Player.info.name);
+			Assert.True(Player.info.IsModiedName);
 			Assert.Equal(OutGameManager.Scene.Area, Singleton<OutGameManager>.I.GetCurrentScene());
 		}
 
@@ -51,7 +51,7 @@ namespace Game.Tests
 
 			Assert.Null(Commands.Find("UI_TutorialPresentDialog(Clone)"));
 			// the server's state: taken
-			Assert.Equal(2, Singleton<GlobalDataManager>.I.m_Player.tutorialPresent.updateUserName);
+			Assert.Equal(2, Player.tutorialPresent.updateUserName);
 		}
 
 		[Fact]
@@ -99,7 +99,7 @@ namespace Game.Tests
 			EnterName("Hero");
 
 			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.SYS_NAME_WARNING_TERMS), DialogText());
-			Assert.False(Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName);
+			Assert.False(Player.info.IsModiedName);
 		}
 	}
 }

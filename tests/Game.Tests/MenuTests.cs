@@ -38,7 +38,7 @@ namespace Game.Tests
 		public void PresentsAreReceivedOneAndAllSortedFilteredAndPaged()
 		{
 			SignInToArea();
-			var player = Singleton<GlobalDataManager>.I.m_Player;
+			var player = Player;
 			int money = player.status.money;
 			OpenMenu("Button (Present) CommonMenu");
 			Assert.Equal("13", Text("Label Count"));
@@ -96,7 +96,7 @@ namespace Game.Tests
 		public void ThePouchListsTheItemsTheStatusOpensTheProfileAndAchievementsAskToSignIn()
 		{
 			SignInToArea();
-			var player = Singleton<GlobalDataManager>.I.m_Player;
+			var player = Player;
 			Do("click Button Pouch", "wait 10");
 			Assert.Equal(player.stockItems.Count(i => i.num > 0), Commands.Find("UI_ItemList_v2(Clone)/List").transform.childCount);
 			Do("click UI_ItemList_v2(Clone)/Button Close", "wait 5");
@@ -152,7 +152,7 @@ namespace Game.Tests
 		public void TheTownOptionTellsTheServerWhetherKeptBuildingsAddStatusAndKeepsThePlayersStatus()
 		{
 			SignInToArea();
-			var player = Singleton<GlobalDataManager>.I.m_Player;
+			var player = Player;
 			int crystal = player.status.crystal;
 			OpenMenu("Button (Option) CommonMenu");
 

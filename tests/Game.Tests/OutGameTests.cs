@@ -93,7 +93,7 @@ namespace Game.Tests
 			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
 
 			Assert.Equal(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.REGISTER_BIRTHDAY), DialogText());
-			Assert.Equal("2001-03-01", Singleton<GlobalDataManager>.I.m_Player.info.birthday);
+			Assert.Equal("2001-03-01", Player.info.birthday);
 			Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 30");
 			Assert.Null(Commands.Find("UI_InputBirthday(Clone)"));
 		}

@@ -90,7 +90,7 @@ namespace Game.Tests
 		public void DefeatingTheMonstersClearsTheStageAndTheResultShowsTheDropsAndScoreSentToTheServer()
 		{
 			StartQuest(0, "Defeat the goblins");
-			var status = Singleton<GlobalDataManager>.I.m_Player.status;
+			var status = Player.status;
 			int money = status.money, exp = status.exp;
 
 			Do("click UI_AutoPlayButton(Clone)", "wait 300");
@@ -101,7 +101,7 @@ namespace Game.Tests
 			Assert.Equal("0", Find<UILabel>("UI_ResultGameTypeBase(Clone)/Label Score").text);
 			Assert.Equal("item_2", Find<UITexture>("Drops/UI_ResultDropItem(Clone)/Icon").mainTexture.name);
 			// the server gave the quest's gold and the gold picked up, and the exp of the quest and the goblins
-			status = Singleton<GlobalDataManager>.I.m_Player.status;
+			status = Player.status;
 			Assert.Equal(money + 200 + 60, status.money);
 			Assert.Equal(exp + 70, status.exp);
 
@@ -136,14 +136,14 @@ namespace Game.Tests
 			SignInToArea();
 			// alone: the helper's whole chain of attacks can fell the ogre before the party has fallen
 			StartOgreQuestFromArea(true);
-			int crystal = Singleton<GlobalDataManager>.I.m_Player.status.crystal;
+			int crystal = Player.status.crystal;
 
 			FallBesideTheOgre();
 			Assert.StartsWith("Revive", DialogText());
 
 			Do("click UI_Dialog(Clone)/Anchor/Button Yes", "wait 10", "click UI_Dialog(Clone)/Anchor/Button Yes", "wait 30");
 			Assert.False(Me.IsDead());
-			Assert.Equal(crystal - 50, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
+			Assert.Equal(crystal - 50, Player.status.crystal);
 			Assert.IsType<StageManagerStatePlaying>(Singleton<StageManager>.I.StateContext.CurrentState);
 		}
 
@@ -321,7 +321,7 @@ namespace Game.Tests
 			// the list's first row: 100 crystals
 			Do("click UI_PurchaseList(Clone)/Button BG#1", "wait 10");
 			Assert.Equal(new[] { "crystal_100" }, Billing.Requested);
-			Assert.Equal(0, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
+			Assert.Equal(0, Player.status.crystal);
 
 			Do("click UI_Purchase(Clone)/Button Close", "wait 30");
 			Assert.StartsWith("Revive", DialogText());

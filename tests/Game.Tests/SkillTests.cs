@@ -143,7 +143,7 @@ namespace Game.Tests
 			SignInToArea();
 			Do("click Button (btn_bottom_deck)", "wait 90", "click TopMenu/Button DeckEdit", "wait 5", "click UI_UnitMenu(Clone)/Button DeckEdit", "wait 10");
 			var rows = new List<string> { Label(0), Label(1), Label(2) };
-			string leader = "click UI_UnitListItem" + rows.IndexOf(Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandUnits[0].Name), unit = "click UI_UnitListItem" + rows.IndexOf(name);
+			string leader = "click UI_UnitListItem" + rows.IndexOf(Player.CurrentDeck.HandUnits[0].Name), unit = "click UI_UnitListItem" + rows.IndexOf(name);
 			if (leader != unit) Do(leader, unit, unit);
 			Do("click Button OK", "wait 10", "click Button (btn_bottom_quest)", "wait 120");
 			Do(StartFromArea(1, true));

@@ -138,10 +138,10 @@ namespace Game.Tests
 			Do("click Building5", "wait 30");
 			Assert.Equal("300", Find<UILabel>("02.DestroyButton/Label").text);
 
-			int gold = Singleton<GlobalDataManager>.I.m_Player.status.gold;
+			int gold = Player.status.gold;
 			Do("click 02.DestroyButton", "wait 30");
 			Assert.Null(Commands.Find("Building5"));
-			Assert.Equal(gold - 300, Singleton<GlobalDataManager>.I.m_Player.status.gold);
+			Assert.Equal(gold - 300, Player.status.gold);
 			Assert.Contains("\"money\":" + (gold - 300), m_Server.State("status"));
 			Assert.DoesNotContain("\"bId\":3,", m_Server.State("town"));
 			Assert.Empty(FrameLoop.Exceptions);
