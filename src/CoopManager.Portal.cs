@@ -41,6 +41,24 @@ public partial class CoopManager
 		RequestEnterRoom(RoomModel.ApplyURL, send, onComplete);
 	}
 
+	/// <summary>
+	/// Joins the room of the invite code (a number typed in, a mutual follower's room): onJoined runs and
+	/// the co-op portal shows the room; a code of no open room is told in the common dialog.
+	/// </summary>
+	public void JoinRoomToPortal(string inviteCode, Action onJoined)
+	{
+		JoinRoom(inviteCode, (Error error) =>
+		{
+			if (error != Error.None)
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, error, null);
+				return;
+			}
+			Util.SafeInvoke(onJoined);
+			Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Portal, true);
+		});
+	}
+
 	private void RequestEnterRoom<T>(string url, T send, Action<Error> onComplete)
 	{
 		Singleton<NetworkManager>.I.Request<T, RoomModel>(url, send, (RoomModel ret) =>

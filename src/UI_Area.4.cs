@@ -298,9 +298,8 @@ public partial class UI_Area : UIController
             Singleton<GlobalDataManager>.I.LocationListCategory = 0;
         }
 
-        // A category past the last tab index falls back to 1; the range check uses the tab count,
-        // not the categories listed in the data.
-        if ( m_CurrentLocationCategory >= m_EventSelectInfo.m_LocationCategoryTabs.Length ) {
+        // A category past the last tab (categories count from 1) falls back to 1.
+        if ( m_CurrentLocationCategory > m_EventSelectInfo.m_LocationCategoryTabs.Length ) {
             m_CurrentLocationCategory = 1;
         }
 

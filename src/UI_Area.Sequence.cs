@@ -464,30 +464,19 @@ public partial class UI_Area : UIController
 			SortEvents();
 			break;
 		case "BtnSearch":
-			Singleton<CoopManager>.I.JoinRoom(m_SearchNumInfo.m_Input.value, OnJoinRoomByNumber);
+			Singleton<CoopManager>.I.JoinRoomToPortal(m_SearchNumInfo.m_Input.value, null);
 			break;
 		}
-	}
-
-	/// <summary>
-	/// The room of the number typed in is entered: the co-op portal shows it; a number of no open room is told.
-	/// </summary>
-	private void OnJoinRoomByNumber(App.Network.Error error)
-	{
-		if (error != App.Network.Error.None)
-		{
-			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, error, null);
-			return;
-		}
-		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Portal, true);
 	}
 
 	private void OnBack()
 	{
 		switch (m_CurrentPlace)
 		{
-		case Place.EventSelect:
 		case Place.Location:
+			ChangePlace(m_IsEventMode ? Place.EventSelect : Place.Map);
+			break;
+		case Place.EventSelect:
 		case Place.SearchNum:
 			ChangePlace(Place.Map);
 			break;

@@ -72,7 +72,7 @@ public class UI_MutualFollow : MonoBehaviour
 			var lobby = m_Param.lobbies[i];
 			string quest = lobby.questInfo != null ? lobby.questInfo.name : string.Empty;
 			string location = lobby.locationInfo != null ? lobby.locationInfo.name : string.Empty;
-			var obj = UI_Util.CreateListRow("UI_MutualFollowRoomItem", m_ListRoot, i, ITEM_OFFSET_Y, "Room", location + "\n" + quest, gameObject, "OnButton");
+			var obj = UI_Util.CreateListRow("UI_MutualFollowRoomItem", m_ListRoot, i, ITEM_OFFSET_Y, "Room", location + "\n" + quest, gameObject, "OnSelectRoom");
 			m_Rows.Add(obj);
 		}
 	}
@@ -80,6 +80,18 @@ public class UI_MutualFollow : MonoBehaviour
 	void OnButton(GameObject buttonObj)
 	{
 		Close();
+	}
+
+	/// <summary>
+	/// A tapped row joins its room: the screen closes and the co-op portal shows the room. A room closed
+	/// since the list was read is told, and the screen stays.
+	/// </summary>
+	void OnSelectRoom(GameObject row)
+	{
+		if (m_Param != null)
+		{
+			Singleton<CoopManager>.I.JoinRoomToPortal(m_Param.lobbies[m_Rows.IndexOf(row)].inviteCode, Close);
+		}
 	}
 
 	public void Close()

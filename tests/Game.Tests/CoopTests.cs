@@ -153,7 +153,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TwoPlayersFindAndFollowEachOtherAndOneSeesTheOthersRoomOnTheMutualFollowScreen()
+		public void TwoPlayersFindAndFollowEachOtherAndOneJoinsTheOthersRoomFromTheMutualFollowScreen()
 		{
 			using (var second = new SecondClient("coop-b" + (++s_Players)))
 			{
@@ -171,6 +171,19 @@ namespace Game.Tests
 				string screen = second.Screen();
 				Assert.Contains("Room0", screen);
 				Assert.Contains("\\nGoblin Raid\"]", screen);
+
+				// closed before Dee taps its row: told, and the screen stays; open again, its row joins it
+				Do("click Button Leave", "wait 30");
+				second.Do("click Room0", "wait 30");
+				screen = second.Screen();
+				Assert.Contains("ERR_COOP_SEARCH_NOT_FOUND_LOBBY", screen);
+				Assert.Contains("UI_MutualFollow(Clone)", screen);
+				CreateRoom("Goblin Raid");
+				second.Do("click UI_Dialog(Clone)/Anchor/Button OK", "wait 40", "click Room0", "wait 90");
+				Assert.True(WaitUntil(() => Coop.SlotList[1].clientInfo != null && Coop.SlotList[1].clientInfo.userName == "Dee"));
+				screen = second.Screen();
+				Assert.DoesNotContain("UI_MutualFollow(Clone)", screen);
+				Assert.Contains("Name [\"Eli\"]", screen);
 			}
 		}
 

@@ -117,7 +117,7 @@ namespace Game.Tests
 		public AreaEventTabAndRoomNumberTests(ServerFixture fixture) : base(fixture) { }
 
 		[Fact]
-		public void TheEventPlacesTabsSwitchToTheEventLocationWhoseQuestsOpenAndTheCoopButtonsRoomNumberFindsNoRoomForAnUnknownNumber()
+		public void TheEventPlacesTabsSwitchToTheEventLocationWhoseQuestsOpenAndWhoseBackReturnsToTheListAndTheCoopButtonsRoomNumberFindsNoRoomForAnUnknownNumber()
 		{
 			SignInToArea();
 			Do("click Button AreaMenu", "wait 30", "click Button Event", "wait 60");
@@ -132,7 +132,13 @@ namespace Game.Tests
 			Do("click UI_EventLocationListItem(Clone)", "wait 90");
 			Assert.Equal("Harvest Fair", Find<UILabel>("PlaceLocation/LocationName/Label").text);
 			Assert.Equal("Fair Goblins", Find<UILabel>("UI_QuestListItem0/PageName/Label Name").text);
+			// its back returns to the event list, on its tab; the list's own back returns to the map
 			Do("click PlaceLocation/BtnBack", "wait 90");
+			Assert.NotNull(Commands.Find("Tabs/Tab2/On"));
+			Do("click UI_EventLocationListItem(Clone)", "wait 90");
+			Assert.Equal("Harvest Fair", Find<UILabel>("PlaceLocation/LocationName/Label").text);
+			Do("click PlaceLocation/BtnBack", "wait 90", "click PlaceEventSelect/BtnBack", "wait 90");
+			Assert.NotNull(Commands.Find("PlaceMap/3DRoot/UI_AreaLocation(Clone)0"));
 
 			Do("click Button AreaMenu", "wait 30", "click Button Coop", "wait 60", "type PlaceSearchNum/Root/Input R9999", "click BtnSearch", "wait 30");
 			Assert.Contains("ERR_COOP_SEARCH_NOT_FOUND_LOBBY", Find<UILabel>("UI_Dialog(Clone)/Anchor/Label Body").text);
