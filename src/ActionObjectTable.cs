@@ -346,9 +346,9 @@ public class ActionObjectTable : ScriptableObject {
 
 						CharacterStatusKRShadowClonePersona shadowBehind = owner.GetStatus( Refer.Status.KRShadowClonePersona ) as CharacterStatusKRShadowClonePersona;
 						if( null != shadowBehind ) {
-							// skill is read here without a null check, while the block above
-							// checks it.
-							shadowBehind.AddAttackHistoryData( new KRShadowClonePersona.AttackHistoryData { skillId = skill.skillId, attackId = owner.currentAttack.attackId, hit = string.IsNullOrEmpty( e.hit.type ) ? null : e.hit, isRolling = owner.IsRolling() } );
+							// The skill id comes from the hit box, which holds it when a skill
+							// was given.
+							shadowBehind.AddAttackHistoryData( new KRShadowClonePersona.AttackHistoryData { skillId = ac.skillId, attackId = owner.currentAttack.attackId, hit = string.IsNullOrEmpty( e.hit.type ) ? null : e.hit, isRolling = owner.IsRolling() } );
 						}
 
 						if( !Mathf.Approximately( owner.DeltaTime3DScale, 1.0f ) ) {
@@ -558,30 +558,30 @@ public class ActionObjectTable : ScriptableObject {
 			float advancedTimer = currentActionObj.GetAddDeltaTime( remainTimer, mul );
 
 			timer += (advancedTimer - remainTimer);
-			
-			if ( 0 < newEvents.Count ) {
-				foreach( ActionObject.Event e in newEvents ) {
-					if( 0 <= e.effect.id && e.effect.onoff ) {
-						if( Singleton<EffectManager>.IsValid() ) {
-							Transform parent = string.IsNullOrEmpty( e.effect.parent ) ? null : owner.FindChild(e.effect.parent);
-							EffectController effect = Singleton<EffectManager>.I.Create( e.effect.id, ( null != parent ) ? parent : owner );
-							if( null != effect ) {
-								effect.Parent = (null != parent) ? parent : owner;
-								effect.isDependPosition = e.effect.isDependPosition;
-								effect.isDependRotation = e.effect.isDependRotation;
-								effect.isDependScale = e.effect.isDependScale;
-								effect.LocalPosition = e.effect.offset;
-								effect.LocalRotation = Quaternion.Euler( e.effect.rotate );
-								effect.LocalScale = e.effect.scale;
-								effect.PlayDefault();
-								AddActionEffectController( effect );
-							}
+		}
+		
+		if ( 0 < newEvents.Count ) {
+			foreach( ActionObject.Event e in newEvents ) {
+				if( 0 <= e.effect.id && e.effect.onoff ) {
+					if( Singleton<EffectManager>.IsValid() ) {
+						Transform parent = string.IsNullOrEmpty( e.effect.parent ) ? null : owner.FindChild(e.effect.parent);
+						EffectController effect = Singleton<EffectManager>.I.Create( e.effect.id, ( null != parent ) ? parent : owner );
+						if( null != effect ) {
+							effect.Parent = (null != parent) ? parent : owner;
+							effect.isDependPosition = e.effect.isDependPosition;
+							effect.isDependRotation = e.effect.isDependRotation;
+							effect.isDependScale = e.effect.isDependScale;
+							effect.LocalPosition = e.effect.offset;
+							effect.LocalRotation = Quaternion.Euler( e.effect.rotate );
+							effect.LocalScale = e.effect.scale;
+							effect.PlayDefault();
+							AddActionEffectController( effect );
 						}
 					}
+				}
 
-					if( !string.IsNullOrEmpty( e.seID ) && e.seID != "-1" ) {
-						Singleton<SoundManager>.I.PlaySplitSE( e.seID );
-					}
+				if( !string.IsNullOrEmpty( e.seID ) && e.seID != "-1" ) {
+					Singleton<SoundManager>.I.PlaySplitSE( e.seID );
 				}
 			}
 		}
