@@ -429,8 +429,8 @@ public static class ActionSkillTable
 					try
 					{
 						// A row with more cells than keys throws ArgumentOutOfRangeException,
-						// which is caught, so extra cells are ignored. int.Parse failures throw
-						// FormatException, which is not caught.
+						// which is caught, so extra cells are ignored. Number cells that fail to
+						// parse leave the field at 0.
 						switch (keys[i])
 						{
 							case "skillId": { if (!int.TryParse(parms[i], out data.skillId))
@@ -439,11 +439,11 @@ public static class ActionSkillTable
 												  data.skillId = -1; i = parms.Length;
 											  }
 							} break;
-							case "type": data.type = int.Parse(parms[i]); break;
-							case "subType": data.subType = int.Parse(parms[i]); break;
+							case "type": int.TryParse(parms[i], out data.type); break;
+							case "subType": int.TryParse(parms[i], out data.subType); break;
 							case "name": data.skillName = parms[i]; break;
-							case "sp": data.sp = int.Parse(parms[i]); break;
-							case "spType": data.spType = int.Parse(parms[i]); break;
+							case "sp": int.TryParse(parms[i], out data.sp); break;
+							case "spType": int.TryParse(parms[i], out data.spType); break;
 							case "range": { if (!float.TryParse(parms[i], out data.range))
 											{
 											} } break;
@@ -828,9 +828,16 @@ public static class ActionSkillTable
 							myData.ManualTapSkillCameraKeys = new Dictionary<int, List<string>>(data.TouchActionLength);
 						}
 
-						// Add throws if two attack ids both yield cameras for the same tap index
-						// t.
-						myData.ManualTapSkillCameraKeys.Add(t, tapCameraList);
+						// If two attack ids both yield cameras for the same tap index t, the
+						// names are merged into one list.
+						if (myData.ManualTapSkillCameraKeys.ContainsKey(t))
+						{
+							myData.ManualTapSkillCameraKeys[t].AddRange(tapCameraList);
+						}
+						else
+						{
+							myData.ManualTapSkillCameraKeys.Add(t, tapCameraList);
+						}
 					}
 				}
 			}
