@@ -73,7 +73,7 @@ public class AdditionalEventButtonInfo
             for (int i = 0; i < value.Length; i++)
             {
                 // Later pairs overwrite earlier ones that fill the same field.
-                string[] keyValue = value[i].Split(':');
+                string[] keyValue = value[i].Split(new[] { ':' }, 2);
                 if (keyValue.Length < 2)
                 {
                     continue;
@@ -89,13 +89,13 @@ public class AdditionalEventButtonInfo
                 }
                 else if (keyValue[0].Contains(OFFSET_X))
                 {
-                    // float.Parse and int.Parse follow the current culture and throw on bad text,
-                    // which ends the whole parse.
-                    info.offSetX = float.Parse(keyValue[1]);
+                    // float.Parse uses the invariant culture and int.Parse follows the current
+                    // culture; both throw on bad text, which ends the whole parse.
+                    info.offSetX = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (keyValue[0].Contains(OFFSET_Y))
                 {
-                    info.offSetY = float.Parse(keyValue[1]);
+                    info.offSetY = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (keyValue[0].Contains(FIRST_APPEAR_EFFECT))
                 {
