@@ -117,7 +117,12 @@ public class AggregateDamageFont : DamageFontBase
 
 			target = Singleton<CameraManager>.I.root2D.camera.ScreenToWorldPoint(target);
 			tweenMove = Singleton<LWTweenManager>.I.AddTween(0f, 1f, TWEEN_LENGTH_MOVE_NORMAL, 0f, new LWTween.Ease(LWTween.EaseType.easeInQuad),
-															 OnUpdateChildren, OnCompleteMove);
+															 LWTween.MoveTo(transform, target, false), OnCompleteMove);
+			StoreTween(tweenMove);
+
+			// 子供の位置
+			tweenMove = Singleton<LWTweenManager>.I.AddTween(0f, 1f, TWEEN_LENGTH_MOVE_NORMAL, 0f, new LWTween.Ease(LWTween.EaseType.easeInQuad),
+															 OnUpdateChildren);
 			StoreTween(tweenMove);
 
 			// 画像へ演出
