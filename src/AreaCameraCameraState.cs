@@ -61,6 +61,7 @@ public class AreaCameraMoveToState : AreaCameraTrackingState
     public AreaCameraMoveToState(UI_AreaCamera owner, Transform trans, float duration) : base(owner)
     {
         m_trans = trans;
+        m_trackingDuration = duration;
     }
 
     protected override Vector3 TargetLook
@@ -82,7 +83,7 @@ public class AreaCameraMoveToState : AreaCameraTrackingState
     {
         // Interpolate first so the last frame before switching still moves the camera.
         base.Update();
-        float t = m_trackingTime / 1f;
+        float t = m_trackingTime / m_trackingDuration;
         if (t >= 1f)
         {
             IState state = new AreaCameraTouchIdolState(owner, Vector3.zero);

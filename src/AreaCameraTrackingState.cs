@@ -1,12 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Base for one-second glides: interpolates position, look point and (near, far, FOV) from the
-/// values on entry to the subclass targets, shaped by TrackingCurve.
+/// Base for glides of m_trackingDuration seconds (one unless a subclass sets it): interpolates
+/// position, look point and (near, far, FOV) from the values on entry to the subclass targets,
+/// shaped by TrackingCurve.
 /// </summary>
 public abstract class AreaCameraTrackingState : StateBase<UI_AreaCamera>
 {
     protected float m_trackingTime;
+    protected float m_trackingDuration = 1f;
     public Vector3 m_trackingStartPosition;
     public Vector3 m_trackingStartLook;
     public Vector3 m_trackingStartParam;
@@ -38,7 +40,7 @@ public abstract class AreaCameraTrackingState : StateBase<UI_AreaCamera>
 
     private void TrackingControl()
     {
-        float t = m_trackingTime / 1f;
+        float t = m_trackingTime / m_trackingDuration;
         // TrackingCurve gets raw t, which keeps rising past 1; the curve decides what happens
         // beyond it.
         t = owner.TrackingCurve.Evaluate(t);
