@@ -42,9 +42,9 @@ public class AreaTownPlayer : Player
 	/// </summary>
 	public override bool IsWalkPlaying()
 	{
-		// The check uses the general walk motion, not the town walk motion that PlayMotionWalk
+		// The check uses the town walk motion that PlayMotionWalk
 		// plays.
-		return Motion.IsPlaying(base.animation, unit.Card.GetWalkMotion(unit.Card.extendData, 0, jobStyleScene));
+		return Motion.IsPlaying(base.animation, unit.Card.GetTownWalkMotion(0, jobStyleScene));
 	}
 
 	/// <summary>
@@ -52,7 +52,7 @@ public class AreaTownPlayer : Player
 	/// </summary>
 	public override bool IsRunPlaying()
 	{
-		return Motion.IsPlaying(base.animation, unit.Card.GetRunMotion(unit.Card.extendData, 0, jobStyleScene));
+		return Motion.IsPlaying(base.animation, unit.Card.GetTownRunMotion(0, jobStyleScene));
 	}
 
 	// 落下時間に到達したができるけ画面内に戻す
