@@ -152,6 +152,10 @@ public class BurstSkillGaugeController
         }
 
         // パッシブスキルによるゲージ取得UP
+        if (attackerCharacter == null)
+        {
+            return ret;
+        }
         var conditions = attackerCharacter.passiveSkillStatusRateConditions;
         for (var i = 0; i < Util.Size(conditions); ++i)
         {
