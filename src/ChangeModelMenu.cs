@@ -18,6 +18,8 @@ public class ChangeModelMenu : MonoBehaviour
 	[SerializeField] private UILabel detailLabel_2;
 
 	private UIScrollView scroll_view_building = null;
+	// 背景の初期の高さ（未取得時は-1）
+	private int itemsBGBaseHeight = -1;
 
 	// 単一アイテム時のグリッドX座標
 	private const float ONE_ITEM_GRID_POS_X = -88.0f;
@@ -220,6 +222,9 @@ public class ChangeModelMenu : MonoBehaviour
 		this.detailLabel_1.text = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.WEAPON_ELEMENT_CHANGE_DETAIL);
 		// Read before any buttons are made; used to grow the background by one cell per row.
 		float gridCellHeight = this.Grid.GetComponent<UIGrid>().cellHeight;
+		var itemsBGSprite = itemsBG.GetComponent<UISprite>();
+		if (itemsBGBaseHeight < 0) itemsBGBaseHeight = itemsBGSprite.height;
+		itemsBGSprite.height = itemsBGBaseHeight;
 
 		this.m_targetWeapon = weapon;
 		this.completeCallbackWeaponElementChange = onComplete;
@@ -359,6 +364,11 @@ public class ChangeModelMenu : MonoBehaviour
                 // Starts slightly shrunk and scales back to full size with an overshoot ease.
                 targetBuilding.transform.localScale = Vector3.one * 0.9f;
                 iTween.ScaleTo(targetBuilding.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutBack));
+                if (this.completeCallback != null) {
+                    this.completeCallback(true);
+                }
+                this.completeCallback = null;
+                this.completeCallbackWeaponElementChange = null;
                 this.Close();
             }
             else {
@@ -425,6 +435,8 @@ public class ChangeModelMenu : MonoBehaviour
 					this.completeCallbackWeaponElementChange(true, weapon);
 				}
 
+				this.completeCallback = null;
+				this.completeCallbackWeaponElementChange = null;
 				this.Close();
 			}
 			else 
