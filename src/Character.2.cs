@@ -401,10 +401,10 @@ public partial class Character : StageObject
 		int id = (int)args[0];
 		string nodeName = (string)args[1];
 
-		// The overload called here already adds the effect to playingEffects, so this adds it a
-		// second time.
+		// The overload called here already adds the effect to playingEffects, so it is only added
+		// here when it is not tracked yet.
 		EffectController ec = PlayEffect(id, nodeName, Vector3.zero);
-		playingEffects.Add(ec);
+		if (ec != null && !playingEffects.Contains(ec)) playingEffects.Add(ec);
 	}
 
 	public EffectController PlayEffect(EffectManager.Effect effect, string parent_node_name, Vector3 offset)
@@ -449,10 +449,10 @@ public partial class Character : StageObject
 		{
 			return null;
 		}
-		// The effect is reset to sit exactly at the parent node with no rotation and unit scale;
-		// the offset argument is not applied here.
+		// The effect is placed at the given offset from the parent node with no rotation and unit
+		// scale.
 		effect.Parent = parent_node;
-		effect.LocalPosition = Vector3.zero;
+		effect.LocalPosition = offset;
 		effect.LocalRotation = Quaternion.identity;
 		effect.LocalScale    = Vector3.one;
 		playingEffects.Add(effect);
