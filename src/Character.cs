@@ -406,9 +406,9 @@ public partial class Character : StageObject
 			break;
 		case Refer.Status.TimeScale:
 		case Refer.Status.MoveSpeedScale:
-			// Slowdowns to 0.1 or below are treated as status-only, while milder values go through
-			// the normal hit path.
-			isStatusOnly = ac.hit.value > 0.1f ? false : true;
+			// Slowdowns to 0.1 or below are treated as status-only, while milder values keep the
+			// attack's own status-only flag.
+			isStatusOnly = ac.hit.value > 0.1f ? isStatusOnly : true;
 			break;
 		case Refer.Status.SuperiorSleep:
 			isStatusOnly = true;
