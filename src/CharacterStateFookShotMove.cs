@@ -163,6 +163,7 @@ public class CharacterStateFookShotMove : CharacterState
 		{
 			controller.enabled = true;
 			Singleton<InGameManager>.I.IsValidOperation = true;
+			Singleton<InGameManager>.I.virtualStick.SetVirtualStickDisp(true);
 		}
 		
 		if(fookBullet != null)
