@@ -75,6 +75,7 @@ public class CharacterStateInCapsule : CharacterState
 		{
 			controller.enabled = true;
 			Singleton<InGameManager>.I.IsValidOperation = true;
+			Singleton<InGameManager>.I.virtualStick.SetVirtualStickDisp(true);
 		}
 		this.owner.IsTargetable = true;
 	}
