@@ -67,7 +67,7 @@ public class CharacterStatusHpSpControl : CharacterStatusSpaceTimeEffectBase
 
 		this.statusId = 108;
 
-		this.timer = this.effectTime;
+		this.timer = this.GetEffectTime();
 	}
 
 	public override void OnStartStatusOnce()
