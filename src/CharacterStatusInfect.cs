@@ -123,9 +123,8 @@ public class CharacterStatusInfect : CharacterStatusSpaceTimeEffectBase
 		statusId = 135;
 		this.SetDamageValue( weaponParamStatVal1 );
 		playSe = ( this.effectTime >= 1000 ) ? false : true;	// 同値の時は鳴らすことが決まっている
-		// Unlike the hit-data path, no modulo is applied here, so 1000 or more also lengthens the
-		// timer.
-		timer = this.effectTime * ( 1.0f + this.badStatusTimeUpRate );
+		// As in the hit-data path, only the remainder below 1000 becomes the time.
+		timer = this.effectTime % 1000f * ( 1.0f + this.badStatusTimeUpRate );
 	}
 
 	private void SetDamageValue( int val )
