@@ -55,9 +55,11 @@ public class CharacterStatusKRShadowClonePersona : CharacterStatus
 	public override bool OnActionSkillFinish(ActionSkillTable.Data skill)
 	{
 		base.OnActionSkillFinish(skill);
-		// Assumes persona is still present; a Crush packet sets it to null while this status may
-		// still receive skill-finish calls.
-		persona.PlayIdleAnimation();
+		// A Crush packet sets persona to null while this status may still receive skill-finish calls.
+		if (persona != null)
+		{
+			persona.PlayIdleAnimation();
+		}
 		return true;
 	}
 
