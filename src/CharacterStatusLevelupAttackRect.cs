@@ -139,8 +139,10 @@ public class CharacterStatusLevelupAttackRect : CharacterStatusTouchSkill
 				int change_value = -1;
 				if (owner.IsAdvancedJob())
 				{
-					// Integer math: with spRate 50 the drain becomes -50/100, which is 0.
+					// Integer math: with spRate 50 the drain becomes -50/100, which is 0, so a positive rate keeps at least 1.
 					change_value = change_value * Singleton<GlobalDataManager>.I.m_Player.info.advancedJobCalcInfo.spRate / 100;
+					if (change_value == 0 && 0 < Singleton<GlobalDataManager>.I.m_Player.info.advancedJobCalcInfo.spRate)
+						change_value = -1;
 				}
 
 				player.AddSp(change_value, true, false);
