@@ -158,8 +158,7 @@ public class ChargeAttackSkill {
         if (this.collisionInterval <= 0f) return;
 
         this.collisionTimer += TimeManager.I.DeltaTime3D;
-        // The timer is never reset in this class, so a later attack counts from the time already
-        // built up.
+        // The timer is reset each time Attack arms a collision, so every attack counts from zero.
         if (this.collisionInterval < this.collisionTimer) {
 
             this.collisionInterval = -1f;
@@ -253,6 +252,7 @@ public class ChargeAttackSkill {
         if (this.attackData == null) return;
 
         this.owner.PlayEffect(effectStartId + this.attackLevel, string.Empty, UnityEngine.Vector3.zero);
+        this.collisionTimer = 0f;
         this.collisionInterval = collisionInterval;
     }
 
