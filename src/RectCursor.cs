@@ -8,7 +8,6 @@ using System.Collections.Generic;
 public class RectCursor : AreaBase
 {
     // Use this for initialization
-	[SerializeField]
 	void Start ()
     {
 	}

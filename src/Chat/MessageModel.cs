@@ -54,7 +54,7 @@ public class ChatModel : BaseModel
 }
 
 //チャットキャラ
-[SerializeField]
+[System.Serializable]
 public class ChatInfo
 {
     public int LeaderChara;//リーダーキャラ
