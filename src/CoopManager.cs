@@ -83,9 +83,9 @@ public partial class CoopManager : Singleton<CoopManager>
 					// Each unit's card is looked up by ucId in cards and may come back null when
 					// no card matches.
 					param.Card = GetCard(param.ucId);
-					// Reads param.Card.WeaponType before the null check below, so a unit whose
-					// card is missing throws here rather than falling back.
-					param.Weapon = GetWeapon(param.uwId, param.Card.WeaponType);
+					// The weapon depends on the card's weapon type, so a unit whose card is
+					// missing gets no weapon.
+					param.Weapon = param.Card != null ? GetWeapon(param.uwId, param.Card.WeaponType) : null;
 					param.Accessories = GetAccessories(equipments[i].CreateUaIdArray()); // アクセサリー情報 ジュウジン対応で配列に変更
 					if (param.Card != null) {
 						// Battle core slots are only filled when a card exists; slots whose id is
