@@ -155,7 +155,7 @@ namespace CoopPortal
 
 		/// <summary>
 		/// For a non-owner the lock buttons are hidden and quest change is off whatever isActive
-		/// says; for an owner they stay visible and are only grayed out.
+		/// says; for an owner they are shown and only grayed out.
 		/// </summary>
 		public void ChangeQuestChangeLock(bool isActive)
 		{
@@ -180,6 +180,8 @@ namespace CoopPortal
 			}
 
 			m_IsEnableQuestChange = isActive;
+			m_Coop2QuestChangeLock.gameObject.SetActive(true);
+			m_Coop4QuestChangeLock.gameObject.SetActive(true);
 			m_Coop2QuestChangeLock.SetGrayout(!isActive);
 			m_Coop4QuestChangeLock.SetGrayout(!isActive);
 		}
