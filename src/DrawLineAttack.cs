@@ -101,7 +101,7 @@ public class DrawLineAttack : UnityEngine.MonoBehaviour {
             var up = dummyCamera.transform.up;
             var base_dir = fc.transform.forward;
             up.y = base_dir.y = 0;
-            var angle = UnityEngine.Vector3.Angle(up, base_dir);
+            var angle = UnityEngine.Vector3.SignedAngle(up, base_dir, dummyCamera.transform.forward);
             dummyCamera.transform.Rotate(UnityEngine.Vector3.forward, angle);
         }
     }
