@@ -266,7 +266,7 @@ public class HookShotMultipleBulletController : HookShotBulletControllerBase
 		for (int i = 0; i < m_TargetEffects.Count; ++i )
 		{
 			EffectController effect = m_TargetEffects[i];
-			Destroy(effect);
+			if (effect != null) { Destroy(effect.gameObject); }
 		}
 	}
 }
