@@ -52,7 +52,7 @@ namespace InGame
 		public bool IsActive()
 		{
 			// Linq Any over the bool array is true if at least one status is being watched.
-			return m_StatusList.Count > 0 || System.Linq.Enumerable.Any(m_IsObservationTarget);
+			return m_StatusList.Count > 0 || System.Linq.Enumerable.Any(m_IsObservationTarget, b => b);
 		}
 		/// <summary>
 		/// 解除したステータスを保持する
