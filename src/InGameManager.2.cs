@@ -386,7 +386,7 @@ public partial class InGameManager : Singleton<InGameManager>
                 // as having carrying. This runs for every object, including ones already matched
                 // by the switch above.
                 System.Type type = System.Type.GetType(placementObjectData.script);
-                if ((type.IsSubclassOf(typeof (CarryableObjectBase)) || (type == typeof (CarryableObjectBase))))
+                if (type != null && (type.IsSubclassOf(typeof (CarryableObjectBase)) || (type == typeof (CarryableObjectBase))))
                 {
                     existCarrying = true;
                 }
