@@ -11,7 +11,7 @@ public class FriendAIController : AIControllerBase
 	/// </summary>
 	protected Character leader;
 
-	public void SetLeaderCharacter(Character leader)
+	public override void SetLeaderCharacter(Character leader)
 	{
 		this.leader = leader;
 		PassLeader();

@@ -796,10 +796,10 @@ public partial class InGameManager : Singleton<InGameManager> {
 			if( IsAllPlayableModeAI() == true ) {
 				for( int cnt = 0; cnt < friends.Count; ++cnt )
 				{
-					Character character = friends[cnt];
-					if( character != curPlayer && curPlayer.controller != null )
+					Player friendPlayer = friends[cnt] as Player;
+					if( friendPlayer != null && friendPlayer != curPlayer && friendPlayer.controller != null )
 					{
-						curPlayer.controller.SetLeaderCharacter( curPlayer );
+						friendPlayer.controller.SetLeaderCharacter( curPlayer );
 					}
 				}
 
