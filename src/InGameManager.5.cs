@@ -551,7 +551,7 @@ public partial class InGameManager : Singleton<InGameManager>
 			if (i == 4) break;
 			
 			var initialPositions = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.initPos;
-			var ret = initialPositions.Find(pos => pos.slotIndex == i);
+			var ret = initialPositions != null ? initialPositions.Find(pos => pos.slotIndex == i) : null;
 			if (ret != null)
 			{
 				startTransform.position = ret.StartPosition;
