@@ -355,10 +355,10 @@ public partial class InGameManager : Singleton<InGameManager>
                     // isHitRayCast, isBoss, distanceの順かループさせる
                     rangeEnemies.Sort(
                         (Character a, Character b) => {
-                            if (!IsHitRayCast(p, a))
-                                return -1;
-                            if (!IsHitRayCast(p, b))
-                                return 1;
+                            bool hitA = IsHitRayCast(p, a);
+                            bool hitB = IsHitRayCast(p, b);
+                            if (hitA != hitB)
+                                return hitA ? -1 : 1;
 
                             float aBoss = CheckBoss(a, b);
                             if (aBoss != 0)
@@ -797,9 +797,8 @@ public partial class InGameManager : Singleton<InGameManager>
             actionSkillInfos.Add(info);
         }
 
-        // ActionSkillInfo is a struct, so the lambda sets score on a copy and the stored scores
-        // stay 0; the copies in the list are not updated by this call.
-        actionSkillInfos.ForEach((ActionSkillInfo info) => { info.score = info.CalcScore(p); });
+        // ActionSkillInfo is a struct, so each entry is copied, scored and written back to the list.
+        for (int i = 0; i < actionSkillInfos.Count; ++i) { ActionSkillInfo info = actionSkillInfos[i]; info.score = info.CalcScore(p); actionSkillInfos[i] = info; }
         // Sorts by descending score; b minus a puts score 1 ahead of score 0, and ties keep no
         // guaranteed order since List.Sort is unstable.
         actionSkillInfos.Sort((ActionSkillInfo a, ActionSkillInfo b) => { return b.score - a.score; });
