@@ -182,7 +182,7 @@ public partial class InGameManager : Singleton<InGameManager>
                     if( CoopManager.I.IsRoomOwner() )
                     {
                       // The room owner gets one more confirmation before retiring. A No here
-                      // closes the dialog and does not reopen the continue dialog.
+                      // reopens the continue dialog.
                       UIManager.I.CommonUI.OpenDialog(Dialog.Type.YesNo,MessageManager.I.GetMessage(Message.Common_msg.CONTINUE_CONFIRMATION),
                                                     (Dialog.Result result2)=>{
                                                       if( result2 == Dialog.Result.Yes )
@@ -191,6 +191,10 @@ public partial class InGameManager : Singleton<InGameManager>
                                                         {
                                                           onComplete(false);
                                                         }
+                                                      }
+                                                      else
+                                                      {
+                                                        ShowCoopContinueDialog( playerId, onComplete );
                                                       }
                                                     }, false);
 				
@@ -202,6 +206,8 @@ public partial class InGameManager : Singleton<InGameManager>
                         onComplete(false);
                       }
                     }
+                  } else {
+                    ShowCoopContinueDialog (playerId, onComplete);
                   }
                 }, false);
             }
