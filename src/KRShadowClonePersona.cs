@@ -437,6 +437,10 @@ public class KRShadowClonePersona : MonoBehaviour
 		{
 			SetupPersona();
 		}
+		if (!ExistsPersona())
+		{
+			return;
+		}
 
 		// プレイヤーのキャラのアニメーションを履歴に蓄積
 		bool isIgnoreBehavior = false;
