@@ -47,7 +47,7 @@ public class KnifeChaseBulletController : ChaseBulletController
 			// Position and rotation are stored relative to the target so the knife follows its
 			// moves and turns.
 			m_target.bulletPosition = m_target.stageObject.myTransform.InverseTransformPoint( myTransform.position );
-			m_target.bulletRotation = myTransform.rotation * Quaternion.Inverse( m_target.stageObject.myTransform.rotation );
+			m_target.bulletRotation = Quaternion.Inverse( m_target.stageObject.myTransform.rotation ) * myTransform.rotation;
 		}
 
 		m_update = UpdateBullet;		// つくようにする
