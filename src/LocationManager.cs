@@ -96,9 +96,9 @@ public class LocationManager : Singleton<LocationManager>
 
 	private IEnumerator WaitCompleteAcquringLocation()
 	{
-		// Only waits while the status is NONE; ACQUIRING counts as done, so this can finish before
-		// the position is known.
-		while (CurrentStatus == STATUS.NONE)
+		// Waits while the status is NONE or ACQUIRING, so this finishes only once
+		// the acquisition has ended.
+		while (CurrentStatus == STATUS.NONE || CurrentStatus == STATUS.ACQUIRING)
 		{
 			yield return new WaitForSeconds(1);
 		}
