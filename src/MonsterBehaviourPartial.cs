@@ -57,6 +57,9 @@ public class MonsterBehaviourPartial : MonsterBehaviour
 			return;
 		}
 		aiParamParent = aiRuntimeController.controller.GetParameter("Parent") as AISystem.GameObjectParameter;
+		if(aiParamParent != null && parentMonster != null) {
+			aiParamParent.Value = parentMonster.gameObject;
+		}
 	}
 
 	public override void OnDead()
