@@ -285,6 +285,7 @@ public class MonsterBehaviourQTE : MonsterBehaviour
 
 		followingTransform.Target = myChara.myTransform;
 		followingTransform.UpdateTarget();
+		followingTransform.enabled = true;
 	}
 	// 追従
 	private class FollowingTransform : MonoBehaviour
