@@ -76,9 +76,15 @@ public class Monster_2140 : BossMonster
 		if (!m_isShadow)
 		{
 			List<Character> charList = FindAllShadow();
-			foreach (Character character in charList)
+			if (charList != null)
 			{
-				character.Death();
+				foreach (Character character in charList)
+				{
+					if (character != null)
+					{
+						character.Death();
+					}
+				}
 			}
 		}
 	}
