@@ -90,8 +90,8 @@ public class NotificationManager : Singleton<NotificationManager>
 			        if (asset.Error == Error.None && asset.asset != null)
 			        {
 				        frameObj = UnityEngine.Object.Instantiate(asset.asset) as GameObject;
-				        Open_Impl(url, frameObj);
 			        }
+			        Open_Impl(url, frameObj);
 		        }
                 else if (m_isOpenURLsContinuouslyKr) {
                     GameObject notificationBg = Instantiate(UnityEngine.Resources.Load("UI/Prefabs/UI_Notification_BG")) as GameObject;
@@ -121,6 +121,10 @@ public class NotificationManager : Singleton<NotificationManager>
 	    float unity2dLayoutCorrectionRate = (float)Singleton<UIManager>.I.UIRoot.activeHeight / (float)Screen.height;
 	    
 	    // 通知画像枠セット
+		if (this.notificationFrameObj != null && this.notificationFrameObj != frame)
+		{
+			UnityEngine.Object.Destroy(this.notificationFrameObj);
+		}
 		this.notificationFrameObj = frame;
 		if (this.notificationFrameObj != null)
 		{
@@ -583,7 +587,9 @@ public class NotificationManager : Singleton<NotificationManager>
 
 		url = url.Replace("<uid/>", Singleton<GlobalDataManager>.I.m_Player.info.id.ToString());
 			
-		url = url.Replace("//", "/");
+		int schemeIndex = url.IndexOf("://");
+		string scheme = schemeIndex >= 0 ? url.Substring(0, schemeIndex + 3) : string.Empty;
+		url = scheme + url.Substring(scheme.Length).Replace("//", "/");
 		
 		return url;
 	}
