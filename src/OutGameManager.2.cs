@@ -60,14 +60,13 @@ public partial class OutGameManager : Singleton<OutGameManager>
 
 	public void SetWeaponShopParamKr(string name)
 	{
-		// Sending the same name again goes to the clear path, which empties the name but sets the
-		// change flag.
+		// Sending the same name again leaves the stored name and the change flag as they are.
 		if (!string.IsNullOrEmpty(name) && ( m_WeaponShopAssetNameKr != name))
 		{
 			m_WeaponShopAssetNameKr = name;
 			m_ChangeWeaponShopKr = true;
 		}
-		else
+		else if (string.IsNullOrEmpty(name))
 		{
 			ClearWeaponShopParamKr();
 		}
