@@ -285,8 +285,10 @@ public partial class Player : Character
 		this.touchableLimitTime = (float)args [6];
 		this.LongTapStartActionTime = (float)args [7];
 
-		// Each call appends, so the index and interval lists grow until InitLongTapVar runs.
+		// Each call resets the index and interval lists to this single entry.
 		// InitLongTapVar does not clear them.
+		this.LongTapSkillIndexs.Clear ();
+		this.LongTapSkillIntervals.Clear ();
 		this.LongTapSkillIndexs.Add ((float)index);
 		this.LongTapSkillIntervals.Add (interval);
 		this.CurrentLongTapInterval = interval;
