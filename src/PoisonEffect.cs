@@ -5,6 +5,7 @@ public class PoisonEffect : MonoBehaviour
 	public float m_Scale;
 	
 	private MeshFilter			m_MeshFilter;
+	private Mesh				m_Mesh;
 	private Vector3[]			m_Vertices;
 	private Vector3[]			m_OriVertices;
 	private int					m_VerticesCount;
@@ -16,8 +17,18 @@ public class PoisonEffect : MonoBehaviour
 		m_MeshFilter = GetComponent<MeshFilter> ();
 		
 		// mesh gives this object its own copy of the mesh, so scaling here does not change the
-		// shared asset.
-		m_OriVertices = m_MeshFilter.mesh.vertices;
+		// shared asset; a skinned mesh is copied the same way.
+		if (m_MeshFilter != null)
+		{
+			m_Mesh = m_MeshFilter.mesh;
+		}
+		else
+		{
+			SkinnedMeshRenderer skinned = GetComponent<SkinnedMeshRenderer> ();
+			m_Mesh = Instantiate (skinned.sharedMesh);
+			skinned.sharedMesh = m_Mesh;
+		}
+		m_OriVertices = m_Mesh.vertices;
 		m_Vertices = new Vector3[m_OriVertices.Length];
 		
 		m_Scale = 1.0f;
@@ -35,6 +46,6 @@ public class PoisonEffect : MonoBehaviour
 		}
 		
 		// Writes every frame even when m_Scale has not changed.
-		m_MeshFilter.mesh.vertices = m_Vertices;
+		m_Mesh.vertices = m_Vertices;
 	}
 }
