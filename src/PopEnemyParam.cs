@@ -504,8 +504,7 @@ public class PopEnemyParam : MonoBehaviour
     private Vector3 GetRandomPopPosition(int range)
     {
         // Each axis offset has a magnitude between the owner's radius (truncated to an int) and
-        // range - 1, and the sign is random. X and Z are returned as absolute coordinates, not
-        // added to the owner's position.
+        // range - 1, and the sign is random. X and Z offsets are added to the owner's position.
         int xMin = (int)Owner.GetRadius();
         int zMin = (int)Owner.GetRadius();
         int xRange = UnityEngine.Random.Range(xMin, range);
@@ -522,8 +521,8 @@ public class PopEnemyParam : MonoBehaviour
         for (int i = 0; i < zSign; ++i)
             zRange *= -1;
 
-        return new Vector3(xRange,
+        return new Vector3(Owner.myTransform.position.x + xRange,
             Owner.myTransform.position.y,
-            zRange);
+            Owner.myTransform.position.z + zRange);
     }
 }
