@@ -1983,14 +1983,22 @@ public class QuestGenerateModel : BaseModel
 			var useList = new List<int>();
 			foreach (var i in list)
 			{
+				if (!AttackTable.Datas.ContainsKey(i))
+				{
+					continue;
+				}
+
 				var data = AttackTable.Datas[i];
 				// Loads one tap action per step, up to TouchActionLength, for each non-zero attack
-				// id.
+				// id found in AttackTable.
 				for (int j = 0; j < TouchActionLength; j++)
 				{
 					var actId = CharacterStateAction.GetTapActId(data, j);
 					var a = Singleton<CharacterManager>.I.LoadAction(actId) as ActionObjectTable;
-					useList.AddRange(a.GetEffectIds());
+					if (a != null)
+					{
+						useList.AddRange(a.GetEffectIds());
+					}
 				}
 			}
 
@@ -2137,12 +2145,20 @@ public class QuestGenerateModel : BaseModel
 			// 読み込みプレハブID収集.
 			foreach (var i in list)
 			{
+				if (!AttackTable.Datas.ContainsKey(i))
+				{
+					continue;
+				}
+
 				var data = AttackTable.Datas[i];
 				for (int j = 0; j < TouchActionLength; j++)
 				{
 					var actId = CharacterStateAction.GetTapActId(data, j);
 					var a = Singleton<CharacterManager>.I.LoadAction(actId) as ActionObjectTable;
-					prefabIds.AddRange(a.GetBulletPrefabIds());
+					if (a != null)
+					{
+						prefabIds.AddRange(a.GetBulletPrefabIds());
+					}
 				}
 			}
 		}
