@@ -105,11 +105,14 @@ public class RadiationPrimitive : MonoBehaviour
 
     void Update()
     {
-        // Rebuilds the arrays when vertexNum changes at runtime; the mesh triangles are not
-        // reassigned here.
+        // Rebuilds the arrays and the mesh topology when vertexNum changes at runtime.
         if (vertexNum != vertices.Length - 1)
         {
             SetupVerticies(vertexNum);
+            mesh.Clear();
+            mesh.vertices = vertices;
+            mesh.triangles = triangles;
+            mesh.uv = uvs;
         }
 
         //中心始点終点
