@@ -33,6 +33,22 @@ public class SkinnedMeshCombiner : MonoBehaviour
             materials[renderer.sharedMaterial].Add(renderer);
         }
 
+        // 結合前にすべてのグループのsharedMesh.isReadableを確認
+        foreach (List<SkinnedMeshRenderer> group in this.materials.Values)
+        {
+            if (group.Count <= 1)
+            {
+                continue;
+            }
+            foreach (SkinnedMeshRenderer r in group)
+            {
+                if (r.sharedMesh != null && !r.sharedMesh.isReadable)
+                {
+                    return false;
+                }
+            }
+        }
+
         int mi = 0;
         // Sized for every material, so slots for skipped single-renderer groups stay null at the
         // end.
