@@ -75,8 +75,8 @@ public class TownEvolMenuItem : MonoBehaviour
 		// previous card. m_MemoryRoot is not reset here and keeps its last state.
 		m_FriendEvolRoot.SetActive( false );
 
-		// CurrentMode is only assigned in the two evolution cases, so in the default branch it
-		// keeps its previous value (Memory on a fresh cell).
+		// CurrentMode is assigned in every case, so a reused cell never keeps the mode of its
+		// previous card (Memory in the default branch).
 		switch ( CardModel.GetNextEvolveStep( param ) ) {
 		case CardModel.EvolveStep.FriendEvol:
 			// 絆進化可能
@@ -108,6 +108,7 @@ public class TownEvolMenuItem : MonoBehaviour
 			else if( param.talkEventName6Status == 1 ) {
 				m_GodEvolRoot.SetActive( true );
 			}
+			this.CurrentMode = Mode.Memory;
 			break;
 		}
 
