@@ -35,7 +35,7 @@ public class UIInputWcatValidation : MonoBehaviour
 			if(char.IsSurrogate(source, i))
 			{
 				// A surrogate pair is two chars and becomes one "*", so the string shrinks by one.
-				source = source.Remove(i, 2);
+				source = source.Remove(i, char.IsSurrogatePair(source, i) ? 2 : 1);
 				source = source.Insert(i, "*");
 
 				return Validation(source);
