@@ -16,6 +16,8 @@ public class UIWidgetAnimationHelper : MonoBehaviour
 
 	private void OnEnable()
 	{
+		if (m_targetWidget == null)
+			m_targetWidget = GetComponent<UIWidget>();
 		ResetValue();
 	}
 
