@@ -393,7 +393,10 @@ public partial class UI_Area : UIController
                                                                               // That key is added to the request only when
                                                                               // IsEventBgImage() is true, and is the only entry
                                                                               // the texture is read from.
-                                                                              preloadedEventBg = asset.results[Singleton<GlobalDataManager>.instance.m_CurrentLocation.GetImageAssetPath()].asset as Texture;
+                                                                              if (Singleton<GlobalDataManager>.instance.m_CurrentLocation.IsEventBgImage())
+                                                                              {
+                                                                                  preloadedEventBg = asset.results[Singleton<GlobalDataManager>.instance.m_CurrentLocation.GetImageAssetPath()].asset as Texture;
+                                                                              }
                                                                               // Clearing the list is the completion signal that
                                                                               // isRequestReady polls, since no other flag records
                                                                               // that the request finished.
