@@ -452,17 +452,19 @@ public partial class UI_Area : UIController
 
 		var mainList = m_TutorialPresentMainTextureList.Where(t => t.tutorialType == tutorialPresentType);
 
-		// With zero or several main textures for this type the method returns without calling
-		// onComplete, so the ShowTutorialPresent chain stops and onCompleteAll is never reached.
+		// With zero or several main textures for this type no dialog is shown and onComplete is
+		// called at once, so the ShowTutorialPresent chain moves on to the next type.
 		if (mainList.Count() == 0)
 		{
 			//表示対象なし
+			onComplete(Dialog.Result.Yes);
 			return;
 		}
 		
 		if( mainList.Count() != 1)
 		{
 			//出すものが重複している
+			onComplete(Dialog.Result.Yes);
 			return;
 		}
 
