@@ -75,15 +75,15 @@ public class UI_AreaGoNext : MonoBehaviour
 		if (Singleton<GlobalDataManager>.I.m_CurrentQuest.IsEnableNoHelper &&
 		    Singleton<GlobalDataManager>.I.m_CurrentQuest.IsNothingPartner)
 		{
+			m_onChallengePress = onChallengePress;
 			return;
 		}
 
 		StartCoroutine(GetFriendList());
 		// Deck items are reopened with the randomly chosen helper. The loop reads decks[i] for
 		// every item, so it relies on m_DeckListItems having at most as many entries as the player
-		// has decks. The challenge callback is only stored here, so the challenge button does
-		// nothing until the helper list arrives, and nothing at all for the early-return case
-		// above.
+		// has decks. On this path the challenge callback is only stored here, so the challenge
+		// button does nothing until the helper list arrives.
 		StartCoroutine(WaitGetFriendList(() => {
 			m_editFriendBtn.gameObject.SetActive(true);
 
@@ -435,10 +435,11 @@ public class UI_AreaGoNext : MonoBehaviour
 		friendInfo.m_FriendListItems.Clear();
 		Util.ClearPanelScroll(friendInfo.m_FriendList, Vector3.zero);
 
-		// This is the same list instance as m_HelperInfos, not a copy. Each rebuild can add
-		// another nobody entry to it when the quest has no NPCs.
+		// This is the same list instance as m_HelperInfos, not a copy. A nobody entry is added
+		// to it when the quest has no NPCs and the list has none yet.
 		friendInfo.m_HelperInfos = m_HelperInfos;
-		if (Singleton<GlobalDataManager>.I.m_CurrentQuest.npc.Count == 0)
+		if (Singleton<GlobalDataManager>.I.m_CurrentQuest.npc.Count == 0 &&
+		    !friendInfo.m_HelperInfos.Any(h => h.nobodyState == 1))
 		{
 			HelperInfo nobodyHelperInfo = new HelperInfo();
 			nobodyHelperInfo.nobodyState = 1;
