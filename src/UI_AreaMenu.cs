@@ -239,6 +239,7 @@ public class UI_AreaMenu : MonoBehaviour
             FirstRow.Swap(4, 3);
         }
         ChangeCloseViewCount(closeCount);
+        CancelMenuMove();
 
 
 		var from = transform.localPosition;
@@ -557,7 +558,7 @@ public class UI_AreaMenu : MonoBehaviour
         case ViewState.HideMove:
             HideImmidiate();
             break;
-        default: ShowImmidiate(); break;
+        default: ShowImmidiate(); SetButtonEnable(true); break;
         }
 
 		for (int i = 0; i < m_RowList.Length; i++)
