@@ -19,6 +19,7 @@ public class UI_AreaMenuRow : MonoBehaviour
 	[SerializeField] private UI_AreaMenuButton[] m_ButtonList = new UI_AreaMenuButton[0];
 
 	private Coroutine m_UpdatePosition;
+	private MonoBehaviour m_UpdatePositionOwner;
 
 	#region public.
 	/// <summary>
@@ -336,11 +337,13 @@ public class UI_AreaMenuRow : MonoBehaviour
 		// row's GameObject is deactivated.
 		if (Singleton<OutGameManager>.IsValid())
 		{
-			Singleton<OutGameManager>.I.StartCoroutine(_UpdatePosition(start, end, time, delay, onComplete, isEaseCirc));
+			m_UpdatePositionOwner = Singleton<OutGameManager>.I;
+			m_UpdatePosition = m_UpdatePositionOwner.StartCoroutine(_UpdatePosition(start, end, time, delay, onComplete, isEaseCirc));
 		}
 		else
 		{
-			StartCoroutine(_UpdatePosition(start, end, time, delay, onComplete, isEaseCirc));
+			m_UpdatePositionOwner = this;
+			m_UpdatePosition = StartCoroutine(_UpdatePosition(start, end, time, delay, onComplete, isEaseCirc));
 		}
 	}
 
@@ -350,10 +353,13 @@ public class UI_AreaMenuRow : MonoBehaviour
 	{
 		if (m_UpdatePosition != null)
 		{
-			// The slide may have been started on OutGameManager, yet it is stopped here on this
-			// row.
-			StopCoroutine(m_UpdatePosition);
+			// The slide is stopped on whichever behaviour started it.
+			if (m_UpdatePositionOwner != null)
+			{
+				m_UpdatePositionOwner.StopCoroutine(m_UpdatePosition);
+			}
 			m_UpdatePosition = null;
+			m_UpdatePositionOwner = null;
 		}
 	}
 
