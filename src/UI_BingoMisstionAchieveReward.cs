@@ -46,6 +46,10 @@ public class UI_BingoMisstionAchieveReward : MonoBehaviour {
 		gameObject.SetActive(true);
 		onCloseComplete = onComplete;
 		m_ListItemDataList.Clear();
+		foreach (var item in itemList)
+		{
+			Destroy(item);
+		}
 		itemList.Clear();
 		StartCoroutine(IE_OpenImpl());
 	}
