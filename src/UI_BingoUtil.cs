@@ -77,8 +77,8 @@ public static class UI_BingoUtil
 		paths.Add(AssetModel.Sound.GetAssetPath("dl_open_monster_book"));
 		paths.Add(AssetModel.Sound.GetAssetPath("dl_live_audience_decresc"));
 		paths.Add(AssetModel.Sound.GetAssetPath("dl_roulette_result"));
-		// bingoInfo is dereferenced here without a null check, unlike in GetPreloadPaths.
-		for (var i = 0; i < bingoInfo.Count; ++i)
+		// bingoInfo may be null here, as in GetPreloadPaths.
+		for (var i = 0; bingoInfo != null && i < bingoInfo.Count; ++i)
 		{
 			bingoInfo[i].GetSeNames(paths);
 		}
