@@ -43,6 +43,7 @@ public class UI_CharaMemoryEvent : UIController
 
 		// The tap handler is subscribed only after loading finishes, so a tap during loading
 		// cannot leave the screen early.
+		Gesture.onShortTapE -= this.OnShortTap;
 		Gesture.onShortTapE += this.OnShortTap;
 
 		if(onComplete != null)
