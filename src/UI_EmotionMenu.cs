@@ -167,7 +167,8 @@ public class UI_EmotionMenu : MonoBehaviour
 		// since Open and Close would move them mid-animation.
 		if(Singleton<UIManager>.I.CommonUI.CoopContinueDialog != null &&
 	 		(iTween.IsRunningByName(Singleton<UIManager>.I.CommonUI.CoopContinueDialog.gameObject,"OpenLineDialog1") || 
-			 iTween.IsRunningByName(Singleton<UIManager>.I.CommonUI.WaitForContinueDialog.gameObject,"OpenLineDialog1") )
+			 (Singleton<UIManager>.I.CommonUI.WaitForContinueDialog != null &&
+			  iTween.IsRunningByName(Singleton<UIManager>.I.CommonUI.WaitForContinueDialog.gameObject,"OpenLineDialog1")) )
 		){
 			return;
 		}
