@@ -1141,7 +1141,7 @@ public class UI_Friend : UIController
 					onComplete(friendInfo);
 					break;
 				case App.Network.Error.ERR_FRIEND_UNFOLLOW_SET_DB_ERROR:
-					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, (Dialog.Result res) => { Singleton<UIManager>.I.CommonUI.FrontalCollider = false; });
 					break;
 				default:
 					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YesNo, ret.Error,
@@ -1173,7 +1173,7 @@ public class UI_Friend : UIController
 					break;
 				// Shares the unfollow database error code and shows it without a retry.
 				case App.Network.Error.ERR_FRIEND_UNFOLLOW_SET_DB_ERROR:
-					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, (Dialog.Result res) => { Singleton<UIManager>.I.CommonUI.FrontalCollider = false; });
 					break;
 				default:
 					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YesNo, ret.Error,
