@@ -453,8 +453,8 @@ public class UI_GachaCharaCrystal : MonoBehaviour
 						// デポケモーションを再生・消滅
 						string actionName = player.unit.GetChangeReturnActionName(0, CardModel.Param.JobStyleScene.Gacha);
 						CharacterStateAction action = player.PlayActionPath(actionName, Character.ActingActionMode.Normal, false, null, true);
-						// The step returns to Load only when the return motion finishes, which
-						// also advances the index and wraps it to 0 after the last one.
+						// With a model, the step returns to Load when the return motion finishes,
+						// which also advances the index and wraps it to 0 after the last one.
 						action.onCompleteAction = () =>
 						{
 							step = Step.Load;
@@ -474,6 +474,15 @@ public class UI_GachaCharaCrystal : MonoBehaviour
 						CloseCharaInfo(() =>
 						{
 						});
+					}
+					else
+					{
+						step = Step.Load;
+						++dispCharaInfoId;
+						if (dispCharaInfoId >= m_HeadGachaMaster.cardAds.Count)
+						{
+							dispCharaInfoId = 0;
+						}
 					}
 				}
 				else
