@@ -3567,9 +3567,8 @@ public class UI_InGame : UIController
 	{
 		if ( this.bossHpBars.Contains( bar ) )
 		{
-			// Removing shifts later bars to lower indices, so the next index can differ from the
-			// slot the bar occupied.
-			this.bossHpBars.Remove( bar );
+			// The slot is left empty so later bars keep their indices and a new bar can reuse it.
+			this.bossHpBars[ this.bossHpBars.IndexOf( bar ) ] = null;
 		}
 	}
 
