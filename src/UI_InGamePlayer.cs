@@ -71,7 +71,7 @@ public class UI_InGamePlayer : UI_InGameCharacter
 			}
 		}
 		// The button colour is derived from the counter, and the counter is clamped above.
-		this.charaChangeButton.color = Color.Lerp(new Color(0.75f, 0.75f, 0.75f, 1f), Color.white, 1f - Mathf.Cos(0.017453292f * this.colorChangeCounter));
+		this.charaChangeButton.color = Color.Lerp(new Color(0.75f, 0.75f, 0.75f, 1f), Color.white, 1f - Mathf.Cos(Mathf.PI * 0.5f * this.colorChangeCounter));
 		this.UpdateBatonTouchIcon();
 		this.UpdateAutoSupportIcon();
 		this.UpdateTouchOffTimer();
