@@ -52,6 +52,11 @@ public class UI_LoginStampItem : MonoBehaviour
 		SetStampTypeIcon(sType);
 
 		gameObject.SetActive(true);
+
+		if (sType != Type.Now && m_OnComplete != null)
+		{
+			m_OnComplete();
+		}
 	}
 
 	void SetBg(bool isRightEdge)
@@ -324,5 +329,10 @@ public class UI_LoginStampItem : MonoBehaviour
 	{
 		Singleton<SoundManager>.I.Play(SoundManager.JINGLE.Result_itemget, false);
 		m_Particle.SetActive(true);
+
+		if (m_OnComplete != null)
+		{
+			m_OnComplete();
+		}
 	}
 }
