@@ -31,8 +31,8 @@ public class UI_MessageList : MonoBehaviour
 
 	public void MessageListItemCreate(ChatModel chatModel)
 	{
-		chatModel.param           = new ChatModel.Param();
-		chatModel.param.chatInfo  = new List<ChatInfo>();
+		if( chatModel.param == null )			chatModel.param           = new ChatModel.Param();
+		if( chatModel.param.chatInfo == null )	chatModel.param.chatInfo  = new List<ChatInfo>();
 
 		// Each item's name is its index, and its height is recorded before the next item is
 		// placed.
