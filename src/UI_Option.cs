@@ -881,9 +881,8 @@ public class UI_Option : MonoBehaviour
 				this.m_SubOptionScreen.gameObject.SetActive(false);
 				break;
 			case "Toggle Screen Skill Button":
-				// The toggle writes skillButton from IsValidSkillButton, and the UI then reads
-				// that same property again.
-				Singleton<GlobalDataManager>.I.m_Config.skillButton = ((!Singleton<GlobalDataManager>.I.m_Config.IsValidSkillButton) ? ConfigModel.Param.SkillButtonDispType.Invalid : ConfigModel.Param.SkillButtonDispType.Valid);
+				// The toggle flips skillButton, and the UI then shows the new value.
+				Singleton<GlobalDataManager>.I.m_Config.skillButton = ((!Singleton<GlobalDataManager>.I.m_Config.IsValidSkillButton) ? ConfigModel.Param.SkillButtonDispType.Valid : ConfigModel.Param.SkillButtonDispType.Invalid);
 				this.m_ToggleScreenSkillButton.SetValid(Singleton<GlobalDataManager>.I.m_Config.IsValidSkillButton);
 				this.UpdateSkillButtonSpriteKr(Singleton<GlobalDataManager>.I.m_Config.IsValidSkillButton);
 				break;
