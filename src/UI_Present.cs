@@ -176,9 +176,9 @@ public class UI_Present : MonoBehaviour
             var NewFilters = allFilters.Where(t => (int)t >= 15);
 			var hideFilterd = PresentModel.StringToFilterTypes(oldHideFilterString).Union(NewFilters);
 			// The legacy string lists shown filters, so removing them (plus the newer types) from
-			// the hidden set keeps the old selection; hidden types that were never saved stay
+			// all filters keeps the old selection; types that were not saved as shown become
 			// hidden.
-			hideFilterTypes = hideFilterTypes.Except(hideFilterd).ToArray();
+			hideFilterTypes = allFilters.Except(hideFilterd).ToArray();
 			// Clearing the legacy string makes this migration run once; later opens read only the
 			// new hide-filter string.
 			Singleton<GlobalDataManager>.I.m_CommonSaveData.SetPresentBoxFiltersString(string.Empty);
