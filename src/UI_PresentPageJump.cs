@@ -32,6 +32,8 @@ public class UI_PresentPageJump : MonoBehaviour
 
     OnClose     m_OnClose;              //!< 閉じられたら呼び出し
 
+    int         m_TotalPage;            //!< 全ページ数
+
     List<UI_NumberDrumRoll>     m_RollList  = new List<UI_NumberDrumRoll>();    //!< 数値ロールリスト
 
     void Awake()
@@ -125,6 +127,7 @@ public class UI_PresentPageJump : MonoBehaviour
 
     void SetTotalPage( int totalPage )
     {
+        m_TotalPage             = totalPage;
         m_TotalPageLabel.text   = totalPage.ToString();
     }
 
@@ -148,9 +151,9 @@ public class UI_PresentPageJump : MonoBehaviour
             valuePow    *= 10;
         }
 
-        // All rolls at zero would give page 0, so the result is held at no less than 1. No upper
-        // clamp is applied.
-        return Mathf.Max( 1, currentPage );
+        // All rolls at zero would give page 0, so the result is held at no less than 1. Values
+        // above the total page count are held at the total.
+        return Mathf.Max( 1, Mathf.Min( m_TotalPage, currentPage ) );
     }
 
     /// <summary>
