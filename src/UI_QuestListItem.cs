@@ -678,7 +678,7 @@ public class UI_QuestListItem : MonoBehaviour
 
 			// Icons are placed in reverse order. With 3 ids, the first id goes to root 2 and the
 			// last to root 0.
-			var rootObj = m_MonsterIconRoots[GetMonsterIconPosition(split.Length, i)].gameObject;
+			var rootObj = m_MonsterIconRoots[GetMonsterIconPosition(Mathf.Min(split.Length, m_MonsterIconRoots.Length), i)].gameObject;
 
 			var icon = UI_Util.CreateUI<UI_MonsterIcon>(rootObj.transform);
 
