@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Share house (second version): the server requests that its invite, visitor and renovation
 /// screens share. Each request shows the error dialog itself; callers only get a result on success
-/// (RequestInvite and RequestVisitorList report null on failure so that waiting callers resume).
+/// (RequestInvite, RequestInviteBoost and RequestVisitorList report null on failure so that waiting
+/// callers resume).
 /// </summary>
 public class UI_ShareHouse2 : MonoBehaviour
 {
@@ -56,6 +57,7 @@ public class UI_ShareHouse2 : MonoBehaviour
 			if (ret.Error != App.Network.Error.None)
 			{
 				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+				Util.SafeInvoke(onComplete, (ShareHouseInviteBoostModel)null);
 				return;
 			}
 			Util.SafeInvoke(onComplete, ret);

@@ -246,11 +246,12 @@ public class UI_ShareHouse2Invite : MonoBehaviour
 			var bg = UI_ShareHouseMessageBox.Open(UI_ShareHouseMessageBox.Type.None, null, null);
 			// Clearing the param while the request is in flight makes every button handler and
 			// Update return early, so a second tap cannot send a duplicate invite.
+			var prevParam = m_param;
 			m_param = null;
 			UI_ShareHouse2.RequestInvite(post, (ret) =>
 			{
 				Destroy(bg.gameObject);
-				if (ret == null) { return; }
+				if (ret == null) { m_param = prevParam; return; }
 
 				// The local status is updated only after a non-null reply, so a failed call leaves
 				// the balance unchanged; the visitor count becomes old count plus the number
@@ -312,9 +313,11 @@ public class UI_ShareHouse2Invite : MonoBehaviour
 				nowMoney = status.eventMoney,
 			};
 			// Cleared so no other invite or boost can be sent until the reply sets a fresh param.
+			var prevParam = m_param;
 			m_param = null;
 			UI_ShareHouse2.RequestInviteBoost(post, ret =>
 			{
+				if (ret == null) { m_param = prevParam; return; }
 				m_param = ret.result;
 				status.eventMoney -= cost;
 				GlobalDataManager.I.SetSharehouseStatus(status);
