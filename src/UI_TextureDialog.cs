@@ -69,6 +69,7 @@ public class UI_TextureDialog : MonoBehaviour {
 		m_OnClose = onClose;
 
 		m_TextureList.Clear();
+		m_NowPage = 1;
 
 		// 基板が消えた時に処理を中断してMenuBaseを非表示
 		m_MenuBase.SetActive( false );
@@ -79,9 +80,10 @@ public class UI_TextureDialog : MonoBehaviour {
 			// The load is async, so this component may already be destroyed when the callback
 			// runs; then it just closes.
 			if ( this != null ) {
-				// On a load error the dialog stays hidden with the collider on and is not closed
-				// here.
+				// On a load error the collider is turned off and the dialog closes at once.
 				if ( assets.Error != App.Network.Error.NONE ) {
+					Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
+					Close();
 					return;
 				}
 
