@@ -455,11 +455,17 @@ public class UI_TopMenu : MonoBehaviour
 		case BoostType.Type_QuestBoostSP:
 			result = BoostType.Type_QuestBoostSPR;
 			break;
-		// After SPR the cycle leaves the quest boosts for EventMoney. CRITICAL, ELEMENT and
-		// BUFFTIME share this same exit.
+		// After SPR come CRITICAL, ELEMENT and BUFFTIME. After BUFFTIME the cycle leaves the
+		// quest boosts for EventMoney.
 		case BoostType.Type_QuestBoostSPR:
+			result = BoostType.Type_QuestBoostCRITICAL;
+			break;
 		case BoostType.Type_QuestBoostCRITICAL:
+			result = BoostType.Type_QuestBoostELEMENT;
+			break;
 		case BoostType.Type_QuestBoostELEMENT:
+			result = BoostType.Type_QuestBoostBUFFTIME;
+			break;
 		case BoostType.Type_QuestBoostBUFFTIME:
 			result = BoostType.Type1_EventMoney;
 			break;
