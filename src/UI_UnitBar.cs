@@ -63,6 +63,7 @@ public class UI_UnitBar : MonoBehaviour
 		m_NameLabel.text	= m_Unit.Name;
 		m_WeaponLabel.text	= m_Unit.Weapon.name;
 		m_LvLabel.text		= m_Unit.Level.ToString();
+		SetupTribe(m_Unit, m_LabelTribe);
 
 		{ // リーダーユニットマーク初期化
 			// A unit counts as leader only when its ueId equals the current deck's hand leader;
