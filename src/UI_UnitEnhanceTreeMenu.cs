@@ -624,6 +624,7 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 				// When nothing can be afforded right now, the dialog falls back to every skill
 				// whose learnStatus is 1, so it still opens with the skills that could be learned.
 				items = items.FindAll(c => c.m_Skill.learnStatus == 1).ToList();
+				if (items.Count == 0) return;
 			}
 			this.OpenExBoardDetailAll(items);
 		}
