@@ -36,9 +36,9 @@ public class UVAnimationForParticle : MonoBehaviour
 		uOffset = 1.0f / uSize;
 		vOffset = 1.0f / vSize;
 		
-		// Time per tile step comes from duration split over uSize + vSize, not over the tile
-		// count; 1 second with 4 by 2 gives 0.125 seconds.
-		timeForTile = duration / (uSize + vSize);
+		// Time per tile step comes from duration split over the tile count uSize * vSize;
+		// 1 second with 4 by 2 gives 0.125 seconds.
+		timeForTile = duration / (uSize * vSize);
 		timeSinceStart = 0.0f;
 		particleRenderer = GetComponent<ParticleSystemRenderer>();
 		particleRenderer.material.SetFloat("uOffset", uOffset);
@@ -49,9 +49,9 @@ public class UVAnimationForParticle : MonoBehaviour
     {
 		timeSinceStart += Time.deltaTime;
 		
-		// The next step is due at timeForTile times (u index times v index plus 1), so while
-		// either index is 0 a step falls due whenever time passes one tile time.
-		if(timeSinceStart >= (timeForTile * (currentUIndex*currentVIndex + 1))) 
+		// The next step is due at timeForTile times (v index times uSize plus u index plus 1),
+		// so each tile is shown for one tile time.
+		if(timeSinceStart >= (timeForTile * (currentVIndex*uSize + currentUIndex + 1))) 
         {
 			currentUIndex++;
 			
@@ -71,8 +71,8 @@ public class UVAnimationForParticle : MonoBehaviour
 					} 
                     else
                     {
-						// Without loop the column keeps running along the last row; only the row
-						// stays fixed.
+						// Without loop the animation stays on the last tile.
+						currentUIndex = uSize - 1;
 						currentVIndex = vSize - 1;
 					}
 				}

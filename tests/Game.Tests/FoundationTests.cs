@@ -39,7 +39,7 @@ namespace Game.Tests
 			var anim = go.AddComponent<UVAnimationForParticle>();
 			Wire(anim, "uSize", 4);
 			Wire(anim, "vSize", 2);
-			Wire(anim, "duration", 0.3f); // 0.05 s a tile
+			Wire(anim, "duration", 0.3f); // 0.0375 s a tile
 			var renderer = go.GetComponent<ParticleSystemRenderer>();
 
 			FrameLoop.Run(1);
