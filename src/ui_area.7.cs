@@ -477,9 +477,9 @@ public partial class UI_Area : UIController
 				int dif = m_QuestListItems.Count >= QuestListItemTweenCount ? 
 					QuestListItemTweenCount - 1 : m_QuestListItems.Count - 1;
 				foreach (var item in m_QuestListItems.Select((v, i) => new {v, i})) {
-					// Every item from index dif onward calls onComplete, so with 7 quests indexes
-					// 4 to 6 each call it and the callback runs three times.
-					iTween.MoveTo (item.v.gameObject, iTween.Hash ("x", 0, "islocal", true, "time", m_EaseTimeListItemIn, "delay", m_DelayTimeListItem * item.i, "easetype", m_EaseTypeListItemIn, "oncomplete", item.i >= dif ? onComplete : () => {}));
+					// Only the item at index dif calls onComplete, so with 7 quests only index 4
+					// calls it and the callback runs once.
+					iTween.MoveTo (item.v.gameObject, iTween.Hash ("x", 0, "islocal", true, "time", m_EaseTimeListItemIn, "delay", m_DelayTimeListItem * item.i, "easetype", m_EaseTypeListItemIn, "oncomplete", item.i == dif ? onComplete : () => {}));
 				}
 			}
 
