@@ -183,6 +183,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AutoPlayFightsWithTheCharactersActionSkillsToo()
+		{
+			// alone against the ogre, with full SP: auto play uses the swordsman's action skills, not only his attacks
+			StartQuest(1, "Defeat the ogre", true);
+			Do("click UI_AutoPlayButton(Clone)");
+			bool used = false;
+			for (int i = 0; i < 300 && !used; i++)
+			{
+				Do("wait 1");
+				used = Me.IsActionSkill(Me.GetCurrentSkillId());
+			}
+			Assert.True(used);
+		}
+
+		[Fact]
 		public void ATapOnTheFieldAttacksTheMonsterInFront()
 		{
 			StartQuest(1, "Defeat the ogre", true);
