@@ -132,7 +132,7 @@ namespace Game.Tests
 			Assert.Equal("vo_1_Appear", Find<AudioSource>("SoundManager/Voice").clip.name);
 			Do("click Slider Voice Thumb");
 			Assert.Equal("vo_1_Return", Find<AudioSource>("SoundManager/Voice").clip.name);
-			Do("click Button Back Sound", "click Button Screen", "click Button Handedness L", "click Button Back Screen", "click Button Quality", "click Button Graphics Mode Performance", "click Button Back Quality", "wait 10", "click Button Back", "wait 2");
+			Do("click Button Back Sound", "click Button Screen", "click Button Handedness L", "click Toggle Screen Skill Button", "click Button Back Screen", "click Button Quality", "click Button Graphics Mode Performance", "click Button Back Quality", "wait 10", "click Button Back", "wait 2");
 
 			Assert.Contains("\"simple\":1", m_Server.State("graphicOptionLog"));
 			Assert.Null(Commands.Find("UI_Option(Clone)"));
@@ -146,6 +146,8 @@ namespace Game.Tests
 			// the left hand puts the mini map and friend icons left, the skill buttons right
 			Assert.Equal(ConfigModel.Param.MiniMapPos.L, Singleton<GlobalDataManager>.I.m_Config.miniMap);
 			Assert.Equal(ConfigModel.Param.SkillButtonPos.R, Singleton<GlobalDataManager>.I.m_Config.skillButtonPos);
+			// the skill button toggle turned the skill buttons off
+			Assert.False(Singleton<GlobalDataManager>.I.m_Config.IsValidSkillButton);
 		}
 
 		[Fact]
