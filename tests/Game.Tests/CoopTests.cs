@@ -246,6 +246,7 @@ namespace Game.Tests
 				Assert.True(WaitUntil(() => Coop.IsHostPlayer()));
 				Assert.True(WaitUntil(() => Coop.SlotList[0].clientInfo == null));
 				Assert.NotNull(Commands.Find("Button Start"));
+				Assert.NotNull(Commands.Find("Button QuestChange"));
 			}
 		}
 
