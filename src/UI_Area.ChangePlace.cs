@@ -8,6 +8,8 @@ public partial class UI_Area : UIController
     /// <summary>
     /// These are the screens this controller switches between. ChangePlace reads the one being left
     /// from m_CurrentPlace.
+    /// Places the area screen can switch to; the enum's integer values follow declaration order, so
+    /// insert new entries only at the end.
     /// </summary>
     public enum Place
     {
