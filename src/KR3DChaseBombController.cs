@@ -71,7 +71,7 @@ public class KR3DChaseBombController : BulletController
 		}
 		if (count > placementMax)
 		{
-			this.id = ((KR3DChaseBombController)minBullet).id;
+			this.id = minBullet.id;
 			shooter.bullets.Remove(minBullet.gameObject);
 			Destroy(minBullet.gameObject);
 		}
