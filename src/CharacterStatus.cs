@@ -654,10 +654,10 @@ public abstract class CharacterStatus : MonoBehaviour
 			return player.statusTransform;
 		case CharacterStatus.SearchTransformTypeKr.Mouse:
 		{
-			Transform transform2 = player.SearchTransform("KRMouse", false);
-			if (transform2 != null)
+			Transform mouseTransform = player.SearchTransform("KRMouse", false);
+			if (mouseTransform != null)
 			{
-				return transform2;
+				return mouseTransform;
 			}
 			return player.statusTransform;
 		}
