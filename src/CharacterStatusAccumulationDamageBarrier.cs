@@ -73,15 +73,15 @@ public class CharacterStatusAccumulationDamageBarrier : CharacterStatusDamageBar
 		Color value;
 		if (num >= GreenRate)
 		{
-			float num2 = (float)DamageLimit * (1f - GreenRate);
-			num = (float)Damage / num2;
+			float greenToYellowSpan = (float)DamageLimit * (1f - GreenRate);
+			num = (float)Damage / greenToYellowSpan;
 			value = Color.Lerp(GreenColor, YellowColor, num);
 		}
 		else
 		{
-			float num3 = (float)Damage - (float)DamageLimit * (1f - GreenRate);
-			float num4 = (float)DamageLimit * GreenRate * (1f - YellowRate);
-			num = num3 / num4;
+			float damagePastYellow = (float)Damage - (float)DamageLimit * (1f - GreenRate);
+			float yellowToRedSpan = (float)DamageLimit * GreenRate * (1f - YellowRate);
+			num = damagePastYellow / yellowToRedSpan;
 			value = Color.Lerp(YellowColor, RedColor, num);
 		}
 		for (int i = 0; i < m_materials.Count; i++)
