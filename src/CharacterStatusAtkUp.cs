@@ -37,11 +37,11 @@ public class CharacterStatusAtkUp : ComparableStatus
 			{
 				// statVal1 packs four two-digit fields, for example 3051208 gives element 3, event
 				// type 5, tribes 12 and 8; any match adds statVal2.
-				int num2 = inHitData.statVal1 / 1000000;
-				int num3 = inHitData.statVal1 / 10000 % 100;
-				int num4 = inHitData.statVal1 / 100 % 100;
-				int num5 = inHitData.statVal1 % 100;
-				if ((num5 > 0 && player.unit.Card.IsTribe(num5)) || (num4 > 0 && player.unit.Card.IsTribe(num4)) || (num3 > 0 && player.unit.Card.IsEventType(num3)) || (num2 > 0 && player.unit.Card.IsElementType(num2)))
+				int elementType = inHitData.statVal1 / 1000000;
+				int eventType = inHitData.statVal1 / 10000 % 100;
+				int firstTribe = inHitData.statVal1 / 100 % 100;
+				int secondTribe = inHitData.statVal1 % 100;
+				if ((secondTribe > 0 && player.unit.Card.IsTribe(secondTribe)) || (firstTribe > 0 && player.unit.Card.IsTribe(firstTribe)) || (eventType > 0 && player.unit.Card.IsEventType(eventType)) || (elementType > 0 && player.unit.Card.IsElementType(elementType)))
 				{
 					num += (float)inHitData.statVal2;
 				}
