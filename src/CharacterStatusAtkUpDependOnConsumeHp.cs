@@ -33,10 +33,10 @@ public class CharacterStatusAtkUpDependOnConsumeHp : CharacterStatus
 		// statVal1 caps the total in percent once the boost is added: 300 caps it at 3.0.
 		if (hit.statVal1 > 0)
 		{
-			float num2 = (float)hit.statVal1 * 0.01f;
-			if (num > num2)
+			float rateCap = (float)hit.statVal1 * 0.01f;
+			if (num > rateCap)
 			{
-				num = num2;
+				num = rateCap;
 			}
 		}
 		return num;
