@@ -181,8 +181,8 @@ public class AssetModel : BaseModel
 		/// </summary>
 		public static string GetAssetPath(int modelId, params string[] suffix)
 		{
-			string text = string.Join("_", suffix);
-			return "Character/Prefabs/Monster/mns_" + modelId.ToString().PadLeft(8, '0') + "_" + text + ".prefab";
+			string joinedSuffix = string.Join("_", suffix);
+			return "Character/Prefabs/Monster/mns_" + modelId.ToString().PadLeft(8, '0') + "_" + joinedSuffix + ".prefab";
 		}
 
 		public static string GetMotionAssetPath(int monsterId, string animationName)
@@ -234,16 +234,16 @@ public class AssetModel : BaseModel
 		/// </summary>
 		public static string GetAiAssetPath(int size, int type, int ai, bool isKoreaOrigin)
 		{
-			string text = string.Empty;
+			string aiPath = string.Empty;
 			if (AssetModel.Monster.IsCommonAI(ai))
 			{
-				text = "Data/AISystem/Monster/" + "AI_Common" + (ai % 100).ToString("00") + ".asset";
+				aiPath = "Data/AISystem/Monster/" + "AI_Common" + (ai % 100).ToString("00") + ".asset";
 			}
 			else
 			{
-				text = "Data/AISystem/Monster/" + "AI" + ((!isKoreaOrigin) ? string.Empty : "9") + size.ToString("0") + type.ToString("000") + ai.ToString("00") + ".asset";
+				aiPath = "Data/AISystem/Monster/" + "AI" + ((!isKoreaOrigin) ? string.Empty : "9") + size.ToString("0") + type.ToString("000") + ai.ToString("00") + ".asset";
 			}
-			return text;
+			return aiPath;
 		}
 
 		public static bool IsKoreaOrigin(int monsterId)
@@ -432,23 +432,23 @@ public class AssetModel : BaseModel
 			int result = 1;
 			// Loaded from built in Resources, not from a bundle, each time this is called.
 			TextAsset textAsset = (TextAsset)Resources.Load(AssetModel.NGUIAtlas.GetAtlasListPath());
-			string[] array = textAsset.text.Split(new char[]
+			string[] lines = textAsset.text.Split(new char[]
 			{
 				'\n'
 			});
 			// Each line is "name,version"; the first name whose "/name.prefab" appears in the path
 			// wins. A path with no match keeps version 1.
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < lines.Length; i++)
 			{
-				string[] array2 = array[i].Split(new char[]
+				string[] nameAndVersion = lines[i].Split(new char[]
 				{
 					','
 				});
-				if (path.Contains("/" + array2[0] + ".prefab"))
+				if (path.Contains("/" + nameAndVersion[0] + ".prefab"))
 				{
 					// int.Parse throws on a missing or non numeric version field; a trailing
 					// carriage return is tolerated as whitespace.
-					result = int.Parse(array2[1]);
+					result = int.Parse(nameAndVersion[1]);
 					break;
 				}
 			}
@@ -479,9 +479,9 @@ public class AssetModel : BaseModel
 	{
 		public static string GetAIAssetPath(int ai)
 		{
-			string text = string.Empty;
-			text = "Data/AISystem/Player/AutoModeAI_" + ai.ToString("000000") + ".asset";
-			return text;
+			string aiPath = string.Empty;
+			aiPath = "Data/AISystem/Player/AutoModeAI_" + ai.ToString("000000") + ".asset";
+			return aiPath;
 		}
 	}
 
