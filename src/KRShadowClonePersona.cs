@@ -1042,9 +1042,9 @@ public class KRShadowClonePersona : MonoBehaviour
 	/// </summary>
 	private void AttachAnimation()
 	{
-		int num = player.animationNames.Count;
-		if (num > 0) {
-			for (int i = 0; i < num; ++i) {
+		int animationCount = player.animationNames.Count;
+		if (animationCount > 0) {
+			for (int i = 0; i < animationCount; ++i) {
 				AddAnimationClip(Singleton<CharacterManager>.I.LoadCharacterAnimation(player.animationNames[i]));
 			}
 		}
@@ -1060,8 +1060,8 @@ public class KRShadowClonePersona : MonoBehaviour
 
 		var meshRenderer = wep.GetComponent<MeshRenderer>();
 		if (meshRenderer != null) {
-			int num1 = meshRenderer.materials.Length;
-			for (int i = 0; i < num1; ++i) {
+			int materialCount = meshRenderer.materials.Length;
+			for (int i = 0; i < materialCount; ++i) {
 				// Each weapon material takes the clone body's shader and properties, so the weapon
 				// matches the clone's look.
 				meshRenderer.materials[i].shader = mat.shader;
