@@ -15,22 +15,22 @@ public class UI_ShareHouseMissionMsgInputWait : MonoBehaviour
 			// 30 with exponential easing. From 0.5 to 1 s it bounces back down. It then rests
 			// until the 2 s loop restarts. Example: at timer 0.7, dot 2 is at 0.3 and still
 			// rising.
-			float num = Mathf.Clamp(this.m_DuringInputTimer - 0.2f * (float)i, 0f, 1f);
-			float num2 = 0f;
-			if (num <= 0.5f)
+			float dotTime = Mathf.Clamp(this.m_DuringInputTimer - 0.2f * (float)i, 0f, 1f);
+			float dotHeight = 0f;
+			if (dotTime <= 0.5f)
 			{
-				float num3 = 0.5f;
-				float t = iTween.easeOutExpo(0f, 1f, num / num3);
-				num2 = UnityEngine.Mathf.Lerp(0f, 30f, t);
+				float riseDuration = 0.5f;
+				float t = iTween.easeOutExpo(0f, 1f, dotTime / riseDuration);
+				dotHeight = UnityEngine.Mathf.Lerp(0f, 30f, t);
 			}
 			else
 			{
-				float num4 = 0.5f;
-				num -= num4;
-				float t2 = iTween.easeOutBounce(0f, 1f, num / num4);
-				num2 = UnityEngine.Mathf.Lerp(30f, 0f, t2);
+				float fallDuration = 0.5f;
+				dotTime -= fallDuration;
+				float t2 = iTween.easeOutBounce(0f, 1f, dotTime / fallDuration);
+				dotHeight = UnityEngine.Mathf.Lerp(30f, 0f, t2);
 			}
-			this.m_DuringInputDotList[i].localPosition = new Vector3(this.m_DuringInputDotList[i].localPosition.x, num2, 0f);
+			this.m_DuringInputDotList[i].localPosition = new Vector3(this.m_DuringInputDotList[i].localPosition.x, dotHeight, 0f);
 		}
 		this.m_DuringInputTimer += Time.deltaTime;
 		if (this.m_DuringInputTimer >= 2f)
