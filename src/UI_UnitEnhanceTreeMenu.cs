@@ -975,7 +975,7 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 		}
 
 		ItemModel.Param item = Singleton<GlobalDataManager>.I.m_Player.stockItems.FirstOrDefault(i => i.iId == this.m_ParentMenu.m_allSkillOpenItemId);
-		int num = (item != null)? item.num : 0;
+		int haveItemNum = (item != null)? item.num : 0;
 		// The Lv100 item button is disabled from level 100 up. It is gray when the unit cannot use
 		// the item or none are held, and enabled otherwise. Every count label shows the held
 		// number, and 0 when the item is not held.
@@ -984,7 +984,7 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 			m_ButtonLv100ItemGray.SetActive(false);
 			m_ButtonLv100ItemDisable.SetActive(true);
 		}
-		else if (!this.m_ParentMenu.m_canUseAllSkillOpenItem || num <= 0) {
+		else if (!this.m_ParentMenu.m_canUseAllSkillOpenItem || haveItemNum <= 0) {
 			m_ButtonLv100ItemEnable.SetActive(false);
 			m_ButtonLv100ItemGray.SetActive(true);
 			m_ButtonLv100ItemDisable.SetActive(false);
@@ -996,7 +996,7 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 		}
 
 		foreach (var label in m_TextLv100ItemNums) {
-			label.text = num.ToString();
+			label.text = haveItemNum.ToString();
 		}
 	}
 	
@@ -1485,8 +1485,8 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 			bool isValid = (currentSoul >= (needSoul + learnCost.soul))? true : false;
 
 			for (int j=0; isValid && (j < learnCost.items.Count); j++) {
-				ItemModel.Param item1 = Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(x => x.iId == learnCost.items[j].iId);
-				int currentHaveItemNum = (item1 != null)? item1.num : 0;
+				ItemModel.Param stockItem = Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(x => x.iId == learnCost.items[j].iId);
+				int currentHaveItemNum = (stockItem != null)? stockItem.num : 0;
 				ItemModel.Param currentNeedItem = needItems.Find(x => x.iId == learnCost.items[j].iId);
 				int currentNeedItemNum = (currentNeedItem != null)? currentNeedItem.num : 0;
 				isValid = (currentHaveItemNum >= (learnCost.items[j].num + currentNeedItemNum))? true : false;
