@@ -201,21 +201,21 @@ public partial class UI_Area : UIController
 			{
 				if (!string.IsNullOrEmpty(m_DailyBonus.loginStamp.getLoginBonus.name))
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_KR/UI_LoginStamp")) as GameObject;
-					gameObject.transform.parent = base.transform;
-					gameObject.transform.SetLocalPositionZero();
-					gameObject.transform.SetLocalScaleOne();
-					gameObject.transform.localRotation = Quaternion.identity;
-					m_LoginStampUI = gameObject.GetComponent<UI_LoginStamp>();
+					GameObject loginStampObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_KR/UI_LoginStamp")) as GameObject;
+					loginStampObject.transform.parent = base.transform;
+					loginStampObject.transform.SetLocalPositionZero();
+					loginStampObject.transform.SetLocalScaleOne();
+					loginStampObject.transform.localRotation = Quaternion.identity;
+					m_LoginStampUI = loginStampObject.GetComponent<UI_LoginStamp>();
 				}
 				if (m_DailyBonus.countdownBonus != null)
 				{
-					GameObject gameObject2 = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_Countdown")) as GameObject;
-					gameObject2.transform.parent = Singleton<OutGameManager>.I.transform;
-					gameObject2.transform.SetLocalPositionZero();
-					gameObject2.transform.SetLocalScaleOne();
-					gameObject2.transform.localRotation = Quaternion.identity;
-					m_CountdownController = gameObject2.GetComponent<UI_CountdownController>();
+					GameObject countdownObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_Countdown")) as GameObject;
+					countdownObject.transform.parent = Singleton<OutGameManager>.I.transform;
+					countdownObject.transform.SetLocalPositionZero();
+					countdownObject.transform.SetLocalScaleOne();
+					countdownObject.transform.localRotation = Quaternion.identity;
+					m_CountdownController = countdownObject.GetComponent<UI_CountdownController>();
 				}
 			}
 			if (onComplete != null)
@@ -369,8 +369,8 @@ public partial class UI_Area : UIController
 			{
 				isEnd = true;
 			};
-			string text = Singleton<GlobalDataManager>.I.m_CurrentArea.questList.compensationInfo.Replace("\\n", Environment.NewLine);
-			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, text, onEnd, false);
+			string compensationMessage = Singleton<GlobalDataManager>.I.m_CurrentArea.questList.compensationInfo.Replace("\\n", Environment.NewLine);
+			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, compensationMessage, onEnd, false);
 			while (!isEnd)
 			{
 				yield return null;
@@ -477,7 +477,7 @@ public partial class UI_Area : UIController
 	}
 
 	/// <summary>
-	/// With no mode, area or warp switch button shown (flag false), the handicap button is moved up
+	/// With no mode, area or warp switch button shown (isSwitchButtonShown false), the handicap button is moved up
 	/// by HandicapMapButtonMoveUpOffset from its base position to fill the gap.
 	/// </summary>
 	public void OpenDailyBonusObstacle()
@@ -497,13 +497,13 @@ public partial class UI_Area : UIController
 			{
 				m_MapInfo.m_AreaMenu.Show(1f, 0f, null);
 			}
-			bool flag = false;
+			bool isSwitchButtonShown = false;
 			if (Singleton<GlobalDataManager>.I.m_CurrentArea.IsMultiAreaEvent && Singleton<GlobalDataManager>.I.m_CurrentArea.GetFirstArea().hasAreaCleard)
 			{
 				if (areaChangeButton != null)
 				{
 					areaChangeButton.gameObject.SetActive(true);
-					flag = true;
+					isSwitchButtonShown = true;
 				}
 			}
 			else if (Singleton<GlobalDataManager>.I.IsSwitchBtnFlag)
@@ -513,7 +513,7 @@ public partial class UI_Area : UIController
 					difficultBundleButton.gameObject.SetActive(true);
 					// In the bundle case the button's own IsShowUI decides whether it takes up
 					// space, not just whether it is active.
-					flag = difficultBundleButton.IsShowUI();
+					isSwitchButtonShown = difficultBundleButton.IsShowUI();
 				}
 			}
 			else if (Singleton<GlobalDataManager>.I.m_CurrentArea.IsMultiWarpAreaEvent)
@@ -521,18 +521,18 @@ public partial class UI_Area : UIController
 				if (warpChangeButton != null)
 				{
 					warpChangeButton.gameObject.SetActive(true);
-					flag = true;
+					isSwitchButtonShown = true;
 				}
 			}
 			else if (difficultButton != null)
 			{
-				bool flag2 = Singleton<GlobalDataManager>.I.m_CurrentArea.hasAreaCleard && Singleton<GlobalDataManager>.I.m_CurrentArea.IsHaveModeChange;
-				difficultButton.gameObject.SetActive(flag2);
-				flag = flag2;
+				bool canChangeMode = Singleton<GlobalDataManager>.I.m_CurrentArea.hasAreaCleard && Singleton<GlobalDataManager>.I.m_CurrentArea.IsHaveModeChange;
+				difficultButton.gameObject.SetActive(canChangeMode);
+				isSwitchButtonShown = canChangeMode;
 			}
 			if (handicapMapButtonUIInst != null)
 			{
-				if (!flag)
+				if (!isSwitchButtonShown)
 				{
 					handicapMapButtonUIInst.transform.localPosition = handicapMapButtonUIBasePos + Vector3.up * HandicapMapButtonMoveUpOffset;
 				}
@@ -564,8 +564,8 @@ public partial class UI_Area : UIController
 			}
 			return;
 		}
-		string text = Singleton<GlobalDataManager>.I.m_AppArgKeys[GlobalDataManager.APPARGKEY_FRIENDLINK];
-		string followCode = PlayerPrefs.GetString(text);
+		string followCodeKey = Singleton<GlobalDataManager>.I.m_AppArgKeys[GlobalDataManager.APPARGKEY_FRIENDLINK];
+		string followCode = PlayerPrefs.GetString(followCodeKey);
 		if (string.IsNullOrEmpty(followCode))
 		{
 			if (onComplete != null)
@@ -576,7 +576,7 @@ public partial class UI_Area : UIController
 		}
 		// The stored code is deleted before any request is sent, so each link is tried at most
 		// once, even if the player later declines or the request fails.
-		PlayerPrefs.DeleteKey(text);
+		PlayerPrefs.DeleteKey(followCodeKey);
 		if (Singleton<OutGameManager>.IsValid())
 		{
 			Singleton<OutGameManager>.I.Menu.RefreshBottomMenu();
