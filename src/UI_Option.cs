@@ -11,41 +11,41 @@ public class UI_Option : MonoBehaviour
 {
 	private void UpdateScreenCursors()
 	{
-		bool flag = true;
+		bool isFriendIconRight = true;
 		// Unknown means the player never picked a side, so the side comes from handedness. For a
 		// right-handed player the friend icon goes right.
 		if (Singleton<GlobalDataManager>.I.m_Config.friendIcon == ConfigModel.Param.FriendIconPos.Unknown)
 		{
-			flag = (Singleton<GlobalDataManager>.I.m_Config.handednessType == ConfigModel.Param.HandednessType.R);
+			isFriendIconRight = (Singleton<GlobalDataManager>.I.m_Config.handednessType == ConfigModel.Param.HandednessType.R);
 		}
 		else
 		{
-			flag = (Singleton<GlobalDataManager>.I.m_Config.friendIcon == ConfigModel.Param.FriendIconPos.R);
+			isFriendIconRight = (Singleton<GlobalDataManager>.I.m_Config.friendIcon == ConfigModel.Param.FriendIconPos.R);
 		}
-		this.SwitchButton(flag, this.m_SpriteFriendIconPosR, this.m_SpriteFriendIconPosL, this.m_SpriteFriendIconCursor);
-		bool flag2 = true;
+		this.SwitchButton(isFriendIconRight, this.m_SpriteFriendIconPosR, this.m_SpriteFriendIconPosL, this.m_SpriteFriendIconCursor);
+		bool isMiniMapRight = true;
 		// The minimap uses the same rule as the friend icon: right-handed with Unknown gives R.
 		if (Singleton<GlobalDataManager>.I.m_Config.miniMap == ConfigModel.Param.MiniMapPos.Unknown)
 		{
-			flag2 = (Singleton<GlobalDataManager>.I.m_Config.handednessType == ConfigModel.Param.HandednessType.R);
+			isMiniMapRight = (Singleton<GlobalDataManager>.I.m_Config.handednessType == ConfigModel.Param.HandednessType.R);
 		}
 		else
 		{
-			flag2 = (Singleton<GlobalDataManager>.I.m_Config.miniMap == ConfigModel.Param.MiniMapPos.R);
+			isMiniMapRight = (Singleton<GlobalDataManager>.I.m_Config.miniMap == ConfigModel.Param.MiniMapPos.R);
 		}
-		this.SwitchButton(flag2, this.m_SpriteMiniMapPosR, this.m_SpriteMiniMapPosL, this.m_SpriteMiniMapCursor);
-		bool flag3 = true;
+		this.SwitchButton(isMiniMapRight, this.m_SpriteMiniMapPosR, this.m_SpriteMiniMapPosL, this.m_SpriteMiniMapCursor);
+		bool isSkillButtonRight = true;
 		// This one is reversed. Unknown with right-handed gives L, which matches the Handedness
 		// buttons that put the skill button opposite the other two.
 		if (Singleton<GlobalDataManager>.I.m_Config.skillButtonPos == ConfigModel.Param.SkillButtonPos.Unknown)
 		{
-			flag3 = (Singleton<GlobalDataManager>.I.m_Config.handednessType != ConfigModel.Param.HandednessType.R);
+			isSkillButtonRight = (Singleton<GlobalDataManager>.I.m_Config.handednessType != ConfigModel.Param.HandednessType.R);
 		}
 		else
 		{
-			flag3 = (Singleton<GlobalDataManager>.I.m_Config.skillButtonPos == ConfigModel.Param.SkillButtonPos.R);
+			isSkillButtonRight = (Singleton<GlobalDataManager>.I.m_Config.skillButtonPos == ConfigModel.Param.SkillButtonPos.R);
 		}
-		this.SwitchButton(flag3, this.m_SpriteSkillButtonPosR, this.m_SpriteSkillButtonPosL, this.m_SpriteSkillButtonCursor);
+		this.SwitchButton(isSkillButtonRight, this.m_SpriteSkillButtonPosR, this.m_SpriteSkillButtonPosL, this.m_SpriteSkillButtonCursor);
 	}
 
 	/// <summary>
@@ -53,8 +53,8 @@ public class UI_Option : MonoBehaviour
 	/// </summary>
 	private void UpdateHelperCursor()
 	{
-		bool flag = Singleton<GlobalDataManager>.I.m_Config.noHelperLocation == ConfigModel.Param.NoHelperLocation.Up;
-		this.SwitchButton(flag, this.m_SpriteNoHelperLocationUp, this.m_SpriteNoHelperLocationDown, this.m_SpriteNoHelperLocationCursor);
+		bool isHelperUp = Singleton<GlobalDataManager>.I.m_Config.noHelperLocation == ConfigModel.Param.NoHelperLocation.Up;
+		this.SwitchButton(isHelperUp, this.m_SpriteNoHelperLocationUp, this.m_SpriteNoHelperLocationDown, this.m_SpriteNoHelperLocationCursor);
 	}
 
 	/// <summary>
@@ -74,325 +74,325 @@ public class UI_Option : MonoBehaviour
 		this.groupCoopPartyFollow.transform.SetLocalPositionY(-775f);
 		// FindChild paths must match the prefab hierarchy exactly. If a node is renamed, the null
 		// check makes that label keep its old text with no error.
-		Transform transform = this.bg.transform.FindChild("Sprite Frame/Label Title");
-		if (transform != null)
+		Transform child = this.bg.transform.FindChild("Sprite Frame/Label Title");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "옵션";
+			child.GetComponent<UILabel>().text = "옵션";
 		}
-		transform = this.bg.transform.FindChild("Button Sound/Label");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Button Sound/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "사운드 설정";
+			child.GetComponent<UILabel>().text = "사운드 설정";
 		}
-		transform = this.bg.transform.FindChild("Button Camera/Label");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Button Camera/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "카메라 설정";
+			child.GetComponent<UILabel>().text = "카메라 설정";
 		}
-		transform = this.bg.transform.FindChild("Button Quality/Label");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Button Quality/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "그래픽 설정";
+			child.GetComponent<UILabel>().text = "그래픽 설정";
 		}
-		transform = this.bg.transform.FindChild("Button Screen/Label");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Button Screen/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "배틀 화면 설정";
+			child.GetComponent<UILabel>().text = "배틀 화면 설정";
 		}
-		transform = this.bg.transform.FindChild("Button Helper/Label");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Button Helper/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "헬퍼 선택 설정";
+			child.GetComponent<UILabel>().text = "헬퍼 선택 설정";
 		}
-		transform = this.bg.transform.FindChild("Button Town/Label");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Button Town/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "타운 설정";
+			child.GetComponent<UILabel>().text = "타운 설정";
 		}
-		transform = this.bg.transform.FindChild("Group Quality FPSS/Label Title");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Group Quality FPSS/Label Title");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "소비 전력";
+			child.GetComponent<UILabel>().text = "소비 전력";
 		}
-		transform = this.bg.transform.FindChild("Group Quality FPSS/Label Low");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Group Quality FPSS/Label Low");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "에너지 절약";
+			child.GetComponent<UILabel>().text = "에너지 절약";
 		}
-		transform = this.bg.transform.FindChild("Group Quality FPSS/Label High");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Group Quality FPSS/Label High");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "고 퀄리티";
+			child.GetComponent<UILabel>().text = "고 퀄리티";
 		}
-		transform = this.bg.transform.FindChild("Button Account/Label");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Button Account/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "계정 설정";
+			child.GetComponent<UILabel>().text = "계정 설정";
 		}
-		transform = this.bg.transform.FindChild("Button Cache/Label");
-		if (transform != null)
+		child = this.bg.transform.FindChild("Button Cache/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "캐시 지우기";
+			child.GetComponent<UILabel>().text = "캐시 지우기";
 		}
-		transform = this.m_SubOptionSound.transform.FindChild("Label Title");
-		if (transform != null)
+		child = this.m_SubOptionSound.transform.FindChild("Label Title");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "사운드 설정";
+			child.GetComponent<UILabel>().text = "사운드 설정";
 		}
-		transform = this.m_SubOptionSound.transform.FindChild("BGM/Label (bgm)");
-		if (transform != null)
+		child = this.m_SubOptionSound.transform.FindChild("BGM/Label (bgm)");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "BGM 볼륨";
+			child.GetComponent<UILabel>().text = "BGM 볼륨";
 		}
-		transform = this.m_SubOptionSound.transform.FindChild("SE/Label (se)");
-		if (transform != null)
+		child = this.m_SubOptionSound.transform.FindChild("SE/Label (se)");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "SE 볼륨";
+			child.GetComponent<UILabel>().text = "SE 볼륨";
 		}
-		transform = this.m_SubOptionSound.transform.FindChild("Voice/Label (voice)");
-		if (transform != null)
+		child = this.m_SubOptionSound.transform.FindChild("Voice/Label (voice)");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "음성 볼륨";
+			child.GetComponent<UILabel>().text = "음성 볼륨";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("Label Title");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Label Title");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "카메라 설정";
+			child.GetComponent<UILabel>().text = "카메라 설정";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("Camera Rotate/Label");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Camera Rotate/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "카메라의 회전";
+			child.GetComponent<UILabel>().text = "카메라의 회전";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("Camera Rotate/Label/Desc");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Camera Rotate/Label/Desc");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "적을 타겟팅 할 때\n카메라를 정면으로 돌립니다.\n\n [대]의 경우는 대상을 타겟해제 한 후에도\n방향을 그대로 유지합니다.";
+			child.GetComponent<UILabel>().text = "적을 타겟팅 할 때\n카메라를 정면으로 돌립니다.\n\n [대]의 경우는 대상을 타겟해제 한 후에도\n방향을 그대로 유지합니다.";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("Camera Rotate/BorderLabelRoot");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Camera Rotate/BorderLabelRoot");
+		if (child != null)
 		{
 			// Border labels keep their prefab text until now. Only the four known source strings
 			// are replaced, and any other text is left alone.
-			foreach (object obj in transform)
+			foreach (object borderItem in child)
 			{
-				Transform transform2 = (Transform)obj;
-				UILabel component = transform2.GetComponent<UILabel>();
-				string text = component.text;
-				if (text != null)
+				Transform borderTransform = (Transform)borderItem;
+				UILabel borderLabel = borderTransform.GetComponent<UILabel>();
+				string sourceText = borderLabel.text;
+				if (sourceText != null)
 				{
-					switch (text)
+					switch (sourceText)
 					{
 					case "なし":
-						component.text = "없음";
+						borderLabel.text = "없음";
 						break;
 					case "小":
-						component.text = "소";
+						borderLabel.text = "소";
 						break;
 					case "中":
-						component.text = "중";
+						borderLabel.text = "중";
 						break;
 					case "大":
-						component.text = "대";
+						borderLabel.text = "대";
 						break;
 					}
 				}
 			}
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("Camera LookAt/Label");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Camera LookAt/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "타켓에 향함";
+			child.GetComponent<UILabel>().text = "타켓에 향함";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("Camera LookAt/Label/Desc");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Camera LookAt/Label/Desc");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "적을 타겟팅 했을 때\n카메라의 주 시점을 타겟쪽으로 향하게 합니다.";
+			child.GetComponent<UILabel>().text = "적을 타겟팅 했을 때\n카메라의 주 시점을 타겟쪽으로 향하게 합니다.";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("Camera LookAt/BorderLabelRoot");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Camera LookAt/BorderLabelRoot");
+		if (child != null)
 		{
-			foreach (object obj2 in transform)
+			foreach (object borderItem in child)
 			{
-				Transform transform3 = (Transform)obj2;
-				UILabel component2 = transform3.GetComponent<UILabel>();
-				string text2 = component2.text;
-				if (text2 != null)
+				Transform borderTransform = (Transform)borderItem;
+				UILabel borderLabel = borderTransform.GetComponent<UILabel>();
+				string sourceText = borderLabel.text;
+				if (sourceText != null)
 				{
-					switch (text2)
+					switch (sourceText)
 					{
 					case "なし":
-						component2.text = "없음";
+						borderLabel.text = "없음";
 						break;
 					case "小":
-						component2.text = "소";
+						borderLabel.text = "소";
 						break;
 					case "中":
-						component2.text = "중";
+						borderLabel.text = "중";
 						break;
 					case "大":
-						component2.text = "대";
+						borderLabel.text = "대";
 						break;
 					}
 				}
 			}
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("CameraShake/Label");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("CameraShake/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "카메라 진동";
+			child.GetComponent<UILabel>().text = "카메라 진동";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("CameraZoom/Label");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("CameraZoom/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "카메라 줌 인";
+			child.GetComponent<UILabel>().text = "카메라 줌 인";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("CameraZoom/CameraAttackHitZoomIn/Label");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("CameraZoom/CameraAttackHitZoomIn/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "공격 시 줌 인";
+			child.GetComponent<UILabel>().text = "공격 시 줌 인";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("CameraZoom/CameraAttackHitZoomIn/Label/Desc");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("CameraZoom/CameraAttackHitZoomIn/Label/Desc");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "적에게 공격 명중 시\n카메라가 자동적으로 줌 인됩니다";
+			child.GetComponent<UILabel>().text = "적에게 공격 명중 시\n카메라가 자동적으로 줌 인됩니다";
 		}
-		transform = this.m_SubOptionCamera.transform.FindChild("Camera DefaultDistance/Label");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Camera DefaultDistance/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "초기 카메라 위치";
+			child.GetComponent<UILabel>().text = "초기 카메라 위치";
 		}
 		// This slider has only two end labels, so only two strings are mapped.
-		transform = this.m_SubOptionCamera.transform.FindChild("Camera DefaultDistance/BorderLabelRoot");
-		if (transform != null)
+		child = this.m_SubOptionCamera.transform.FindChild("Camera DefaultDistance/BorderLabelRoot");
+		if (child != null)
 		{
-			foreach (object obj3 in transform)
+			foreach (object borderItem in child)
 			{
-				Transform transform4 = (Transform)obj3;
-				UILabel component3 = transform4.GetComponent<UILabel>();
-				string text3 = component3.text;
-				if (text3 != null)
+				Transform borderTransform = (Transform)borderItem;
+				UILabel borderLabel = borderTransform.GetComponent<UILabel>();
+				string sourceText = borderLabel.text;
+				if (sourceText != null)
 				{
-					switch (text3)
+					switch (sourceText)
 					{
 					case "近い":
-						component3.text = "가깝게";
+						borderLabel.text = "가깝게";
 						break;
 					case "遠い":
-						component3.text = "멀게";
+						borderLabel.text = "멀게";
 						break;
 					}
 				}
 			}
 		}
-		transform = this.m_SubOptionQuality.transform.FindChild("Label Title");
-		if (transform != null)
+		child = this.m_SubOptionQuality.transform.FindChild("Label Title");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "그래픽 설정";
+			child.GetComponent<UILabel>().text = "그래픽 설정";
 		}
-		transform = this.m_SubOptionQuality.transform.FindChild("Group Mode/Button Graphics Mode Performance/Label");
-		if (transform != null)
+		child = this.m_SubOptionQuality.transform.FindChild("Group Mode/Button Graphics Mode Performance/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "간이 표시";
+			child.GetComponent<UILabel>().text = "간이 표시";
 		}
-		transform = this.m_SubOptionQuality.transform.FindChild("Group Mode/Button Graphics Mode Quality/Label");
-		if (transform != null)
+		child = this.m_SubOptionQuality.transform.FindChild("Group Mode/Button Graphics Mode Quality/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "전체보기";
+			child.GetComponent<UILabel>().text = "전체보기";
 		}
-		transform = this.m_SubOptionQuality.transform.FindChild("Group Mode/ModeDescLabel");
-		if (transform != null)
+		child = this.m_SubOptionQuality.transform.FindChild("Group Mode/ModeDescLabel");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "간이 표시 모드는\n일부 화면 효과와 이펙트를 생략하고\n표시와 계산의 부하를 억제합니다.";
+			child.GetComponent<UILabel>().text = "간이 표시 모드는\n일부 화면 효과와 이펙트를 생략하고\n표시와 계산의 부하를 억제합니다.";
 		}
-		transform = this.m_SubOptionQuality.transform.FindChild("Group Low MultiMode/Label (Low MultiMode)");
-		if (transform != null)
+		child = this.m_SubOptionQuality.transform.FindChild("Group Low MultiMode/Label (Low MultiMode)");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "협력 배틀 연출";
+			child.GetComponent<UILabel>().text = "협력 배틀 연출";
 		}
-		transform = this.m_SubOptionQuality.transform.FindChild("Group Low MultiMode/Label (Low MultiMode Text)");
-		if (transform != null)
+		child = this.m_SubOptionQuality.transform.FindChild("Group Low MultiMode/Label (Low MultiMode Text)");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "OFF를 선택하면 \n협력 퀘스트의 일부 연출이 생략되어 \n쾌적한 플레이가 가능합니다.";
+			child.GetComponent<UILabel>().text = "OFF를 선택하면 \n협력 퀘스트의 일부 연출이 생략되어 \n쾌적한 플레이가 가능합니다.";
 		}
 		// The default screen panel height. Open resizes it again depending on isMA, and again
 		// in-game when layout changes are not allowed.
 		this.m_SubOptionScreen.GetComponent<UISprite>().height = 1050;
 		this.m_SubOptionScreen.transform.SetLocalPositionY(525f);
-		transform = this.m_SubOptionScreen.transform.FindChild("Label Title");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Label Title");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "배틀 화면 설정";
+			child.GetComponent<UILabel>().text = "배틀 화면 설정";
 		}
-		transform = this.m_SubOptionScreen.transform.FindChild("Screen Skill CutIn");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Screen Skill CutIn");
+		if (child != null)
 		{
-			transform.SetLocalPositionX(0f);
-			Transform transform5 = transform.transform.FindChild("Label Title");
-			if (transform5 != null)
+			child.SetLocalPositionX(0f);
+			Transform titleTransform = child.transform.FindChild("Label Title");
+			if (titleTransform != null)
 			{
-				transform5.GetComponent<UILabel>().text = "스킬 컷인";
+				titleTransform.GetComponent<UILabel>().text = "스킬 컷인";
 			}
 		}
-		transform = this.m_SubOptionScreen.transform.FindChild("Screen AggregateDamage");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Screen AggregateDamage");
+		if (child != null)
 		{
-			transform.SetLocalPositionX(0f);
-			Transform transform6 = transform.transform.FindChild("Label Title");
-			if (transform6 != null)
+			child.SetLocalPositionX(0f);
+			Transform titleTransform = child.transform.FindChild("Label Title");
+			if (titleTransform != null)
 			{
-				transform6.GetComponent<UILabel>().text = "총 데미지 표시";
+				titleTransform.GetComponent<UILabel>().text = "총 데미지 표시";
 			}
 		}
-		transform = this.m_SubOptionScreen.transform.FindChild("Screen VisibleWeakResist");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Screen VisibleWeakResist");
+		if (child != null)
 		{
-			transform.SetLocalPositionX(0f);
-			Transform transform7 = transform.transform.FindChild("Label Title");
-			if (transform7 != null)
+			child.SetLocalPositionX(0f);
+			Transform titleTransform = child.transform.FindChild("Label Title");
+			if (titleTransform != null)
 			{
-				transform7.GetComponent<UILabel>().text = "약점/내성 표시하기";
+				titleTransform.GetComponent<UILabel>().text = "약점/내성 표시하기";
 			}
 		}
-		transform = this.m_SubOptionScreen.transform.FindChild("Screen AggregateDamageDigit");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Screen AggregateDamageDigit");
+		if (child != null)
 		{
-			transform.SetLocalPositionX(0f);
+			child.SetLocalPositionX(0f);
 		}
-		transform = this.m_SubOptionScreen.transform.FindChild("Screen AggregateCriticalDamage");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Screen AggregateCriticalDamage");
+		if (child != null)
 		{
-			transform.SetLocalPositionX(0f);
+			child.SetLocalPositionX(0f);
 		}
-		transform = this.groupFriendIcon.transform.FindChild("Label");
-		if (transform != null)
+		child = this.groupFriendIcon.transform.FindChild("Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "아군 아이콘 위치";
+			child.GetComponent<UILabel>().text = "아군 아이콘 위치";
 		}
-		transform = this.groupFriendIcon.transform.FindChild("Button FriendIcon R/Label");
-		if (transform != null)
+		child = this.groupFriendIcon.transform.FindChild("Button FriendIcon R/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "오른쪽";
+			child.GetComponent<UILabel>().text = "오른쪽";
 		}
-		transform = this.groupFriendIcon.transform.FindChild("Button FriendIcon L/Label");
-		if (transform != null)
+		child = this.groupFriendIcon.transform.FindChild("Button FriendIcon L/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "왼쪽";
+			child.GetComponent<UILabel>().text = "왼쪽";
 		}
-		transform = this.groupMiniMap.transform.FindChild("Label");
-		if (transform != null)
+		child = this.groupMiniMap.transform.FindChild("Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "미니맵 위치";
+			child.GetComponent<UILabel>().text = "미니맵 위치";
 		}
-		transform = this.groupMiniMap.transform.FindChild("Button MiniMap R/Label");
-		if (transform != null)
+		child = this.groupMiniMap.transform.FindChild("Button MiniMap R/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "오른쪽";
+			child.GetComponent<UILabel>().text = "오른쪽";
 		}
-		transform = this.groupMiniMap.transform.FindChild("Button MiniMap L/Label");
-		if (transform != null)
+		child = this.groupMiniMap.transform.FindChild("Button MiniMap L/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "왼쪽";
+			child.GetComponent<UILabel>().text = "왼쪽";
 		}
 		// The skill button toggle is not in the base prefab. It is added from a prefab under the
 		// screen panel, and its messages are routed to this component so OnButton receives them.
@@ -437,26 +437,26 @@ public class UI_Option : MonoBehaviour
 		// Called every time so the R/L sprites show the disabled look whenever the skill button is
 		// turned off.
 		this.UpdateSkillButtonSpriteKr(Singleton<GlobalDataManager>.I.m_Config.IsValidSkillButton);
-		transform = this.m_SubOptionScreen.transform.FindChild("Group Handedness");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Group Handedness");
+		if (child != null)
 		{
 			// Moves handedness below the added skill button rows at -778 and -880.
-			transform.SetLocalPositionY(-970f);
-			Transform transform8 = transform.transform.FindChild("Label");
-			if (transform8 != null)
+			child.SetLocalPositionY(-970f);
+			Transform labelTransform = child.transform.FindChild("Label");
+			if (labelTransform != null)
 			{
-				transform8.GetComponent<UILabel>().text = "편한 손 초기설정";
+				labelTransform.GetComponent<UILabel>().text = "편한 손 초기설정";
 			}
 		}
-		transform = this.m_SubOptionScreen.transform.FindChild("Group Handedness/Button Handedness R/Label");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Group Handedness/Button Handedness R/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "오른손";
+			child.GetComponent<UILabel>().text = "오른손";
 		}
-		transform = this.m_SubOptionScreen.transform.FindChild("Group Handedness/Button Handedness L/Label");
-		if (transform != null)
+		child = this.m_SubOptionScreen.transform.FindChild("Group Handedness/Button Handedness L/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "왼손";
+			child.GetComponent<UILabel>().text = "왼손";
 		}
 		// Monster advice sits at the bottom, and is only visible when Open makes the panel 1175
 		// tall.
@@ -477,40 +477,40 @@ public class UI_Option : MonoBehaviour
 				uibuttonMessage2.target = base.gameObject;
 			}
 		}
-		transform = this.m_SubOptionHelper.transform.FindChild("Label Title");
-		if (transform != null)
+		child = this.m_SubOptionHelper.transform.FindChild("Label Title");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "헬퍼 선택 설정";
+			child.GetComponent<UILabel>().text = "헬퍼 선택 설정";
 		}
-		transform = this.m_SubOptionHelper.transform.FindChild("Group NoHelper Location/Label");
-		if (transform != null)
+		child = this.m_SubOptionHelper.transform.FindChild("Group NoHelper Location/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "헬퍼 없음 위치";
+			child.GetComponent<UILabel>().text = "헬퍼 없음 위치";
 		}
-		transform = this.m_SubOptionHelper.transform.FindChild("Group NoHelper Location/Button NoHelper Location Up/Label");
-		if (transform != null)
+		child = this.m_SubOptionHelper.transform.FindChild("Group NoHelper Location/Button NoHelper Location Up/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "위";
+			child.GetComponent<UILabel>().text = "위";
 		}
-		transform = this.m_SubOptionHelper.transform.FindChild("Group NoHelper Location/Button NoHelper Location Down/Label");
-		if (transform != null)
+		child = this.m_SubOptionHelper.transform.FindChild("Group NoHelper Location/Button NoHelper Location Down/Label");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "아래";
+			child.GetComponent<UILabel>().text = "아래";
 		}
-		transform = this.m_SubOptionTown.transform.FindChild("Label Title");
-		if (transform != null)
+		child = this.m_SubOptionTown.transform.FindChild("Label Title");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "타운 설정";
+			child.GetComponent<UILabel>().text = "타운 설정";
 		}
-		transform = this.m_SubOptionTown.transform.FindChild("CameraPositionSave/Label (stopper)");
-		if (transform != null)
+		child = this.m_SubOptionTown.transform.FindChild("CameraPositionSave/Label (stopper)");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "카메라 위치 저장";
+			child.GetComponent<UILabel>().text = "카메라 위치 저장";
 		}
-		transform = this.m_SubOptionTown.transform.FindChild("FastLoad/Label (stopper)");
-		if (transform != null)
+		child = this.m_SubOptionTown.transform.FindChild("FastLoad/Label (stopper)");
+		if (child != null)
 		{
-			transform.GetComponent<UILabel>().text = "로딩 고속화";
+			child.GetComponent<UILabel>().text = "로딩 고속화";
 		}
 	}
 
@@ -986,15 +986,15 @@ public class UI_Option : MonoBehaviour
 				break;
 			case "Button Parent ON":
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_ParentalLock")) as GameObject;
+				GameObject parentalLockObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_ParentalLock")) as GameObject;
 				// The parental lock dialog is placed on common UI object layer 5, not under this
 				// screen. The flag changes only when its close callback reports success.
-				gameObject.transform.parent = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform;
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = Vector3.zero;
-				UI_ParentalLock component = gameObject.GetComponent<UI_ParentalLock>();
-				component.Open(UI_ParentalLock.Type.Register);
-				component.m_OnClose = delegate(bool success, string password)
+				parentalLockObject.transform.parent = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform;
+				parentalLockObject.transform.localScale = Vector3.one;
+				parentalLockObject.transform.localPosition = Vector3.zero;
+				UI_ParentalLock parentalLock = parentalLockObject.GetComponent<UI_ParentalLock>();
+				parentalLock.Open(UI_ParentalLock.Type.Register);
+				parentalLock.m_OnClose = delegate(bool success, string password)
 				{
 					if (success)
 					{
@@ -1006,13 +1006,13 @@ public class UI_Option : MonoBehaviour
 			}
 			case "Button Parent OFF":
 			{
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_ParentalLock")) as GameObject;
-				gameObject2.transform.parent = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform;
-				gameObject2.transform.localScale = Vector3.one;
-				gameObject2.transform.localPosition = Vector3.zero;
-				UI_ParentalLock component2 = gameObject2.GetComponent<UI_ParentalLock>();
-				component2.Open(UI_ParentalLock.Type.Unregister);
-				component2.m_OnClose = delegate(bool success, string password)
+				GameObject parentalLockObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_ParentalLock")) as GameObject;
+				parentalLockObject.transform.parent = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform;
+				parentalLockObject.transform.localScale = Vector3.one;
+				parentalLockObject.transform.localPosition = Vector3.zero;
+				UI_ParentalLock parentalLock = parentalLockObject.GetComponent<UI_ParentalLock>();
+				parentalLock.Open(UI_ParentalLock.Type.Unregister);
+				parentalLock.m_OnClose = delegate(bool success, string password)
 				{
 					if (success)
 					{
@@ -1024,10 +1024,10 @@ public class UI_Option : MonoBehaviour
 			}
 			case "Button Account":
 			{
-				GameObject gameObject3 = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_AccountRegister")) as GameObject;
-				gameObject3.transform.parent = base.transform;
-				gameObject3.transform.localScale = Vector3.one;
-				gameObject3.transform.position = Vector3.zero;
+				GameObject accountRegisterObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_AccountRegister")) as GameObject;
+				accountRegisterObject.transform.parent = base.transform;
+				accountRegisterObject.transform.localScale = Vector3.one;
+				accountRegisterObject.transform.position = Vector3.zero;
 				break;
 			}
 			case "Button Cache":
