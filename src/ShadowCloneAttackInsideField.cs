@@ -192,7 +192,7 @@ public class ShadowCloneAttackInsideField : MonoBehaviour
 
     virtual protected AttackCollision[] CreateAttackColision(int num)
     {
-        AttackCollision[] list = new AttackCollision[num];
+        AttackCollision[] collisions = new AttackCollision[num];
 
         int attackId = hit.attackId;
         int orderId = hit.orderId;
@@ -204,9 +204,9 @@ public class ShadowCloneAttackInsideField : MonoBehaviour
             AttackCollision attackCollision = AttackCollision.CreateAttackBoxCollision(owner, owner.gameObject, attackData, orderId + i, Vector3.zero, Vector3.zero, string.Empty, 0.1f);       
             attackCollision.isForcedCutSpAdd = true;
             attackCollision.skillId = skillId;
-            list[i] = attackCollision;
+            collisions[i] = attackCollision;
         }
-        return list;
+        return collisions;
     }
 
     /// <summary>

@@ -95,17 +95,17 @@ public class ShadowCloneAttackRect : ShadowCloneAttackInsideField
 
     override protected AttackCollision[] CreateAttackColision(int num)
     {
-        AttackCollision[] list = new AttackCollision[num];
+        AttackCollision[] collisions = new AttackCollision[num];
         int orderIdIndex = hit.orderId;
         // 攻撃判定生成
         for (int i = 0; i < num; i++)
         {
             AttackCollision attackCollision = AttackCollision.CreateAttackBoxCollision(owner, owner.gameObject, damageAtkData, orderIdIndex + i, center, size, string.Empty, 0.1f);
             attackCollision.skillId = skillId;
-            list[i] = attackCollision;
+            collisions[i] = attackCollision;
         }
         
-        return list;
+        return collisions;
     }
 
 	override protected void InitTransform() 
