@@ -213,11 +213,11 @@ public partial class Player : Character
 			offsetY = hitForBeam.num2 / 1000.0f;
 		}
 
-		BulletController obj;
-		obj = Shoot(hitForBeam, hitForBeam.num0, hitForBeam.num1, 0f, string.Empty, new Vector3(0f, 0f, offsetY), GetAttackValue(hitForBeam), Hit, false, 0f, 10f, false, false);
-		if(obj.attackCollision != null)
+		BulletController beamBullet;
+		beamBullet = Shoot(hitForBeam, hitForBeam.num0, hitForBeam.num1, 0f, string.Empty, new Vector3(0f, 0f, offsetY), GetAttackValue(hitForBeam), Hit, false, 0f, 10f, false, false);
+		if(beamBullet.attackCollision != null)
 		{
-			obj.attackCollision.skillId = skillId;
+			beamBullet.attackCollision.skillId = skillId;
 		}
 	}
 
