@@ -17,10 +17,10 @@ public class UI_ShareHouseMissionMsgCommand
 		/// </summary>
 		public override int ParseParam(string[] args)
 		{
-			int num = base.ParseParam(args);
-			float.TryParse(args[num], out this.waitTime);
-			num++;
-			return num;
+			int index = base.ParseParam(args);
+			float.TryParse(args[index], out this.waitTime);
+			index++;
+			return index;
 		}
 
 		public override void Update(float deltaTime)
@@ -55,30 +55,30 @@ public class UI_ShareHouseMissionMsgCommand
 
 		public override int ParseParam(string[] args)
 		{
-			int num = base.ParseParam(args);
-			this.m_CharaTex = args[num];
-			num++;
-			this.m_StampName = args[num];
-			num++;
+			int index = base.ParseParam(args);
+			this.m_CharaTex = args[index];
+			index++;
+			this.m_StampName = args[index];
+			index++;
 			// The read time is optional. It is parsed only with five tokens: command, type,
 			// character, stamp, time. Otherwise it stays 0 and the command ends on the first
 			// Update after the tap.
 			if (args.Length >= 5)
 			{
-				float.TryParse(args[num], out this.m_ReadTime);
-				num++;
+				float.TryParse(args[index], out this.m_ReadTime);
+				index++;
 			}
-			return num;
+			return index;
 		}
 
 		public override UI_ShareHouseMissionMsgItem Instantiate(UI_ShareHouseMissionMsgList owner)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginRightItem);
-			UI_ShareHouseMissionMsgItem component = gameObject.GetComponent<UI_ShareHouseMissionMsgItem>();
-			component.gameObject.SetActive(true);
-			component.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Send);
-			component.SetupStamp(UI_ShareHouseUtil.CreateStampPath(this.m_StampName));
-			return component;
+			GameObject itemObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginRightItem);
+			UI_ShareHouseMissionMsgItem item = itemObject.GetComponent<UI_ShareHouseMissionMsgItem>();
+			item.gameObject.SetActive(true);
+			item.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Send);
+			item.SetupStamp(UI_ShareHouseUtil.CreateStampPath(this.m_StampName));
+			return item;
 		}
 
 		public override void Enter(UI_ShareHouseMissionMsgList owner)
@@ -118,8 +118,8 @@ public class UI_ShareHouseMissionMsgCommand
 
 		public override bool IsEnd()
 		{
-			bool flag = this.isSend;
-			return flag && this.m_ReadTime < 0f;
+			bool sent = this.isSend;
+			return sent && this.m_ReadTime < 0f;
 		}
 
 		public override void Exit()
@@ -146,27 +146,27 @@ public class UI_ShareHouseMissionMsgCommand
 
 		public override int ParseParam(string[] args)
 		{
-			int num = base.ParseParam(args);
-			this.m_CharaTex = args[num];
-			num++;
-			this.m_EmotionName = args[num];
-			num++;
+			int index = base.ParseParam(args);
+			this.m_CharaTex = args[index];
+			index++;
+			this.m_EmotionName = args[index];
+			index++;
 			if (args.Length >= 5)
 			{
-				float.TryParse(args[num], out this.m_ReadTime);
-				num++;
+				float.TryParse(args[index], out this.m_ReadTime);
+				index++;
 			}
-			return num;
+			return index;
 		}
 
 		public override UI_ShareHouseMissionMsgItem Instantiate(UI_ShareHouseMissionMsgList owner)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginRightItem);
-			UI_ShareHouseMissionMsgItem component = gameObject.GetComponent<UI_ShareHouseMissionMsgItem>();
-			component.gameObject.SetActive(true);
-			component.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Send);
-			component.SetupEmotion(UI_ShareHouseUtil.CreateEmotionName(this.m_EmotionName));
-			return component;
+			GameObject itemObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginRightItem);
+			UI_ShareHouseMissionMsgItem item = itemObject.GetComponent<UI_ShareHouseMissionMsgItem>();
+			item.gameObject.SetActive(true);
+			item.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Send);
+			item.SetupEmotion(UI_ShareHouseUtil.CreateEmotionName(this.m_EmotionName));
+			return item;
 		}
 
 		public override void Enter(UI_ShareHouseMissionMsgList owner)
@@ -200,8 +200,8 @@ public class UI_ShareHouseMissionMsgCommand
 
 		public override bool IsEnd()
 		{
-			bool flag = this.isSend;
-			return flag && this.m_ReadTime < 0f;
+			bool sent = this.isSend;
+			return sent && this.m_ReadTime < 0f;
 		}
 
 		public override void Exit()
@@ -222,29 +222,29 @@ public class UI_ShareHouseMissionMsgCommand
 
 		public override int ParseParam(string[] args)
 		{
-			int num = base.ParseParam(args);
-			this.m_CharaTex = args[num];
-			num++;
-			this.m_Message = args[num];
-			num++;
+			int index = base.ParseParam(args);
+			this.m_CharaTex = args[index];
+			index++;
+			this.m_Message = args[index];
+			index++;
 			// The optional fifth token is the typing time in seconds. For example, 1.5 shows the
 			// indicator for about 1.5 s. With 0 or no token the message appears after one Update.
 			if (args.Length >= 5)
 			{
-				float.TryParse(args[num], out this.m_DuringInputTime);
-				num++;
+				float.TryParse(args[index], out this.m_DuringInputTime);
+				index++;
 			}
-			return num;
+			return index;
 		}
 
 		public override UI_ShareHouseMissionMsgItem Instantiate(UI_ShareHouseMissionMsgList owner)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginLeftItem);
-			UI_ShareHouseMissionMsgItem component = gameObject.GetComponent<UI_ShareHouseMissionMsgItem>();
-			component.gameObject.SetActive(true);
-			component.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Recv);
-			component.SetupMessage(this.m_Message);
-			return component;
+			GameObject itemObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginLeftItem);
+			UI_ShareHouseMissionMsgItem item = itemObject.GetComponent<UI_ShareHouseMissionMsgItem>();
+			item.gameObject.SetActive(true);
+			item.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Recv);
+			item.SetupMessage(this.m_Message);
+			return item;
 		}
 
 		public override void Enter(UI_ShareHouseMissionMsgList owner)
@@ -298,22 +298,22 @@ public class UI_ShareHouseMissionMsgCommand
 
 		public override int ParseParam(string[] args)
 		{
-			int num = base.ParseParam(args);
-			this.m_CharaTex = args[num];
-			num++;
-			this.m_StampName = args[num];
-			num++;
-			return num;
+			int index = base.ParseParam(args);
+			this.m_CharaTex = args[index];
+			index++;
+			this.m_StampName = args[index];
+			index++;
+			return index;
 		}
 
 		public override UI_ShareHouseMissionMsgItem Instantiate(UI_ShareHouseMissionMsgList owner)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginLeftItem);
-			UI_ShareHouseMissionMsgItem component = gameObject.GetComponent<UI_ShareHouseMissionMsgItem>();
-			component.gameObject.SetActive(true);
-			component.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Recv);
-			component.SetupStamp(UI_ShareHouseUtil.CreateStampPath(this.m_StampName));
-			return component;
+			GameObject itemObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginLeftItem);
+			UI_ShareHouseMissionMsgItem item = itemObject.GetComponent<UI_ShareHouseMissionMsgItem>();
+			item.gameObject.SetActive(true);
+			item.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Recv);
+			item.SetupStamp(UI_ShareHouseUtil.CreateStampPath(this.m_StampName));
+			return item;
 		}
 
 		public override void Exit()
@@ -336,22 +336,22 @@ public class UI_ShareHouseMissionMsgCommand
 
 		public override int ParseParam(string[] args)
 		{
-			int num = base.ParseParam(args);
-			this.m_CharaTex = args[num];
-			num++;
-			this.m_EmotionName = args[num];
-			num++;
-			return num;
+			int index = base.ParseParam(args);
+			this.m_CharaTex = args[index];
+			index++;
+			this.m_EmotionName = args[index];
+			index++;
+			return index;
 		}
 
 		public override UI_ShareHouseMissionMsgItem Instantiate(UI_ShareHouseMissionMsgList owner)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginLeftItem);
-			UI_ShareHouseMissionMsgItem component = gameObject.GetComponent<UI_ShareHouseMissionMsgItem>();
-			component.gameObject.SetActive(true);
-			component.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Recv);
-			component.SetupEmotion(UI_ShareHouseUtil.CreateEmotionName(this.m_EmotionName));
-			return component;
+			GameObject itemObject = UnityEngine.Object.Instantiate<GameObject>(owner.OriginLeftItem);
+			UI_ShareHouseMissionMsgItem item = itemObject.GetComponent<UI_ShareHouseMissionMsgItem>();
+			item.gameObject.SetActive(true);
+			item.Setup(UI_ShareHouseUtil.CreateCharacterIconPath(this.m_CharaTex), UI_ShareHouseMissionMsgItem.Type.Recv);
+			item.SetupEmotion(UI_ShareHouseUtil.CreateEmotionName(this.m_EmotionName));
+			return item;
 		}
 
 		public override void Exit()
@@ -381,10 +381,10 @@ public class UI_ShareHouseMissionMsgCommand
 		/// </summary>
 		public virtual int ParseParam(string[] args)
 		{
-			int num = 1;
+			int index = 1;
 			if (args.Length >= 2)
 			{
-				switch (args[num])
+				switch (args[index])
 				{
 				case "Before":
 					this.type = UI_ShareHouseMissionMsgCommand.Type.Before;
@@ -393,9 +393,9 @@ public class UI_ShareHouseMissionMsgCommand
 					this.type = UI_ShareHouseMissionMsgCommand.Type.After;
 					break;
 				}
-				num++;
+				index++;
 			}
-			return num;
+			return index;
 		}
 
 		public virtual UI_ShareHouseMissionMsgItem Instantiate(UI_ShareHouseMissionMsgList owner)
