@@ -330,11 +330,11 @@ public class UI_Friend : UIController
 	{
 		// Loaded from Resources and parented to the system GUI camera, so the birthday input draws
 		// above this screen.
-		GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load("UI/Prefabs/UI_InputBirthday"));
-		obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
-		obj.transform.localScale = Vector3.one;
-		obj.transform.localPosition = Vector3.zero;
-		var inputBirthday = obj.GetComponent<UI_InputBirthday>();
+		GameObject birthdayObject = (GameObject)GameObject.Instantiate(Resources.Load("UI/Prefabs/UI_InputBirthday"));
+		birthdayObject.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
+		birthdayObject.transform.localScale = Vector3.one;
+		birthdayObject.transform.localPosition = Vector3.zero;
+		var inputBirthday = birthdayObject.GetComponent<UI_InputBirthday>();
 		inputBirthday.Setup();
 		// Both outcomes destroy the birthday prefab. Only a registration calls oncomplete;
 		// cancelling shows a warning and the message page stays closed.
@@ -568,13 +568,13 @@ public class UI_Friend : UIController
 	{
 		// Both checks use the trimmed text, so spaces alone count as empty and do not count toward
 		// the 40 limit.
-		var text = this.m_MessageDetailInputLabel.text.Trim();
-		if(text.Length == 0) {
+		var messageText = this.m_MessageDetailInputLabel.text.Trim();
+		if(messageText.Length == 0) {
 			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, MessageManager.I.GetMessage(Message.Common_msg.FRIEND_WARN_INPUT_MESSAGE), (Dialog.Result sel)=> {
 				m_MessageDetailInputLabel.text = string.Empty;}, false);
 			return;
 		}
-		if(text.Length > 40)
+		if(messageText.Length > 40)
 		{
 			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, MessageManager.I.GetMessage(Message.Common_msg.FRIEND_WARN_TOO_LONG_MESSAGE), (Dialog.Result sel)=> {
 				m_MessageDetailInputLabel.text = string.Empty;}, false);
@@ -585,7 +585,7 @@ public class UI_Friend : UIController
 		FriendInfo	friendInfo = m_FriendMessageList.GetComponent<UI_FriendMessageList>().m_FriendInfo;
 		requestParam.friendUserIdList.Add(friendInfo.userInfo.id);
 		// The text is stripped of special characters and escaped for JSON before it is sent.
-		requestParam.message = JsonEscape.escape( JsonEscape.removeSpecialChars(text) );
+		requestParam.message = JsonEscape.escape( JsonEscape.removeSpecialChars(messageText) );
 		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
 		NetworkManager.I.Request<MessagePost, FriendModel>(
 			"ajax/friend/sendmessage",
@@ -1299,12 +1299,12 @@ public class UI_Friend : UIController
 	// 한국 친구 페이지에서 서치된 유저리스트 조회.
 	protected void ExeSearchMutualFollow()
 	{
-		var text = this.m_CommunitySearchInputLabel.text.Trim();
-		if(text.Length == 0) {
+		var searchName = this.m_CommunitySearchInputLabel.text.Trim();
+		if(searchName.Length == 0) {
 			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, MessageManager.I.GetMessage(Message.Common_msg.FRIEND_WARN_INPUT_MESSAGE), (Dialog.Result sel)=> {
 				m_CommunitySearchInputLabel.text = string.Empty;}, false);
 		}
-		else if(text.Length > 40)
+		else if(searchName.Length > 40)
 		{
 			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, MessageManager.I.GetMessage(Message.Common_msg.FRIEND_WARN_TOO_LONG_MESSAGE), (Dialog.Result sel)=> {
 				m_CommunitySearchInputLabel.text = string.Empty;}, false);
@@ -1312,7 +1312,7 @@ public class UI_Friend : UIController
 		else
 		{
 			var requestParam = new ListPost();
-			requestParam.name = JsonEscape.escape( JsonEscape.removeSpecialChars(text) );
+			requestParam.name = JsonEscape.escape( JsonEscape.removeSpecialChars(searchName) );
 			requestParam.page = 0;
 
 			Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
