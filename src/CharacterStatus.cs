@@ -249,11 +249,11 @@ public abstract class CharacterStatus : MonoBehaviour
 		}
 		if (effect == null || effect.IsDestroyed)
 		{
-			Transform transform = owner.statusTransform;
-			effect = Singleton<EffectManager>.I.Create(effectId, transform);
+			Transform ownerStatusTransform = owner.statusTransform;
+			effect = Singleton<EffectManager>.I.Create(effectId, ownerStatusTransform);
 			if (effect != null)
 			{
-				effect.Parent = transform;
+				effect.Parent = ownerStatusTransform;
 				effect.LocalPosition = Vector3.zero;
 				effect.LocalScale = Vector3.one;
 				effect.isDependRotation = false;
@@ -269,8 +269,8 @@ public abstract class CharacterStatus : MonoBehaviour
 		}
 		if (effect == null || effect.IsDestroyed)
 		{
-			Transform transform = owner.transform;
-			effect = Singleton<EffectManager>.I.Create(effectId, transform);
+			Transform ownerTransform = owner.transform;
+			effect = Singleton<EffectManager>.I.Create(effectId, ownerTransform);
 			if (effect != null)
 			{
 				// The ground effect is parented to the target cursor and scaled by the owner's
@@ -292,8 +292,8 @@ public abstract class CharacterStatus : MonoBehaviour
 		}
 		if (effect == null || effect.IsDestroyed)
 		{
-			Transform transform = owner.transform;
-			effect = Singleton<EffectManager>.I.Create(effectId, transform);
+			Transform ownerTransform = owner.transform;
+			effect = Singleton<EffectManager>.I.Create(effectId, ownerTransform);
 			if (effect != null)
 			{
 				effect.Parent = owner.GetTargetCursorTransform();
@@ -634,7 +634,7 @@ public abstract class CharacterStatus : MonoBehaviour
 			return chara.statusTransform;
 		}
 		CharacterStatus.SearchTransformTypeKr searchTransformTypeKr = (CharacterStatus.SearchTransformTypeKr)searchId;
-		Transform transform;
+		Transform spineTransform;
 		switch (searchTransformTypeKr)
 		{
 		case CharacterStatus.SearchTransformTypeKr.Default:
@@ -646,10 +646,10 @@ public abstract class CharacterStatus : MonoBehaviour
 		case CharacterStatus.SearchTransformTypeKr.HandF:
 			return player.AttachHandF;
 		case CharacterStatus.SearchTransformTypeKr.Spine:
-			transform = player.SearchTransform("Spine", false);
-			if (transform != null)
+			spineTransform = player.SearchTransform("Spine", false);
+			if (spineTransform != null)
 			{
-				return transform;
+				return spineTransform;
 			}
 			return player.statusTransform;
 		case CharacterStatus.SearchTransformTypeKr.Mouse:
@@ -709,8 +709,8 @@ public abstract class CharacterStatus : MonoBehaviour
 		{
 			return true;
 		}
-		string[] array = targetKeys.Split(',');
-		foreach (string value in array)
+		string[] keys = targetKeys.Split(',');
+		foreach (string value in keys)
 		{
 			int result;
 			if (!int.TryParse(value, out result))
@@ -841,45 +841,45 @@ public abstract class CharacterStatus : MonoBehaviour
 		{
 			return;
 		}
-		List<Player> list = null;
+		List<Player> members = null;
 		// Offline, every player gets it; in two-player co-op only the list on this owner's side;
 		// other co-op modes leave the list null so nobody gets it.
 		if (!Singleton<CoopManager>.IsValid() || !Singleton<CoopManager>.I.IsCoop)
 		{
-			list = new List<Player>(Singleton<InGameManager>.I.players);
+			members = new List<Player>(Singleton<InGameManager>.I.players);
 		}
 		else if (Singleton<CoopManager>.I.IsCoop2p)
 		{
 			if (Singleton<CoopManager>.I.IsMyChara(player.PlayerSlotNo))
 			{
-				list = Singleton<InGameManager>.I.partyMembers;
+				members = Singleton<InGameManager>.I.partyMembers;
 			}
 			else
 			{
-				list = Singleton<InGameManager>.I.buddyMembers;
+				members = Singleton<InGameManager>.I.buddyMembers;
 			}
 		}
-		for (int i = 0; i < Util.Size(list); i++)
+		for (int i = 0; i < Util.Size(members); i++)
 		{
-			Player player2 = list[i];
-			if (player2 == null)
+			Player member = members[i];
+			if (member == null)
 			{
 				continue;
 			}
-			if (Singleton<CharacterManager>.IsValid() && !Singleton<CharacterManager>.I.CheckReserve(owner, player2, true))
+			if (Singleton<CharacterManager>.IsValid() && !Singleton<CharacterManager>.I.CheckReserve(owner, member, true))
 			{
 				continue;
 			}
 			// Members blocking this status, or whose good-status block rejects the copy, are
 			// skipped.
-			if (player2.IsBlockStatus((Refer.Status)statusId))
+			if (member.IsBlockStatus((Refer.Status)statusId))
 			{
 				continue;
 			}
-			CharacterStatus reserveStatusData = SetupReserveStatus(player2);
-			if (!player2.BlockGoodStatus(reserveStatusData))
+			CharacterStatus reserveStatusData = SetupReserveStatus(member);
+			if (!member.BlockGoodStatus(reserveStatusData))
 			{
-				player2.SetStatusList(reserveStatusData);
+				member.SetStatusList(reserveStatusData);
 			}
 		}
 	}
