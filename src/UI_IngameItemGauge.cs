@@ -271,31 +271,31 @@ public class UI_IngameItemGauge : QuestTypeEventListener
 		{
 			// The curve maps the fill ratio, and the bar's fill amount is the inverse, so 1 -
 			// curve(ratio).
-			float num = scoreBarCurve.Evaluate(m_Gauge / m_MaxGauge);
+			float curvedRatio = scoreBarCurve.Evaluate(m_Gauge / m_MaxGauge);
 			if (scoreBar != null)
 			{
-				scoreBar.fillAmount = 1f - num;
+				scoreBar.fillAmount = 1f - curvedRatio;
 			}
 		}
 	}
 
 	public void DropItem(string path, Vector3 dropPos)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(Singleton<ResourceManager>.I.Load(path)) as GameObject;
-		gameObject.transform.position = dropPos;
-		gameObject.transform.rotation = Quaternion.identity;
-		gameObject.transform.parent = Singleton<InGameManager>.I.objectRoot.transform;
-		global::DropItem component = gameObject.GetComponent<global::DropItem>();
-		if (component != null)
+		GameObject dropObject = UnityEngine.Object.Instantiate(Singleton<ResourceManager>.I.Load(path)) as GameObject;
+		dropObject.transform.position = dropPos;
+		dropObject.transform.rotation = Quaternion.identity;
+		dropObject.transform.parent = Singleton<InGameManager>.I.objectRoot.transform;
+		global::DropItem dropItem = dropObject.GetComponent<global::DropItem>();
+		if (dropItem != null)
 		{
 			// The gauge value is truncated into the dropped item's id.
-			component.m_Item = new Item
+			dropItem.m_Item = new Item
 			{
 				type = Refer.ItemType.EventPoint,
 				name = string.Empty,
 				id = (int)Gauge
 			};
-			component.SetState = global::DropItem.State.Idle;
+			dropItem.SetState = global::DropItem.State.Idle;
 		}
 	}
 
