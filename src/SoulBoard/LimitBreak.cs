@@ -64,11 +64,11 @@ namespace SoulBoard
 
 		public void CreateLimitBreakView(Transform parent)
 		{
-			var obj = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/SoulBoard/LimitBreakView")) as GameObject;
-			obj.transform.parent = parent;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			m_View = obj.GetComponent<LimitBreakView>() ?? obj.AddComponent<LimitBreakView>();
+			var viewObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/SoulBoard/LimitBreakView")) as GameObject;
+			viewObject.transform.parent = parent;
+			viewObject.transform.localPosition = Vector3.zero;
+			viewObject.transform.localScale = Vector3.one;
+			m_View = viewObject.GetComponent<LimitBreakView>() ?? viewObject.AddComponent<LimitBreakView>();
 			m_View.m_OnOK = RequestLimitBreak;
 			m_View.m_OnCancel = () => Util.SafeInvoke(m_OnCancel);
 		}
@@ -182,11 +182,11 @@ namespace SoulBoard
 	{
 		public static LimitBreakGetDialog Create(Transform parent)
 		{
-			var obj = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/SoulBoard/LimitBreakGetDialog")) as GameObject;
-			obj.transform.parent = parent;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			return obj.GetComponent<LimitBreakGetDialog>() ?? obj.AddComponent<LimitBreakGetDialog>();
+			var dialogObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/SoulBoard/LimitBreakGetDialog")) as GameObject;
+			dialogObject.transform.parent = parent;
+			dialogObject.transform.localPosition = Vector3.zero;
+			dialogObject.transform.localScale = Vector3.one;
+			return dialogObject.GetComponent<LimitBreakGetDialog>() ?? dialogObject.AddComponent<LimitBreakGetDialog>();
 		}
 
 		void OnClick()
