@@ -30,12 +30,12 @@ public class CharacterStatusAccumulationDamageBarrier : CharacterStatusDamageBar
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
 		// Falls back to a fixed effect id when num2 is not positive.
-		int num = 1493;
+		int barrierEffectId = 1493;
 		if (0 < hit.num2)
 		{
-			num = hit.num2;
+			barrierEffectId = hit.num2;
 		}
-		Setup(owner, hit, num);
+		Setup(owner, hit, barrierEffectId);
 		base.EffectID = Refer.Status.AccumulationDamageBarrier;
 		DamageLimit = hit.num0;
 		Damage = 0;
@@ -69,24 +69,24 @@ public class CharacterStatusAccumulationDamageBarrier : CharacterStatusDamageBar
 	{
 		// With limit 1000: damage 0 is green, 300 is yellow, and the red end is reached at 300 +
 		// 700*0.65 = 755.
-		float num = 1f - (float)Damage / (float)DamageLimit;
-		Color value;
-		if (num >= GreenRate)
+		float rate = 1f - (float)Damage / (float)DamageLimit;
+		Color barrierColor;
+		if (rate >= GreenRate)
 		{
 			float greenToYellowSpan = (float)DamageLimit * (1f - GreenRate);
-			num = (float)Damage / greenToYellowSpan;
-			value = Color.Lerp(GreenColor, YellowColor, num);
+			rate = (float)Damage / greenToYellowSpan;
+			barrierColor = Color.Lerp(GreenColor, YellowColor, rate);
 		}
 		else
 		{
 			float damagePastYellow = (float)Damage - (float)DamageLimit * (1f - GreenRate);
 			float yellowToRedSpan = (float)DamageLimit * GreenRate * (1f - YellowRate);
-			num = damagePastYellow / yellowToRedSpan;
-			value = Color.Lerp(YellowColor, RedColor, num);
+			rate = damagePastYellow / yellowToRedSpan;
+			barrierColor = Color.Lerp(YellowColor, RedColor, rate);
 		}
 		for (int i = 0; i < m_materials.Count; i++)
 		{
-			m_materials[i].SetColor(ShaderPropetyName, value);
+			m_materials[i].SetColor(ShaderPropetyName, barrierColor);
 		}
 	}
 
