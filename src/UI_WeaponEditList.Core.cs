@@ -192,12 +192,12 @@ public partial class UI_WeaponEditList : MonoBehaviour
 		m_Weapons = CurrentWeapons();
 		for (int i = 0; i < m_Weapons.Count; i++)
 		{
-			var obj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
-			obj.name = "UI_WeaponListItem" + i;
-			obj.transform.parent = m_ListRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = new Vector3((i % ITEM_PER_LINE) * ITEM_SPACE, -(i / ITEM_PER_LINE) * ITEM_SPACE, 0f);
-			var item = obj.GetComponent<UI_WeaponListItem>() ?? obj.AddComponent<UI_WeaponListItem>();
+			var itemObject = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
+			itemObject.name = "UI_WeaponListItem" + i;
+			itemObject.transform.parent = m_ListRoot;
+			itemObject.transform.localScale = Vector3.one;
+			itemObject.transform.localPosition = new Vector3((i % ITEM_PER_LINE) * ITEM_SPACE, -(i / ITEM_PER_LINE) * ITEM_SPACE, 0f);
+			var item = itemObject.GetComponent<UI_WeaponListItem>() ?? itemObject.AddComponent<UI_WeaponListItem>();
 			item.Setup(m_Weapons[i], FindEquipedUnit(m_Weapons[i]), OnClickItem);
 			m_WeaponListItems.Add(item);
 		}
