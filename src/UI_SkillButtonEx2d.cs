@@ -50,7 +50,7 @@ public class UI_SkillButtonEx2d : MonoBehaviour
 			exAtlas atlas = sprite.atlas;
 			exAtlas labelAtlas = label.atlas;
 			string spriteName = string.Empty;
-			string text = string.Empty;
+			string labelSpriteName = string.Empty;
 			_category = (int)category;
 			switch (category)
 			{
@@ -80,27 +80,27 @@ public class UI_SkillButtonEx2d : MonoBehaviour
 			switch (slotNo)
 			{
 			case 0:
-				text = "auto_text_skill1";
+				labelSpriteName = "auto_text_skill1";
 				label.width = 50f;
 				break;
 			case 1:
-				text = "auto_text_skill2";
+				labelSpriteName = "auto_text_skill2";
 				label.width = 50f;
 				break;
 			default:
 				if (category == Refer.ActionSkillCategory.ChangeForm)
 				{
-					text = "auto_text_change";
+					labelSpriteName = "auto_text_change";
 					label.width = 65f;
 				}
 				else
 				{
-					text = "auto_text_skillweapon";
+					labelSpriteName = "auto_text_skillweapon";
 					label.width = 65f;
 				}
 				break;
 			}
-			label.SetSprite(labelAtlas, labelAtlas.GetIndexByName(text), false);
+			label.SetSprite(labelAtlas, labelAtlas.GetIndexByName(labelSpriteName), false);
 		}
 	}
 
@@ -133,15 +133,15 @@ public class UI_SkillButtonEx2d : MonoBehaviour
 		_color.a = a;
 		sprite.color = _color;
 		label.color = _color;
-		exSprite component = notEnoughSpIcon.GetComponent<exSprite>();
-		if (component != null)
+		exSprite iconSprite = notEnoughSpIcon.GetComponent<exSprite>();
+		if (iconSprite != null)
 		{
-			component.color = _color;
+			iconSprite.color = _color;
 		}
-		component = banSkillIcon.GetComponent<exSprite>();
-		if (component != null)
+		iconSprite = banSkillIcon.GetComponent<exSprite>();
+		if (iconSprite != null)
 		{
-			component.color = _color;
+			iconSprite.color = _color;
 		}
 	}
 }
