@@ -332,11 +332,11 @@ public class UI_ResultTowerTimeAttack : UI_ResultGameTypeBase
 			for (int col = 0; col < m_DropItemColNum; col++)
 			{
 				// 生成
-				GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_ResultDropItem")) as GameObject;
-				obj.transform.parent = m_PlaceCard.transform;
-				obj.transform.localScale = Vector3.one;
-				obj.transform.localPosition = m_DropItemMarginV * row + m_DropItemMarginH * col;
-				UI_ResultDropItem uiDropItem = obj.GetComponent<UI_ResultDropItem>();
+				GameObject dropItemObject = Instantiate(Resources.Load("UI/Prefabs/UI_ResultDropItem")) as GameObject;
+				dropItemObject.transform.parent = m_PlaceCard.transform;
+				dropItemObject.transform.localScale = Vector3.one;
+				dropItemObject.transform.localPosition = m_DropItemMarginV * row + m_DropItemMarginH * col;
+				UI_ResultDropItem uiDropItem = dropItemObject.GetComponent<UI_ResultDropItem>();
 				this.m_RewardItems.Add(uiDropItem);
 			}
 		}
@@ -357,10 +357,10 @@ public class UI_ResultTowerTimeAttack : UI_ResultGameTypeBase
 			{
 				logoPath = "Logo/Prefabs/logo_kyoryokuboost";
 			}
-			UnityEngine.Object obj = Resources.Load(logoPath);
-			if (obj != null)
+			UnityEngine.Object logoPrefab = Resources.Load(logoPath);
+			if (logoPrefab != null)
 			{
-				LogoItemBoost logo = (GameObject.Instantiate(obj) as GameObject).GetComponent<LogoItemBoost>();
+				LogoItemBoost logo = (GameObject.Instantiate(logoPrefab) as GameObject).GetComponent<LogoItemBoost>();
 				logo.transform.parent = m_PlaceLogoItemBoost.transform;
 				logo.transform.localPosition = Vector3.zero;
 				logo.transform.localScale = Vector3.one;
