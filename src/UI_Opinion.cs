@@ -36,18 +36,18 @@ public class UI_Opinion : MonoBehaviour
 
 	private void Send()
 	{
-		string text = m_Input.value.Trim();
-		if (text.Length == 0)
+		string opinionText = m_Input.value.Trim();
+		if (opinionText.Length == 0)
 		{
 			Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, Singleton<MessageManager>.I.GetMessage(Message.Common_msg.FRIEND_WARN_INPUT_MESSAGE), null);
 			return;
 		}
-		if (text.Length > MESSAGE_MAX)
+		if (opinionText.Length > MESSAGE_MAX)
 		{
-			text = text.Substring(0, MESSAGE_MAX);
+			opinionText = opinionText.Substring(0, MESSAGE_MAX);
 		}
 		var request = new OpinionPostModel.Request();
-		request.msg = text;
+		request.msg = opinionText;
 		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
 		Singleton<NetworkManager>.I.Request<OpinionPostModel.Request, OpinionPostModel>(OpinionPostModel.Request.URL, request, (OpinionPostModel ret) =>
 		{
