@@ -59,26 +59,26 @@ public class UI_InvitationBox : MonoBehaviour
 
 		// Moves only direct children of the background up by 65, to match its height of 830.
 		var componentTransform = this.GetComponentsInChildren<Transform>();
-		foreach (var component in componentTransform)
+		foreach (var child in componentTransform)
 		{
-			if (component.parent == m_SpriteBG.transform)
+			if (child.parent == m_SpriteBG.transform)
 			{
-				var pos = component.localPosition;
-				component.localPosition = new Vector3(pos.x, pos.y + 65, pos.z);
+				var pos = child.localPosition;
+				child.localPosition = new Vector3(pos.x, pos.y + 65, pos.z);
 			}
 		}
 	}
 
 	private void CreateKakaoButton()
 	{
-		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_KR/Button Kakao")) as GameObject;
+		GameObject kakaoButtonObject = Instantiate(Resources.Load("UI/Prefabs/UI_KR/Button Kakao")) as GameObject;
 		var parentObj = transform.Find("InvitationBox").gameObject;
-		obj.transform.parent = parentObj.transform;
-		obj.transform.localScale = Vector3.one;
+		kakaoButtonObject.transform.parent = parentObj.transform;
+		kakaoButtonObject.transform.localScale = Vector3.one;
 
-		m_ButtonKakao = obj.GetComponent<UIButton>();
+		m_ButtonKakao = kakaoButtonObject.GetComponent<UIButton>();
 
-		UIButtonMessage msg = obj.GetComponent<UIButtonMessage>();
+		UIButtonMessage msg = kakaoButtonObject.GetComponent<UIButtonMessage>();
 		msg.target = gameObject;
 		// The four buttons are placed as a 2x2 grid: mail and Twitter on top, Kakao and Line
 		// below.
