@@ -75,13 +75,13 @@ public class UI_BingoMissionSheet : MonoBehaviour
 		squares.Sort((a, b) => a.position - b.position);
 		for (int i = 0; i < squares.Count; i++)
 		{
-			var obj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
-			obj.transform.parent = m_SquareRoot;
-			obj.transform.localScale = Vector3.one;
+			var squareObject = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
+			squareObject.transform.parent = m_SquareRoot;
+			squareObject.transform.localScale = Vector3.one;
 			int pos = squares[i].position;
-			obj.transform.localPosition = new Vector3((pos % m_ColumnNum) * SQUARE_SIZE, -(pos / m_ColumnNum) * SQUARE_SIZE, 0f);
+			squareObject.transform.localPosition = new Vector3((pos % m_ColumnNum) * SQUARE_SIZE, -(pos / m_ColumnNum) * SQUARE_SIZE, 0f);
 
-			var item = obj.GetComponent<UI_BingoMissionSheetItem>();
+			var item = squareObject.GetComponent<UI_BingoMissionSheetItem>();
 			item.Apply(squares[i]);
 			item.m_OnClick = OnClickSquare;
 			item.SetButtonEnabled(m_IsButtonEnabled && !m_IsResult);

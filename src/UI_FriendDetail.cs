@@ -46,11 +46,11 @@ public class UI_FriendDetail : MonoBehaviour
 		{
 			if (m_Icon == null)
 			{
-				var obj = Instantiate(Resources.Load("UI/Prefabs/UI_UnitListItem")) as GameObject;
-				obj.transform.parent = m_IconRoot != null ? m_IconRoot : transform;
-				obj.transform.localPosition = Vector3.zero;
-				obj.transform.localScale = Vector3.one;
-				m_Icon = obj.GetComponent<UI_UnitListItem>();
+				var iconObject = Instantiate(Resources.Load("UI/Prefabs/UI_UnitListItem")) as GameObject;
+				iconObject.transform.parent = m_IconRoot != null ? m_IconRoot : transform;
+				iconObject.transform.localPosition = Vector3.zero;
+				iconObject.transform.localScale = Vector3.one;
+				m_Icon = iconObject.GetComponent<UI_UnitListItem>();
 				m_Icon.m_OnClick = icon => Singleton<OutGameManager>.I.Menu.OpenUnitDetail(icon.m_Unit);
 			}
 			m_Icon.Open(friendInfo.Unit, UI_UnitListItem.ParamShowType.ALL, false, false, false, false, false);

@@ -22,10 +22,10 @@ public class UI_HelperMonsterListItem : MonoBehaviour, IFriendListItem
 
 	public static UI_HelperMonsterListItem Create(Transform parent)
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(Resources.Load(PREFAB_PATH)) as GameObject;
-		obj.transform.parent = parent;
-		obj.transform.localScale = Vector3.one;
-		return obj.GetComponent<UI_HelperMonsterListItem>();
+		GameObject itemObject = UnityEngine.Object.Instantiate(Resources.Load(PREFAB_PATH)) as GameObject;
+		itemObject.transform.parent = parent;
+		itemObject.transform.localScale = Vector3.one;
+		return itemObject.GetComponent<UI_HelperMonsterListItem>();
 	}
 
 	public void Setup(HelperMonsterItemSetupInfo setupInfo, Action onSelect)
