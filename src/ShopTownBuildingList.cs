@@ -52,8 +52,8 @@ public class ShopTownBuildingList : MonoBehaviour, ShopMenuInterface
 		foreach (BuildingModel.Param param in Singleton<TownManager>.I.Data.shopBuildingArr)
 		{
 			BuildingModel.BuildingInfo first = param.cityBuildlingLevelMasterArr.Find(o => o.bLevel == 1);
-			string text = param.name + "\n" + (first != null ? first.money : 0).ToString("#,0");
-			m_RowObjects.Add(UI_Util.CreateListRow("Town/ShopTownBuildingListItem", m_ListRoot, m_Rows.Count, ITEM_OFFSET_Y, "ShopBuilding", text, gameObject, "OnSelectBuilding"));
+			string rowText = param.name + "\n" + (first != null ? first.money : 0).ToString("#,0");
+			m_RowObjects.Add(UI_Util.CreateListRow("Town/ShopTownBuildingListItem", m_ListRoot, m_Rows.Count, ITEM_OFFSET_Y, "ShopBuilding", rowText, gameObject, "OnSelectBuilding"));
 			m_Rows.Add(new BuildingData { param = param });
 		}
 	}
