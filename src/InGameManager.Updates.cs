@@ -533,15 +533,15 @@ public partial class InGameManager : Singleton<InGameManager> {
 
 	public void CreateInGameUI()
 	{
-		GameObject obj = null;
-		obj = GameObject.Instantiate(Resources.Load("UI/Prefabs/UI_InGame")) as GameObject;
-		obj.transform.parent = Singleton<UIManager>.I.UIParent.transform;
-		obj.transform.localScale = Vector3.one;
+		GameObject inGameUIObject = null;
+		inGameUIObject = GameObject.Instantiate(Resources.Load("UI/Prefabs/UI_InGame")) as GameObject;
+		inGameUIObject.transform.parent = Singleton<UIManager>.I.UIParent.transform;
+		inGameUIObject.transform.localScale = Vector3.one;
 		// The stick comes from the common UI, not from the in-game prefab created above.
 		virtualStick = Singleton<UIManager>.I.CommonUI.GetComponentInChildren<VirtualStick>();
 		
-		cutin = obj.GetComponentInChildren<CutIn>();
-		InGameUI = obj.GetComponent<UI_InGame>();
+		cutin = inGameUIObject.GetComponentInChildren<CutIn>();
+		InGameUI = inGameUIObject.GetComponent<UI_InGame>();
 		InGameUI.SetupPlayerInfos();
 		InGameUI.ResetPosition();
 	}
@@ -728,9 +728,9 @@ public partial class InGameManager : Singleton<InGameManager> {
 			// Place effects are disabled on the outgoing player here and enabled on the incoming
 			// one further down, so only the operated player's effects are active.
 			if( IsAllPlayableModeAI() ) {
-				List<Refer.Status> list = CharacterStatusPlaceEffect.DerivationType;
+				List<Refer.Status> placeEffectStatuses = CharacterStatusPlaceEffect.DerivationType;
 				
-				foreach( Refer.Status ruleStatus in list ) {
+				foreach( Refer.Status ruleStatus in placeEffectStatuses ) {
 					CharacterStatusPlaceEffect placeEffect = oldPlayer.GetStatus( ruleStatus ) as CharacterStatusPlaceEffect;
 					if( null != placeEffect ) {
 						placeEffect.CallOnDisable();
@@ -804,9 +804,9 @@ public partial class InGameManager : Singleton<InGameManager> {
 				}
 
 
-				List<Refer.Status> list = CharacterStatusPlaceEffect.DerivationType;
+				List<Refer.Status> placeEffectStatuses = CharacterStatusPlaceEffect.DerivationType;
 				
-				foreach( Refer.Status ruleStatus in list ) {
+				foreach( Refer.Status ruleStatus in placeEffectStatuses ) {
 					CharacterStatusPlaceEffect placeEffect = curPlayer.GetStatus( ruleStatus ) as CharacterStatusPlaceEffect;
 					if( null != placeEffect ) {
 						placeEffect.CallOnEnable();
