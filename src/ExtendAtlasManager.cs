@@ -73,15 +73,15 @@ public class ExtendAtlasManager : Singleton<ExtendAtlasManager>
         {
             return;
         }
-        string list = PlayerPrefs.GetString(CHACHED_ATLAS_KEY);
+        string storedList = PlayerPrefs.GetString(CHACHED_ATLAS_KEY);
         // With no stored list yet, there is nothing to evict; the current paths are recorded as
         // the baseline.
-        if (string.IsNullOrEmpty(list))
+        if (string.IsNullOrEmpty(storedList))
         {
             SaveDefaultAtlasPath();
             return;
         }
-        string[] cachedList = list.Split(',');
+        string[] cachedList = storedList.Split(',');
 
         foreach (string refresh_path in refresh)
         {
