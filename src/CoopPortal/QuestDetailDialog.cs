@@ -485,10 +485,10 @@ namespace CoopPortal
         private UI_UnitListItem GenerateIcon(UnitModel.Param unit, Transform parent)
         {
             var res = Resources.Load(FaceIconPath);
-            var obj = GameObject.Instantiate(res) as GameObject;
-            obj.transform.SetParent(parent, false);
+            var iconObject = GameObject.Instantiate(res) as GameObject;
+            iconObject.transform.SetParent(parent, false);
 
-            var itemScript = obj.GetComponent<UI_UnitListItem>( );
+            var itemScript = iconObject.GetComponent<UI_UnitListItem>( );
             return itemScript;
         }
 
