@@ -400,33 +400,33 @@ public class UI_InGame : UIController
 		{
 			// The four child names UI_SkillButton00 to 03 must exist in this prefab; FindChild
 			// returns null otherwise and the next line throws.
-			GameObject obj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_KR/SkillRootEx2d" ) ) as GameObject;
-			obj.transform.parent = rightBottomAnchor.gameObject.transform;
-			obj.transform.SetLocalPosition( -70f, 218f, 0f );
-			obj.transform.SetLocalScaleOne();
-			skillButtonRoot = obj;
+			GameObject skillRootObj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_KR/SkillRootEx2d" ) ) as GameObject;
+			skillRootObj.transform.parent = rightBottomAnchor.gameObject.transform;
+			skillRootObj.transform.SetLocalPosition( -70f, 218f, 0f );
+			skillRootObj.transform.SetLocalScaleOne();
+			skillButtonRoot = skillRootObj;
 
 			GameObject skillObj = null;
 			UIButtonMessage buttonMsg = null;
 
-			skillObj = obj.transform.FindChild( "UI_SkillButton00" ).gameObject;
+			skillObj = skillRootObj.transform.FindChild( "UI_SkillButton00" ).gameObject;
 			buttonMsg = skillObj.GetComponent<UIButtonMessage>();
 			// Button messages are routed to this object, so OnClickSkill, OnClickAutoPlay and
 			// OnClickHighSpeed must keep matching the prefab's function names.
 			buttonMsg.target = this.gameObject;
 			skillButtons[ 0 ] = skillObj.GetComponent<UI_SkillButtonEx2d>();
 
-			skillObj = obj.transform.FindChild( "UI_SkillButton01" ).gameObject;
+			skillObj = skillRootObj.transform.FindChild( "UI_SkillButton01" ).gameObject;
 			buttonMsg = skillObj.GetComponent<UIButtonMessage>();
 			buttonMsg.target = this.gameObject;
 			skillButtons[ 1 ] = skillObj.GetComponent<UI_SkillButtonEx2d>();
 
-			skillObj = obj.transform.FindChild( "UI_SkillButton02" ).gameObject;
+			skillObj = skillRootObj.transform.FindChild( "UI_SkillButton02" ).gameObject;
 			buttonMsg = skillObj.GetComponent<UIButtonMessage>();
 			buttonMsg.target = this.gameObject;
 			skillButtons[ 2 ] = skillObj.GetComponent<UI_SkillButtonEx2d>();
 
-			skillObj = obj.transform.FindChild( "UI_SkillButton03" ).gameObject;
+			skillObj = skillRootObj.transform.FindChild( "UI_SkillButton03" ).gameObject;
 			buttonMsg = skillObj.GetComponent<UIButtonMessage>();
 			buttonMsg.target = this.gameObject;
 			skillButtons[ 3 ] = skillObj.GetComponent<UI_SkillButtonEx2d>();
@@ -434,34 +434,34 @@ public class UI_InGame : UIController
 
 		// 自動モード
 		{
-			GameObject obj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_KR/UI_AutoPlayButton" ) ) as GameObject;
-			obj.transform.parent = rightTopAnchor.gameObject.transform;
-			obj.transform.SetLocalPosition( -250f, -50f, 0f );
-			obj.transform.SetLocalScaleOne();
-			autoPlayRoot = obj;
+			GameObject autoPlayObj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_KR/UI_AutoPlayButton" ) ) as GameObject;
+			autoPlayObj.transform.parent = rightTopAnchor.gameObject.transform;
+			autoPlayObj.transform.SetLocalPosition( -250f, -50f, 0f );
+			autoPlayObj.transform.SetLocalScaleOne();
+			autoPlayRoot = autoPlayObj;
 
-			UIButtonMessage buttonMsg = obj.GetComponent<UIButtonMessage>();
+			UIButtonMessage buttonMsg = autoPlayObj.GetComponent<UIButtonMessage>();
 			buttonMsg.target = this.gameObject;
 
-			autoPlayButton = obj.GetComponent<UISprite>();
-			autoPlayLight = obj.transform.FindChild( "Light" ).GetComponent<UITexture>();
-			autoPlayNGMark = obj.transform.FindChild( "UI_AutoPlayNGMark" ).GetComponent<UISprite>();
+			autoPlayButton = autoPlayObj.GetComponent<UISprite>();
+			autoPlayLight = autoPlayObj.transform.FindChild( "Light" ).GetComponent<UITexture>();
+			autoPlayNGMark = autoPlayObj.transform.FindChild( "UI_AutoPlayNGMark" ).GetComponent<UISprite>();
 		} 
 	
 		// 高速モード
 		{
-			GameObject obj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_KR/UI_HighSpeedButton" ) ) as GameObject;
-			obj.transform.parent = rightTopAnchor.gameObject.transform;
-			obj.transform.SetLocalPosition( -150f, -50f, 0f );
-			obj.transform.SetLocalScaleOne();
-			highSpeedButtonRoot = obj;
+			GameObject highSpeedObj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_KR/UI_HighSpeedButton" ) ) as GameObject;
+			highSpeedObj.transform.parent = rightTopAnchor.gameObject.transform;
+			highSpeedObj.transform.SetLocalPosition( -150f, -50f, 0f );
+			highSpeedObj.transform.SetLocalScaleOne();
+			highSpeedButtonRoot = highSpeedObj;
 
-			UIButtonMessage buttonMsg = obj.GetComponent<UIButtonMessage>();
+			UIButtonMessage buttonMsg = highSpeedObj.GetComponent<UIButtonMessage>();
 			buttonMsg.target = this.gameObject;
 
-			highSpeedButton = obj.GetComponent<UISprite>();
-			highSpeedLight = obj.transform.FindChild( "Light" ).GetComponent<UITexture>();
-			highSpeedNGMark = obj.transform.FindChild( "UI_HighSpeedNGMark" ).GetComponent<UISprite>();
+			highSpeedButton = highSpeedObj.GetComponent<UISprite>();
+			highSpeedLight = highSpeedObj.transform.FindChild( "Light" ).GetComponent<UITexture>();
+			highSpeedNGMark = highSpeedObj.transform.FindChild( "UI_HighSpeedNGMark" ).GetComponent<UISprite>();
 		}
 	}
 
@@ -1084,8 +1084,8 @@ public class UI_InGame : UIController
 		{
 			if (remainingTime == null)
 			{
-				GameObject obj = GameObject.Instantiate(Resources.Load("UI/Prefabs/UI_InGameRemainingTime")) as GameObject;
-				remainingTime = obj.GetComponent<UI_InGameRemainingTime>();
+				GameObject remainingTimeObj = GameObject.Instantiate(Resources.Load("UI/Prefabs/UI_InGameRemainingTime")) as GameObject;
+				remainingTime = remainingTimeObj.GetComponent<UI_InGameRemainingTime>();
 			}
 
 			Transform root = null;
@@ -1240,8 +1240,8 @@ public class UI_InGame : UIController
 				addTimeScore = Resources.Load("Common/Prefabs/AddTimeScore");
 			}
 
-			CachedObject obj = Singleton<CachedObjectManager>.I.BorrowObject(addTimeScore as GameObject);
-			AddTimeScore addTime = obj.GetComponent<AddTimeScore>();
+			CachedObject cachedAddTime = Singleton<CachedObjectManager>.I.BorrowObject(addTimeScore as GameObject);
+			AddTimeScore addTime = cachedAddTime.GetComponent<AddTimeScore>();
 			addTime.transform.parent = Singleton<InGameManager>.I.InGameUI.damageFontRoot;
 			addTime.transform.position = addTime.Get2DStartPosition();
 			addTime.transform.localScale = Vector3.one;
@@ -1287,8 +1287,8 @@ public class UI_InGame : UIController
 				timeScoreSub = Resources.Load("Common/Prefabs/TimeScoreSub");
 			}
 
-			CachedObject obj = Singleton<CachedObjectManager>.I.BorrowObject(timeScoreSub as GameObject);
-			TimeScoreSub subTime = obj.GetComponent<TimeScoreSub>();
+			CachedObject cachedSubTime = Singleton<CachedObjectManager>.I.BorrowObject(timeScoreSub as GameObject);
+			TimeScoreSub subTime = cachedSubTime.GetComponent<TimeScoreSub>();
 			subTime.transform.parent = Singleton<InGameManager>.I.InGameUI.damageFontRoot;
 			subTime.transform.position = subTime.Get2DStartPosition();
 			subTime.transform.localScale = Vector3.one;
@@ -1425,8 +1425,8 @@ public class UI_InGame : UIController
 				addTimeScore = Resources.Load("Common/Prefabs/AddTimeScore");
 			}
 
-			CachedObject obj = Singleton<CachedObjectManager>.I.BorrowObject(addTimeScore as GameObject);
-			AddTimeScore addTime = obj.GetComponent<AddTimeScore>();
+			CachedObject cachedAddTime = Singleton<CachedObjectManager>.I.BorrowObject(addTimeScore as GameObject);
+			AddTimeScore addTime = cachedAddTime.GetComponent<AddTimeScore>();
 			addTime.transform.parent = Singleton<InGameManager>.I.InGameUI.damageFontRoot;
 			addTime.transform.position = addTime.Get2DStartPosition();
 			addTime.transform.localScale = Vector3.one;
@@ -1455,8 +1455,8 @@ public class UI_InGame : UIController
 				timeScoreSub = Resources.Load("Common/Prefabs/TimeScoreSub");
 			}
 
-			CachedObject obj = Singleton<CachedObjectManager>.I.BorrowObject(timeScoreSub as GameObject);
-			TimeScoreSub subTime = obj.GetComponent<TimeScoreSub>();
+			CachedObject cachedSubTime = Singleton<CachedObjectManager>.I.BorrowObject(timeScoreSub as GameObject);
+			TimeScoreSub subTime = cachedSubTime.GetComponent<TimeScoreSub>();
 			subTime.transform.parent = Singleton<InGameManager>.I.InGameUI.damageFontRoot;
 			subTime.transform.position = subTime.Get2DStartPosition();
 			subTime.transform.localScale = Vector3.one;
@@ -1656,8 +1656,8 @@ public class UI_InGame : UIController
 			addTimeScore = Resources.Load( "Common/Prefabs/AddTimeScore" );
 		}
 
-		CachedObject obj = Singleton<CachedObjectManager>.I.BorrowObject( addTimeScore as GameObject );
-		AddTimeScore addTime = obj.GetComponent<AddTimeScore>();
+		CachedObject cachedAddTime = Singleton<CachedObjectManager>.I.BorrowObject( addTimeScore as GameObject );
+		AddTimeScore addTime = cachedAddTime.GetComponent<AddTimeScore>();
 		addTime.transform.parent = Singleton<InGameManager>.I.InGameUI.damageFontRoot;
 		addTime.transform.position = startPos2D;
 		addTime.transform.localScale = Vector3.one;
@@ -1681,8 +1681,8 @@ public class UI_InGame : UIController
 			timeScoreSub = Resources.Load( "Common/Prefabs/TimeScoreSub" );
 		}
 
-		CachedObject obj = Singleton<CachedObjectManager>.I.BorrowObject( timeScoreSub as GameObject );
-		TimeScoreSub subTime = obj.GetComponent<TimeScoreSub>();
+		CachedObject cachedSubTime = Singleton<CachedObjectManager>.I.BorrowObject( timeScoreSub as GameObject );
+		TimeScoreSub subTime = cachedSubTime.GetComponent<TimeScoreSub>();
 		subTime.transform.parent = Singleton<InGameManager>.I.InGameUI.damageFontRoot;
 		subTime.transform.position = startPos2D;
 		subTime.transform.localScale = Vector3.one;
@@ -1968,25 +1968,25 @@ public class UI_InGame : UIController
 
 
 		// The number is capped at the digits available; four labels give at most 10^4 - 1 = 9999.
-		var num = Mathf.Min( (int)Mathf.Pow( 10, myCharaHpLabel.Count ) - 1, charaHp );   //まず上限をつける
+		var shownNumber = Mathf.Min( (int)Mathf.Pow( 10, myCharaHpLabel.Count ) - 1, charaHp );   //まず上限をつける
 		//オーバーフローHPが有る場合はその値を加算
 		if ( player.OverFlowHp.IsHpOverflow() )
 		{
-			num += (int)player.OverFlowHp.val;
+			shownNumber += (int)player.OverFlowHp.val;
 		}
 		// Sprites are rebuilt only when the shown value changes.
-		if ( this.oldHp != num )
+		if ( this.oldHp != shownNumber )
 		{
-			this.oldHp = num;
+			this.oldHp = shownNumber;
 
 			for ( int i = 0; i < myCharaHpLabel.Count; ++i )
 			{
 				var label = myCharaHpLabel[ i ];
-				var keta = num % 10;
+				var keta = shownNumber % 10;
 				// Labels are filled lowest digit first; the ones digit is always shown, so 0 shows
 				// "0" and leading zeros are hidden. 305 on four labels shows 5, 0, 3 and hides the
 				// fourth.
-				if ( i == 0 || num > 0 )
+				if ( i == 0 || shownNumber > 0 )
 				{
 					label.gameObject.SetActive( true );
 					label.SetSprite( label.atlas, label.atlas.GetIndexByName( "battle_font_" + keta ), false );
@@ -1997,14 +1997,14 @@ public class UI_InGame : UIController
 					label.gameObject.SetActive( false );
 				}
 
-				num /= 10;
+				shownNumber /= 10;
 			}
 		}
 
-		num = Mathf.Min( (int)Mathf.Pow( 10, myCharaMaxHpLabel.Count ) - 1, charaMaxHp );   //まず上限をつける
-		if ( this.oldMaxHp != num )
+		shownNumber = Mathf.Min( (int)Mathf.Pow( 10, myCharaMaxHpLabel.Count ) - 1, charaMaxHp );   //まず上限をつける
+		if ( this.oldMaxHp != shownNumber )
 		{
-			this.oldMaxHp = num;
+			this.oldMaxHp = shownNumber;
 
 			var labelPos = myCharaMaxHpLabel[ 0 ].transform.localPosition;
 			// Shifts the first label 11 px per shown digit, so a 3-digit max ends up 33 px from
@@ -2013,8 +2013,8 @@ public class UI_InGame : UIController
 			for ( int i = 0; i < myCharaMaxHpLabel.Count; ++i )
 			{
 				var label = myCharaMaxHpLabel[ i ];
-				var keta = num % 10;
-				if ( i == 0 || num > 0 )
+				var keta = shownNumber % 10;
+				if ( i == 0 || shownNumber > 0 )
 				{
 					label.gameObject.SetActive( true );
 					label.SetSprite( label.atlas, label.atlas.GetIndexByName( "battle_font_" + keta ), false );
@@ -2026,21 +2026,21 @@ public class UI_InGame : UIController
 					label.gameObject.SetActive( false );
 				}
 
-				num /= 10;
+				shownNumber /= 10;
 			}
 
 			myCharaMaxHpLabel[ 0 ].transform.localPosition = labelPos;
 		}
 
-		num = Mathf.Min( (int)Mathf.Pow( 10, myCharaSpLabel.Count ) - 1, charaSp );   //まず上限をつける
-		if ( this.oldSp != num )
+		shownNumber = Mathf.Min( (int)Mathf.Pow( 10, myCharaSpLabel.Count ) - 1, charaSp );   //まず上限をつける
+		if ( this.oldSp != shownNumber )
 		{
-			this.oldSp = num;
+			this.oldSp = shownNumber;
 			for ( int i = 0; i < myCharaSpLabel.Count; ++i )
 			{
 				var label = myCharaSpLabel[ i ];
-				var keta = num % 10;
-				if ( i == 0 || num > 0 )
+				var keta = shownNumber % 10;
+				if ( i == 0 || shownNumber > 0 )
 				{
 					label.gameObject.SetActive( true );
 					label.SetSprite( label.atlas, label.atlas.GetIndexByName( "battle_font_" + keta ), false );
@@ -2051,22 +2051,22 @@ public class UI_InGame : UIController
 					label.gameObject.SetActive( false );
 				}
 
-				num /= 10;
+				shownNumber /= 10;
 			}
 		}
 
-		num = Mathf.Min( (int)Mathf.Pow( 10, myCharaMaxSpLabel.Count ) - 1, charaMaxSp );   //まず上限をつける
-		if ( this.oldMaxSp != num )
+		shownNumber = Mathf.Min( (int)Mathf.Pow( 10, myCharaMaxSpLabel.Count ) - 1, charaMaxSp );   //まず上限をつける
+		if ( this.oldMaxSp != shownNumber )
 		{
-			this.oldMaxSp = num;
+			this.oldMaxSp = shownNumber;
 
 			var labelPos = myCharaMaxSpLabel[ 0 ].transform.localPosition;
 			labelPos.x = 0;
 			for ( int i = 0; i < myCharaMaxSpLabel.Count; ++i )
 			{
 				exSprite label = myCharaMaxSpLabel[ i ];
-				var keta = num % 10;
-				if ( i == 0 || num > 0 )
+				var keta = shownNumber % 10;
+				if ( i == 0 || shownNumber > 0 )
 				{
 					label.gameObject.SetActive( true );
 					label.SetSprite( label.atlas, label.atlas.GetIndexByName( "battle_font_" + keta ), false );
@@ -2078,7 +2078,7 @@ public class UI_InGame : UIController
 					label.gameObject.SetActive( false );
 				}
 
-				num /= 10;
+				shownNumber /= 10;
 			}
 
 			myCharaMaxSpLabel[ 0 ].transform.localPosition = labelPos;
@@ -2818,26 +2818,26 @@ public class UI_InGame : UIController
 	/// <param name="enemy">対象のトランスフォーム</param>
 	public void RequestExplamationMark( Transform enemy )
 	{
-		GameObject obj = ( GameObject )GameObject.Instantiate( Resources.Load( "MiniMap/ExclamationIcon" ) );
-		ExclamationIcon icon = obj.GetComponent<ExclamationIcon>();
+		GameObject exclamationObj = ( GameObject )GameObject.Instantiate( Resources.Load( "MiniMap/ExclamationIcon" ) );
+		ExclamationIcon icon = exclamationObj.GetComponent<ExclamationIcon>();
 		icon.parent = enemy;
-		obj.transform.parent = this.damageFontRoot;
+		exclamationObj.transform.parent = this.damageFontRoot;
 	}
 
 	public void RequestJustTouchMark( Transform t )
 	{
-		GameObject obj = ( GameObject )GameObject.Instantiate( Resources.Load( "MiniMap/JustTouchIcon" ) );
-		var icon = obj.GetComponent<JustTouchIcon>();
+		GameObject justTouchObj = ( GameObject )GameObject.Instantiate( Resources.Load( "MiniMap/JustTouchIcon" ) );
+		var icon = justTouchObj.GetComponent<JustTouchIcon>();
 		icon.parent = t;
-		obj.transform.parent = this.damageFontRoot;
+		justTouchObj.transform.parent = this.damageFontRoot;
 	}
 
 	public void RequestJustTouchAttackMark( Transform t )
 	{
-		GameObject obj = ( GameObject )GameObject.Instantiate( Resources.Load( "MiniMap/JustTouchAttackIcon" ) );
-		var icon = obj.GetComponent<JustTouchIcon>();
+		GameObject justTouchAttackObj = ( GameObject )GameObject.Instantiate( Resources.Load( "MiniMap/JustTouchAttackIcon" ) );
+		var icon = justTouchAttackObj.GetComponent<JustTouchIcon>();
 		icon.parent = t;
-		obj.transform.parent = this.damageFontRoot;
+		justTouchAttackObj.transform.parent = this.damageFontRoot;
 	}
 
 	// キャラ変更.
@@ -3656,11 +3656,11 @@ public class UI_InGame : UIController
 
 				// The first hit's num0 of the first attack is used as the snipe's max time.
 				var maxTime = attackTbl.hitDatas[ 0 ].num0;
-				GameObject obj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InGameSnipe" ) ) as GameObject;
-				snipe = obj.GetComponent<UI_InGameSnipe>();
+				GameObject snipeObj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InGameSnipe" ) ) as GameObject;
+				snipe = snipeObj.GetComponent<UI_InGameSnipe>();
 				snipe.Setup( skill.adSkillId, skill.adSkillIdRider, maxTime );
-				obj.SetActive( false );
-				obj.transform.SetParent( this.transform, false );
+				snipeObj.SetActive( false );
+				snipeObj.transform.SetParent( this.transform, false );
 			}
 		}
 
@@ -3713,17 +3713,17 @@ public class UI_InGame : UIController
 			return;
 		}
 
-		var obj = GameObject.Instantiate( resource ) as GameObject;
-		if ( obj == null )
+		var runeDriveObj = GameObject.Instantiate( resource ) as GameObject;
+		if ( runeDriveObj == null )
 		{
 			return;
 		}
 
-		obj.transform.parent = RuneDriveButtonRoot.gameObject.transform;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
+		runeDriveObj.transform.parent = RuneDriveButtonRoot.gameObject.transform;
+		runeDriveObj.transform.localPosition = Vector3.zero;
+		runeDriveObj.transform.localScale = Vector3.one;
 
-		runeDriveMenu = obj.GetComponent<UI_InGameRuneDrive>();
+		runeDriveMenu = runeDriveObj.GetComponent<UI_InGameRuneDrive>();
 	}
 
 	private void SetupCameraButton()
@@ -3745,10 +3745,10 @@ public class UI_InGame : UIController
 			return;
 		}
 
-		var obj = (GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InGameCameraButton" ) ) as GameObject);
-		obj.transform.SetParent( this.CameraButtonRoot.transform, false );
+		var cameraButtonObj = (GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InGameCameraButton" ) ) as GameObject);
+		cameraButtonObj.transform.SetParent( this.CameraButtonRoot.transform, false );
 
-		this.exCameraButton = obj.GetComponent<UI_InGameCameraButton>();
+		this.exCameraButton = cameraButtonObj.GetComponent<UI_InGameCameraButton>();
 		this.exCameraButton.Setup( extraCameraInfo.uiInfo.btnOnTexPath, extraCameraInfo.uiInfo.btnOffTexPath );
 	}
 
@@ -3829,10 +3829,10 @@ public class UI_InGame : UIController
 			return;
 		}
 
-		var obj = (GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InGameCannonSnipe" ) ) as GameObject);
-		obj.SetActive( false );
-		obj.transform.SetParent( this.transform, false );
-		this.cannonSnipe = obj.GetComponent<UI_InGameSnipe>();
+		var cannonSnipeObj = (GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InGameCannonSnipe" ) ) as GameObject);
+		cannonSnipeObj.SetActive( false );
+		cannonSnipeObj.transform.SetParent( this.transform, false );
+		this.cannonSnipe = cannonSnipeObj.GetComponent<UI_InGameSnipe>();
 	}
 
 	public void SetupStageCaption( string capt )
@@ -3840,11 +3840,11 @@ public class UI_InGame : UIController
 		// The caption is created once; later calls while it is open leave the text unchanged.
 		if ( this.StageCaptionObj == null )
 		{
-			GameObject obj = (GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InGameStageCaption" ) ) as GameObject);
-			obj.transform.parent = topAnchor.transform;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			this.StageCaptionObj = obj.GetComponent<UI_InGameStageCaption>();
+			GameObject captionObj = (GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InGameStageCaption" ) ) as GameObject);
+			captionObj.transform.parent = topAnchor.transform;
+			captionObj.transform.localPosition = Vector3.zero;
+			captionObj.transform.localScale = Vector3.one;
+			this.StageCaptionObj = captionObj.GetComponent<UI_InGameStageCaption>();
 			this.StageCaptionObj.Open( capt,
 				delegate ()
 				{
