@@ -24,16 +24,16 @@ public class ParticleSystemParentScaleInfluencer_advance : MonoBehaviour
 
 		List<ParticleSystem> particlesList = GetAllParticleSystem(gameObject);
 
-		int num = particlesList.Count;
+		int particleSystemCount = particlesList.Count;
 
 		//配列サイズのエラー対策
-		m_OriginParticles = new ParticleSystem[num];
+		m_OriginParticles = new ParticleSystem[particleSystemCount];
 		m_OriginParticles = particlesList.ToArray();
-		m_CopyParticles = new ParticleSystem[num];
+		m_CopyParticles = new ParticleSystem[particleSystemCount];
 
 		int maxParticleNum = 0;
 
-		for(int i = 0; i < num; i ++)
+		for(int i = 0; i < particleSystemCount; i ++)
 		{
 			ParticleSystem currPs = m_OriginParticles[i];
 			GameObject copyOfPsObj = currPs.gameObject;
@@ -47,21 +47,21 @@ public class ParticleSystemParentScaleInfluencer_advance : MonoBehaviour
 			
 			// The clone sits beside the original under the same parent with the same local
 			// transform, so it starts at the same place.
-			GameObject obj = Instantiate(copyOfPsObj) as GameObject;
-			obj.name = "(visible)";
-			obj.transform.parent = copyOfPsObj.transform.parent;
-			obj.transform.localPosition = copyOfPsObj.transform.localPosition;
-			obj.transform.localRotation = copyOfPsObj.transform.localRotation;
-			obj.transform.localScale = copyOfPsObj.transform.localScale;
+			GameObject cloneObj = Instantiate(copyOfPsObj) as GameObject;
+			cloneObj.name = "(visible)";
+			cloneObj.transform.parent = copyOfPsObj.transform.parent;
+			cloneObj.transform.localPosition = copyOfPsObj.transform.localPosition;
+			cloneObj.transform.localRotation = copyOfPsObj.transform.localRotation;
+			cloneObj.transform.localScale = copyOfPsObj.transform.localScale;
 			
-			ParticleSystem copyPS = obj.GetComponent<ParticleSystem>();
+			ParticleSystem copyPS = cloneObj.GetComponent<ParticleSystem>();
 			// The copy never emits on its own; it only shows what SetParticles hands it each
 			// frame.
 			copyPS.enableEmission = false;
 			
 			// Clears the clone's own child objects so copied child effects do not play twice;
 			// clones named "(visible)" are kept.
-			DeleteChildren(ref obj);
+			DeleteChildren(ref cloneObj);
 			SetParticleActive(ref currPs, false);
 			m_CopyParticles[i] = copyPS;
 		}
@@ -208,10 +208,10 @@ public class ParticleSystemParentScaleInfluencer_advance : MonoBehaviour
 	List<ParticleSystem> GetAllParticleSystem(GameObject obj)
 	{
 		ParticleSystem[] pList = obj.GetComponentsInChildren<ParticleSystem>(true);
-		int num = pList.Length;
+		int particleSystemCount = pList.Length;
 
-		List<ParticleSystem> psList = new List<ParticleSystem>(num);
-		for(int i = 0; i < num; i ++)
+		List<ParticleSystem> psList = new List<ParticleSystem>(particleSystemCount);
+		for(int i = 0; i < particleSystemCount; i ++)
 		{
 			ParticleSystem currPs = pList[i];
 			psList.Add(currPs);
@@ -223,10 +223,10 @@ public class ParticleSystemParentScaleInfluencer_advance : MonoBehaviour
 	List<GameObject> GetAllChild(GameObject obj)
 	{
 		Transform[] tList = obj.GetComponentsInChildren<Transform>(true);
-		int num = tList.Length;
+		int transformCount = tList.Length;
 
-		List<GameObject> gObjList = new List<GameObject>(num);
-		for(int i = 0; i < num; i ++)
+		List<GameObject> gObjList = new List<GameObject>(transformCount);
+		for(int i = 0; i < transformCount; i ++)
 		{
 			Transform currT = tList[i];
 			gObjList.Add(currT.gameObject);
