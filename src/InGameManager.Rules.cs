@@ -61,7 +61,7 @@ public partial class InGameManager : Singleton<InGameManager>
 
     public List<UnitModel.Param> GetPlayerUnits()
     {
-        var list = new List<UnitModel.Param>();
+        var playerUnits = new List<UnitModel.Param>();
         
         // Four-player coop takes one unit per client, while two-player coop takes all of each
         // client's units. Empty client slots are skipped in both.
@@ -73,7 +73,7 @@ public partial class InGameManager : Singleton<InGameManager>
                 {
                     continue;
                 }
-                list.Add(client.UnitParam);
+                playerUnits.Add(client.UnitParam);
             }
         }
         else if (CoopManager.I.IsCoop2p)
@@ -84,26 +84,26 @@ public partial class InGameManager : Singleton<InGameManager>
                 {
                     continue;
                 }
-                list.AddRange(client.UnitParams);
+                playerUnits.AddRange(client.UnitParams);
             }
         }
         else
         {
-            list.AddRange(GlobalDataManager.I.m_Player.CurrentDeck.HandUnits);
+            playerUnits.AddRange(GlobalDataManager.I.m_Player.CurrentDeck.HandUnits);
             
             // In all-NPC mode every helper info contributes a unit. Otherwise only the single
             // helper is added, if one is set.
             if(IsAllNpcMode()) {
                 foreach(var helper in GlobalDataManager.I.m_HelperInfos) {
-                    list.Add(helper.Unit);
+                    playerUnits.Add(helper.Unit);
                 }
             }
             else if (GlobalDataManager.I.m_Helper != null) {
-                list.Add(GlobalDataManager.I.m_Helper);
+                playerUnits.Add(GlobalDataManager.I.m_Helper);
             }
         }
         
-        return list;
+        return playerUnits;
     }
 
     public int GetPlayerSlotNo(Player player)
@@ -150,13 +150,13 @@ public partial class InGameManager : Singleton<InGameManager>
     private void PreCacheStageObject()
     {
         // The tutorial uses SAVE_SKILL_SLOTID_COUNT copies for each pickup. Other quests use 30.
-        int num = !Singleton<GlobalDataManager>.I.m_Tutorial.IsTutorial() ? 30 : SAVE_SKILL_SLOTID_COUNT;
-        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/coins") as GameObject), num);
-        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/soul") as GameObject), num);
-        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/cards") as GameObject), num);
-        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/SphereSP") as GameObject), num);
-        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/SphereHP") as GameObject), num);
-        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("UI/Prefabs/UI_Life") as GameObject), num);
+        int pickupCacheCount = !Singleton<GlobalDataManager>.I.m_Tutorial.IsTutorial() ? 30 : SAVE_SKILL_SLOTID_COUNT;
+        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/coins") as GameObject), pickupCacheCount);
+        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/soul") as GameObject), pickupCacheCount);
+        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/cards") as GameObject), pickupCacheCount);
+        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/SphereSP") as GameObject), pickupCacheCount);
+        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("Item/Prefabs/SphereHP") as GameObject), pickupCacheCount);
+        Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("UI/Prefabs/UI_Life") as GameObject), pickupCacheCount);
         // The event log, hit and damage-font prefabs use fixed counts whether or not a tutorial is
         // running.
         Singleton<CachedObjectManager>.I.PreCacheObject((Resources.Load("UI/Prefabs/UI_EventLog") as GameObject), SAVE_SKILL_SLOTID_COUNT);

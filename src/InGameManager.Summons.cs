@@ -493,19 +493,19 @@ public partial class InGameManager : Singleton<InGameManager>
 	// アイテムの出現量
 	public int GetCatchItemNum(int itemId)
 	{
-		int num = 0;
-		if(result == null){ return num; }
+		int catchCount = 0;
+		if(result == null){ return catchCount; }
 	
 		var items = result.itemIds;
 		if(items != null && items.Count > 0){
 			// Counts how many times itemId was collected; returns 0 when result is null.
 			foreach(var catchItemId in items.ToArray()){
 				if(catchItemId.value == itemId){
-					num++;
+					catchCount++;
 				}
 			}
 		}
-		return num;
+		return catchCount;
 	}
 	/// <summary>
 	/// HP回復アイテムを拾った
