@@ -39,8 +39,8 @@ public class UI_AreaObject : MonoBehaviour
 	public static UI_AreaObject CreateObject(QuestListModel.ModelPosition mp, UI_Area.MapInfo mapInfo, Action onButton)
 	{
 		UnityEngine.Object prefab = Singleton<ResourceManager>.I.Load(mp.modelName);
-		GameObject obj = prefab != null ? UnityEngine.Object.Instantiate(prefab) as GameObject : new GameObject(mp.modelName);
-		obj.transform.SetParent(mapInfo.m_3DRoot.transform, false);
+		GameObject modelObj = prefab != null ? UnityEngine.Object.Instantiate(prefab) as GameObject : new GameObject(mp.modelName);
+		modelObj.transform.SetParent(mapInfo.m_3DRoot.transform, false);
 
 		Vector3 pos = Vector3.zero;
 		if (mp.type == "Location" && mapInfo.m_Owner != null)
@@ -52,13 +52,13 @@ public class UI_AreaObject : MonoBehaviour
 			}
 		}
 		pos.z = mp.posZ;
-		obj.transform.localPosition = pos;
-		obj.transform.localScale = Vector3.one * mp.scale;
+		modelObj.transform.localPosition = pos;
+		modelObj.transform.localScale = Vector3.one * mp.scale;
 
-		UI_AreaObject comp = obj.GetComponent<UI_AreaObject>();
+		UI_AreaObject comp = modelObj.GetComponent<UI_AreaObject>();
 		if (comp == null)
 		{
-			comp = obj.AddComponent<UI_AreaObject>();
+			comp = modelObj.AddComponent<UI_AreaObject>();
 		}
 		comp.Model = mp;
 		comp.m_onButton = onButton;

@@ -20,11 +20,11 @@ public class UI_ResultOpenBuildingDialog : MonoBehaviour
 		m_OnClose = onClose;
 		for (int i = 0; i < infos.Count; i++)
 		{
-			GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_ResultOpenBuildingListItem")) as GameObject;
-			obj.transform.parent = m_ListRoot;
-			obj.transform.localPosition = Vector3.down * LineHeight * i;
-			obj.transform.localScale = Vector3.one;
-			obj.GetComponent<UI_ResultOpenBuildingListItem>().Setup(infos[i]);
+			GameObject itemObj = Instantiate(Resources.Load("UI/Prefabs/UI_ResultOpenBuildingListItem")) as GameObject;
+			itemObj.transform.parent = m_ListRoot;
+			itemObj.transform.localPosition = Vector3.down * LineHeight * i;
+			itemObj.transform.localScale = Vector3.one;
+			itemObj.GetComponent<UI_ResultOpenBuildingListItem>().Setup(infos[i]);
 		}
 		gameObject.SetActive(true);
 	}

@@ -186,12 +186,12 @@ public class UI_UnitSelectList : MonoBehaviour
 		int index = 0;
 		foreach (var unit in units)
 		{
-			var obj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
-			obj.name = "UI_UnitListItem" + index;
-			obj.transform.parent = m_StockRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = new Vector3((index % ITEM_PER_LINE) * ITEM_SPACE, -(index / ITEM_PER_LINE) * ITEM_SPACE, 0f);
-			var item = obj.GetComponent<UI_UnitListItem>();
+			var itemObj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
+			itemObj.name = "UI_UnitListItem" + index;
+			itemObj.transform.parent = m_StockRoot;
+			itemObj.transform.localScale = Vector3.one;
+			itemObj.transform.localPosition = new Vector3((index % ITEM_PER_LINE) * ITEM_SPACE, -(index / ITEM_PER_LINE) * ITEM_SPACE, 0f);
+			var item = itemObj.GetComponent<UI_UnitListItem>();
 			item.Open(unit, SelectItemShowType, Array.IndexOf(m_SelectUnits, unit) >= 0, false, false, false, false);
 			item.m_OnClick = OnClickStockItem;
 			m_StockUnitListItems.Add(item);
@@ -226,11 +226,11 @@ public class UI_UnitSelectList : MonoBehaviour
 			var item = m_SelectUnitListItems[i];
 			if (item == null)
 			{
-				var obj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
-				obj.transform.parent = m_SlotUnits[i].transform;
-				obj.transform.localScale = Vector3.one;
-				obj.transform.localPosition = Vector3.zero;
-				item = obj.GetComponent<UI_UnitListItem>();
+				var itemObj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
+				itemObj.transform.parent = m_SlotUnits[i].transform;
+				itemObj.transform.localScale = Vector3.one;
+				itemObj.transform.localPosition = Vector3.zero;
+				item = itemObj.GetComponent<UI_UnitListItem>();
 				m_SelectUnitListItems[i] = item;
 			}
 			item.Open(m_SelectUnits[i], UI_UnitListItem.ParamShowType.ALL, false, true, i == 0, false, false);
