@@ -72,8 +72,8 @@ public class UI_MutualFollow : MonoBehaviour
 			var lobby = m_Param.lobbies[i];
 			string quest = lobby.questInfo != null ? lobby.questInfo.name : string.Empty;
 			string location = lobby.locationInfo != null ? lobby.locationInfo.name : string.Empty;
-			var obj = UI_Util.CreateListRow("UI_MutualFollowRoomItem", m_ListRoot, i, ITEM_OFFSET_Y, "Room", location + "\n" + quest, gameObject, "OnSelectRoom");
-			m_Rows.Add(obj);
+			var roomRow = UI_Util.CreateListRow("UI_MutualFollowRoomItem", m_ListRoot, i, ITEM_OFFSET_Y, "Room", location + "\n" + quest, gameObject, "OnSelectRoom");
+			m_Rows.Add(roomRow);
 		}
 	}
 

@@ -49,9 +49,9 @@ public class UI_TradeShopEventList : MonoBehaviour
 
 		for (int i = 0; i < m_Shops.Count; i++)
 		{
-			string text = m_Shops[i].rareItemInfo + "\n" + m_Shops[i].timeInfo;
-			var obj = UI_Util.CreateListRow("UI_TradeShopEventListItem", m_ListRoot, i, ITEM_OFFSET_Y, "TradeShop", text, gameObject, "OnSelectShop");
-			m_Rows.Add(obj);
+			string rowText = m_Shops[i].rareItemInfo + "\n" + m_Shops[i].timeInfo;
+			var shopRow = UI_Util.CreateListRow("UI_TradeShopEventListItem", m_ListRoot, i, ITEM_OFFSET_Y, "TradeShop", rowText, gameObject, "OnSelectShop");
+			m_Rows.Add(shopRow);
 		}
 	}
 
