@@ -32,8 +32,8 @@ public class AggregateDamageFont : DamageFontBase
 		// The element font and hit counter are borrowed once and kept until Release returns them.
 		if (elementDamageFont == null)
 		{
-			var obj = Singleton<CachedObjectManager>.I.BorrowObject(Resources.Load("Common/Prefabs/ElementDamageFont") as GameObject);
-			elementDamageFont = obj.GetComponent<ElementDamageFont>();
+			var cachedElementFont = Singleton<CachedObjectManager>.I.BorrowObject(Resources.Load("Common/Prefabs/ElementDamageFont") as GameObject);
+			elementDamageFont = cachedElementFont.GetComponent<ElementDamageFont>();
 			float panelWidth = Singleton<InGameManager>.I.InGameUI.panelWidth;
 			elementDamageFont.panelWidth = panelWidth;
 			elementDamageFont.transform.parent = transform;
@@ -46,11 +46,11 @@ public class AggregateDamageFont : DamageFontBase
 	{
 		if (hitCounter == null)
 		{
-			var obj = Singleton<CachedObjectManager>.I.BorrowObject(Resources.Load("Common/Prefabs/HitCounter") as GameObject);
-			obj.transform.parent = transform;
-			obj.transform.localScale = Vector3.one;
-			obj.gameObject.SetActive(true);
-			hitCounter = obj.GetComponent<HitCounter>();
+			var cachedHitCounter = Singleton<CachedObjectManager>.I.BorrowObject(Resources.Load("Common/Prefabs/HitCounter") as GameObject);
+			cachedHitCounter.transform.parent = transform;
+			cachedHitCounter.transform.localScale = Vector3.one;
+			cachedHitCounter.gameObject.SetActive(true);
+			hitCounter = cachedHitCounter.GetComponent<HitCounter>();
 		}
 
 		hitCounter.SetHost(this);

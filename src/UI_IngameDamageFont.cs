@@ -63,12 +63,12 @@ public class UI_IngameDamageFont : MonoBehaviour
 	{
 		GameObject target = new GameObject("DamageFontFactory", typeof(UI_IngameDamageFont));
 		target.transform.parent = parent;
-		UI_IngameDamageFont component = target.GetComponent<UI_IngameDamageFont>();
-		if (component != null)
+		UI_IngameDamageFont factory = target.GetComponent<UI_IngameDamageFont>();
+		if (factory != null)
 		{
-			component.Init();
+			factory.Init();
 		}
-		return component;
+		return factory;
 	}
 
 	public void SetEnableAggretation(bool enable)
@@ -156,8 +156,8 @@ public class UI_IngameDamageFont : MonoBehaviour
 		// The modulo wraps play counts past the table size back to the start, so index 7 with 5
 		// entries uses entry 2. A negative index would give a negative remainder and fail on the
 		// array.
-		int num = index % OffsetVectorCount;
-		return OffsetVectors[num];
+		int offsetIndex = index % OffsetVectorCount;
+		return OffsetVectors[offsetIndex];
 	}
 
 	public void DrawDamageText(int damage_value, DamageFontBase.ColorType font_color_type, int element_value, Refer.ElementType element_type, Vector3 base_position, Vector3 attacker_position, DamageData.Efficacy damage_efficacy, DamageData.VictimInfo victim_info, int attackerTeamId)
