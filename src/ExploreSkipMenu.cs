@@ -203,11 +203,11 @@ public class ExploreSkipMenu : MonoBehaviour
 					{
 						Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YesNo, Singleton<MessageManager>.I.GetMessage(Message.Common_msg.CMN_CRYSTAL_SHORTAGE_AND_BUY), result => {
 							if (result == Dialog.Result.Yes) {
-								GameObject obj = Instantiate( Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
-								obj.transform.parent = UIManager.I.SystemGUICamera.transform;
-								obj.transform.localScale     = Vector3.one;
-								obj.transform.localPosition  = Vector3.zero;
-								var purchase = obj.GetComponent<UI_Purchase>();
+								GameObject purchaseObj = Instantiate( Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
+								purchaseObj.transform.parent = UIManager.I.SystemGUICamera.transform;
+								purchaseObj.transform.localScale     = Vector3.one;
+								purchaseObj.transform.localPosition  = Vector3.zero;
+								var purchase = purchaseObj.GetComponent<UI_Purchase>();
 								purchase.m_OnClose = (_bPurchased) => 
 									{
 										// The purchase screen is destroyed on close whether or not

@@ -48,19 +48,19 @@ public class UI_InputUserName : MonoBehaviour
 	{
 		// The privacy toggle is created at run time, so its button messages must be pointed at
 		// this object to reach OnButton.
-		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_KR/Toggle PrivacyPolicy")) as GameObject;
-		obj.transform.parent = this.transform.FindChild("Sprite BG").gameObject.transform;
-		obj.transform.localScale = Vector3.one;
-		obj.transform.localPosition = new Vector3(-260, -130, 0);
+		GameObject privacyToggleObj = Instantiate(Resources.Load("UI/Prefabs/UI_KR/Toggle PrivacyPolicy")) as GameObject;
+		privacyToggleObj.transform.parent = this.transform.FindChild("Sprite BG").gameObject.transform;
+		privacyToggleObj.transform.localScale = Vector3.one;
+		privacyToggleObj.transform.localPosition = new Vector3(-260, -130, 0);
 
-		UIButtonMessage msg = obj.GetComponent<UIButtonMessage>();
+		UIButtonMessage msg = privacyToggleObj.GetComponent<UIButtonMessage>();
 		msg.target = gameObject;
 
-		msg = obj.transform.FindChild("Label PrivacyPolicy").GetComponent<UIButtonMessage>();
+		msg = privacyToggleObj.transform.FindChild("Label PrivacyPolicy").GetComponent<UIButtonMessage>();
 		msg.target = gameObject;
 
-		m_PrivacyCheckOffSprite = obj.transform.FindChild("CheckmarkOff").GetComponent<UISprite>();
-		m_PrivacyCheckOnSprite = obj.transform.FindChild("CheckmarkOn").GetComponent<UISprite>();
+		m_PrivacyCheckOffSprite = privacyToggleObj.transform.FindChild("CheckmarkOff").GetComponent<UISprite>();
+		m_PrivacyCheckOnSprite = privacyToggleObj.transform.FindChild("CheckmarkOn").GetComponent<UISprite>();
 	}
 
 	private void UpdatePrivacy()
