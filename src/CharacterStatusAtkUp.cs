@@ -29,7 +29,7 @@ public class CharacterStatusAtkUp : ComparableStatus
 
 	private float GetRawNum(AttackTable.HitData inHitData)
 	{
-		float num = inHitData.Num0;
+		float rawNum = inHitData.Num0;
 		if (inHitData.statVal1 > 0)
 		{
 			Player player = owner as Player;
@@ -43,10 +43,10 @@ public class CharacterStatusAtkUp : ComparableStatus
 				int secondTribe = inHitData.statVal1 % 100;
 				if ((secondTribe > 0 && player.unit.Card.IsTribe(secondTribe)) || (firstTribe > 0 && player.unit.Card.IsTribe(firstTribe)) || (eventType > 0 && player.unit.Card.IsEventType(eventType)) || (elementType > 0 && player.unit.Card.IsElementType(elementType)))
 				{
-					num += (float)inHitData.statVal2;
+					rawNum += (float)inHitData.statVal2;
 				}
 			}
 		}
-		return num;
+		return rawNum;
 	}
 }

@@ -130,13 +130,13 @@ public class RoomModel : BaseModel
 	{
 		get
 		{
-			var list = new List<RoomSlotModel>();
+			var slotModels = new List<RoomSlotModel>();
 			var slots = Singleton<CoopManager>.I.SlotList;
 			for (int i = 0; i < slots.Count; ++i)
 			{
-				list.Add(new RoomSlotModel(slots[i]));
+				slotModels.Add(new RoomSlotModel(slots[i]));
 			}
-			return list;
+			return slotModels;
 		}
 	}
 

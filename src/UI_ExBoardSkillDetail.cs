@@ -17,13 +17,13 @@ public class UI_ExBoardSkillDetail : MonoBehaviour
 	{
 		m_OnClose = onClose;
 		m_LabelName.text = unit.Name;
-		var text = new System.Text.StringBuilder();
+		var boardLines = new System.Text.StringBuilder();
 		for (int i = 0; i < UnitExBoardModel.SlotNum; i++)
 		{
 			ExBoardModel.Param board = exboard.GetExBoard(i);
-			text.AppendLine(string.Format("{0}: {1}", i + 1, board != null ? board.name : "-"));
+			boardLines.AppendLine(string.Format("{0}: {1}", i + 1, board != null ? board.name : "-"));
 		}
-		m_LabelBoards.text = text.ToString();
+		m_LabelBoards.text = boardLines.ToString();
 	}
 
 	void OnButton(GameObject buttonObj)

@@ -17,17 +17,17 @@ public class UI_GachaItemPossession : MonoBehaviour
 	/// </summary>
 	public void Setup(GachaCostItem costItem)
 	{
-		int num = 0;
+		int heldCount = 0;
 		foreach (int iId in costItem.iIds)
 		{
 			var item = Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(i => i.iId == iId);
 			if (item != null)
 			{
-				num += item.num;
+				heldCount += item.num;
 			}
 		}
-		HeldNum = num;
+		HeldNum = heldCount;
 		m_LabelName.text = costItem.name;
-		m_LabelNum.text = num.ToString("#,0");
+		m_LabelNum.text = heldCount.ToString("#,0");
 	}
 }

@@ -71,10 +71,10 @@ public class UI_ShareHouseMissionMsgList : MonoBehaviour
 		Reset();
 		m_OnComplete = onComplete;
 
-		var text = script != null ? script.asset as TextAsset : null;
-		if (text != null)
+		var scriptTextAsset = script != null ? script.asset as TextAsset : null;
+		if (scriptTextAsset != null)
 		{
-			foreach (var rawLine in text.text.Split('\n'))
+			foreach (var rawLine in scriptTextAsset.text.Split('\n'))
 			{
 				string line = rawLine.Trim('\r');
 				if (string.IsNullOrEmpty(line.Trim()) || line.StartsWith("//"))
