@@ -152,10 +152,10 @@ public class TownManager : Singleton<TownManager>
 		{
 			if (m_MainCamera == null)
 			{
-				GameObject obj = new GameObject("TownCamera");
-				obj.transform.SetParent(transform, false);
-				obj.AddComponent<Camera>();
-				m_MainCamera = obj.AddComponent<TownCamera>();
+				GameObject cameraObject = new GameObject("TownCamera");
+				cameraObject.transform.SetParent(transform, false);
+				cameraObject.AddComponent<Camera>();
+				m_MainCamera = cameraObject.AddComponent<TownCamera>();
 			}
 			return m_MainCamera;
 		}
@@ -163,11 +163,11 @@ public class TownManager : Singleton<TownManager>
 
 	private T CreateMenu<T>(string name) where T : Component
 	{
-		GameObject obj = Instantiate(Resources.Load(PREFAB_ROOT + name)) as GameObject;
-		obj.name = name;
-		obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
-		obj.SetActive(false);
-		return obj.GetComponent<T>();
+		GameObject menuObject = Instantiate(Resources.Load(PREFAB_ROOT + name)) as GameObject;
+		menuObject.name = name;
+		menuObject.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
+		menuObject.SetActive(false);
+		return menuObject.GetComponent<T>();
 	}
 
 	private void Start()
@@ -231,9 +231,9 @@ public class TownManager : Singleton<TownManager>
 			Building building = m_Buildings.Find(b => b.Info.ubId == info.ubId);
 			if (building == null)
 			{
-				GameObject obj = new GameObject("Building" + info.ubId);
-				obj.transform.SetParent(transform, false);
-				building = obj.AddComponent<Building>();
+				GameObject buildingObject = new GameObject("Building" + info.ubId);
+				buildingObject.transform.SetParent(transform, false);
+				building = buildingObject.AddComponent<Building>();
 				building.Setup(Singleton<GlobalDataManager>.I.buildingMaster[info.bId], info);
 				m_Buildings.Add(building);
 				continue;
@@ -401,15 +401,15 @@ public class TownManager : Singleton<TownManager>
 
 	private int GetWorkingCarpenterNum()
 	{
-		int num = 0;
+		int workingCarpenters = 0;
 		foreach (Building building in m_Buildings)
 		{
 			if (building.isStartup)
 			{
-				num += Mathf.Max(1, building.useCarpenterNum);
+				workingCarpenters += Mathf.Max(1, building.useCarpenterNum);
 			}
 		}
-		return num;
+		return workingCarpenters;
 	}
 
 	/// <summary>
@@ -714,9 +714,9 @@ public class TownManager : Singleton<TownManager>
 			OnExploreAction();
 			return;
 		}
-		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_DialogExploreRecommend")) as GameObject;
-		obj.transform.SetParent(Singleton<UIManager>.I.SystemGUIParent.transform, false);
-		UI_DialogExploreRecommend dialog = obj.GetComponent<UI_DialogExploreRecommend>();
+		GameObject dialogObject = Instantiate(Resources.Load("UI/Prefabs/UI_DialogExploreRecommend")) as GameObject;
+		dialogObject.transform.SetParent(Singleton<UIManager>.I.SystemGUIParent.transform, false);
+		UI_DialogExploreRecommend dialog = dialogObject.GetComponent<UI_DialogExploreRecommend>();
 		List<UnitModel.Param> units = new List<UnitModel.Param>(Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.units);
 		dialog.SetRecommendInfo(units, units.Count);
 		dialog.OnPressOK = (UnitModel.Param[] party) =>
@@ -747,15 +747,15 @@ public class TownManager : Singleton<TownManager>
 		IsExploreTransition = true;
 		CancelSelectBuilding(null, false);
 
-		GameObject obj = Instantiate(Resources.Load("OutGame/Explore/ExploreCutSceneDeparture")) as GameObject;
-		ExploreCutSceneDeparture cut = obj.GetComponent<ExploreCutSceneDeparture>();
+		GameObject cutSceneObject = Instantiate(Resources.Load("OutGame/Explore/ExploreCutSceneDeparture")) as GameObject;
+		ExploreCutSceneDeparture cut = cutSceneObject.GetComponent<ExploreCutSceneDeparture>();
 		bool closed = false;
 		cut.Setup(m_UserExplore, building.Info.models != null && building.Info.models.Count > 0 ? building.Info.models[0].modelId.ToString() : string.Empty, () => cut.Play(), () => closed = true);
 		while (!closed)
 		{
 			yield return null;
 		}
-		Destroy(obj);
+		Destroy(cutSceneObject);
 		IsExploreTransition = false;
 		ShowExploreBalloon(building);
 	}
@@ -764,9 +764,9 @@ public class TownManager : Singleton<TownManager>
 	{
 		if (m_ExploreBalloon == null)
 		{
-			GameObject obj = Instantiate(Resources.Load(PREFAB_ROOT + "ExploreBalloon")) as GameObject;
-			obj.transform.SetParent(transform, false);
-			m_ExploreBalloon = obj.GetComponent<ExploreBalloon>();
+			GameObject balloonObject = Instantiate(Resources.Load(PREFAB_ROOT + "ExploreBalloon")) as GameObject;
+			balloonObject.transform.SetParent(transform, false);
+			m_ExploreBalloon = balloonObject.GetComponent<ExploreBalloon>();
 		}
 		m_ExploreBalloon.SetUp(building, 100f);
 		m_ExploreBalloon.Show(IsExploring());
@@ -859,11 +859,11 @@ public class TownManager : Singleton<TownManager>
 	public void OpenIllustrationGallery(int bId)
 	{
 		CancelSelectBuilding(null, false);
-		GameObject obj = Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
-		obj.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
-		obj.GetComponent<IllustrationGallery.UI_DivaGallery>().Open(bId, () =>
+		GameObject galleryObject = Instantiate(Resources.Load(IllustrationGallery.UI_DivaGallery.AssetPath)) as GameObject;
+		galleryObject.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
+		galleryObject.GetComponent<IllustrationGallery.UI_DivaGallery>().Open(bId, () =>
 		{
-			Destroy(obj);
+			Destroy(galleryObject);
 			CancelSelectBuilding(null, true);
 		});
 	}
@@ -884,8 +884,8 @@ public class TownManager : Singleton<TownManager>
 	private void OpenSubScreen(string name)
 	{
 		CancelSelectBuilding(null, false);
-		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/" + name)) as GameObject;
-		obj.transform.SetParent(Singleton<UIManager>.I.SystemGUIParent.transform, false);
+		GameObject screenObject = Instantiate(Resources.Load("UI/Prefabs/" + name)) as GameObject;
+		screenObject.transform.SetParent(Singleton<UIManager>.I.SystemGUIParent.transform, false);
 	}
 
 	public UI_BuildTimeShortenTicketDialog GetShortenTicketDialog()
