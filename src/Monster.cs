@@ -959,8 +959,8 @@ public partial class Monster : Character, ICatchable
 		AISystem.ValueType hpType = (AISystem.ValueType)Enum.Parse(typeof(AISystem.ValueType), (string)args[1]);
 		AISystem.FloatComparer comparer = (AISystem.FloatComparer)Enum.Parse(typeof(AISystem.FloatComparer), (string)args[2]);
 		bool enable = (bool)args[3];
-		bool flag = this.CheckHpCondition(hpRate, hpType, comparer);
-		if (flag)
+		bool isHpConditionMet = this.CheckHpCondition(hpRate, hpType, comparer);
+		if (isHpConditionMet)
 		{
 			this.SetEnableExecAction(enable);
 		}
@@ -973,8 +973,8 @@ public partial class Monster : Character, ICatchable
 		AISystem.FloatComparer comparer = (AISystem.FloatComparer)Enum.Parse(typeof(AISystem.FloatComparer), (string)args[2]);
 		string targetName = (string)args[3];
 		bool active = (bool)args[4];
-		bool flag = this.CheckHpCondition(hpRate, hpType, comparer);
-		if (flag)
+		bool isHpConditionMet = this.CheckHpCondition(hpRate, hpType, comparer);
+		if (isHpConditionMet)
 		{
 			this.SetNodeActive(targetName, active);
 		}
@@ -1087,10 +1087,10 @@ public partial class Monster : Character, ICatchable
 		foreach (PopEnemyParam item in popEnemyParamAll)
 		{
 			List<Character> popEnemy = item.GetPopEnemy();
-			for (int num = 0; num < Util.Size(popEnemy); num++)
+			for (int enemyIndex = 0; enemyIndex < Util.Size(popEnemy); enemyIndex++)
 			{
 				// Popped characters that are not monsters are not counted.
-				Monster monster = popEnemy[num] as Monster;
+				Monster monster = popEnemy[enemyIndex] as Monster;
 				if (monster == null)
 				{
 					continue;
@@ -1324,8 +1324,8 @@ public partial class Monster : Character, ICatchable
 		AISystem.FloatComparer comparer = (AISystem.FloatComparer)Enum.Parse(typeof(AISystem.FloatComparer), (string)args[2]);
 		float speed = (float)args[3];
 		float interval = (float)args[4];
-		bool flag = this.CheckHpCondition(hpRate, hpType, comparer);
-		if (flag)
+		bool isHpConditionMet = this.CheckHpCondition(hpRate, hpType, comparer);
+		if (isHpConditionMet)
 		{
 			this.behaviourAtkSpeed.SpeedUp(speed, interval);
 		}
@@ -1333,29 +1333,29 @@ public partial class Monster : Character, ICatchable
 
 	public override float GetWalkSpeed()
 	{
-		float num = base.GetWalkSpeed();
+		float walkSpeed = base.GetWalkSpeed();
 		// When monster data exists, its speed replaces the base walk speed. The behaviour's rate
 		// is applied in either case.
 		if (monsterData != null)
 		{
-			num = monsterData.speed * MoveSpeedCoefficient;
+			walkSpeed = monsterData.speed * MoveSpeedCoefficient;
 		}
 
-		num *= GetMoveSpeedRate();
-		return num;
+		walkSpeed *= GetMoveSpeedRate();
+		return walkSpeed;
 	}
 
 	public override float GetRunSpeed()
 	{
-		float num = base.GetRunSpeed();
+		float runSpeed = base.GetRunSpeed();
 
 		if (monsterData != null)
 		{
-			num = monsterData.speed * MoveSpeedCoefficient;
+			runSpeed = monsterData.speed * MoveSpeedCoefficient;
 		}
 
-		num *= GetMoveSpeedRate();
-		return num;
+		runSpeed *= GetMoveSpeedRate();
+		return runSpeed;
 	}
 
 	protected void SetupMoveSpeedRate(object[] args)
