@@ -243,14 +243,14 @@ public class UI_BrigadeStatus : MonoBehaviour
 	{
 		for(int i = 0; i < bonus.Count; i ++)
 		{
-			var obj = Instantiate(Resources.Load ("UI/Prefabs/UI_BuildingBonusItem")) as GameObject;
-			obj.transform.parent 		= this.m_PanelItemList.transform;
-			obj.transform.localScale    = Vector3.one;
+			var itemObject = Instantiate(Resources.Load ("UI/Prefabs/UI_BuildingBonusItem")) as GameObject;
+			itemObject.transform.parent 		= this.m_PanelItemList.transform;
+			itemObject.transform.localScale    = Vector3.one;
 			// Items are spaced 120 apart, and the first sits above the origin. i = 0 gives y 95, i
 			// = 1 gives -25 and i = 2 gives -145.
-			obj.transform.localPosition = Vector3.up * ((i - 1) * -120 - 25);
+			itemObject.transform.localPosition = Vector3.up * ((i - 1) * -120 - 25);
 
-			var item = obj.GetComponent<UI_BuildingBonusItem>();
+			var item = itemObject.GetComponent<UI_BuildingBonusItem>();
 			item.Open(bonus[i]);
 		}
 	}
@@ -260,13 +260,13 @@ public class UI_BrigadeStatus : MonoBehaviour
 	{
 		for(int i = 0; i < this.m_TribeMaster.Count; i ++)
 		{
-			var obj = Instantiate(Resources.Load ("UI/Prefabs/UI_CharatypeButton")) as GameObject;
-			obj.transform.parent 		= this.charaTypeStatusPanel.transform;
-			obj.transform.localScale    = Vector3.one;
+			var charatypeButtonObject = Instantiate(Resources.Load ("UI/Prefabs/UI_CharatypeButton")) as GameObject;
+			charatypeButtonObject.transform.parent 		= this.charaTypeStatusPanel.transform;
+			charatypeButtonObject.transform.localScale    = Vector3.one;
 			// Four columns, 155 apart starting at x -235, and rows 90 apart starting at y -75. For
 			// example, i = 5 lands at x -80, y -165.
-			obj.transform.localPosition = new Vector3(155f * (i % 4) - 235f, -90 * (i / 4) - 75);
-			var button = obj.GetComponent<UI_CharatypeButton>();
+			charatypeButtonObject.transform.localPosition = new Vector3(155f * (i % 4) - 235f, -90 * (i / 4) - 75);
+			var button = charatypeButtonObject.GetComponent<UI_CharatypeButton>();
 			button.Setup(this.m_TribeMaster[i].shortName, this.OnButtonCharaTypeDetail);
 			// The button name is set to the id, but OnButtonCharaTypeDetail finds the tribe by
 			// shortName. Two tribes with the same shortName would resolve to the first match.
@@ -277,15 +277,15 @@ public class UI_BrigadeStatus : MonoBehaviour
 
 	private void SetTextValue(UILabel label, int value)
 	{
-		string text = string.Empty;
+		string valueText = string.Empty;
 		// Only positive values get a "+". Zero prints "0", and negatives keep the "-" from
 		// ToString.
 		if (0 < value)
 		{
-			text = "+";
+			valueText = "+";
 		}
-		text += value.ToString();
-		label.text = text;
+		valueText += value.ToString();
+		label.text = valueText;
 	}
 
 	
@@ -750,11 +750,11 @@ public class UI_BrigadeStatus : MonoBehaviour
 
 	private void TogglePanel(GameObject panelObject)
 	{
-		foreach(var obj in this.m_PanelObjects)
+		foreach(var panel in this.m_PanelObjects)
 		{
 			// Exactly one panel stays active; passing an object outside m_PanelObjects hides all
 			// of them.
-			obj.SetActive(obj == panelObject);
+			panel.SetActive(panel == panelObject);
         }
 
 		// 表示時に強制的に表示位置を移動（動いている途中だったらへんだから）
@@ -774,9 +774,9 @@ public class UI_BrigadeStatus : MonoBehaviour
 
 	private void ToggleButton(GameObject buttonObject)
 	{
-		foreach(var obj in this.m_NavButtons)
+		foreach(var navButtonObject in this.m_NavButtons)
 		{
-			var button = obj.GetComponent<UIButton>();
+			var button = navButtonObject.GetComponent<UIButton>();
 
 			// ボタンがない場合は無視
 			if(button == null)
@@ -786,7 +786,7 @@ public class UI_BrigadeStatus : MonoBehaviour
 			}
 
 			// 対象のボタンは静的に、そうじゃないのは動的にする
-			if(obj == buttonObject)
+			if(navButtonObject == buttonObject)
 			{
 				// Both the visual state and the collider are switched, so the selected tab cannot
 				// be clicked again. All others are re-enabled.
