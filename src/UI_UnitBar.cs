@@ -84,11 +84,11 @@ public class UI_UnitBar : MonoBehaviour
 
 			// Resourcesフォルダからロードして生成
 			string path = "UI/Prefabs/UI_UnitListItem";
-			GameObject obj = Instantiate(Resources.Load(path)) as GameObject;
-			obj.transform.parent = m_ParentUnitListItem.transform;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = Vector3.zero;
-			m_UnitListItem = obj.GetComponent<UI_UnitListItem>();
+			GameObject listItemObject = Instantiate(Resources.Load(path)) as GameObject;
+			listItemObject.transform.parent = m_ParentUnitListItem.transform;
+			listItemObject.transform.localScale = Vector3.one;
+			listItemObject.transform.localPosition = Vector3.zero;
+			m_UnitListItem = listItemObject.GetComponent<UI_UnitListItem>();
 			m_UnitListItem.Open(
 				m_Unit,
 				UI_UnitListItem.ParamShowType.None,
@@ -111,9 +111,9 @@ public class UI_UnitBar : MonoBehaviour
 		// untouched even if assigned.
 		if (m_ButtonCostumeChange != null)
 		{
-            bool flag = !Singleton<GlobalDataManager>.I.m_Tutorial.IsTutorial() && Singleton<GlobalDataManager>.I.m_Player.info.isCardChangeOpen;
+            bool isCostumeChangeShown = !Singleton<GlobalDataManager>.I.m_Tutorial.IsTutorial() && Singleton<GlobalDataManager>.I.m_Player.info.isCardChangeOpen;
 
-            m_ButtonCostumeChange.gameObject.SetActive(flag);
+            m_ButtonCostumeChange.gameObject.SetActive(isCostumeChangeShown);
 
             if (m_SpriteCostumeTxt != null)
             {
