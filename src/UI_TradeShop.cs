@@ -98,15 +98,15 @@ public class UI_TradeShop : MonoBehaviour
 
 		for (int i = 0; i < m_List.tradeShopItem.Count; i++)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_TradeShopItem")) as GameObject;
-			obj.name = "TradeItem" + i;
-			obj.transform.parent = m_ListRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = Vector3.down * ITEM_OFFSET_Y * i;
-			var item = obj.GetComponent<UI_TradeShopItem>();
+			var itemObject = Instantiate(Resources.Load("UI/Prefabs/UI_TradeShopItem")) as GameObject;
+			itemObject.name = "TradeItem" + i;
+			itemObject.transform.parent = m_ListRoot;
+			itemObject.transform.localScale = Vector3.one;
+			itemObject.transform.localPosition = Vector3.down * ITEM_OFFSET_Y * i;
+			var item = itemObject.GetComponent<UI_TradeShopItem>();
 			if (item == null)
 			{
-				item = obj.AddComponent<UI_TradeShopItem>();
+				item = itemObject.AddComponent<UI_TradeShopItem>();
 			}
 			item.Setup(m_List.tradeShopItem[i], OnSelectItem);
 			m_Items.Add(item);
@@ -121,13 +121,13 @@ public class UI_TradeShop : MonoBehaviour
 		var nowItems = new List<string>();
 		foreach (var req in item.requirement)
 		{
-			int num = 0;
+			int heldCount = 0;
 			if (req.iId >= 0)
 			{
 				var stock = Singleton<GlobalDataManager>.I.m_Player.stockItems.Find(x => x.iId == req.iId);
-				num = stock != null ? stock.num : 0;
+				heldCount = stock != null ? stock.num : 0;
 			}
-			nowItems.Add(num.ToString());
+			nowItems.Add(heldCount.ToString());
 		}
 		return nowItems;
 	}
