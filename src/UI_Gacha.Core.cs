@@ -189,12 +189,12 @@ public partial class UI_Gacha : UIController
 			config.assets = m_assets;
 			config.reloadAction = () => RequestGachaInfo(m_mainGachaType, selectGachaId, () => OpenCharaGachaPage(m_mainGachaType, selectGachaId));
 
-			var obj = Instantiate(Resources.Load(CHARA_PANEL_PATH)) as GameObject;
-			obj.name = "UI_GachaCharaCrystal" + m_Panels.Count;
-			obj.transform.parent = m_PanelRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = new Vector3(0f, y, 0f);
-			var panel = obj.GetComponent<UI_GachaCharaCrystal>();
+			var panelObject = Instantiate(Resources.Load(CHARA_PANEL_PATH)) as GameObject;
+			panelObject.name = "UI_GachaCharaCrystal" + m_Panels.Count;
+			panelObject.transform.parent = m_PanelRoot;
+			panelObject.transform.localScale = Vector3.one;
+			panelObject.transform.localPosition = new Vector3(0f, y, 0f);
+			var panel = panelObject.GetComponent<UI_GachaCharaCrystal>();
 			panel.Setup(config);
 			panel.m_OnButton = OnSelectGacha;
 			panel.m_OnButtonStampDetail = p => Singleton<NotificationManager>.I.Open(GlobalDataManager.GetNotificationUrl(p.m_GachaStampModel.newsUrl), null, true);
@@ -391,11 +391,11 @@ public partial class UI_Gacha : UIController
 
 	private void OpenPurchase(Action<bool> onClose)
 	{
-		var obj = Instantiate(Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
-		obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		var purchase = obj.GetComponent<UI_Purchase>();
+		var purchaseObject = Instantiate(Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
+		purchaseObject.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
+		purchaseObject.transform.localPosition = Vector3.zero;
+		purchaseObject.transform.localScale = Vector3.one;
+		var purchase = purchaseObject.GetComponent<UI_Purchase>();
 		purchase.m_OnClose = (bool purchased) =>
 		{
 			Destroy(purchase.gameObject);
