@@ -244,9 +244,9 @@ public class DailyBonusModel : BaseModel
 					}
 					break;
 				default:
-					int num = 0;
-					if (int.TryParse(val, out num)) {
-						return num;
+					int amount = 0;
+					if (int.TryParse(val, out amount)) {
+						return amount;
 					}
 					break;
 				}
@@ -281,10 +281,10 @@ public class DailyBonusModel : BaseModel
 				switch(this.BonusType)
 				{
 				case TypeIndex.Weapon:
-					int num = 0;
-					if(int.TryParse(val, out num))
+					int weaponId = 0;
+					if(int.TryParse(val, out weaponId))
 					{
-						return num;
+						return weaponId;
 					}
 					break;
 				}
