@@ -38,12 +38,12 @@ public class UI_ShareHouseMissionMsgItemAnim : MonoBehaviour
 			this.m_Delay -= Time.deltaTime;
 			return;
 		}
-		float num = this.m_Timer / this.m_AnimTime;
-		base.transform.localScale = Vector3.Lerp(this.m_StartScale, Vector3.one, iTween.easeOutQuad(0f, 1f, num));
+		float progress = this.m_Timer / this.m_AnimTime;
+		base.transform.localScale = Vector3.Lerp(this.m_StartScale, Vector3.one, iTween.easeOutQuad(0f, 1f, progress));
 		this.m_Timer += Time.deltaTime;
-		// This check comes after the scale is set, so the last eased frame is drawn. num can pass
+		// This check comes after the scale is set, so the last eased frame is drawn. progress can pass
 		// 1 by up to one frame's time, and the scale is then snapped to exactly one.
-		if (num > 1f)
+		if (progress > 1f)
 		{
 			base.transform.localScale = Vector3.one;
 			base.enabled = false;

@@ -32,20 +32,20 @@ public static class UI_Util
 	/// </summary>
 	public static GameObject CreateListRow(string path, Transform listRoot, int index, float offsetY, string namePrefix, string text, GameObject target, string functionName)
 	{
-		var obj = UnityEngine.Object.Instantiate(Resources.Load(UI_PREFAB_ROOT + path)) as GameObject;
-		obj.name = namePrefix + index;
-		obj.transform.parent = listRoot;
-		obj.transform.localScale = Vector3.one;
-		obj.transform.localPosition = Vector3.down * offsetY * index;
-		var label = obj.GetComponentInChildren<UILabel>();
+		var row = UnityEngine.Object.Instantiate(Resources.Load(UI_PREFAB_ROOT + path)) as GameObject;
+		row.name = namePrefix + index;
+		row.transform.parent = listRoot;
+		row.transform.localScale = Vector3.one;
+		row.transform.localPosition = Vector3.down * offsetY * index;
+		var label = row.GetComponentInChildren<UILabel>();
 		if (label != null)
 		{
 			label.text = text;
 		}
-		var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
+		var message = row.GetComponent<UIButtonMessage>() ?? row.AddComponent<UIButtonMessage>();
 		message.target = target;
 		message.functionName = functionName;
-		return obj;
+		return row;
 	}
 
 	/// <summary>

@@ -20,8 +20,8 @@ public class WarpPostEffect : MonoBehaviour
 
 	public static WarpPostEffect Create()
 	{
-		GameObject obj = new GameObject("WarpPostEffect");
-		return obj.AddComponent<WarpPostEffect>();
+		GameObject effectObject = new GameObject("WarpPostEffect");
+		return effectObject.AddComponent<WarpPostEffect>();
 	}
 
 	public void Play(Camera source, Action onTakeOver, Action onComplete)
