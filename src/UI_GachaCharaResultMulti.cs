@@ -47,12 +47,12 @@ public class UI_GachaCharaResultMulti : MonoBehaviour
 			var order = result.order[i];
 			// A drawn character the player already had comes with a rune among the present items.
 			bool isNew = result.presentItems.Find(p => p.iId == order.iId) == null;
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_PresentIcon")) as GameObject;
-			obj.name = "Result" + i;
-			obj.transform.parent = m_IconRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = new Vector3((i % ICON_PER_LINE) * ICON_SPACE, -(i / ICON_PER_LINE) * ICON_SPACE, 0f);
-			var icon = obj.GetComponent<UI_PresentIcon>();
+			var iconObject = Instantiate(Resources.Load("UI/Prefabs/UI_PresentIcon")) as GameObject;
+			iconObject.name = "Result" + i;
+			iconObject.transform.parent = m_IconRoot;
+			iconObject.transform.localScale = Vector3.one;
+			iconObject.transform.localPosition = new Vector3((i % ICON_PER_LINE) * ICON_SPACE, -(i / ICON_PER_LINE) * ICON_SPACE, 0f);
+			var icon = iconObject.GetComponent<UI_PresentIcon>();
 			var info = UI_PresentIcon.ToIconInfo(order.card);
 			info.name = isNew ? order.card.name + " NEW" : order.card.name;
 			icon.SetPresent(info);

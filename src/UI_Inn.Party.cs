@@ -14,11 +14,11 @@ public partial class UI_Inn
 
 	private GameObject CreateScreen(string path)
 	{
-		var obj = Instantiate(Resources.Load(path)) as GameObject;
-		obj.transform.parent = transform;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		return obj;
+		var screenObject = Instantiate(Resources.Load(path)) as GameObject;
+		screenObject.transform.parent = transform;
+		screenObject.transform.localPosition = Vector3.zero;
+		screenObject.transform.localScale = Vector3.one;
+		return screenObject;
 	}
 
 	/// <summary>

@@ -67,11 +67,11 @@ public class UI_MonsterInfoListItem : MonoBehaviour
 		}
 		for (int i = 0; i < spriteNames.Count; i++)
 		{
-			GameObject obj = m_OriginIcon != null ? Instantiate(m_OriginIcon.gameObject) as GameObject : new GameObject("Icon", typeof(UISprite));
-			obj.SetActive(true);
-			obj.transform.SetParent(m_IconRoot.transform, false);
-			obj.transform.localPosition = new Vector3((i % m_IconPerLine) * m_IconSize, -(i / m_IconPerLine) * m_IconSize, 0f);
-			var sprite = obj.GetComponent<UISprite>();
+			GameObject iconObject = m_OriginIcon != null ? Instantiate(m_OriginIcon.gameObject) as GameObject : new GameObject("Icon", typeof(UISprite));
+			iconObject.SetActive(true);
+			iconObject.transform.SetParent(m_IconRoot.transform, false);
+			iconObject.transform.localPosition = new Vector3((i % m_IconPerLine) * m_IconSize, -(i / m_IconPerLine) * m_IconSize, 0f);
+			var sprite = iconObject.GetComponent<UISprite>();
 			sprite.spriteName = spriteNames[i];
 			m_Icons.Add(sprite);
 		}

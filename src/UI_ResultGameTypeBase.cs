@@ -88,11 +88,11 @@ public class UI_ResultGameTypeBase : MonoBehaviour
 			{
 				info.texture = Singleton<ResourceManager>.I.Load(info.texturePath) as Texture2D;
 			}
-			GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_ResultDropItem")) as GameObject;
-			obj.transform.parent = m_DropRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = DropMarginV * (i / DropColumnNum) + DropMarginH * (i % DropColumnNum);
-			obj.GetComponent<UI_ResultDropItem>().Open(info);
+			GameObject dropItemObject = Instantiate(Resources.Load("UI/Prefabs/UI_ResultDropItem")) as GameObject;
+			dropItemObject.transform.parent = m_DropRoot;
+			dropItemObject.transform.localScale = Vector3.one;
+			dropItemObject.transform.localPosition = DropMarginV * (i / DropColumnNum) + DropMarginH * (i % DropColumnNum);
+			dropItemObject.GetComponent<UI_ResultDropItem>().Open(info);
 			yield return new WaitForSeconds(0.1f);
 		}
 	}
