@@ -210,10 +210,10 @@ public partial class Character : StageObject
 		List<int> num_list = new List<int>();
 		for (int i = 0; i < 5; ++i)
 		{
-			int num = (int)args[i];
-			if (-1 < num)
+			int voiceNum = (int)args[i];
+			if (-1 < voiceNum)
 			{
-				num_list.Add(num);
+				num_list.Add(voiceNum);
 			}
 		}
 		// If all five entries are negative, no voice is played.
@@ -257,10 +257,10 @@ public partial class Character : StageObject
 		CharacterScaleComponent result = null;
 		for (int i = 0; i < m_characterScaleComponents.Count; ++i)
 		{
-			CharacterScaleComponent component = m_characterScaleComponents[i];
-			if (component.NodeName == nodeName)
+			CharacterScaleComponent scaleComponent = m_characterScaleComponents[i];
+			if (scaleComponent.NodeName == nodeName)
 			{
-				result = component;
+				result = scaleComponent;
 				break;
 			}
 		}
@@ -278,8 +278,8 @@ public partial class Character : StageObject
 
 	private void SetCharacterScale(string nodeName, float time, Vector3 scale)
 	{
-		CharacterScaleComponent component = GetCharacterScaleComponent(nodeName);
-		component.Set(time, scale);
+		CharacterScaleComponent scaleComponent = GetCharacterScaleComponent(nodeName);
+		scaleComponent.Set(time, scale);
 	}
 
 	/// <summary>
@@ -298,8 +298,8 @@ public partial class Character : StageObject
 	{
 		for (int i = 0; i < m_characterScaleComponents.Count; ++i)
 		{
-			CharacterScaleComponent component = m_characterScaleComponents[i];
-			component.Init();
+			CharacterScaleComponent scaleComponent = m_characterScaleComponents[i];
+			scaleComponent.Init();
 		}
 	}
 	#endregion
