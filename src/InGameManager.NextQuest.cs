@@ -199,17 +199,17 @@ public partial class InGameManager : Singleton<InGameManager> {
 		//次のクエがトークの場合.
 		if (nextItemType == UI_QuestListItem.ItemType.BeforeTalk || nextItemType == UI_QuestListItem.ItemType.AfterTalk ) {
 			string fpath = "Event/" + nextItemName + ".txt";
-			string text = string.Empty;
+			string talkText = string.Empty;
 			// The text is copied out before the asset bundle is unloaded inside the callback. A
 			// missing asset gives an empty string, and empty text counts as openable.
 			yield return StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(fpath, this, (asset) => {
 				var txt = asset.asset as TextAsset;
-				text = ((txt == null) ? String.Empty : txt.text ?? string.Empty).Clone() as string;
+				talkText = ((txt == null) ? String.Empty : txt.text ?? string.Empty).Clone() as string;
 				asset.UnloadAssetBundle(true);
 			}));
 
 			//受験できない場合はスキップ
-			if (!IsOpenableTalkQuestinInGame(text)) {
+			if (!IsOpenableTalkQuestinInGame(talkText)) {
 				nextItem = null;	//次クエなしを表現する.
 				nextItemName = null;
 			}

@@ -373,8 +373,8 @@ public class UI_ExBoard : MonoBehaviour
 			// next line.
 			charaCard = Singleton<GlobalDataManager>.I.m_Player.stockCards.Find(o => o.ucId == exboard.eqUcId);
 			if (charaCard.IsInExplore) {
-				string text = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.EXPLORE_DISABLE_WEAPON_EXPLORE_CARD);
-				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, text, null);
+				string inExploreMessage = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.EXPLORE_DISABLE_WEAPON_EXPLORE_CARD);
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, inExploreMessage, null);
 			}
 			else {
 				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YesNo,
