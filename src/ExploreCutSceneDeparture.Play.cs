@@ -85,7 +85,7 @@ public partial class ExploreCutSceneDeparture : MonoBehaviour
 		{
 			asset = loaded.asset;
 		}
-		GameObject obj = asset != null ? Instantiate(asset) as GameObject : null;
-		return obj != null ? obj : new GameObject(name);
+		GameObject assetObject = asset != null ? Instantiate(asset) as GameObject : null;
+		return assetObject != null ? assetObject : new GameObject(name);
 	}
 }

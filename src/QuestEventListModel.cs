@@ -43,10 +43,10 @@ public class QuestEventListModel : BaseModel
 		/// <summary>The quests of an event location at every difficulty.</summary>
 		public List<QuestModel.Param> GetAllDifficultyQuestList(int locationId)
 		{
-			var list = quests.FindAll(q => q.locationId == locationId);
-			list.AddRange(hardQuests.FindAll(q => q.locationId == locationId));
-			list.AddRange(nmQuests.FindAll(q => q.locationId == locationId));
-			return list;
+			var allDifficultyQuests = quests.FindAll(q => q.locationId == locationId);
+			allDifficultyQuests.AddRange(hardQuests.FindAll(q => q.locationId == locationId));
+			allDifficultyQuests.AddRange(nmQuests.FindAll(q => q.locationId == locationId));
+			return allDifficultyQuests;
 		}
 	}
 }

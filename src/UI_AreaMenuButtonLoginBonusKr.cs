@@ -64,21 +64,21 @@ public class UI_AreaMenuButtonLoginBonusKr : UI_AreaMenuButton
 
 	private void UpdateTimer(System.TimeSpan remainingTime)
 	{
-		string text = string.Empty;
+		string timerText = string.Empty;
 		if (remainingTime.Ticks <= 0)
 		{
-			text = "GET!";
+			timerText = "GET!";
 		}
 		else
 		{
-			text = LoginSlotDataKr.GetRemainTimeTxt(remainingTime);
+			timerText = LoginSlotDataKr.GetRemainTimeTxt(remainingTime);
 		}
 
 		// The label is written only when the text differs, which saves re-rendering it every
 		// frame.
-		if(this.m_TimerLabel.text != text)
+		if(this.m_TimerLabel.text != timerText)
 		{
-			this.m_TimerLabel.text = text;
+			this.m_TimerLabel.text = timerText;
 		}
 	}
 
