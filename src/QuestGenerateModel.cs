@@ -14,11 +14,11 @@ public class QuestGenerateModel : BaseModel
 	// 共鳴対象キャラのパッシブスキル一覧を取得.
 	public static List<UserStatusModel.AddPassiveSkill> GetCoopResonancePassiveSkillList(Param param, int cId)
 	{
-		var list = new List<UserStatusModel.AddPassiveSkill>();
+		var passiveSkills = new List<UserStatusModel.AddPassiveSkill>();
 		// Any missing part of the card group data gives an empty list.
 		if (param == null || param.crdGrpEffct == null || param.crdGrpEffct.stCrds == null || param.crdGrpEffct.addPS == null)
 		{
-			return list;
+			return passiveSkills;
 		}
 
 		for (int i = 0; i < param.crdGrpEffct.stCrds.Count; i++)
@@ -34,13 +34,13 @@ public class QuestGenerateModel : BaseModel
 			int[] targetInfoPsIds = targetInfo.psId.Select(o => o.value).ToArray();
 			if (targetInfo.cId == cId)
 			{
-				list = param.crdGrpEffct.addPS.Where(o => targetInfoPsIds.Contains(o.psId.value)).ToList();
+				passiveSkills = param.crdGrpEffct.addPS.Where(o => targetInfoPsIds.Contains(o.psId.value)).ToList();
 				// Only the first matching card entry is used, and a later entry with the same cId
 				// is ignored.
 				break;
 			}
 		}
-		return list;
+		return passiveSkills;
 	}
 
 	// 共鳴演出のエフェクトID一覧.
@@ -286,26 +286,26 @@ public class QuestGenerateModel : BaseModel
 		//リレークエスト全アクション名リストを取得
 		public List<string> GetAllRelayActionNameList()
 		{
-			var list = new List<string>();
+			var actionNames = new List<string>();
 			for (int i=0; i<this.relayActionList.Count; i++)
 			{
-				list.AddRange(this.relayActionList[i].actionNames);
+				actionNames.AddRange(this.relayActionList[i].actionNames);
 			}
-			return list;
+			return actionNames;
 		}
 
 		//リレークエストアクション名リストを取得
 		public List<string> GetRelayActionNameList(int cId)
 		{
-			var list = new List<string>();
+			var actionNames = new List<string>();
 			for(int i=0; i<this.relayActionList.Count; i++)
 			{
 				if(relayActionList[i].id == cId)
 				{
-					list.AddRange(this.relayActionList[i].actionNames);
+					actionNames.AddRange(this.relayActionList[i].actionNames);
 				}
 			}
-			return list;
+			return actionNames;
 		}
 		public string GetRelayActionName(int cId, int index)
 		{
@@ -399,7 +399,7 @@ public class QuestGenerateModel : BaseModel
 		//スコアアタックで必要なResourcePathを返します。
 		public List<string> GetScoreAttackResourcePath()
 		{
-			var list = new List<string>();
+			var resourcePaths = new List<string>();
 
 			// Only game types 2, 12 and 7 need the score mark texture.
 			if (questGameType == 2 || questGameType == 12 || questGameType == 7)
@@ -407,10 +407,10 @@ public class QuestGenerateModel : BaseModel
 				var path = GetScoreAttackMarkPath();
 				if (!string.IsNullOrEmpty(path))
 				{
-					list.Add(path);
+					resourcePaths.Add(path);
 				}
 			}
-			return list;
+			return resourcePaths;
 		}
 
 		//scoreDesignIdから小窓のマークファイルパスを取得する
@@ -910,12 +910,12 @@ public class QuestGenerateModel : BaseModel
 
 		public List<string> AssetsPath()
 		{
-			var list = new List<string>();
+			var assetPaths = new List<string>();
 			for (int i = 0; i < assets.Count; i++)
 			{
-				list.Add(AssetModel.Quest.GetInfoAssetPath(assets[i]));
+				assetPaths.Add(AssetModel.Quest.GetInfoAssetPath(assets[i]));
 			}
-			return list;
+			return assetPaths;
 		}
 	}
 
@@ -1972,16 +1972,16 @@ public class QuestGenerateModel : BaseModel
 				return null;
 			}
 
-			var list = new List<int>();
-			if (atkId1 != 0) list.Add(atkId1);
-			if (atkId2 != 0) list.Add(atkId2);
-			if (atkId3 != 0) list.Add(atkId3);
-			if (atkId4 != 0) list.Add(atkId4);
-			if (atkId5 != 0) list.Add(atkId5);
+			var attackIds = new List<int>();
+			if (atkId1 != 0) attackIds.Add(atkId1);
+			if (atkId2 != 0) attackIds.Add(atkId2);
+			if (atkId3 != 0) attackIds.Add(atkId3);
+			if (atkId4 != 0) attackIds.Add(atkId4);
+			if (atkId5 != 0) attackIds.Add(atkId5);
 
 			// 読み込みタップエフェクトID収集.
 			var useList = new List<int>();
-			foreach (var i in list)
+			foreach (var i in attackIds)
 			{
 				if (!AttackTable.Datas.ContainsKey(i))
 				{
@@ -2135,15 +2135,15 @@ public class QuestGenerateModel : BaseModel
 				return;
 			}
 
-			var list = new List<int>();
-			if (atkId1 != 0) list.Add(atkId1);
-			if (atkId2 != 0) list.Add(atkId2);
-			if (atkId3 != 0) list.Add(atkId3);
-			if (atkId4 != 0) list.Add(atkId4);
-			if (atkId5 != 0) list.Add(atkId5);
+			var attackIds = new List<int>();
+			if (atkId1 != 0) attackIds.Add(atkId1);
+			if (atkId2 != 0) attackIds.Add(atkId2);
+			if (atkId3 != 0) attackIds.Add(atkId3);
+			if (atkId4 != 0) attackIds.Add(atkId4);
+			if (atkId5 != 0) attackIds.Add(atkId5);
 
 			// 読み込みプレハブID収集.
-			foreach (var i in list)
+			foreach (var i in attackIds)
 			{
 				if (!AttackTable.Datas.ContainsKey(i))
 				{
@@ -3215,16 +3215,16 @@ public class QuestGenerateModel : BaseModel
 		// 発射プロジェクタイルIDリストを返す.
 		public List<int> GetBulletPrefabIds()
 		{
-			var list = new List<int>();
+			var bulletPrefabIds = new List<int>();
 			if (!string.IsNullOrEmpty(actId) && Singleton<CharacterManager>.IsValid())
 			{
 				var action = Singleton<CharacterManager>.I.LoadAction(actId) as ActionObjectTable;
 				if (action != null)
 				{
-					list.AddRange(action.GetBulletPrefabIds());
+					bulletPrefabIds.AddRange(action.GetBulletPrefabIds());
 				}
 			}
-			return list;
+			return bulletPrefabIds;
 		}
 
 		/// 使用SE名.
