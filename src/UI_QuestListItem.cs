@@ -532,18 +532,18 @@ public class UI_QuestListItem : MonoBehaviour
 		{
 			var parent = transform.Find( "Sprite BG/Top Info");
 
-			var obj = (GameObject)Instantiate(Resources.Load("UI/Prefabs/UI_KR/UI_CoopQuestWebviewButtonKr"));
-			obj.transform.parent = parent;
-			obj.transform.SetLocalPosition( 260, 15, 0 );
-			obj.transform.SetLocalScaleOne();
-			obj.name = "UI_CoopQuestWebviewButtonKr";
-			obj.SetActive(true);
+			var webviewButton = (GameObject)Instantiate(Resources.Load("UI/Prefabs/UI_KR/UI_CoopQuestWebviewButtonKr"));
+			webviewButton.transform.parent = parent;
+			webviewButton.transform.SetLocalPosition( 260, 15, 0 );
+			webviewButton.transform.SetLocalScaleOne();
+			webviewButton.name = "UI_CoopQuestWebviewButtonKr";
+			webviewButton.SetActive(true);
 
 			m_CoopQuestWebviewUrlKr = quest.rewardURLKr;
 
 			// UIButtonMessage sends OnButton to this object, where the button name picks which
 			// action runs.
-			UIButtonMessage btnMessage = obj.GetComponent<UIButtonMessage> ();
+			UIButtonMessage btnMessage = webviewButton.GetComponent<UIButtonMessage> ();
 			btnMessage.target = gameObject;
 
 			// チョアヨ向けに本来ある遷移ボタンを隠す
@@ -889,12 +889,12 @@ public class UI_QuestListItem : MonoBehaviour
 			// ハウスイベント
 			if (string.IsNullOrEmpty(quest.needEventMoneyFormat) == false)
 			{
-				var text = quest.needEventMoneyFormat;
-				m_DescriptList.Add (CreateDescription (text));
+				var eventMoneyText = quest.needEventMoneyFormat;
+				m_DescriptList.Add (CreateDescription (eventMoneyText));
 			}
 			else
 			{
-				var text = string.Format (Singleton<MessageManager>.I.GetMessage (Message.Common_msg.SHAREHOUSE_USE_EVENT_MONEY), quest.needEventMoney);
+				var eventMoneyText = string.Format (Singleton<MessageManager>.I.GetMessage (Message.Common_msg.SHAREHOUSE_USE_EVENT_MONEY), quest.needEventMoney);
 
 				var color = SHARE_STATUS_COLOR;
 				var shareStatus = Singleton<GlobalDataManager>.I.ShareHouseStatus;
@@ -905,7 +905,7 @@ public class UI_QuestListItem : MonoBehaviour
 					color = Color.red;
 				}
 
-				m_DescriptList.Add (CreateDescription (text, label => {
+				m_DescriptList.Add (CreateDescription (eventMoneyText, label => {
 					label.color = color;
 				}));
 			}
@@ -996,19 +996,19 @@ public class UI_QuestListItem : MonoBehaviour
 	{
 		// Each call creates a new object, and nothing in this class destroys earlier copies.
 		// Calling UpdateQuestConstraintView more than once adds more label objects.
-		GameObject obj = (GameObject)Instantiate(m_DescriptionLabelOriginal);
-		obj.SetActive (true);
+		GameObject descriptionObject = (GameObject)Instantiate(m_DescriptionLabelOriginal);
+		descriptionObject.SetActive (true);
 
-		Transform transform = obj.transform;
+		Transform descriptionTransform = descriptionObject.transform;
 		Transform parent = m_DescriptionLabelOriginal.transform;
 
-		transform.parent = parent.parent;
-		transform.localScale = parent.localScale;
-		transform.localPosition = parent.localPosition;
+		descriptionTransform.parent = parent.parent;
+		descriptionTransform.localScale = parent.localScale;
+		descriptionTransform.localPosition = parent.localPosition;
 
 		QuestDescription desc = new QuestDescription ();
-		desc.sprite = obj.GetComponent<UISprite> ();
-		UILabel label = obj.GetComponentInChildren<UILabel>();
+		desc.sprite = descriptionObject.GetComponent<UISprite> ();
+		UILabel label = descriptionObject.GetComponentInChildren<UILabel>();
 		desc.label = label;
 		if (label != null)
 		{
