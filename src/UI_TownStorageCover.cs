@@ -30,17 +30,17 @@ public class UI_TownStorageCover : MonoBehaviour
 		// their number is the warehouse id.
 		for (int i = 0; i < WarehouseNum * 2; i++)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_TownStorageButton")) as GameObject;
-			obj.name = (i < WarehouseNum ? "Warehouse" : "Accessory") + (i % WarehouseNum + 1);
-			obj.transform.parent = m_ButtonRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = Vector3.down * 120f * i;
-			var label = obj.GetComponentInChildren<UILabel>();
+			var storageButton = Instantiate(Resources.Load("UI/Prefabs/UI_TownStorageButton")) as GameObject;
+			storageButton.name = (i < WarehouseNum ? "Warehouse" : "Accessory") + (i % WarehouseNum + 1);
+			storageButton.transform.parent = m_ButtonRoot;
+			storageButton.transform.localScale = Vector3.one;
+			storageButton.transform.localPosition = Vector3.down * 120f * i;
+			var label = storageButton.GetComponentInChildren<UILabel>();
 			if (label != null)
 			{
-				label.text = string.Format("{0} ({1})", obj.name, Singleton<GlobalDataManager>.I.m_Player.status.maxWeaponWarehouse[i % WarehouseNum]);
+				label.text = string.Format("{0} ({1})", storageButton.name, Singleton<GlobalDataManager>.I.m_Player.status.maxWeaponWarehouse[i % WarehouseNum]);
 			}
-			var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
+			var message = storageButton.GetComponent<UIButtonMessage>() ?? storageButton.AddComponent<UIButtonMessage>();
 			message.target = gameObject;
 			message.functionName = "OnButton";
 		}
@@ -67,11 +67,11 @@ public class UI_TownStorageCover : MonoBehaviour
 	/// </summary>
 	public void OpenWarehouse(int warehouseId)
 	{
-		var obj = Instantiate(Resources.Load("UI/Prefabs/UI_WeaponEditList")) as GameObject;
-		obj.transform.parent = transform.parent;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		m_WeaponList = obj.GetComponent<UI_WeaponEditList>();
+		var weaponListObject = Instantiate(Resources.Load("UI/Prefabs/UI_WeaponEditList")) as GameObject;
+		weaponListObject.transform.parent = transform.parent;
+		weaponListObject.transform.localPosition = Vector3.zero;
+		weaponListObject.transform.localScale = Vector3.one;
+		m_WeaponList = weaponListObject.GetComponent<UI_WeaponEditList>();
 		gameObject.SetActive(false);
 		m_WeaponList.OpenStorage(warehouseId, INVENTORY_ID, moved =>
 		{
@@ -87,11 +87,11 @@ public class UI_TownStorageCover : MonoBehaviour
 	/// </summary>
 	public void OpenAccessoryWarehouse(int warehouseId)
 	{
-		var obj = Instantiate(Resources.Load("UI/Prefabs/UI_AccessoryStorageList")) as GameObject;
-		obj.transform.parent = transform.parent;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		m_AccessoryList = obj.GetComponent<UI_AccessoryStorageList>();
+		var accessoryListObject = Instantiate(Resources.Load("UI/Prefabs/UI_AccessoryStorageList")) as GameObject;
+		accessoryListObject.transform.parent = transform.parent;
+		accessoryListObject.transform.localPosition = Vector3.zero;
+		accessoryListObject.transform.localScale = Vector3.one;
+		m_AccessoryList = accessoryListObject.GetComponent<UI_AccessoryStorageList>();
 		gameObject.SetActive(false);
 		m_AccessoryList.Open(warehouseId, INVENTORY_ID, moved =>
 		{
