@@ -14,13 +14,13 @@ public class UIInputWcatValidation : MonoBehaviour
 	public void OnSubmit(UIInput input)
 	{
 		input.value = Validation(input.value);
-		string text = input.value;
+		string inputText = input.value;
 		string log = string.Empty;
-		for(int i = 0; i < text.Length; i++)
+		for(int i = 0; i < inputText.Length; i++)
 		{
-			string substr = text.Substring(i, 1);
-			int num = UIInputWcatValidation.StringToInt32(substr);
-			log += string.Format("0x{0:X4} ", num);
+			string substr = inputText.Substring(i, 1);
+			int charCode = UIInputWcatValidation.StringToInt32(substr);
+			log += string.Format("0x{0:X4} ", charCode);
 		}
 	}
 
@@ -42,14 +42,14 @@ public class UIInputWcatValidation : MonoBehaviour
 			}
 
 			string substr = source.Substring(i, 1);
-			int num = UIInputWcatValidation.StringToInt32(substr);
+			int charCode = UIInputWcatValidation.StringToInt32(substr);
 
-			if( ( 0x2150 <= num && num <= 0x219F ) ||
-			    ( 0x2460 <= num && num <= 0x24EF ) ||
-			    ( 0x2600 <= num && num <= 0x2604 ) ||
-			    ( 0x2607 <= num && num <= 0x265F ) ||
-			    ( 0x3220 <= num && num <= 0x324F ) ||
-			    ( 0x3280 <= num && num <= 0x33FF ) ) 
+			if( ( 0x2150 <= charCode && charCode <= 0x219F ) ||
+			    ( 0x2460 <= charCode && charCode <= 0x24EF ) ||
+			    ( 0x2600 <= charCode && charCode <= 0x2604 ) ||
+			    ( 0x2607 <= charCode && charCode <= 0x265F ) ||
+			    ( 0x3220 <= charCode && charCode <= 0x324F ) ||
+			    ( 0x3280 <= charCode && charCode <= 0x33FF ) ) 
 			{
 				source = source.Remove(i, 1);
 				source = source.Insert(i, "*");
