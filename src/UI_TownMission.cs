@@ -48,11 +48,11 @@ public class UI_TownMission : MonoBehaviour
 		m_LabelNotFound.gameObject.SetActive(m_Missions.Count == 0);
 		for (int i = 0; i < m_Missions.Count; i++)
 		{
-			string text = m_Missions[i].name + "\n" + m_Missions[i].timeInfo;
-			var obj = UI_Util.CreateListRow("UI_TownMissionListItem", m_ListRoot, i, ITEM_OFFSET_Y, "TownMission", text, gameObject, "OnSelectMission");
-			var icon = UI_Util.CreateUI<UI_TownMissionIcon>(obj.transform);
+			string rowText = m_Missions[i].name + "\n" + m_Missions[i].timeInfo;
+			var missionRow = UI_Util.CreateListRow("UI_TownMissionListItem", m_ListRoot, i, ITEM_OFFSET_Y, "TownMission", rowText, gameObject, "OnSelectMission");
+			var icon = UI_Util.CreateUI<UI_TownMissionIcon>(missionRow.transform);
 			icon.SetTownMission(m_Missions[i]);
-			m_Rows.Add(obj);
+			m_Rows.Add(missionRow);
 		}
 	}
 
