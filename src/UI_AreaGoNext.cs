@@ -815,13 +815,13 @@ public class UI_AreaGoNext : MonoBehaviour
 	private void CreateActionSkillDetail()
 	{
 		string ActionSkillDetailPath = "UI/Prefabs/UI_ActionSkillDetail";
-		var obj = UnityEngine.Object.Instantiate(Resources.Load(ActionSkillDetailPath)) as GameObject;
-		if (obj != null)
+		var detailObject = UnityEngine.Object.Instantiate(Resources.Load(ActionSkillDetailPath)) as GameObject;
+		if (detailObject != null)
 		{
-			obj.transform.parent = transform;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.position = Vector3.zero;
-			m_ActionSkillDetail = obj.GetComponent<UI_ActionSkillDetail>();
+			detailObject.transform.parent = transform;
+			detailObject.transform.localScale = Vector3.one;
+			detailObject.transform.position = Vector3.zero;
+			m_ActionSkillDetail = detailObject.GetComponent<UI_ActionSkillDetail>();
 		}
 	}
 
@@ -848,13 +848,13 @@ public class UI_AreaGoNext : MonoBehaviour
 		{
 			WeaponSkillDetailPath = "UI/Prefabs/UI_WeaponSkillDetail_v3";
 		}
-		var obj = UnityEngine.Object.Instantiate(Resources.Load(WeaponSkillDetailPath)) as GameObject;
-		if ( obj != null )
+		var detailObject = UnityEngine.Object.Instantiate(Resources.Load(WeaponSkillDetailPath)) as GameObject;
+		if ( detailObject != null )
 		{
-			obj.transform.parent = transform;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.position = Vector3.zero;
-			m_WeaponSkillDetail = obj.GetComponent<UI_WeaponSkillDetail>();
+			detailObject.transform.parent = transform;
+			detailObject.transform.localScale = Vector3.one;
+			detailObject.transform.position = Vector3.zero;
+			m_WeaponSkillDetail = detailObject.GetComponent<UI_WeaponSkillDetail>();
 		}
 	}
 
