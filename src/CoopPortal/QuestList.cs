@@ -78,21 +78,21 @@ namespace CoopPortal
                 var assetPath = quest.IsTalk ? TalkItemAssetPath : QuestItemAssetPath;
 
                 var res = Resources.Load(assetPath);
-                var obj = GameObject.Instantiate(res) as GameObject;
+                var itemObject = GameObject.Instantiate(res) as GameObject;
 
-                obj.transform.parent = m_ItemRoot.transform;
-                obj.transform.localPosition = Vector3.up * itemPos;
-                obj.transform.localScale = m_ItemScale;
+                itemObject.transform.parent = m_ItemRoot.transform;
+                itemObject.transform.localPosition = Vector3.up * itemPos;
+                itemObject.transform.localScale = m_ItemScale;
 
                 if (quest.IsTalk)
                 {
-                    UI_QuestListTalkItem itemScript = obj.GetComponent<UI_QuestListTalkItem>();
+                    UI_QuestListTalkItem itemScript = itemObject.GetComponent<UI_QuestListTalkItem>();
                     itemScript.Open(quest.Param, this.OnClickTalkItem);
                     m_ItemList.Add(itemScript.gameObject);
                 }
                 else
                 {
-                    UI_QuestListItem itemScript = obj.GetComponent<UI_QuestListItem>();
+                    UI_QuestListItem itemScript = itemObject.GetComponent<UI_QuestListItem>();
                     var campaignIconName = quest.CampaignIconName;
                     if (!string.IsNullOrEmpty(campaignIconName) && m_IsShowCampaignIcon)
                     {
@@ -129,8 +129,8 @@ namespace CoopPortal
             // lingering.
             for (int ix = 0; ix < m_ItemList.Count; ++ix)
             {
-                var obj = m_ItemList[ix];
-                UnityEngine.GameObject.DestroyImmediate(obj);
+                var itemObject = m_ItemList[ix];
+                UnityEngine.GameObject.DestroyImmediate(itemObject);
             }
             m_ItemList.Clear();
         }
