@@ -152,11 +152,11 @@ public class UI_UnitEnhanceTree : MonoBehaviour
 		for (int i = 0; i < skills.Count; i++)
 		{
 			var skill = skills[i];
-			var obj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
-			obj.transform.parent = root;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = exboardSlot < 0 ? new Vector3((i % 5) * ITEM_SPACE, -(i / 5) * ITEM_SPACE, 0f) : new Vector3(i * ITEM_SPACE, exboardSlot * ITEM_SPACE, 0f);
-			var item = obj.GetComponent<UI_UnitEnhanceTreeItem>();
+			var itemObject = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
+			itemObject.transform.parent = root;
+			itemObject.transform.localScale = Vector3.one;
+			itemObject.transform.localPosition = exboardSlot < 0 ? new Vector3((i % 5) * ITEM_SPACE, -(i / 5) * ITEM_SPACE, 0f) : new Vector3(i * ITEM_SPACE, exboardSlot * ITEM_SPACE, 0f);
+			var item = itemObject.GetComponent<UI_UnitEnhanceTreeItem>();
 			item.Setup(skill, menuType, exboardSlot);
 			item.SetMenu(m_Menu);
 			items.Add(item);

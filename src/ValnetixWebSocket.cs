@@ -145,12 +145,12 @@ public class ValnetixWebSocket : Singleton<ValnetixWebSocket>
 				{
 					break;
 				}
-				string text = Encoding.UTF8.GetString(message.ToArray());
+				string messageText = Encoding.UTF8.GetString(message.ToArray());
 				m_Queue.Enqueue(() =>
 				{
 					if (socket == m_Socket)
 					{
-						onMessage(text);
+						onMessage(messageText);
 					}
 				});
 			}
