@@ -43,20 +43,20 @@ public class UI_ShareHouseMissionListItemStatus : MonoBehaviour
 		{
 			this.m_Limit.text = data.timeInfo;
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_TownMissionIcon"));
-		gameObject.transform.SetParent(this.m_RewardIconRoot, false);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		this.m_Reward = gameObject.GetComponent<UI_TownMissionIcon>();
+		GameObject rewardIconObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_TownMissionIcon"));
+		rewardIconObject.transform.SetParent(this.m_RewardIconRoot, false);
+		rewardIconObject.transform.localPosition = Vector3.zero;
+		rewardIconObject.transform.localScale = Vector3.one;
+		this.m_Reward = rewardIconObject.GetComponent<UI_TownMissionIcon>();
 		this.m_Reward.SetTownMission(data);
 		if (isArchived)
 		{
 			// Passing true includes inactive children, so parts that are shown later are gray too.
-			UIWidget[] componentsInChildren = gameObject.GetComponentsInChildren<UIWidget>(true);
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			UIWidget[] widgets = rewardIconObject.GetComponentsInChildren<UIWidget>(true);
+			for (int i = 0; i < widgets.Length; i++)
 			{
-				UIWidget uIWidget = componentsInChildren[i];
-				uIWidget.color = Color.gray;
+				UIWidget widget = widgets[i];
+				widget.color = Color.gray;
 			}
 		}
 		if (this.m_Progress != null)
