@@ -34,22 +34,22 @@ public class UI_LoginSlotHourlyKr : MonoBehaviour
 		{
 			buttonGroup.transform.SetLocalPosition(0, -12, 0);
 
-			GameObject obj = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_KR/LoginHourly/UI_SlotButton")) as GameObject;
-			obj.transform.parent = buttonGroup.transform;
+			GameObject slotButtonObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_KR/LoginHourly/UI_SlotButton")) as GameObject;
+			slotButtonObject.transform.parent = buttonGroup.transform;
 
 			// Centres the row on 120-unit spacing; with four slots x runs -180, -60, 60, 180.
 			int x = i * 120 - (SLOT_COUNT - 1) * 60;
-			obj.transform.SetLocalPosition(x, 0, 0);
-			obj.transform.SetLocalScaleOne();
+			slotButtonObject.transform.SetLocalPosition(x, 0, 0);
+			slotButtonObject.transform.SetLocalScaleOne();
 
 			// OnButton reads the slot number back from the last character of this name, so the
 			// numbering only works while the slot count stays at nine or fewer.
-			obj.name = "Button Slot" + (i + 1);
+			slotButtonObject.name = "Button Slot" + (i + 1);
 
-			UIButtonMessage msg = obj.transform.GetComponent<UIButtonMessage>();
+			UIButtonMessage msg = slotButtonObject.transform.GetComponent<UIButtonMessage>();
 			msg.target = gameObject;
 
-			UI_LoginSlotButtonKr bt = obj.transform.GetComponent<UI_LoginSlotButtonKr>();
+			UI_LoginSlotButtonKr bt = slotButtonObject.transform.GetComponent<UI_LoginSlotButtonKr>();
 			// Indices are one-based to match the server's slot id and the sprite names built from
 			// them.
 			bt.index = i + 1;
