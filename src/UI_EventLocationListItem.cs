@@ -43,11 +43,11 @@ public class UI_EventLocationListItem : MonoBehaviour
 
 	public static GameObject CreatePrefab(Transform parent)
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(Resources.Load(PREFAB_PATH)) as GameObject;
-		obj.transform.parent = parent;
-		obj.transform.localScale = Vector3.one;
-		obj.transform.localPosition = Vector3.zero;
-		return obj;
+		GameObject listItem = UnityEngine.Object.Instantiate(Resources.Load(PREFAB_PATH)) as GameObject;
+		listItem.transform.parent = parent;
+		listItem.transform.localScale = Vector3.one;
+		listItem.transform.localPosition = Vector3.zero;
+		return listItem;
 	}
 
 	public void Open(LocationEventModel.Param eventLocation, Action<UI_EventLocationListItem> onSelect)

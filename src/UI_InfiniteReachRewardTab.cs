@@ -44,12 +44,12 @@ public class UI_InfiniteReachRewardTab : MonoBehaviour
 			label.text = (i == current ? "> " : "  ") + reward.floor + "F";
 			for (int j = 0; j < reward.items.Count; j++)
 			{
-				GameObject obj = Instantiate(Resources.Load(ItemPrefabPath)) as GameObject;
-				obj.transform.parent = line.transform;
-				obj.transform.localPosition = Vector3.right * ItemWidth * (j + 1);
-				obj.transform.localScale = Vector3.one;
+				GameObject rewardItem = Instantiate(Resources.Load(ItemPrefabPath)) as GameObject;
+				rewardItem.transform.parent = line.transform;
+				rewardItem.transform.localPosition = Vector3.right * ItemWidth * (j + 1);
+				rewardItem.transform.localScale = Vector3.one;
 				// The rewards of the floors before the marked one have been received.
-				obj.GetComponent<UI_InfiniteRewardItem>().Open(reward.items[j], i < current);
+				rewardItem.GetComponent<UI_InfiniteRewardItem>().Open(reward.items[j], i < current);
 			}
 			m_Lines.Add(line);
 		}

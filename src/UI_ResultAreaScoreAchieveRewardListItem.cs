@@ -18,11 +18,11 @@ public class UI_ResultAreaScoreAchieveRewardListItem : MonoBehaviour
 
 		if (m_PresentIcon == null)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_PresentIcon")) as GameObject;
-			obj.transform.parent = m_IconRoot;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			m_PresentIcon = obj.GetComponent<UI_PresentIcon>();
+			var iconObject = Instantiate(Resources.Load("UI/Prefabs/UI_PresentIcon")) as GameObject;
+			iconObject.transform.parent = m_IconRoot;
+			iconObject.transform.localPosition = Vector3.zero;
+			iconObject.transform.localScale = Vector3.one;
+			m_PresentIcon = iconObject.GetComponent<UI_PresentIcon>();
 		}
 		m_PresentIcon.SetPresent(data.iconInfo);
 	}
