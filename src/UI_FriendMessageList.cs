@@ -65,19 +65,19 @@ public class UI_FriendMessageList : MonoBehaviour
 	/// </summary>
 	private void CreateItem(MessageInfo message)
 	{
-		GameObject obj = m_OriginItem != null ? Instantiate(m_OriginItem) as GameObject : new GameObject("MessageItem");
-		obj.SetActive(true);
-		obj.name = "MessageItem" + m_Items.Count;
-		obj.transform.parent = m_ItemRoot != null ? m_ItemRoot : transform;
-		obj.transform.localScale = Vector3.one;
+		GameObject messageItem = m_OriginItem != null ? Instantiate(m_OriginItem) as GameObject : new GameObject("MessageItem");
+		messageItem.SetActive(true);
+		messageItem.name = "MessageItem" + m_Items.Count;
+		messageItem.transform.parent = m_ItemRoot != null ? m_ItemRoot : transform;
+		messageItem.transform.localScale = Vector3.one;
 		bool isMine = message.userId == Singleton<GlobalDataManager>.I.m_Player.info.id;
-		obj.transform.localPosition = new Vector3(isMine ? 100f : -100f, -ITEM_OFFSET_Y * m_Items.Count, 0f);
-		var label = obj.GetComponentInChildren<UILabel>();
+		messageItem.transform.localPosition = new Vector3(isMine ? 100f : -100f, -ITEM_OFFSET_Y * m_Items.Count, 0f);
+		var label = messageItem.GetComponentInChildren<UILabel>();
 		if (label != null)
 		{
 			label.text = string.Format("{0} Lv{1} {2}\n{3}", message.name, message.level, message.createdAt, message.message);
 		}
-		m_Items.Add(obj);
+		m_Items.Add(messageItem);
 	}
 
 	void OnButtonMore(GameObject buttonObj)
