@@ -136,10 +136,10 @@ public partial class UI_Area : UIController
 		yield return new WaitForSeconds(m_IconDelay);
 		SpecialLocationActionParam effectData = Singleton<GlobalDataManager>.I.m_CurrentArea.questList.specialLocationActs.Find((SpecialLocationActionParam o) => {return o.locationId == icon.LocationParam.locationId;} );
 		Singleton<SoundManager>.I.PlaySplitSE(effectData.actSe);
-		GameObject obj = GameObject.Instantiate(m_Resources.results[effectData.GetActPrefabPath()].asset) as GameObject;
-		obj.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
+		GameObject effectObject = GameObject.Instantiate(m_Resources.results[effectData.GetActPrefabPath()].asset) as GameObject;
+		effectObject.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+		effectObject.transform.localPosition = Vector3.zero;
+		effectObject.transform.localScale = Vector3.one;
 
 		yield return new WaitForSeconds(effectData.GetIconChangeWaitTime());
 
@@ -153,7 +153,7 @@ public partial class UI_Area : UIController
 		// Same rule as the town spawn: the wait is the larger of m_IconTime and the longest
 		// particle delay plus lifetime, so the effect is not destroyed mid-play.
 		float waitTime = m_IconTime;
-		foreach( ParticleSystem par in obj.GetComponentsInChildren<ParticleSystem>(true) )
+		foreach( ParticleSystem par in effectObject.GetComponentsInChildren<ParticleSystem>(true) )
 		{
 			if( par != null
 				&& waitTime < par.startDelay + par.startLifetime)
@@ -164,7 +164,7 @@ public partial class UI_Area : UIController
 
 		yield return new WaitForSeconds(waitTime);
 
-		if( obj != null ) GameObject.Destroy(obj);
+		if( effectObject != null ) GameObject.Destroy(effectObject);
 		
 		this.OnAreaLocationSpawnNext(no + 1, onComplete);
 	}
