@@ -34,8 +34,8 @@ public class ImageNumberText : CachedObject
         }
         if (numbersParent == null)
         {
-            GameObject obj = new GameObject("NumbersParent");
-            numbersParent = obj.transform;
+            GameObject parentObject = new GameObject("NumbersParent");
+            numbersParent = parentObject.transform;
             numbersParent.parent = cachedTransform;
         }
         numbersParent.localPosition = Vector3.zero;
@@ -63,8 +63,8 @@ public class ImageNumberText : CachedObject
         // nothing.
         if (num == 0)
         {
-            CachedObject obj = CachedObjectManager.I.BorrowObject(number.gameObject);
-            numbers.Add(obj.GetComponent<ImageNumber>());
+            CachedObject zeroDigit = CachedObjectManager.I.BorrowObject(number.gameObject);
+            numbers.Add(zeroDigit.GetComponent<ImageNumber>());
             numbers[numbers.Count - 1].Setup(0);
         }
         else if ( doAggregateDigit == true )
@@ -124,8 +124,8 @@ public class ImageNumberText : CachedObject
             // highest digit lands leftmost.
             while (num > 0)
             {
-                CachedObject obj = CachedObjectManager.I.BorrowObject(number.gameObject);
-                ImageNumber itNum = obj.GetComponent<ImageNumber>();
+                CachedObject cachedDigit = CachedObjectManager.I.BorrowObject(number.gameObject);
+                ImageNumber itNum = cachedDigit.GetComponent<ImageNumber>();
                 itNum.Setup(num % 10);
                 numbers.Add(itNum);
                 num /= 10;
@@ -135,8 +135,8 @@ public class ImageNumberText : CachedObject
         // The -1 image is appended last, which places it at the far left after the reverse layout.
         if (isPlus)
         {
-            CachedObject obj = CachedObjectManager.I.BorrowObject(number.gameObject);
-            numbers.Add(obj.GetComponent<ImageNumber>());
+            CachedObject plusSign = CachedObjectManager.I.BorrowObject(number.gameObject);
+            numbers.Add(plusSign.GetComponent<ImageNumber>());
             numbers[numbers.Count - 1].Setup(-1);
         }
 
@@ -196,8 +196,8 @@ public class ImageNumberText : CachedObject
     {
         while(true)
         {
-            CachedObject obj = CachedObjectManager.I.BorrowObject(number.gameObject);
-            ImageNumber itNum = obj.GetComponent<ImageNumber>();
+            CachedObject cachedDigit = CachedObjectManager.I.BorrowObject(number.gameObject);
+            ImageNumber itNum = cachedDigit.GetComponent<ImageNumber>();
             itNum.Setup(num % 10);
             numbers.Add(itNum);
 
