@@ -242,8 +242,8 @@ public class AngleArea : AreaBase {
 		} else if( Singleton<TownManager>.IsValid() ) {
 			var ret = new List<StageObject>();
 
-			var list = new List<StageObject>(Singleton<TownManager>.I.Buildings.ToArray());
-			foreach( var target in list ) {
+			var buildings = new List<StageObject>(Singleton<TownManager>.I.Buildings.ToArray());
+			foreach( var target in buildings ) {
 				if( !target.IsTargetable ) {
 					continue;
 				}

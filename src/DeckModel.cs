@@ -23,15 +23,15 @@ public class DeckModel : BaseModel
 		{
 			get
 			{
-				var list = new List<UnitModel.Param>();
+				var handUnits = new List<UnitModel.Param>();
 				foreach (UnitModel.Param unit in units)
 				{
-					if (unit.Card != null && list.Count < HAND_UNIT_MAX)
+					if (unit.Card != null && handUnits.Count < HAND_UNIT_MAX)
 					{
-						list.Add(unit);
+						handUnits.Add(unit);
 					}
 				}
-				return list;
+				return handUnits;
 			}
 		}
 

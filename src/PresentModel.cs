@@ -24,20 +24,20 @@ public class PresentModel : BaseModel
 	/// <summary>The reverse of FilterTypesToString; unknown or empty parts are skipped.</summary>
 	public static Param.TypeIndex[] StringToFilterTypes(string text)
 	{
-		var list = new List<Param.TypeIndex>();
+		var filterTypes = new List<Param.TypeIndex>();
 		if (string.IsNullOrEmpty(text))
 		{
-			return list.ToArray();
+			return filterTypes.ToArray();
 		}
 		foreach (string part in text.Split(','))
 		{
 			int n;
 			if (int.TryParse(part, out n) && Enum.IsDefined(typeof(Param.TypeIndex), n))
 			{
-				list.Add((Param.TypeIndex)n);
+				filterTypes.Add((Param.TypeIndex)n);
 			}
 		}
-		return list.ToArray();
+		return filterTypes.ToArray();
 	}
 
 	[Serializable]
