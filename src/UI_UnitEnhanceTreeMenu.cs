@@ -113,12 +113,12 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 	//上部メニュー生成
 	public static UI_UnitEnhanceTreeMenu Create( Transform parent )
 	{
-		GameObject obj = Instantiate( Resources.Load( "UI/Prefabs/SoulBoard/UnitEnhanceTree" ) ) as GameObject;
-		obj.transform.parent        = parent;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localRotation = Quaternion.identity;
-		obj.transform.localScale    = Vector3.one;
-		var base_ = obj.GetComponent<UI_UnitEnhanceTreeMenu>();
+		GameObject menuObject = Instantiate( Resources.Load( "UI/Prefabs/SoulBoard/UnitEnhanceTree" ) ) as GameObject;
+		menuObject.transform.parent        = parent;
+		menuObject.transform.localPosition = Vector3.zero;
+		menuObject.transform.localRotation = Quaternion.identity;
+		menuObject.transform.localScale    = Vector3.one;
+		var base_ = menuObject.GetComponent<UI_UnitEnhanceTreeMenu>();
 				
 		return base_;		
 	}
@@ -730,11 +730,11 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 
 		if (m_UI_UnitEnhanceExBoardDetail == null)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceExBoardDetail")) as GameObject;
-			obj.transform.parent        = m_BottomAnchor.transform;
-			obj.transform.localScale    = Vector3.one;
-			obj.transform.localPosition = Vector3.zero;
-			m_UI_UnitEnhanceExBoardDetail = obj.GetComponent<UI_UnitEnhanceExBoardDetail>();
+			var exBoardDetailObject = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceExBoardDetail")) as GameObject;
+			exBoardDetailObject.transform.parent        = m_BottomAnchor.transform;
+			exBoardDetailObject.transform.localScale    = Vector3.one;
+			exBoardDetailObject.transform.localPosition = Vector3.zero;
+			m_UI_UnitEnhanceExBoardDetail = exBoardDetailObject.GetComponent<UI_UnitEnhanceExBoardDetail>();
 			
 			// サイズ取得
 			m_UI_UnitEnhanceExBoardDetail.panel = panel ;
@@ -1156,12 +1156,12 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 
 		this.CloseDetailAllSkill();
 
-		var obj = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetailAllSkill")) as GameObject;
+		var allSkillObject = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetailAllSkill")) as GameObject;
 		// The dialog is placed under layer 5 of the common UI.
-		obj.transform.parent        = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform;
-		obj.transform.localScale    = Vector3.one;
-		obj.transform.localPosition = Vector3.zero;
-		m_unitEnhanceDetailAllSkill = obj.GetComponent<UI_UnitEnhanceDetailAllSkill>();
+		allSkillObject.transform.parent        = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform;
+		allSkillObject.transform.localScale    = Vector3.one;
+		allSkillObject.transform.localPosition = Vector3.zero;
+		m_unitEnhanceDetailAllSkill = allSkillObject.GetComponent<UI_UnitEnhanceDetailAllSkill>();
 		m_unitEnhanceDetailAllSkill.Setup(this.m_ParentMenu, m_Unit, this.m_ParentMenu.m_UnitEnhanceTreeItems);
 	}
 
@@ -1183,11 +1183,11 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 		CloseLimitBreakDetail();
 		if (m_UI_UnitEnhanceDetail == null)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetail")) as GameObject;
-			obj.transform.parent        = m_BottomAnchor.transform;
-			obj.transform.localScale    = Vector3.one;
-			obj.transform.localPosition = Vector3.zero;
-			m_UI_UnitEnhanceDetail = obj.GetComponent<UI_UnitEnhanceDetail>();
+			var detailObject = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetail")) as GameObject;
+			detailObject.transform.parent        = m_BottomAnchor.transform;
+			detailObject.transform.localScale    = Vector3.one;
+			detailObject.transform.localPosition = Vector3.zero;
+			m_UI_UnitEnhanceDetail = detailObject.GetComponent<UI_UnitEnhanceDetail>();
 			
 			// サイズ取得
 			m_UI_UnitEnhanceDetail.panel = panel ;
@@ -1292,11 +1292,11 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 		
 		if (m_UI_UnitEnhanceDetail == null)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetail")) as GameObject;
-			obj.transform.parent        = m_BottomAnchor.transform;
-			obj.transform.localScale    = Vector3.one;
-			obj.transform.localPosition = Vector3.zero;
-			m_UI_UnitEnhanceDetail = obj.GetComponent<UI_UnitEnhanceDetail>();
+			var detailObject = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetail")) as GameObject;
+			detailObject.transform.parent        = m_BottomAnchor.transform;
+			detailObject.transform.localScale    = Vector3.one;
+			detailObject.transform.localPosition = Vector3.zero;
+			m_UI_UnitEnhanceDetail = detailObject.GetComponent<UI_UnitEnhanceDetail>();
 			
 			// サイズ取得
 			m_UI_UnitEnhanceDetail.panel = panel ;
@@ -1790,11 +1790,11 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 		//表示がまだなら生成する
 		if (m_UI_UnitEnhanceDetail == null)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetail")) as GameObject;
-			obj.transform.parent        = m_BottomAnchor.transform;
-			obj.transform.localScale    = Vector3.one;
-			obj.transform.localPosition = Vector3.zero;
-			m_UI_UnitEnhanceDetail = obj.GetComponent<UI_UnitEnhanceDetail>();
+			var detailObject = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetail")) as GameObject;
+			detailObject.transform.parent        = m_BottomAnchor.transform;
+			detailObject.transform.localScale    = Vector3.one;
+			detailObject.transform.localPosition = Vector3.zero;
+			m_UI_UnitEnhanceDetail = detailObject.GetComponent<UI_UnitEnhanceDetail>();
 			
 			// サイズ取得
 			m_UI_UnitEnhanceDetail.panel = panel ;
@@ -1832,11 +1832,11 @@ public class UI_UnitEnhanceTreeMenu : MonoBehaviour
 		//表示がまだなら生成する
 		if (m_UI_UnitEnhanceDetail == null)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetail")) as GameObject;
-			obj.transform.parent        = m_BottomAnchor.transform;
-			obj.transform.localScale    = Vector3.one;
-			obj.transform.localPosition = Vector3.zero;
-			m_UI_UnitEnhanceDetail = obj.GetComponent<UI_UnitEnhanceDetail>();
+			var detailObject = Instantiate(Resources.Load("UI/Prefabs/SoulBoard/UI_UnitEnhanceDetail")) as GameObject;
+			detailObject.transform.parent        = m_BottomAnchor.transform;
+			detailObject.transform.localScale    = Vector3.one;
+			detailObject.transform.localPosition = Vector3.zero;
+			m_UI_UnitEnhanceDetail = detailObject.GetComponent<UI_UnitEnhanceDetail>();
 			
 			// サイズ取得
 			m_UI_UnitEnhanceDetail.panel = panel ;
