@@ -140,10 +140,10 @@ public partial class UI_Area : UIController
       m_LocationInfo.m_TextureImage.shader = m_LocationInfo.m_RenderShader;
       string resource = info.GetAssetPath();
       UnityEngine.Object res = info.IsExternalAsset ? Singleton<ResourceManager>.I.Load(resource) : Resources.Load(resource);
-      GameObject obj = (GameObject)GameObject.Instantiate(res);
-      obj.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
+      GameObject tabObject = (GameObject)GameObject.Instantiate(res);
+      tabObject.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
 
-      UI_LocationTab comp = obj.GetComponent<UI_LocationTab>();
+      UI_LocationTab comp = tabObject.GetComponent<UI_LocationTab>();
       comp.Setup(Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId, info, OnChangeTabLocation);
 
       m_LocationInfo.m_LocationName.SetActive(false);
@@ -153,10 +153,10 @@ public partial class UI_Area : UIController
     {
       string assetPath = Singleton<GlobalDataManager>.I.m_CurrentLocation.SharehouseRank.GetAssetPath();
       var resource = Resources.Load(assetPath);
-      GameObject obj = (GameObject)GameObject.Instantiate(resource);
-      obj.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
+      GameObject eventPointObject = (GameObject)GameObject.Instantiate(resource);
+      eventPointObject.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
 
-      UI_ShareHouseLocationEventPoint comp = obj.GetComponent<UI_ShareHouseLocationEventPoint>();
+      UI_ShareHouseLocationEventPoint comp = eventPointObject.GetComponent<UI_ShareHouseLocationEventPoint>();
       // Reads eventMoney from ShareHouseStatus without the null check used in the next block; a
       // location with a share house rank relies on that status being loaded.
       comp.Setup(Singleton<GlobalDataManager>.I.m_CurrentLocation.SharehouseRank, Singleton<GlobalDataManager>.I.ShareHouseStatus.eventMoney);
@@ -169,10 +169,10 @@ public partial class UI_Area : UIController
       {
         string assetPath = charaData.GetAssetPath();
         var resource = Resources.Load(assetPath);
-        GameObject obj = (GameObject)GameObject.Instantiate(resource);
-        obj.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
+        GameObject friendPointObject = (GameObject)GameObject.Instantiate(resource);
+        friendPointObject.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
 
-        UI_ShareHouseLocationFriendPoint2 comp = obj.GetComponent<UI_ShareHouseLocationFriendPoint2>();
+        UI_ShareHouseLocationFriendPoint2 comp = friendPointObject.GetComponent<UI_ShareHouseLocationFriendPoint2>();
         comp.Setup(charaData.locationId);
 
         comp.OnUpdate();
@@ -187,10 +187,10 @@ public partial class UI_Area : UIController
       if (!string.IsNullOrEmpty(assetPath))
       {
         UnityEngine.Object prefab = Singleton<ResourceManager>.I.Load(assetPath);
-        GameObject obj = (GameObject)GameObject.Instantiate(prefab);
-        obj.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
+        GameObject progressTabObject = (GameObject)GameObject.Instantiate(prefab);
+        progressTabObject.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
 
-        UI_LocationProgressTabBase comp = obj.GetComponent<UI_LocationProgressTabBase>();
+        UI_LocationProgressTabBase comp = progressTabObject.GetComponent<UI_LocationProgressTabBase>();
         comp.Setup(additionalinfo);
 
         m_LocationInfo.m_LocationName.SetActive(false);
@@ -201,10 +201,10 @@ public partial class UI_Area : UIController
     LocationSituation situation = currentArea.questList.FindLocationSituationById(Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId);
     if (situation != null)
     {
-      GameObject obj = GameObject.Instantiate(Resources.Load(situation.GetPrefabPath())) as GameObject;
-      obj.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
+      GameObject situationObject = GameObject.Instantiate(Resources.Load(situation.GetPrefabPath())) as GameObject;
+      situationObject.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
 
-      ILocationSituationView comp = obj.GetInterface<ILocationSituationView>();
+      ILocationSituationView comp = situationObject.GetInterface<ILocationSituationView>();
       comp.Open(Singleton<GlobalDataManager>.I.m_CurrentLocation, situation);
     }
 
@@ -478,8 +478,8 @@ public partial class UI_Area : UIController
     // loop and every child is visited once.
     for (int i=0; i<m_LocationInfo.m_EventUIRoot.childCount; ++i)
     {
-      GameObject obj = m_LocationInfo.m_EventUIRoot.GetChild(i).gameObject;
-      GameObject.Destroy(obj);
+      GameObject childObject = m_LocationInfo.m_EventUIRoot.GetChild(i).gameObject;
+      GameObject.Destroy(childObject);
     }
 
     if(m_webviewButton != null) 
@@ -673,8 +673,8 @@ public partial class UI_Area : UIController
     // image.
     if (!string.IsNullOrEmpty(Singleton<GlobalDataManager>.I.m_CurrentQuest.GetImgHelperListTitle()))
     {
-      UnityEngine.GameObject obj = Singleton<ResourceManager>.I.Load(path) as UnityEngine.GameObject;
-      UIAtlas atlas = obj.GetComponent<UIAtlas>();
+      UnityEngine.GameObject atlasObject = Singleton<ResourceManager>.I.Load(path) as UnityEngine.GameObject;
+      UIAtlas atlas = atlasObject.GetComponent<UIAtlas>();
       m_FriendInfo.SetupTitle(Singleton<GlobalDataManager>.I.m_CurrentQuest.npcListTitle, atlas);
     }
     else
