@@ -195,26 +195,26 @@ public class UI_LoginStamp : MonoBehaviour
         {
             // This is the number of stamps still to place from row i onward, capped at one row by
             // the Mathf.Min below.
-            var num = (m_LoginStamp.loginStampList.Count - (LIST_CNT_X * i));
+            var remainingStampCount = (m_LoginStamp.loginStampList.Count - (LIST_CNT_X * i));
 
-            for (int j = 0; j < Mathf.Min(num, LIST_CNT_X); ++j)
+            for (int j = 0; j < Mathf.Min(remainingStampCount, LIST_CNT_X); ++j)
             {
-                GameObject obj = (GameObject)Instantiate(Resources.Load("UI/Prefabs/UI_KR/UI_LoginStampItem"));
-                obj.transform.parent = m_StampList.transform;
+                GameObject stampObject = (GameObject)Instantiate(Resources.Load("UI/Prefabs/UI_KR/UI_LoginStampItem"));
+                stampObject.transform.parent = m_StampList.transform;
 
                 //Special size for the right-most item of a row.
-				var isRightMost = j == Mathf.Min(num, LIST_CNT_X) -1;
+				var isRightMost = j == Mathf.Min(remainingStampCount, LIST_CNT_X) -1;
 				// The last item in each row, including a short final row, is scaled 1.3x and moved
 				// 7 units right so its larger size clears its neighbour.
 				if(isRightMost)
                 {
-                    obj.transform.SetLocalScale(1.3f, 1.3f, 1.3f);
-                    obj.transform.SetLocalPosition((LIST_BASE_POS.x + MARGIN_X * j) + 7f, LIST_BASE_POS.y + MARGIN_Y * i, 0.0f);
+                    stampObject.transform.SetLocalScale(1.3f, 1.3f, 1.3f);
+                    stampObject.transform.SetLocalPosition((LIST_BASE_POS.x + MARGIN_X * j) + 7f, LIST_BASE_POS.y + MARGIN_Y * i, 0.0f);
                 }
                 else
                 {
-                    obj.transform.SetLocalScaleOne();
-                    obj.transform.SetLocalPosition(LIST_BASE_POS.x + MARGIN_X * j, LIST_BASE_POS.y + MARGIN_Y * i, 0.0f);
+                    stampObject.transform.SetLocalScaleOne();
+                    stampObject.transform.SetLocalPosition(LIST_BASE_POS.x + MARGIN_X * j, LIST_BASE_POS.y + MARGIN_Y * i, 0.0f);
                 }
 
 				int index = (i * LIST_CNT_X) + j;
@@ -252,7 +252,7 @@ public class UI_LoginStamp : MonoBehaviour
 					isRightMost = true;
 				}
 
-                UI_LoginStampItem _item_scr = obj.GetComponent<UI_LoginStampItem>();
+                UI_LoginStampItem _item_scr = stampObject.GetComponent<UI_LoginStampItem>();
 
                 _item_scr.Open(bonusInfo, type, assetDictionary, isRightMost, () =>
                 {
@@ -357,9 +357,9 @@ public class UI_LoginStamp : MonoBehaviour
 					return;
 				}
 
-				int num = paths.Count;
-				var loadAssets = new Dictionary<string, Texture2D>(num);
-				for (int i = 0; i < num; ++i)
+				int pathCount = paths.Count;
+				var loadAssets = new Dictionary<string, Texture2D>(pathCount);
+				for (int i = 0; i < pathCount; ++i)
 				{
 					string path = paths[i];
 					// A loaded asset that is not a Texture2D is stored as null, and its icon will
