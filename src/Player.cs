@@ -546,37 +546,37 @@ public partial class Player : Character {
                 }
             }
             if (passiveSkill.HasTribeGroupUp) {
-                int num = CountOfCharacterType(passiveSkill.TribeGroupUpTribe);
+                int tribeMemberCount = CountOfCharacterType(passiveSkill.TribeGroupUpTribe);
                 // The ValueType switches from here on use raw 0 and 1 instead of the enum. In the
                 // Rate case the skill number is a percentage and is divided by 100: 10 with 3
                 // matching characters adds 10 / 100 × 3 = 0.3 to the rate.
                 switch (passiveSkill.ValueType) {
                     case 0:
-                        hpUpValue += passiveSkill.TribeGroupUpHp * num;
-                        spUpValue += passiveSkill.TribeGroupUpSp * num;
-                        atkUpValue += passiveSkill.TribeGroupUpAtk * num;
-                        defUpValue += passiveSkill.TribeGroupUpDef * num;
-                        hitUpValue += passiveSkill.TribeGroupUpHit * num;
+                        hpUpValue += passiveSkill.TribeGroupUpHp * tribeMemberCount;
+                        spUpValue += passiveSkill.TribeGroupUpSp * tribeMemberCount;
+                        atkUpValue += passiveSkill.TribeGroupUpAtk * tribeMemberCount;
+                        defUpValue += passiveSkill.TribeGroupUpDef * tribeMemberCount;
+                        hitUpValue += passiveSkill.TribeGroupUpHit * tribeMemberCount;
                         break;
                     case 1:
-                        hpUpRate += passiveSkill.TribeGroupUpHp / 100f * num;
-                        spUpRate += passiveSkill.TribeGroupUpSp / 100f * num;
-                        atkUpRate += passiveSkill.TribeGroupUpAtk / 100f * num;
-                        defUpRate += passiveSkill.TribeGroupUpDef / 100f * num;
-                        hitUpRate += passiveSkill.TribeGroupUpHit / 100f * num;
+                        hpUpRate += passiveSkill.TribeGroupUpHp / 100f * tribeMemberCount;
+                        spUpRate += passiveSkill.TribeGroupUpSp / 100f * tribeMemberCount;
+                        atkUpRate += passiveSkill.TribeGroupUpAtk / 100f * tribeMemberCount;
+                        defUpRate += passiveSkill.TribeGroupUpDef / 100f * tribeMemberCount;
+                        hitUpRate += passiveSkill.TribeGroupUpHit / 100f * tribeMemberCount;
                         break;
                 }
             }
             if (passiveSkill.HasEffectPerCharacterType) {
-                int num = CountOfCharacterType(passiveSkill.EPCTType);
+                int characterTypeCount = CountOfCharacterType(passiveSkill.EPCTType);
                 // Per-character-type effects apply only for rate-type skills. A value-type skill
                 // with this feature adds nothing.
                 if (passiveSkill.ValueType == 1) {
-                    SpCostReductionRate += passiveSkill.EPCTSpCut * num;
-                    ActionSkillBuffRate += passiveSkill.EPCTActionSkillUp * num;
-                    AttackSpeedRate += passiveSkill.EPCTAttackSpeedUp * num;
-                    AddSpeedRate += passiveSkill.EPCTMoveSpeedUp * num;
-                    damageTakenOffRate += passiveSkill.EPCTDamageCut * num;
+                    SpCostReductionRate += passiveSkill.EPCTSpCut * characterTypeCount;
+                    ActionSkillBuffRate += passiveSkill.EPCTActionSkillUp * characterTypeCount;
+                    AttackSpeedRate += passiveSkill.EPCTAttackSpeedUp * characterTypeCount;
+                    AddSpeedRate += passiveSkill.EPCTMoveSpeedUp * characterTypeCount;
+                    damageTakenOffRate += passiveSkill.EPCTDamageCut * characterTypeCount;
                 }
             }
             if (passiveSkill.HasJobGroupUp) {
@@ -650,22 +650,22 @@ public partial class Player : Character {
             if (passiveSkill.HasParameterUpWithChara) {
                 // A single match anywhere in the party grants the bonus once. It does not grow
                 // with the number of matches, unlike the weapon-type group bonus.
-                bool flag = false;
+                bool hasTargetChara = false;
 
                 if (Singleton<CoopManager>.IsValid() && Singleton<CoopManager>.I.IsCoop2p) {
                     foreach (var item in Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandUnits) {
                         if (isEnableParameterUpWithCharaCardId(passiveSkill, item.Card.cardId)) {
-                            flag = true;
+                            hasTargetChara = true;
                             break;
                         }
                     }
 
                     // Here the buddy's units are checked after the local deck, with a null check
                     // on buddyInfo. The job-group branch above reads buddyInfo with no check.
-                    if (!flag && Singleton<CoopManager>.I.buddyInfo != null) {
+                    if (!hasTargetChara && Singleton<CoopManager>.I.buddyInfo != null) {
                         foreach(var unitParam in Singleton<CoopManager>.I.buddyInfo.UnitParams) {
                             if (isEnableParameterUpWithCharaCardId(passiveSkill, unitParam.Card.cardId)) {
-                                flag = true;
+                                hasTargetChara = true;
                                 break;
                             }
 
@@ -685,7 +685,7 @@ public partial class Player : Character {
                         if (unitParam == null) { continue; }
 
                         if (isEnableParameterUpWithCharaCardId(passiveSkill, unitParam.Card.cardId)) {
-                            flag = true;
+                            hasTargetChara = true;
                             break;
                         }
                     }
@@ -693,20 +693,20 @@ public partial class Player : Character {
                 else {
                     foreach (var item in Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandUnits) {
                         if (isEnableParameterUpWithCharaCardId(passiveSkill, item.Card.cardId)) {
-                            flag = true;
+                            hasTargetChara = true;
                             break;
                         }
                     }
 
-                    if (!flag) {
+                    if (!hasTargetChara) {
                         var helper = Singleton<GlobalDataManager>.I.m_Helper;
                         if (helper != null && isEnableParameterUpWithCharaCardId(passiveSkill, helper.Card.cardId)) {
-                            flag = true;
+                            hasTargetChara = true;
                         }
                     }
                 }
 
-                if (flag) {
+                if (hasTargetChara) {
                     switch (passiveSkill.ValueType) {
                         case 0:
                             atkUpValue += passiveSkill.ParameterUpWithCharaAtk;
@@ -1103,8 +1103,8 @@ public partial class Player : Character {
         if (elementCriticalList != null) {
             // The list is copied into a fixed array sized to its entries.
             elementCriticalBaseDamageUp = new ElementCriticalData[elementCriticalList.Count];
-            for (int num = 0; num < elementCriticalList.Count; num++) {
-                elementCriticalBaseDamageUp[num] = new ElementCriticalData(elementCriticalList[num].type, elementCriticalList[num].rate);
+            for (int i = 0; i < elementCriticalList.Count; i++) {
+                elementCriticalBaseDamageUp[i] = new ElementCriticalData(elementCriticalList[i].type, elementCriticalList[i].rate);
             }
         }
         if (!IsEnemy()) {
