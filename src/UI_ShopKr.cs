@@ -337,12 +337,12 @@ public class UI_ShopKr : MonoBehaviour {
 
     private void OpenItemShop()
     {
-        var obj = Instantiate(Resources.Load("UI/Prefabs/UI_ItemShop")) as GameObject;
-        obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
-        obj.transform.SetLocalPositionZero();
-        obj.transform.SetLocalScaleOne();
+        var itemShopObject = Instantiate(Resources.Load("UI/Prefabs/UI_ItemShop")) as GameObject;
+        itemShopObject.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
+        itemShopObject.transform.SetLocalPositionZero();
+        itemShopObject.transform.SetLocalScaleOne();
 
-        var items = obj.GetComponent<UI_ItemShop>();
+        var items = itemShopObject.GetComponent<UI_ItemShop>();
         items.m_OnClose = (bool itemBought, bool jewelPurchased) =>
         {
             // The sub-screen is destroyed and this shop is shown again; while the sub-screen is
@@ -356,12 +356,12 @@ public class UI_ShopKr : MonoBehaviour {
 
     private void OpenPurchaseUI()
     {
-        var obj = Instantiate(Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
-        obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
-        obj.transform.SetLocalPositionZero();
-        obj.transform.SetLocalScaleOne();
+        var purchaseObject = Instantiate(Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
+        purchaseObject.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
+        purchaseObject.transform.SetLocalPositionZero();
+        purchaseObject.transform.SetLocalScaleOne();
 
-        var purchase = obj.GetComponent<UI_Purchase>();
+        var purchase = purchaseObject.GetComponent<UI_Purchase>();
         purchase.m_OnClose = (bool bPurchased) =>
         {
             Destroy(purchase.gameObject);
