@@ -253,8 +253,8 @@ public partial class UI_Area : UIController
         for (int i = 0; i < eventList.Count; i++) {
             LocationEventModel.Param item = eventList[i];
 
-            GameObject obj = UI_EventLocationListItem.CreatePrefab(baseTransform);
-            UI_EventLocationListItem comp = obj.GetComponent<UI_EventLocationListItem>();
+            GameObject listItemObject = UI_EventLocationListItem.CreatePrefab(baseTransform);
+            UI_EventLocationListItem comp = listItemObject.GetComponent<UI_EventLocationListItem>();
             // Creation order is kept as the recommended order for sorting.
             comp.RecommendOrder = i;
             comp.Open(item, OnSelectEventLocation);
@@ -415,13 +415,13 @@ public partial class UI_Area : UIController
     void CreateFriendListItem(int idx, int skipCount, out UI_FriendListItem ui_friendListItem)
     {
         GameObject prefab = Resources.Load("UI/Prefabs/UI_FriendListItemQuest") as GameObject;
-        GameObject obj = Instantiate(prefab) as GameObject;
-        obj.transform.parent = m_FriendInfo.m_FriendList.transform;
-        obj.transform.localScale = Vector3.one;
+        GameObject friendItemObject = Instantiate(prefab) as GameObject;
+        friendItemObject.transform.parent = m_FriendInfo.m_FriendList.transform;
+        friendItemObject.transform.localScale = Vector3.one;
         // Rows are stacked 160 units apart downward from y = 255, counting only the items not
         // skipped: idx 3 with skipCount 1 gives 255 - 320 = -65.
-        obj.transform.localPosition = Vector3.up * 255 + Vector3.down * 160 * (idx - skipCount);
-        ui_friendListItem = obj.GetComponent<UI_FriendListItem>();
+        friendItemObject.transform.localPosition = Vector3.up * 255 + Vector3.down * 160 * (idx - skipCount);
+        ui_friendListItem = friendItemObject.GetComponent<UI_FriendListItem>();
     }
 
     #region 方法
