@@ -81,12 +81,12 @@ public partial class CoopManager
 
 	private static List<SlotInfo> CreateSlotList()
 	{
-		var list = new List<SlotInfo>();
+		var slots = new List<SlotInfo>();
 		for (int i = 0; i < SlotNum; ++i)
 		{
-			list.Add(new SlotInfo());
+			slots.Add(new SlotInfo());
 		}
-		return list;
+		return slots;
 	}
 
 	// ---- state ----
@@ -176,12 +176,12 @@ public partial class CoopManager
 	{
 		get
 		{
-			var list = new List<ClientInfo>();
+			var clients = new List<ClientInfo>();
 			foreach (SlotInfo slot in SlotList)
 			{
-				list.Add(slot.clientInfo);
+				clients.Add(slot.clientInfo);
 			}
-			return list;
+			return clients;
 		}
 	}
 
@@ -870,10 +870,10 @@ public partial class CoopManager
 
 	private static Coop_Model_Base Decode(string json)
 	{
-		JObject obj = JObject.Parse(json);
-		JToken c = obj["c"];
+		JObject packetJson = JObject.Parse(json);
+		JToken c = packetJson["c"];
 		Type type = GetPacketClass(c != null ? (int)c : 0);
-		return (Coop_Model_Base)obj.ToObject(type, Newtonsoft.Json.JsonSerializer.Create(JSONSerializer.Settings));
+		return (Coop_Model_Base)packetJson.ToObject(type, Newtonsoft.Json.JsonSerializer.Create(JSONSerializer.Settings));
 	}
 
 	private void OnRelayMessage(string json)
