@@ -293,12 +293,12 @@ public class UserStatusModel : BaseModel
 			get
 			{
 				DateTime result;
-				bool flag = DateTime.TryParseExact(boostEndDate, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
-				if (!flag)
+				bool isParsed = DateTime.TryParseExact(boostEndDate, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
+				if (!isParsed)
 				{
-					flag = DateTime.TryParseExact(boostEndDate, "yyyy-MM-dd HH:mm:ss.ffffff", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
+					isParsed = DateTime.TryParseExact(boostEndDate, "yyyy-MM-dd HH:mm:ss.ffffff", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
 				}
-				if (!flag)
+				if (!isParsed)
 				{
 					result = DateTime.MinValue;
 				}
