@@ -23,12 +23,12 @@ public class UI_UnitCoopList : UI_UnitSelectList
 		foreach (var slot in m_SlotUnits.Select((v, i) => new { v, i }))
 		{
 			string path = "UI/Prefabs/UI_UnitListItemMP";
-			GameObject obj = Instantiate(Resources.Load(path)) as GameObject;
-			obj.transform.parent = m_SlotUnits[slot.i].transform;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = new Vector3(0, 0, -1);
+			GameObject unitItemObject = Instantiate(Resources.Load(path)) as GameObject;
+			unitItemObject.transform.parent = m_SlotUnits[slot.i].transform;
+			unitItemObject.transform.localScale = Vector3.one;
+			unitItemObject.transform.localPosition = new Vector3(0, 0, -1);
 
-			var item = obj.GetComponent<UI_UnitListItem>();
+			var item = unitItemObject.GetComponent<UI_UnitListItem>();
 			m_SelectUnitListItems[slot.i] = item;
 		}
 
