@@ -36,10 +36,10 @@ public class UI_ShareHouse2Status : UI_ShareHouseSnsViewBase
 	public void Open(Action onClose, Action onComplete)
 	{
 		{
-			var obj = transform.FindChild("HeaderCenter/Label");
-			if (obj != null)
+			var headerLabel = transform.FindChild("HeaderCenter/Label");
+			if (headerLabel != null)
 			{
-				obj.GetComponent<UILabel>().text = "절친도";
+				headerLabel.GetComponent<UILabel>().text = "절친도";
 			}
 
 			var texts = transform.GetComponentsInChildren<UILabel>();
