@@ -264,11 +264,11 @@ public class UI_Purchase : MonoBehaviour {
         // The parental password is only asked for when one is set; it travels to the server in
         // sendParam for checking.
         if( Singleton<GlobalDataManager>.I.m_Player.info.IsParentPassSet ) {
-            GameObject obj = (GameObject)GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_ParentalLock" ) ) as GameObject;
-            obj.transform.parent = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[ 5 ].transform;
-            obj.transform.localScale = Vector3.one;
-            obj.transform.localPosition = Vector3.zero;
-            UI_ParentalLock uiParentalLock = obj.GetComponent<UI_ParentalLock>();
+            GameObject parentalLockObject = (GameObject)GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_ParentalLock" ) ) as GameObject;
+            parentalLockObject.transform.parent = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[ 5 ].transform;
+            parentalLockObject.transform.localScale = Vector3.one;
+            parentalLockObject.transform.localPosition = Vector3.zero;
+            UI_ParentalLock uiParentalLock = parentalLockObject.GetComponent<UI_ParentalLock>();
             uiParentalLock.Open( UI_ParentalLock.Type.Auth );
             uiParentalLock.m_OnClose = ( bool success, string password ) => {
                 if( success ) {
