@@ -34,21 +34,21 @@ public class UI_LoginHourlyTimerKr : MonoBehaviour
     /// <param name="remainingTime"></param>
     void UpdateTimer(TimeSpan remainingTime)
     {
-        string text = string.Empty;
+        string timerText = string.Empty;
         // Zero or negative remaining time means the reward can be claimed.
         if (remainingTime.Ticks <= 0)
         {
-            text = "GET!";
+            timerText = "GET!";
         }
         else 
         {
-            text = LoginSlotDataKr.GetRemainTimeTxt(remainingTime);
+            timerText = LoginSlotDataKr.GetRemainTimeTxt(remainingTime);
         }
 
         // Assigning only on change avoids relabelling every frame.
-        if (m_Timer.text != text)
+        if (m_Timer.text != timerText)
         {
-            m_Timer.text = text;   
+            m_Timer.text = timerText;   
         }
 
     }
