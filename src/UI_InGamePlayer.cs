@@ -471,10 +471,10 @@ public class UI_InGamePlayer : UI_InGameCharacter
 					// The prefab suffix is the one-based floor, so index 0 loads "...Kr1". The
 					// icon is parented two levels above the floor texture and placed at the
 					// position of the texture's parent.
-					GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_KR/UI_TowerNumberInGameIconKr" + (index + 1))) as GameObject;
-					gameObject.transform.parent = this.m_FloorTexture.gameObject.transform.parent.parent;
-					gameObject.transform.localPosition = this.m_FloorTexture.gameObject.transform.parent.localPosition;
-					gameObject.transform.localScale = Vector3.one;
+					GameObject floorIconObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_KR/UI_TowerNumberInGameIconKr" + (index + 1))) as GameObject;
+					floorIconObject.transform.parent = this.m_FloorTexture.gameObject.transform.parent.parent;
+					floorIconObject.transform.localPosition = this.m_FloorTexture.gameObject.transform.parent.localPosition;
+					floorIconObject.transform.localScale = Vector3.one;
 				}
 				else
 				{
