@@ -102,11 +102,11 @@ public class UI_FriendListItem : MonoBehaviour, IFriendListItem
 		{
 			if (m_Icon == null)
 			{
-				var obj = Instantiate(Resources.Load("UI/Prefabs/UI_UnitListItem")) as GameObject;
-				obj.transform.parent = m_IconRoot != null ? m_IconRoot : transform;
-				obj.transform.localPosition = Vector3.zero;
-				obj.transform.localScale = Vector3.one;
-				m_Icon = obj.GetComponent<UI_UnitListItem>();
+				var iconObject = Instantiate(Resources.Load("UI/Prefabs/UI_UnitListItem")) as GameObject;
+				iconObject.transform.parent = m_IconRoot != null ? m_IconRoot : transform;
+				iconObject.transform.localPosition = Vector3.zero;
+				iconObject.transform.localScale = Vector3.one;
+				m_Icon = iconObject.GetComponent<UI_UnitListItem>();
 				// Tapping the icon shows the lent unit by default.
 				m_Icon.m_OnClick = OnShowDetail;
 			}
