@@ -145,8 +145,8 @@ public class UI_Dialog : MonoBehaviour
 				LabelBodyEnc.text = body;
 				// LabelBody gets one blank line per line of the encoded text, e.g. "a\nb" gives 2,
 				// so both labels take the same height.
-				int num = LabelBodyEnc.text.Split(new char[]{'\n'}).Length;
-				for (int i = 0; i < num; i++)
+				int lineCount = LabelBodyEnc.text.Split(new char[]{'\n'}).Length;
+				for (int i = 0; i < lineCount; i++)
 				{
 					LabelBody.text += " \n";
 				}
@@ -247,7 +247,7 @@ public class UI_Dialog : MonoBehaviour
     {
 		// Every panel holding one of this dialog's draw calls is refreshed once after the open
 		// tween.
-		List<UIPanel> list = new List<UIPanel>();
+		List<UIPanel> panels = new List<UIPanel>();
 		UIWidget[] widgets = GetComponentsInChildren<UIWidget>();
 		foreach (UIWidget widget in widgets)
 		{
@@ -255,13 +255,13 @@ public class UI_Dialog : MonoBehaviour
 			{
 				continue;
 			}
-			if (!list.Contains(widget.drawCall.panel))
+			if (!panels.Contains(widget.drawCall.panel))
 			{
-				list.Add(widget.drawCall.panel);
+				panels.Add(widget.drawCall.panel);
 			}
 		}
 
-		foreach (UIPanel panel in list)
+		foreach (UIPanel panel in panels)
 		{
 			panel.Update();
 			panel.SetDirty();
