@@ -32,8 +32,8 @@ public static class MonsterBookHelper
 			{
 				if (s_Table == null)
 				{
-					var text = Resources.Load<TextAsset>("Data/monster_book");
-					s_Table = text != null ? JsonConvert.DeserializeObject<Table>(text.text) : new Table();
+					var bookAsset = Resources.Load<TextAsset>("Data/monster_book");
+					s_Table = bookAsset != null ? JsonConvert.DeserializeObject<Table>(bookAsset.text) : new Table();
 					s_Monsters = new Dictionary<int, MonsterData>();
 					foreach (var m in s_Table.monsters)
 					{

@@ -26,9 +26,9 @@ public class TownEvolMenu : MonoBehaviour
 		m_OnClose = onClose;
 		foreach (CardModel.Param card in cards)
 		{
-			GameObject obj = Instantiate(Resources.Load(ITEM_PATH)) as GameObject;
-			obj.transform.SetParent(m_Grid.transform, false);
-			TownEvolMenuItem item = obj.GetComponent<TownEvolMenuItem>();
+			GameObject itemObject = Instantiate(Resources.Load(ITEM_PATH)) as GameObject;
+			itemObject.transform.SetParent(m_Grid.transform, false);
+			TownEvolMenuItem item = itemObject.GetComponent<TownEvolMenuItem>();
 			item.Setup(card, OnClickItem, OnClickCharacter);
 			item.LoadCharacterIcon();
 			m_Items.Add(item);

@@ -134,10 +134,10 @@ namespace CoopPortal
 		private UI_UnitListItem GenerateIcon(UnitModel.Param unit, Transform parent)
 		{
 			UnityEngine.Object resouce = Resources.Load(FaceIconPath);
-			GameObject obj = Instantiate(resouce) as GameObject;
-			obj.transform.SetParent(parent, false);
+			GameObject iconObject = Instantiate(resouce) as GameObject;
+			iconObject.transform.SetParent(parent, false);
 
-			UI_UnitListItem item = obj.GetComponent<UI_UnitListItem>();
+			UI_UnitListItem item = iconObject.GetComponent<UI_UnitListItem>();
 			item.Open(
 				unit,
 				UI_UnitListItem.ParamShowType.None,

@@ -37,13 +37,13 @@ public class UI_IllustList : MonoBehaviour {
         }
 
         for( int i = 0; i < m_Illusts.Length; ++i ) {
-            GameObject obj = m_OriginItem != null ? Instantiate( m_OriginItem.gameObject ) as GameObject : new GameObject( "UI_IllustItem", typeof( UI_IllustItem ) );
-            obj.name = "Illust" + i;
-            obj.transform.SetParent( m_ItemRoot != null ? m_ItemRoot : transform, false );
+            GameObject itemObject = m_OriginItem != null ? Instantiate( m_OriginItem.gameObject ) as GameObject : new GameObject( "UI_IllustItem", typeof( UI_IllustItem ) );
+            itemObject.name = "Illust" + i;
+            itemObject.transform.SetParent( m_ItemRoot != null ? m_ItemRoot : transform, false );
             // set up before it is shown: showing it loads the illustration of its path
-            var item = obj.GetComponent<UI_IllustItem>();
+            var item = itemObject.GetComponent<UI_IllustItem>();
             item.Setup( i, m_Illusts[i], OnClickItem );
-            obj.SetActive( true );
+            itemObject.SetActive( true );
             m_Items.Add( item );
         }
         m_CenterIndex = 0;
