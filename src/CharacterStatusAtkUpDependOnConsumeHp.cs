@@ -11,9 +11,9 @@ public class CharacterStatusAtkUpDependOnConsumeHp : CharacterStatus
 		Player player = owner as Player;
 		if (player != null)
 		{
-			int num = player.ConsumedHP(hit.Num0);
+			int consumedHp = player.ConsumedHP(hit.Num0);
 			// Consumed HP times Num2 percent, in percent: 500 HP with Num2 50 gives 2.5.
-			atkUpRate = (float)num * ((float)hit.Num2 * 0.01f) * 0.01f;
+			atkUpRate = (float)consumedHp * ((float)hit.Num2 * 0.01f) * 0.01f;
 		}
 		UpdateParameter();
 	}
@@ -25,21 +25,21 @@ public class CharacterStatusAtkUpDependOnConsumeHp : CharacterStatus
 
 	public override float GetRate()
 	{
-		float num = atkUpRate;
+		float rate = atkUpRate;
 		if (owner != null)
 		{
-			num += (float)owner.BuffBoostRate;
+			rate += (float)owner.BuffBoostRate;
 		}
 		// statVal1 caps the total in percent once the boost is added: 300 caps it at 3.0.
 		if (hit.statVal1 > 0)
 		{
 			float rateCap = (float)hit.statVal1 * 0.01f;
-			if (num > rateCap)
+			if (rate > rateCap)
 			{
-				num = rateCap;
+				rate = rateCap;
 			}
 		}
-		return num;
+		return rate;
 	}
 
 	protected override float GetEffectTime()

@@ -43,10 +43,10 @@ public class HitCounter : CachedObject
 	private void SetupDigit()
 	{
 		if (numbers_ == null) return;
-		int num = numbers_.Length;
+		int digitCount = numbers_.Length;
 		int n = set_num_;
 
-		for (int i = 0; i < num; ++i)
+		for (int i = 0; i < digitCount; ++i)
 		{
 			// numbers_[0] holds the ones digit; e.g. 47 gives 7 then 4.
 			int number = n % 10;
