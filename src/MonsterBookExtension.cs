@@ -20,8 +20,8 @@ public static class MonsterBookExtension
 		/// </summary>
 		public static string GetMessage(Message.Common_msg id, params object[] args)
 		{
-			string text = Singleton<MessageManager>.I.GetMessage(id);
-			return args == null || args.Length == 0 ? text : string.Format(text, args);
+			string message = Singleton<MessageManager>.I.GetMessage(id);
+			return args == null || args.Length == 0 ? message : string.Format(message, args);
 		}
 
 		public static bool ToBool(int value)
