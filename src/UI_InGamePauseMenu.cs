@@ -71,11 +71,11 @@ public class UI_InGamePauseMenu : MonoBehaviour
 		{
 			return;
 		}
-		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_Option")) as GameObject;
-		obj.transform.parent = transform;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		m_Option = obj.GetComponent<UI_Option>();
+		GameObject optionObject = Instantiate(Resources.Load("UI/Prefabs/UI_Option")) as GameObject;
+		optionObject.transform.parent = transform;
+		optionObject.transform.localPosition = Vector3.zero;
+		optionObject.transform.localScale = Vector3.one;
+		m_Option = optionObject.GetComponent<UI_Option>();
 		m_Option.Open(true, () =>
 		{
 			Destroy(m_Option.gameObject);

@@ -42,11 +42,11 @@ public class UI_ItemShop : MonoBehaviour
 	/// </summary>
 	private void OpenPurchase()
 	{
-		var obj = Instantiate(Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
-		obj.transform.parent = transform.parent;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		var purchase = obj.GetComponent<UI_Purchase>();
+		var purchaseObject = Instantiate(Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
+		purchaseObject.transform.parent = transform.parent;
+		purchaseObject.transform.localPosition = Vector3.zero;
+		purchaseObject.transform.localScale = Vector3.one;
+		var purchase = purchaseObject.GetComponent<UI_Purchase>();
 		purchase.m_OnClose = (bool purchased) =>
 		{
 			m_JewelPurchased |= purchased;

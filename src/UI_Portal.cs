@@ -234,9 +234,9 @@ public class UI_Portal : UIController
 		{
 			return;
 		}
-		var obj = Instantiate(Resources.Load(UnitCoopListPath)) as GameObject;
-		obj.transform.SetParent(transform, false);
-		m_UnitList = obj.GetComponent<UI_UnitCoopList>();
+		var unitListObject = Instantiate(Resources.Load(UnitCoopListPath)) as GameObject;
+		unitListObject.transform.SetParent(transform, false);
+		m_UnitList = unitListObject.GetComponent<UI_UnitCoopList>();
 		UnitModel.Param current = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.units.Find(u => u.ueId == me.equipment.eid);
 		m_UnitList.Open(current, (UnitModel.Param unit) =>
 		{
