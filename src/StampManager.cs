@@ -59,16 +59,16 @@ public class StampManager : Singleton<StampManager>
 			Singleton<CoopManager>.I.SendInGameEventPacketBroadcast(packet);
 		}
 		CloseStampByPlayer(chara);
-		var obj = new GameObject("Stamp" + stampId);
+		var stampObject = new GameObject("Stamp" + stampId);
 		if (Singleton<UIManager>.IsValid())
 		{
-			obj.transform.parent = Singleton<UIManager>.I.UIParent.transform;
+			stampObject.transform.parent = Singleton<UIManager>.I.UIParent.transform;
 		}
-		obj.transform.localScale = Vector3.one;
-		obj.AddComponent<UITexture>().mainTexture = GetStampTexture(stampId);
+		stampObject.transform.localScale = Vector3.one;
+		stampObject.AddComponent<UITexture>().mainTexture = GetStampTexture(stampId);
 		var shown = new Shown();
 		shown.chara = chara;
-		shown.obj = obj;
+		shown.obj = stampObject;
 		shown.restTime = SHOW_TIME;
 		m_Shown.Add(shown);
 		Place(shown);

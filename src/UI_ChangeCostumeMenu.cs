@@ -36,12 +36,12 @@ public class UI_ChangeCostumeMenu : MonoBehaviour
 		int maxStyle = unit.Card.advancedJobInfo.level;
 		for (int i = 0; i <= maxStyle; i++)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_ChangeCostumeButton")) as GameObject;
-			obj.name = "Style" + i;
-			obj.transform.parent = m_ButtonRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = Vector3.right * BUTTON_SPACE * i;
-			var message = obj.GetComponent<UIButtonMessage>() ?? obj.AddComponent<UIButtonMessage>();
+			var buttonObject = Instantiate(Resources.Load("UI/Prefabs/UI_ChangeCostumeButton")) as GameObject;
+			buttonObject.name = "Style" + i;
+			buttonObject.transform.parent = m_ButtonRoot;
+			buttonObject.transform.localScale = Vector3.one;
+			buttonObject.transform.localPosition = Vector3.right * BUTTON_SPACE * i;
+			var message = buttonObject.GetComponent<UIButtonMessage>() ?? buttonObject.AddComponent<UIButtonMessage>();
 			message.target = gameObject;
 			message.functionName = "OnButton";
 		}

@@ -93,13 +93,13 @@ public class UI_FriendList : MonoBehaviour
 
 	private void CreateItem(FriendInfo friend)
 	{
-		var obj = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
-		obj.name = "UI_FriendListItem" + m_ItemList.Count;
-		obj.transform.parent = m_ItemRoot != null ? m_ItemRoot : transform;
-		obj.transform.localScale = Vector3.one;
-		obj.transform.localPosition = Vector3.down * ITEM_OFFSET_Y * m_ItemList.Count;
+		var itemObject = Instantiate(Resources.Load(ITEM_PREFAB_PATH)) as GameObject;
+		itemObject.name = "UI_FriendListItem" + m_ItemList.Count;
+		itemObject.transform.parent = m_ItemRoot != null ? m_ItemRoot : transform;
+		itemObject.transform.localScale = Vector3.one;
+		itemObject.transform.localPosition = Vector3.down * ITEM_OFFSET_Y * m_ItemList.Count;
 
-		var item = obj.GetComponent<UI_FriendListItem>();
+		var item = itemObject.GetComponent<UI_FriendListItem>();
 		item.Setup(friend, ItemDispType);
 		item.m_OnButton = OnSelectItem;
 		item.m_OnButtonBG = OnSelectItem;

@@ -84,13 +84,13 @@ namespace CoopPortal
 		private GameObject GenerateRoomItem(PublicRoomModel room)
 		{
 			UnityEngine.Object resouce = Resources.Load(RoomListItem.AssetPath);
-			GameObject obj = (GameObject)Instantiate(resouce);
-			obj.transform.SetParent(m_ListRoot.transform, false);
+			GameObject itemObject = (GameObject)Instantiate(resouce);
+			itemObject.transform.SetParent(m_ListRoot.transform, false);
         
-			RoomListItem item = obj.GetComponent<RoomListItem>();
+			RoomListItem item = itemObject.GetComponent<RoomListItem>();
 			item.Setup(room, this.SelectRoom);
         
-			return obj;
+			return itemObject;
 		}
 		
 		private void SelectRoom(string inviteCode)
