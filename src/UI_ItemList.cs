@@ -55,11 +55,11 @@ public class UI_ItemList : MonoBehaviour
 		m_LabelNotFound.gameObject.SetActive(shown.Count == 0);
 		for (int i = 0; i < shown.Count; i++)
 		{
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_PresentIcon")) as GameObject;
-			obj.transform.parent = m_ListRoot;
-			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = new Vector3((i % ITEM_PER_LINE) * ITEM_OFFSET_X, -(i / ITEM_PER_LINE) * ITEM_OFFSET_X, 0f);
-			var icon = obj.GetComponent<UI_PresentIcon>();
+			var iconObject = Instantiate(Resources.Load("UI/Prefabs/UI_PresentIcon")) as GameObject;
+			iconObject.transform.parent = m_ListRoot;
+			iconObject.transform.localScale = Vector3.one;
+			iconObject.transform.localPosition = new Vector3((i % ITEM_PER_LINE) * ITEM_OFFSET_X, -(i / ITEM_PER_LINE) * ITEM_OFFSET_X, 0f);
+			var icon = iconObject.GetComponent<UI_PresentIcon>();
 			var info = UI_PresentIcon.ToIconInfo(shown[i]);
 			info.name = "x" + shown[i].num;
 			icon.SetPresent(info);
@@ -80,11 +80,11 @@ public class UI_ItemList : MonoBehaviour
 
 	private void OpenShop()
 	{
-		var obj = Instantiate(Resources.Load("UI/Prefabs/UI_ItemShop")) as GameObject;
-		obj.transform.parent = transform.parent;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		var shop = obj.GetComponent<UI_ItemShop>();
+		var shopObject = Instantiate(Resources.Load("UI/Prefabs/UI_ItemShop")) as GameObject;
+		shopObject.transform.parent = transform.parent;
+		shopObject.transform.localPosition = Vector3.zero;
+		shopObject.transform.localScale = Vector3.one;
+		var shop = shopObject.GetComponent<UI_ItemShop>();
 		shop.m_OnClose = (bool itemBought, bool jewelPurchased) =>
 		{
 			m_ItemBought |= itemBought;

@@ -40,13 +40,13 @@ public class UI_UnitMenu : MonoBehaviour
 
 	private T OpenSubScreen<T>(string path) where T : MonoBehaviour
 	{
-		var obj = Instantiate(Resources.Load(path)) as GameObject;
-		obj.transform.parent = transform.parent;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
-		m_SubScreen = obj;
+		var subScreen = Instantiate(Resources.Load(path)) as GameObject;
+		subScreen.transform.parent = transform.parent;
+		subScreen.transform.localPosition = Vector3.zero;
+		subScreen.transform.localScale = Vector3.one;
+		m_SubScreen = subScreen;
 		gameObject.SetActive(false);
-		return obj.GetComponent<T>();
+		return subScreen.GetComponent<T>();
 	}
 
 	private void CloseSubScreen()
@@ -61,15 +61,15 @@ public class UI_UnitMenu : MonoBehaviour
 
 	public UI_UnitEditList OpenDeckEdit()
 	{
-		var list = OpenSubScreen<UI_UnitEditList>("UI/Prefabs/UI_UnitEditList");
-		list.Open(changed => CloseSubScreen());
-		return list;
+		var deckEditList = OpenSubScreen<UI_UnitEditList>("UI/Prefabs/UI_UnitEditList");
+		deckEditList.Open(changed => CloseSubScreen());
+		return deckEditList;
 	}
 
 	public UI_UnitSellList OpenSell()
 	{
-		var list = OpenSubScreen<UI_UnitSellList>("UI/Prefabs/UI_UnitSellList");
-		list.Open(Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.units, (decided, units) =>
+		var sellList = OpenSubScreen<UI_UnitSellList>("UI/Prefabs/UI_UnitSellList");
+		sellList.Open(Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.units, (decided, units) =>
 		{
 			if (!decided)
 			{
@@ -78,7 +78,7 @@ public class UI_UnitMenu : MonoBehaviour
 			}
 			ConfirmSell(units);
 		});
-		return list;
+		return sellList;
 	}
 
 	/// <summary>
@@ -209,22 +209,22 @@ public class UI_UnitMenu : MonoBehaviour
 				player.status.deckNo = deckNo;
 			}
 			player.SetAdvancedJobItem(ret.result.advancedJobItemInfo);
-			var obj = Instantiate(Resources.Load("UI/Prefabs/UI_ClassUp")) as GameObject;
-			obj.transform.parent = transform.parent;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			var classUp = obj.GetComponent<UI_ClassUp>();
-			classUp.m_OnComplete = () => Destroy(obj);
+			var classUpObject = Instantiate(Resources.Load("UI/Prefabs/UI_ClassUp")) as GameObject;
+			classUpObject.transform.parent = transform.parent;
+			classUpObject.transform.localPosition = Vector3.zero;
+			classUpObject.transform.localScale = Vector3.one;
+			var classUp = classUpObject.GetComponent<UI_ClassUp>();
+			classUp.m_OnComplete = () => Destroy(classUpObject);
 			classUp.Open();
 		});
 	}
 
 	public UI_WeaponEditList OpenWeaponList()
 	{
-		var list = OpenSubScreen<UI_WeaponEditList>("UI/Prefabs/UI_WeaponEditList");
+		var weaponList = OpenSubScreen<UI_WeaponEditList>("UI/Prefabs/UI_WeaponEditList");
 		var leader = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandLeaderUnit;
-		list.Open(UI_WeaponEditList.MODE.ENHANCE, leader, done => CloseSubScreen());
-		return list;
+		weaponList.Open(UI_WeaponEditList.MODE.ENHANCE, leader, done => CloseSubScreen());
+		return weaponList;
 	}
 
 	public void Close()
