@@ -155,14 +155,14 @@ public partial class InGameManager : Singleton<InGameManager>
                       // In 4-player co-op the name comes from the reviver's slot; in 2-player
                       // co-op the only possible reviver is the buddy.
                       string userName = CoopManager.I.IsCoop4 ? CoopManager.I.SlotList [actionRevivalSlotNo].clientInfo.userName : CoopManager.I.buddyInfo.userName;					
-                      string text = string.Format (MessageManager.I.GetMessage (Message.Common_msg.FRIEND_REVIVAL_ACTION), userName);
-                      UIManager.I.CommonUI.OpenDialog (Dialog.Type.OK, text, delegate(Dialog.Result r) {
+                      string revivalMessage = string.Format (MessageManager.I.GetMessage (Message.Common_msg.FRIEND_REVIVAL_ACTION), userName);
+                      UIManager.I.CommonUI.OpenDialog (Dialog.Type.OK, revivalMessage, delegate(Dialog.Result r) {
                         ShowCoopContinueDialog (playerId, onComplete);
                       }, false);
                     } else if (bReborn ) {
                       string userName = CoopManager.I.IsCoop4 ? CoopManager.I.SlotList [playerId].clientInfo.userName : InGameManager.I.players[playerId].unit.Name;		
-                      string text = string.Format (MessageManager.I.GetMessage (Message.Common_msg.FRIEND_REVIVAL_CONTINUE), userName);
-                      UIManager.I.CommonUI.OpenDialog (Dialog.Type.OK, text, delegate(Dialog.Result r) {
+                      string revivalMessage = string.Format (MessageManager.I.GetMessage (Message.Common_msg.FRIEND_REVIVAL_CONTINUE), userName);
+                      UIManager.I.CommonUI.OpenDialog (Dialog.Type.OK, revivalMessage, delegate(Dialog.Result r) {
                         ShowCoopContinueDialog (playerId, onComplete);
                       }, false);
                     } else {
@@ -374,8 +374,8 @@ public partial class InGameManager : Singleton<InGameManager>
 				if( actionRevivalSlotNo != -1 || isReborn)
 				{
 					string userName = CoopManager.I.IsCoop4 ? CoopManager.I.SlotList[playerId].clientInfo.userName : InGameManager.I.players[playerId].unit.Name;					
-					string text = string.Format( MessageManager.I.GetMessage(Message.Common_msg.FRIEND_REVIVAL_CONTINUE), userName );
-					UIManager.I.CommonUI.OpenDialog(Dialog.Type.OK, text, delegate(Dialog.Result r){
+					string revivalMessage = string.Format( MessageManager.I.GetMessage(Message.Common_msg.FRIEND_REVIVAL_CONTINUE), userName );
+					UIManager.I.CommonUI.OpenDialog(Dialog.Type.OK, revivalMessage, delegate(Dialog.Result r){
 						if( onComplete != null )
 						{
 							onComplete(false);
