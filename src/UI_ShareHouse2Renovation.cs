@@ -45,16 +45,16 @@ public class UI_ShareHouse2Renovation : MonoBehaviour
 
 	public void Open()
 	{
-		var obj = transform.FindChild("root/Button (btn_help)/Label");
-		if (obj != null)
+		var child = transform.FindChild("root/Button (btn_help)/Label");
+		if (child != null)
 		{
-			obj.GetComponent<UILabel>().text = "디자인 변경이란?";
+			child.GetComponent<UILabel>().text = "디자인 변경이란?";
 		}
 
-		obj = transform.FindChild("root/Frame");
-		if (obj != null)
+		child = transform.FindChild("root/Frame");
+		if (child != null)
 		{
-			var texts = obj.GetComponentsInChildren<UILabel>();
+			var texts = child.GetComponentsInChildren<UILabel>();
 			for (var i = 0; i < texts.Length; ++i)
 			{
 				if (texts[i].name != "costText")

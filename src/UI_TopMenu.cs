@@ -149,13 +149,13 @@ public class UI_TopMenu : MonoBehaviour
 
 		// Before the player has set a name the badge shows 0. After that it counts presents plus
 		// unread notices.
-		int num = Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName ? Singleton<GlobalDataManager>.I.m_Player.status.presentNum + Singleton<GlobalDataManager>.I.m_Player.status.noReadNum : 0;
+		int badgeCount = Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName ? Singleton<GlobalDataManager>.I.m_Player.status.presentNum + Singleton<GlobalDataManager>.I.m_Player.status.noReadNum : 0;
 		// One more is added while the hourly login bonus is shown and its slot can be used.
 		if (Singleton<GlobalDataManager>.I.m_Player.info.IsModiedName && Singleton<GlobalDataManager>.I.m_Player.info.IsShowLoginBonusHourlyKr && Singleton<GlobalDataManager>.I.m_Player.status.loginSlotStatusKr.IsUsable)
 		{
-			num++;
+			badgeCount++;
 		}
-		m_BadgeMenu.SetNum(num);
+		m_BadgeMenu.SetNum(badgeCount);
 
 		// Called here as well as in Update so the boost area is correct on the very first frame
 		// after enabling.
