@@ -90,16 +90,16 @@ public partial class OutGameManager : Singleton<OutGameManager>
 	{
 		if (m_GroupInn == null) return;
 
-		var component = m_GroupInn as UI_Inn;
-		component.InitWeaponUI();
+		var inn = m_GroupInn as UI_Inn;
+		inn.InitWeaponUI();
 	}
 
 	public void RefreshInnAccessoryUI()
 	{
 		if (m_GroupInn == null) return;
 
-		var component = m_GroupInn as UI_Inn;
-		component.InitAccessoryUI();
+		var inn = m_GroupInn as UI_Inn;
+		inn.InitAccessoryUI();
 	}
 
 	public void ChangeDungeonScene()
@@ -413,16 +413,16 @@ public partial class OutGameManager : Singleton<OutGameManager>
 			{
 				if (m_GroupInn != null)
 				{
-					var component = m_GroupInn as UI_Inn;
-					component.LoadAsync();
+					var inn = m_GroupInn as UI_Inn;
+					inn.LoadAsync();
 				}
 			}	break;
 			case Scene.GoToInGame:
 			{
 				if (m_GroupInn != null)
 				{
-					var component = m_GroupInn as UI_Inn;
-					component.Cleanup();
+					var inn = m_GroupInn as UI_Inn;
+					inn.Cleanup();
 				}
 			}break;
 			default: break;
@@ -495,8 +495,8 @@ public partial class OutGameManager : Singleton<OutGameManager>
 					innObject.transform.parent = Singleton<UIManager>.I.UIParent.transform;
 					innObject.transform.localScale = UnityEngine.Vector3.one;
 					m_GroupInn = innObject.GetComponent<UIController>();
-					var component = m_GroupInn as UI_Inn;
-					component.LoadAsync();
+					var inn = m_GroupInn as UI_Inn;
+					inn.LoadAsync();
 				}
 
 				m_CurrentGroup = m_GroupInn;
@@ -685,8 +685,8 @@ public partial class OutGameManager : Singleton<OutGameManager>
 	{
 		// The prefab is found by naming convention, so every scene reaching here needs a prefab at
 		// UI/Prefabs/UI_ followed by the enum name.
-		var obj = Instantiate(Resources.Load("UI/Prefabs/UI_" + scene.ToString())) as GameObject;
-		m_CurrentGroup = obj.GetComponent<UIController>();
+		var groupObject = Instantiate(Resources.Load("UI/Prefabs/UI_" + scene.ToString())) as GameObject;
+		m_CurrentGroup = groupObject.GetComponent<UIController>();
 
 		m_CurrentGroup.transform.parent = Singleton<UIManager>.I.UIParent.transform;
 		m_CurrentGroup.transform.localScale = UnityEngine.Vector3.one;
@@ -961,13 +961,13 @@ public partial class OutGameManager : Singleton<OutGameManager>
 		var roulettePath = RouletteModel.GetRouletteModelPath(param.id);
 		var backPath = RouletteModel.GetRouletteBackModelPath(param.id);
 
-		List<string> list = new List<string>(2);
-		list.Add(roulettePath);
+		List<string> loadPaths = new List<string>(2);
+		loadPaths.Add(roulettePath);
 		if (bgEnable)
 		{
-			list.Add(backPath);
+			loadPaths.Add(backPath);
 		}
-		Singleton<ResourceManager>.I.LoadAsyncRequest(list, Singleton<OutGameManager>.I, (ret) =>
+		Singleton<ResourceManager>.I.LoadAsyncRequest(loadPaths, Singleton<OutGameManager>.I, (ret) =>
 		{
 			if (ret.results.ContainsKey(roulettePath))
 			{
@@ -1050,14 +1050,14 @@ public partial class OutGameManager : Singleton<OutGameManager>
 	/// </summary>
 	public void PlayAction(string fileName, System.Action onComplete = null, System.Action onLoadComplete = null, bool enableSkip = true, bool needBackGroundGrayOut = true)
 	{
-		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/OutGameActionPlayer")) as GameObject;
-		obj.transform.SetParent(Singleton<UIManager>.I.SystemGUIParent.transform, false);
+		GameObject actionPlayerObject = Instantiate(Resources.Load("UI/Prefabs/OutGameActionPlayer")) as GameObject;
+		actionPlayerObject.transform.SetParent(Singleton<UIManager>.I.SystemGUIParent.transform, false);
 
-		var actionPlayer = obj.GetComponent<OutGameActionPlayer>();
+		var actionPlayer = actionPlayerObject.GetComponent<OutGameActionPlayer>();
 		actionPlayer.Open(
 			fileName,
 			() => {
-				Destroy(obj.gameObject);
+				Destroy(actionPlayerObject.gameObject);
 				Util.SafeInvoke(onComplete);
 			},
 			() => {
