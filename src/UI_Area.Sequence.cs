@@ -172,9 +172,9 @@ public partial class UI_Area : UIController
 			Destroy(old.gameObject);
 		}
 		m_AreaLocations.Clear();
-		foreach (UI_AreaObject obj in m_modelObjects.Values)
+		foreach (UI_AreaObject modelObject in m_modelObjects.Values)
 		{
-			Destroy(obj.gameObject);
+			Destroy(modelObject.gameObject);
 		}
 		m_modelObjects.Clear();
 		m_locationNpcs.Clear();
@@ -193,14 +193,14 @@ public partial class UI_Area : UIController
 
 		foreach (QuestListModel.ModelPosition mp in questList.modelPositions)
 		{
-			UI_AreaObject obj = UI_AreaObject.CreateObject(mp, m_MapInfo, null);
-			m_modelObjects[mp.modelId] = obj;
+			UI_AreaObject modelObject = UI_AreaObject.CreateObject(mp, m_MapInfo, null);
+			m_modelObjects[mp.modelId] = modelObject;
 			int locationId;
 			if (mp.type == "Location" && int.TryParse(mp.value, out locationId))
 			{
-				m_locationNpcs[locationId] = obj;
+				m_locationNpcs[locationId] = modelObject;
 			}
-			m_MapInfo.m_AreaBalloon.AddBalloon(obj.transform, mp, mp.type == "ShareHouse_Build" ? (Action)OpenShareHouse : null);
+			m_MapInfo.m_AreaBalloon.AddBalloon(modelObject.transform, mp, mp.type == "ShareHouse_Build" ? (Action)OpenShareHouse : null);
 		}
 
 		SetupAreaCamera();
@@ -533,11 +533,11 @@ public partial class UI_Area : UIController
 		List<QuestModel.Param> quests = m_LocationInfo.m_Quests.FindAll(q => q.locationId == location.locationId);
 		for (int i = 0; i < quests.Count; i++)
 		{
-			GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_QuestListItem")) as GameObject;
-			obj.name = "UI_QuestListItem" + i;
-			obj.transform.SetParent(m_LocationInfo.m_QuestList.transform, false);
-			obj.transform.localPosition = Vector3.up * (QUEST_LIST_TOP - i * (ListItemTalkHeight + ListItemSpace));
-			UI_QuestListItem item = obj.GetComponent<UI_QuestListItem>();
+			GameObject itemObject = Instantiate(Resources.Load("UI/Prefabs/UI_QuestListItem")) as GameObject;
+			itemObject.name = "UI_QuestListItem" + i;
+			itemObject.transform.SetParent(m_LocationInfo.m_QuestList.transform, false);
+			itemObject.transform.localPosition = Vector3.up * (QUEST_LIST_TOP - i * (ListItemTalkHeight + ListItemSpace));
+			UI_QuestListItem item = itemObject.GetComponent<UI_QuestListItem>();
 			item.Open(quests[i], GetQuestCode(location, i), OnSelectQuest);
 			m_LocationInfo.m_QuestListItems.Add(item);
 		}
@@ -676,9 +676,9 @@ public partial class UI_Area : UIController
 		GameObject prefab = Singleton<CharacterManager>.I.LoadPlayerPrefab(leader.Card.cId, CardModel.Param.JobStyleScene.None) as GameObject;
 		if (prefab != null)
 		{
-			GameObject obj = Instantiate(prefab) as GameObject;
-			obj.transform.SetParent(m_LocationInfo.LocationPrefabObject.transform, false);
-			m_LocationInfo.m_Character = obj.GetComponent<Player>();
+			GameObject characterObject = Instantiate(prefab) as GameObject;
+			characterObject.transform.SetParent(m_LocationInfo.LocationPrefabObject.transform, false);
+			m_LocationInfo.m_Character = characterObject.GetComponent<Player>();
 		}
 		m_createLocationPlayer = null;
 	}
@@ -763,9 +763,9 @@ public partial class UI_Area : UIController
 		{
 			return;
 		}
-		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_AreaEventUIButton")) as GameObject;
-		obj.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
-		m_additionalEventButtons.Add(obj.GetComponent<UI_AreaEventUIButton>());
+		GameObject eventButtonObject = Instantiate(Resources.Load("UI/Prefabs/UI_AreaEventUIButton")) as GameObject;
+		eventButtonObject.transform.SetParent(m_LocationInfo.m_EventUIRoot, false);
+		m_additionalEventButtons.Add(eventButtonObject.GetComponent<UI_AreaEventUIButton>());
 	}
 
 	private void DestroyAdditionalEventButton()
@@ -1347,9 +1347,9 @@ public partial class UI_Area : UIController
 	private UI_SimpleTalk CreateSimpleTalk(GameObject parent)
 	{
 		DestroySimpleTalk();
-		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_SimpleTalk")) as GameObject;
-		obj.transform.SetParent(parent.transform, false);
-		m_SimpleTalk = obj.GetComponent<UI_SimpleTalk>();
+		GameObject talkObject = Instantiate(Resources.Load("UI/Prefabs/UI_SimpleTalk")) as GameObject;
+		talkObject.transform.SetParent(parent.transform, false);
+		m_SimpleTalk = talkObject.GetComponent<UI_SimpleTalk>();
 		return m_SimpleTalk;
 	}
 
