@@ -20,16 +20,16 @@ public partial class UI_Area : UIController
 		base.StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(touchOpenAssetName, this, delegate(AssetModel menu_asset)
 		{
 			SetOverAll(false);
-			GameObject gameObject = UnityEngine.Object.Instantiate(menu_asset.asset) as GameObject;
-			if (gameObject == null)
+			GameObject touchOpenObject = UnityEngine.Object.Instantiate(menu_asset.asset) as GameObject;
+			if (touchOpenObject == null)
 			{
 				return;
 			}
-			gameObject.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localRotation = Quaternion.identity;
-			UI_EventLocationObject eventLocation = gameObject.GetComponent<UI_EventLocationObject>();
+			touchOpenObject.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+			touchOpenObject.transform.localPosition = Vector3.zero;
+			touchOpenObject.transform.localScale = Vector3.one;
+			touchOpenObject.transform.localRotation = Quaternion.identity;
+			UI_EventLocationObject eventLocation = touchOpenObject.GetComponent<UI_EventLocationObject>();
 			if (eventLocation != null)
 			{
 				eventLocation.Open(item, m_AreaLocations, delegate(int targetLocationId, List<SpecialLocationActionParam> effects)
@@ -49,18 +49,18 @@ public partial class UI_Area : UIController
 	private void AreaLocationEffectStart(int targetLocationId, List<SpecialLocationActionParam> specialLocationActs)
 	{
 		Singleton<GlobalDataManager>.I.m_CurrentArea.questList.specialLocationActs.AddRange(specialLocationActs);
-		List<string> list = new List<string>();
+		List<string> assetPaths = new List<string>();
 		using (List<SpecialLocationActionParam>.Enumerator enumerator = specialLocationActs.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				SpecialLocationActionParam current = enumerator.Current;
-				list.Add(current.GetActPrefabPath());
-				list.Add(current.GetSePath());
+				assetPaths.Add(current.GetActPrefabPath());
+				assetPaths.Add(current.GetSePath());
 			}
 		}
 		SetOverAll(true);
-		base.StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(list, this, delegate(AssetsModel assetsModel)
+		base.StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(assetPaths, this, delegate(AssetsModel assetsModel)
 		{
 			this.OnSpecialLocationAssetsLoaded(targetLocationId, specialLocationActs, assetsModel);
 		}, true, false, true, false));
@@ -258,9 +258,9 @@ public partial class UI_Area : UIController
 			Util.SafeInvoke(onComplete);
 			return;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/CampaignLoginBonus/UI_CampaignLoginBonusController")) as GameObject;
-		gameObject.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
-		UI_CampaignLoginBonusController controller = gameObject.GetComponent<UI_CampaignLoginBonusController>();
+		GameObject controllerObject = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/CampaignLoginBonus/UI_CampaignLoginBonusController")) as GameObject;
+		controllerObject.transform.SetParent(Singleton<UIManager>.I.UIParent.transform, false);
+		UI_CampaignLoginBonusController controller = controllerObject.GetComponent<UI_CampaignLoginBonusController>();
 		controller.Open(campaignBonusList, delegate
 		{
 			UnityEngine.Object.Destroy(controller.gameObject);
