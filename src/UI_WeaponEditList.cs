@@ -563,9 +563,9 @@ public partial class UI_WeaponEditList : MonoBehaviour
 						// unequip it, and the method returns before that answer arrives, so the
 						// selection and counter stay as they were.
 						if (unit != null) {
-								var text = string.Format (Singleton<MessageManager>.I.GetMessage (Message.Common_msg.WEAPON_SELL_WARN_EQUIP), unit.Name);
+								var sellWarning = string.Format (Singleton<MessageManager>.I.GetMessage (Message.Common_msg.WEAPON_SELL_WARN_EQUIP), unit.Name);
 								// 表示するだけ表示して、そのままreturn
-								Singleton<UIManager>.I.CommonUI.OpenDialog (Dialog.Type.YesNo, text, (ans) => {
+								Singleton<UIManager>.I.CommonUI.OpenDialog (Dialog.Type.YesNo, sellWarning, (ans) => {
 										if (ans == Dialog.Result.Yes) {
 												// 武器を装備から外す
 												UnEquipWeapon(unit, weapon, itemWeapons[0]);
