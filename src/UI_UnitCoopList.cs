@@ -33,10 +33,10 @@ public class UI_UnitCoopList : UI_UnitSelectList
 		}
 
 		{ // コストテキスト
-			var debug = transform.FindChild("Info Header/Sprite BG/Sprite Cost/Lavel Cost");
-			if (debug != null)
+			var costLabel = transform.FindChild("Info Header/Sprite BG/Sprite Cost/Lavel Cost");
+			if (costLabel != null)
 			{
-				debug.GetComponent<UILabel>().text = "코스트";
+				costLabel.GetComponent<UILabel>().text = "코스트";
 			}
 		}
 	}
