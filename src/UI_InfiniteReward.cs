@@ -195,7 +195,7 @@ public class UI_InfiniteReward : MonoBehaviour
 		
 		ClearTabs();
 
-		GameObject dialog = (GameObject)GameObject.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteFloorInfoTab")) as GameObject;
+		GameObject dialog = GameObject.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteFloorInfoTab")) as GameObject;
 		// The tab is parented under m_RootUI and scale and position are reset so the prefab keeps
 		// its own layout.
 		dialog.transform.parent = m_RootUI.transform;
@@ -231,7 +231,7 @@ public class UI_InfiniteReward : MonoBehaviour
 		
 		ClearTabs();
 
-		GameObject dialog = (GameObject)GameObject.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteReachRewardTab")) as GameObject;
+		GameObject dialog = GameObject.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteReachRewardTab")) as GameObject;
 		dialog.transform.parent = m_RootUI.transform;
 		dialog.transform.localScale = Vector3.one;
 		dialog.transform.localPosition = Vector3.zero;
@@ -261,7 +261,7 @@ public class UI_InfiniteReward : MonoBehaviour
 		
 		ClearTabs();
 
-		GameObject dialog = (GameObject)GameObject.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteBlockInfoTab")) as GameObject;
+		GameObject dialog = GameObject.Instantiate(Resources.Load("UI/Prefabs/InfiniteDungeon/UI_InfiniteBlockInfoTab")) as GameObject;
 		dialog.transform.parent = m_RootUI.transform;
 		dialog.transform.localScale = Vector3.one;
 		dialog.transform.localPosition = Vector3.zero;
@@ -326,7 +326,7 @@ public class UI_InfiniteReward : MonoBehaviour
 		{
 			DungeonDeckListModel.DungeonPartyInfo party = m_dungeonDecksInfo.dungeonInfo[i];
 			DeckModel.Param deck = party.Deck;
-			var dialog = ((GameObject)GameObject.Instantiate(Resources.Load("UI/Prefabs/PartyFixDungeon/UI_PartyFixDungeonDeckListItemS"))) as GameObject;
+			var dialog = GameObject.Instantiate(Resources.Load("UI/Prefabs/PartyFixDungeon/UI_PartyFixDungeonDeckListItemS")) as GameObject;
 			dialog.transform.parent = m_panelDeckList.cachedTransform;
 			dialog.transform.localScale = Vector3.one;
 			// Items stack downward 230 units apart from y 80: item 0 at 80, item 1 at -150, item 2

@@ -264,7 +264,7 @@ public class UI_Purchase : MonoBehaviour {
         // The parental password is only asked for when one is set; it travels to the server in
         // sendParam for checking.
         if( Singleton<GlobalDataManager>.I.m_Player.info.IsParentPassSet ) {
-            GameObject parentalLockObject = (GameObject)GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_ParentalLock" ) ) as GameObject;
+            GameObject parentalLockObject = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_ParentalLock" ) ) as GameObject;
             parentalLockObject.transform.parent = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[ 5 ].transform;
             parentalLockObject.transform.localScale = Vector3.one;
             parentalLockObject.transform.localPosition = Vector3.zero;
@@ -438,7 +438,7 @@ public class UI_Purchase : MonoBehaviour {
         Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
         // Birthday form on the system GUI camera; the coroutine waits until its close callback
         // sets isOpening to false.
-        GameObject	birthDayObj = (GameObject) GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InputBirthday" ) ) as GameObject;
+        GameObject	birthDayObj = GameObject.Instantiate( Resources.Load( "UI/Prefabs/UI_InputBirthday" ) ) as GameObject;
         birthDayObj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
         birthDayObj.transform.localScale = Vector3.one;
         birthDayObj.transform.localPosition = Vector3.zero;
