@@ -781,7 +781,7 @@ public partial class Character : StageObject
 			if (r == null)
 				continue;
 
-			r.material.SetColor("_ Color", Color.red);
+			r.material.SetColor("_OutlineColor", Color.red);
 		}
 	}
 

@@ -33,4 +33,9 @@ public class CharacterStatusStatusDownBarrier : CharacterStatusStatusBarrierBase
 
         character.SetStatusList(s);
     }
+
+    protected override CharacterStatus SetupReserveStatus(Character character)
+    {
+        return character.SetupStatusDownBarrier(hit, false);
+    }
 }

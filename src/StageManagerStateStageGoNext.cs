@@ -430,8 +430,8 @@ public class StageManagerStateStageGoNext : StageManagerStateBase
 
                 case Error.ERR_QUEST_RETRY_EXIST_LOST_BOOST_TYPE:
                     {
-                        // After a result the dialog is OK-only, so the Yes check below may never
-                        // pass; the YesNo path goes back to play on No.
+                        // After a result the dialog is OK-only, and its OK closes with Yes, so the
+                        // request is sent again; the YesNo path goes back to play on No.
                         if (isResult)
                         {
                             msg = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.WARN_QUEST_RETRY_LOST_BOOST_CONFIRM);

@@ -132,8 +132,8 @@ public partial class UI_Area : UIController
 		}
 		else
 		{
-			// The clock is advanced before the request is sent, so a failed or abandoned request
-			// still counts as this period's check.
+			// The clock is advanced before the request is sent, so an abandoned request still
+			// counts as this period's check; a retry after an error clears it first.
 			Singleton<GlobalDataManager>.I.m_CommonSaveData.UpdateCheckLoginBonusClock();
 			DailyBonusModel ret = null;
 			yield return base.StartCoroutine(Singleton<NetworkManager>.I.RequestCoroutine<DailyBonusModel>(DailyBonusModel.URL, delegate(DailyBonusModel r)
@@ -147,6 +147,7 @@ public partial class UI_Area : UIController
 				{
 					if (sel == Dialog.Result.Yes)
 					{
+						Singleton<GlobalDataManager>.I.m_CommonSaveData.ResetLoginBonusClock();
 						base.StartCoroutine(this.RequestDailyBonus(onComplete));
 					}
 					else

@@ -97,7 +97,13 @@ public partial class UI_Area : UIController
 		m_MapInfo.m_AreaMenu.Show(1f, 0f, null);
 		ReportOpen(true);
 
-		yield return StartCoroutine(RequestDailyBonus(bonus => m_DailyBonus = bonus));
+		// After a network error the bonus comes only once a retry succeeds.
+		bool hasBonus = false;
+		yield return StartCoroutine(RequestDailyBonus(bonus => { m_DailyBonus = bonus; hasBonus = true; }));
+		while (!hasBonus)
+		{
+			yield return null;
+		}
 		bool isEnd = false;
 		ShowDailyBobus(() => ExecDailyBonusSequence(() => isEnd = true));
 		while (!isEnd)

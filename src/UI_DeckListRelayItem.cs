@@ -13,8 +13,8 @@ public class UI_DeckListRelayItem :  UI_DeckListItem
 	private List<UITexture> m_TowerNumberList = new List<UITexture>();			//KRだけアイテムに階数を表示
 
 	/// <summary>
-	/// Builds the unit icons itself, without restrict marks or helper setup, and starts with every
-	/// floor number hidden.
+	/// Builds the unit icons itself, without restrict marks or helper setup. Every floor number is
+	/// hidden first; a TowerTimeAttack quest that is not the ranked variant then shows each unit's.
 	/// </summary>
 	public override void Open( IDeckListItemInfo _info )
 	{
@@ -93,6 +93,12 @@ public class UI_DeckListRelayItem :  UI_DeckListItem
 				            , item.deck.HandUnits );
 
 				target.m_OnClick = onOpenUnitDetail;
+			}
+
+			// A tower quest that is not the ranked variant shows each unit's floor number.
+			if( Singleton<GlobalDataManager>.I.m_CurrentQuest.GetQuestGameType == Refer.QuestGameType.TowerTimeAttack && !Singleton<GlobalDataManager>.I.m_CurrentQuest.IsTowerRankingKr )
+			{
+				m_FloorNumberList[index].gameObject.SetActive( true );
 			}
 		}
 

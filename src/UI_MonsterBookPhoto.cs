@@ -323,13 +323,13 @@ public class UI_MonsterBookPhoto : MonoBehaviour {
 		m_WebCamTexture = new WebCamTexture(device.Value.name, (int)size.y, (int)size.x, 24);
 		m_WebCamTexture.Play();
 
-		// 回転が適用されたのを判定する
-		m_CameraTexture.transform.rotation = GetCameraTexRotation(device.Value);
 		// videoRotationAngle and the real size are only dependable after the first frame, so the
-		// texture is shown only after that.
+		// rotation is set and the texture shown only after that.
 		while (m_WebCamTexture.didUpdateThisFrame == false) {
 			yield return null;
 		}
+		// 回転が適用されたのを判定する
+		m_CameraTexture.transform.rotation = GetCameraTexRotation(device.Value);
 		m_CameraTexture.width = Mathf.RoundToInt(size.y);
 		m_CameraTexture.height = Mathf.RoundToInt(size.x);
 		m_CameraTexture.gameObject.SetActive(true);

@@ -204,15 +204,15 @@ public class UI_ShareHouse2VisitorList : UI_ShareHouseSnsViewBase {
 			} );
 			break;
 		case SortData.SortType.FavoriteFloor:
-			// This case compares favorites[1], the index the Furniture filters test.
-			items.Sort( ( PeopleItemModel a, PeopleItemModel b ) => {
-				return desc * string.CompareOrdinal( a.favorites[1], b.favorites[1] );
-			} );
-			break;
-		case SortData.SortType.FavoriteFurniture:
 			// This case compares favorites[2], the index the Floor filters test.
 			items.Sort( ( PeopleItemModel a, PeopleItemModel b ) => {
 				return desc * string.CompareOrdinal( a.favorites[2], b.favorites[2] );
+			} );
+			break;
+		case SortData.SortType.FavoriteFurniture:
+			// This case compares favorites[1], the index the Furniture filters test.
+			items.Sort( ( PeopleItemModel a, PeopleItemModel b ) => {
+				return desc * string.CompareOrdinal( a.favorites[1], b.favorites[1] );
 			} );
 			break;
 		case SortData.SortType.Rarity:

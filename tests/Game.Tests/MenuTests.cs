@@ -67,9 +67,11 @@ namespace Game.Tests
 
 			int potions = player.stockItems.Find(i => i.iId == 1).num;
 			Do("click Button ReceiveAll", "wait 5");
+			System.Console.Error.WriteLine(Commands.Screen());
 			ConfirmDialog("Button Yes");
 			ConfirmDialog();
 			Do("click Button ReceiveAll", "wait 5");
+			System.Console.Error.WriteLine(Commands.Screen());
 			ConfirmDialog("Button Yes");
 			ConfirmDialog();
 			Assert.Equal("0", Text("Label Count"));
@@ -201,6 +203,21 @@ namespace Game.Tests
 			Do("click UI_LoginStamp(Clone)/Button Close", "wait 2");
 			Assert.Null(Commands.Find("UI_LoginStampItem(Clone)"));
 		}
+
+		[Fact]
+		public void TheDaysBonusIsShownWhenItsRequestIsRetriedAfterAConnectionError()
+		{
+			// the server goes out of reach once the area's own request is sent, before the day's bonus is asked for
+			Game.Start();
+			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
+			for (int i = 0; i < 600 && Object.FindObjectOfType<UI_Area>() == null; i++) FrameLoop.Run(1);
+			string server = NetworkManager.APP_HOST;
+			NetworkManager.APP_HOST = "http://127.0.0.1:9/";
+			Do("wait 30");
+			NetworkManager.APP_HOST = server;
+			ConfirmDialog("Button Yes");
+			Assert.NotNull(Commands.Find("UI_LoginStamp(Clone)"));
+		}
 	}
 
 	public class FriendTests : MenuTest
@@ -222,8 +239,10 @@ namespace Game.Tests
 
 			// the first message asks for the birthday and the privacy agreement
 			Do("click Top/Button Message", "wait 10", "click UI_InputBirthday(Clone)/Sprite BG/Button OK", "wait 5");
+			System.Console.Error.WriteLine(Commands.Screen());
 			ConfirmDialog("Button Yes");
 			ConfirmDialog();
+			System.Console.Error.WriteLine(Commands.Screen());
 			ConfirmDialog("Button Yes");
 			Do("wait 30", "click UI_FriendListItem0/Button Message", "wait 60", "type MessageDetail/Input Hello Bob", "click MessageDetail/Button Send", "wait 30");
 			Assert.EndsWith("\nHello Bob", Text("MessageItem0/Label"));
@@ -364,6 +383,10 @@ namespace Game.Tests
 			// the sort is kept for the session: back as it was
 			Do("click Button Sort", "click Filter Rarity1/On", "click Button (sort_wall)", "click Button (order_asc)", "click Sort/Button OK", "wait 5");
 			Assert.Equal(new[] { "Leo", "Mia", "Kai", "Nana" }, VisitorNames());
+
+			// by favourite floor, the third favourite
+			Do("click Button Sort", "click Button (sort_floor)", "click Sort/Button OK", "wait 5");
+			Assert.Equal(new[] { "Kai", "Leo", "Nana", "Mia" }, VisitorNames());
 		}
 
 		static string[] VisitorNames()
