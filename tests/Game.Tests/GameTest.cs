@@ -38,12 +38,13 @@ namespace Game.Tests
 			return label == null ? null : label.text;
 		}
 
-		const string Title = "click Button (btn_start)", CloseStamp = "click UI_LoginStamp(Clone)/Button Close", CloseDialog = "click UI_Dialog(Clone)/Anchor/Button OK";
+		protected const string Title = "click Button (btn_start)";
+		const string CloseStamp = "click UI_LoginStamp(Clone)/Button Close", CloseDialog = "click UI_Dialog(Clone)/Anchor/Button OK";
 		/// <summary>The OK of the present that a new player's name earned, which the area shows after the day's bonus.</summary>
 		protected const string ClosePresent = "click UI_TutorialPresentDialog(Clone)/Anchor/Button OK";
 
 		/// <summary>A new player's name entry, terms ticked.</summary>
-		static string[] Naming(string name)
+		protected static string[] Naming(string name)
 		{
 			return new[] { "type Input Name " + name, "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK" };
 		}

@@ -67,11 +67,9 @@ namespace Game.Tests
 
 			int potions = player.stockItems.Find(i => i.iId == 1).num;
 			Do("click Button ReceiveAll", "wait 5");
-			System.Console.Error.WriteLine(Commands.Screen());
 			ConfirmDialog("Button Yes");
 			ConfirmDialog();
 			Do("click Button ReceiveAll", "wait 5");
-			System.Console.Error.WriteLine(Commands.Screen());
 			ConfirmDialog("Button Yes");
 			ConfirmDialog();
 			Assert.Equal("0", Text("Label Count"));
@@ -209,7 +207,8 @@ namespace Game.Tests
 		{
 			// the server goes out of reach once the area's own request is sent, before the day's bonus is asked for
 			Game.Start();
-			Do("click Button (btn_start)", "wait 60", "type Input Name Hero", "click Toggle Agreement", "click Toggle PrivacyPolicy(Clone)", "click Sprite BG/Button OK");
+			Do(Title, "wait 60");
+			Do(Naming("Hero"));
 			for (int i = 0; i < 600 && Object.FindObjectOfType<UI_Area>() == null; i++) FrameLoop.Run(1);
 			string server = NetworkManager.APP_HOST;
 			NetworkManager.APP_HOST = "http://127.0.0.1:9/";
@@ -239,10 +238,8 @@ namespace Game.Tests
 
 			// the first message asks for the birthday and the privacy agreement
 			Do("click Top/Button Message", "wait 10", "click UI_InputBirthday(Clone)/Sprite BG/Button OK", "wait 5");
-			System.Console.Error.WriteLine(Commands.Screen());
 			ConfirmDialog("Button Yes");
 			ConfirmDialog();
-			System.Console.Error.WriteLine(Commands.Screen());
 			ConfirmDialog("Button Yes");
 			Do("wait 30", "click UI_FriendListItem0/Button Message", "wait 60", "type MessageDetail/Input Hello Bob", "click MessageDetail/Button Send", "wait 30");
 			Assert.EndsWith("\nHello Bob", Text("MessageItem0/Label"));
